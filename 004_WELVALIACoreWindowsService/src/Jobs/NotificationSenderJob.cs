@@ -1,0 +1,21 @@
+using WELVALIA.Core.Notifications;
+using NLog;
+using Quartz;
+
+namespace WELVALIA.Core.WindowsService.Jobs
+{
+    /// <summary>
+    /// Calls SendOldNotifications(false). Unlike most jobs here, it catches no exceptions, so they
+    /// reach the scheduler.
+    /// </summary>
+    public class NotificationSenderJob : IJob
+    {
+        private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
+
+        public void Execute(IJobExecutionContext context)
+        {
+            var notificationManager = NinjectKernel.Get<INotificationManager>();
+            notificationManager.SendOldNotifications(false);
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using WELVALIA.Core.Services;
+using WELVALIA.Services.Interfaces.Services;
+using NLog;
+using Quartz;
+
+namespace WELVALIA.Core.WindowsService.Jobs
+{
+
+    class StatisticsSendJob : IJob
+    {
+        private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
+
+        public void Execute(IJobExecutionContext context)
+        {
+            try
+            {
+                var statisticsManager = NinjectKernel.Get<IStatisticsService>();
+                //if statistics manager is null, statistics are disabled or not activated
+                ((StatisticsService)statisticsManager)?.SendStatistics();
+            }
+            catch (System.Exception ex)
+            {
+                Logger.Error(ex, "Error while executing StatisticsSendJob");
+            }
+        }
+    }
+}

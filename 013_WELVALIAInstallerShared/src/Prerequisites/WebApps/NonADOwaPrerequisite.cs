@@ -1,0 +1,13 @@
+using WELVALIA.Services.Interfaces;
+using WELVALIA.Utilities.Network;
+
+namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
+{
+    /// <summary>
+    /// Exchange check used in non-Active Directory integration mode.
+    /// </summary>
+    public class NonADOwaPrerequisite : OwaPrerequisiteBase
+    {
+        public NonADOwaPrerequisite(DomainHelper domainHelper) : base(domainHelper, IntegrationMode.NonActiveDirectory) { }
+    }
+}

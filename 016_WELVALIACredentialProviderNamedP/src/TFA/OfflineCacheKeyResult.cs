@@ -1,0 +1,5 @@
+namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA {
+    public class OfflineCacheKeyResult {
+        public string offlineCacheKey;
+    }
+}

@@ -1,0 +1,7 @@
+namespace WELVALIA.Constants
+{
+    public class ADFSConstants
+    {
+        public const string ADFSServiceName = "adfssrv";
+    }
+}

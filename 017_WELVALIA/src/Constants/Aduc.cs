@@ -1,0 +1,7 @@
+namespace WELVALIA.Constants
+{
+	public class Aduc
+	{
+		public const string PropertySheetName = "SOLVEREN Secure Authentication";
+	}
+}
