@@ -1,4 +1,3 @@
-using WELVALIA.Core.Config;
 
 namespace WELVALIA.Constants
 {

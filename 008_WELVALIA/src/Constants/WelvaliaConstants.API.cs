@@ -1,4 +1,3 @@
-using WELVALIA.Core;
 using System.Runtime.CompilerServices;
 using System;
 
@@ -97,6 +96,10 @@ namespace WELVALIA.Constants {
     public const int OfflineOtpsCountMax = 1000;
     public const int OfflineOtpsCountMin = 20;
     public const int SyncMethodsMaxObjectLimit = 2100;
+    /// <summary>
+    /// Serializer limit of the sync methods: SyncMethodsMaxObjectLimit objects, each with the default limit of 65536 items.
+    /// </summary>
+    public const int MAX_ITEMS_IN_OBJECT_GRAPH_2100 = SyncMethodsMaxObjectLimit * 65536;
     public const int OfflineOtpsWarningLimit = 10; // warn when less than 10 otps remain
     public const int HardTokenResyncLookAheadWindow = 10000;
     public const int AlrilixDefaultSmsOtpLifeSpanMinutes = 15; // Time during which OTP is valid

@@ -227,7 +227,7 @@ namespace WELVALIA.Services.Interfaces.Api
         /// <param name="offlineFido">Data required to update FIDO key after using it in offline mode.</param>
         [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.WrappedRequest)]
-        [IncreaseMaxItemsInObjectGraph(Limit = Constants.MAX_ITEMS_IN_OBJECT_GRAPH_2100)]
+        [IncreaseMaxItemsInObjectGraph(Limit = Constants.WELVALIAConstants.MAX_ITEMS_IN_OBJECT_GRAPH_2100)]
         [FaultContract(typeof(WelvaliaFault))]
         [SwaggerWcfPath(Summary = "Verifies 2FA for the user and synchronizes offline data.",
             Notes = "Returns data to be stored by the component for logins without available Authentication server.")]
@@ -276,7 +276,7 @@ namespace WELVALIA.Services.Interfaces.Api
         /// <param name="offlineFido">Data required to update FIDO key after using it in offline mode.</param>
         [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.WrappedRequest)]
-        [IncreaseMaxItemsInObjectGraph(Limit = Constants.MAX_ITEMS_IN_OBJECT_GRAPH_2100)]
+        [IncreaseMaxItemsInObjectGraph(Limit = Constants.WELVALIAConstants.MAX_ITEMS_IN_OBJECT_GRAPH_2100)]
         [FaultContract(typeof(WelvaliaFault))]
         [SwaggerWcfPath(Summary = "Checks if the user approved push notification and synchronizes offline data.",
             Notes = "Returns data to be stored by the component for logins without available Authentication server.")]
@@ -301,7 +301,7 @@ namespace WELVALIA.Services.Interfaces.Api
         /// <param name="offlineFido">Data required to update FIDO key after using it in offline mode.</param>
         [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.WrappedRequest)]
-        [IncreaseMaxItemsInObjectGraph(Limit = Constants.MAX_ITEMS_IN_OBJECT_GRAPH_2100)]
+        [IncreaseMaxItemsInObjectGraph(Limit = Constants.WELVALIAConstants.MAX_ITEMS_IN_OBJECT_GRAPH_2100)]
         [FaultContract(typeof(WelvaliaFault))]
         [SwaggerWcfPath(Summary = "Verifies authentication response from FIDO authenticator and synchronizes offline data.",
             Notes = "Returns data to be stored by the component for logins without available Authentication server.")]

@@ -1,4 +1,3 @@
-using Zalsatix.SMSGate.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,4 +1,3 @@
-using WELVALIA.Authentication.Core.Interfaces;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using SwaggerWcf.Attributes;

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
-using WELVALIA.Authentication.Core.Interfaces;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using SwaggerWcf.Attributes;
 

@@ -1,4 +1,3 @@
-using WELVALIA.Authentication.Interfaces;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.Serialization;
