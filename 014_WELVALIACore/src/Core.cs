@@ -3,13 +3,13 @@ namespace WELVALIA.Core
 	using System;
 	using System.Collections.Generic;
 	using System.IO;
-	using Services.Interfaces.StringEnums;
-	using Services.Interfaces;
-	using Services.Interfaces.DTOs;
+	using WELVALIA.Services.Interfaces.StringEnums;
+	using WELVALIA.Services.Interfaces;
+	using WELVALIA.Services.Interfaces.DTOs;
 	using Utilities;
-	using Utilities.Realms;
+	using WELVALIA.Utilities.Realms;
 	using Users;
-	using Utilities.Collections;
+	using WELVALIA.Utilities.Collections;
 
 	/// <summary>
 	/// Audit event codes. The numbers are set explicitly and have gaps, so keep existing values

@@ -133,7 +133,7 @@ namespace WELVALIA.ExternalComponentCommon.WebLoginScreen {
 			PushChallengeResult result = authenticator.CheckPushChallenge (user, pushChallengeId, callbacks.GetComponentType (), generateSelfEnrollmentKey);
 			Logger.Trace ("Push result: {0} (user: {1})", result.Result, user);
 
-			if (result.Result == PushChallengeRes.Ok) {
+			if (result.Result == PushChallengeRes.Authorized) {
 				HandleAuthenticated (generateSelfEnrollmentKey, result.SelfEnrollmentKey);
 			}
 

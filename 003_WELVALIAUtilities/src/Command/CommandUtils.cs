@@ -33,8 +33,8 @@ namespace WELVALIA.Utilities.Command {
 
         public static string TypeToAuthorizationFileName(MessageType type) {
             switch (type) {
-                case MessageType.ProvisioningPackageDelivery: return "delivery_provisioning";
-                case MessageType.OtpDelivery: return "delivery_otp";
+                case MessageType.Provisioning: return "delivery_provisioning";
+                case MessageType.SendingOTP: return "delivery_otp";
                 // The numeric value is put in the message because an undefined enum value has no
                 // name to show.
                 default: throw new WelvaliaException($"Invalid message type {(int)type}");

@@ -22,7 +22,7 @@ namespace WELVALIA.Utilities
 		/// Never throws; a launch failure returns exit code 1 with the message in StandardError and
 		/// a null StandardOutput. A null standardInput leaves stdin unredirected.
 		/// </summary>
-		public static Result Run(string fileName, string arguments, string standardInput)
+		public static Result Run(string fileName, string arguments, string standardInput = null)
 		{
 			Logger.Trace("Running external command: {0} {1}", fileName, arguments);
 

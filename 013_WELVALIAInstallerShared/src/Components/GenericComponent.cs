@@ -6,26 +6,26 @@ namespace WELVALIA.Installer.Shared.Components
 {
     public class GenericComponent : IInstallableComponent
     {
-        public GenericComponent(string title, IList<ITask> prerequisites, IList<ITask> uninstallPrerequisites)
+        public GenericComponent(string Title, IList<ITask> Prerequisites, IList<ITask> UninstallPrerequisites)
         {
-            if (title == null)
+            if (Title == null)
             {
-                title = String.Empty;
+                Title = String.Empty;
             }
 
-            if (prerequisites == null)
+            if (Prerequisites == null)
             {
                 throw new ArgumentNullException("prerequisites");
             }
 
-            if (uninstallPrerequisites == null)
+            if (UninstallPrerequisites == null)
             {
                 throw new ArgumentNullException("uninstallPrerequisites");
             }
 
-            Title = title;
-            Prerequisites = prerequisites;
-            UninstallPrerequisites = uninstallPrerequisites;
+            this.Title = Title;
+            this.Prerequisites = Prerequisites;
+            this.UninstallPrerequisites = UninstallPrerequisites;
         }
 
         public string Title { get; private set; }

@@ -24,4 +24,18 @@ namespace WELVALIA.Installer.Shared.Components
 		/// </summary>
 		IEnumerable<ITask> GetPostInstallTasks(bool noDomainAdminMode);
 	}
+
+	/// <summary>
+	/// A web application component (IIS filter) whose post-install tasks register the filter.
+	/// </summary>
+	public interface IWebAppComponent : IPostInstallComponent
+	{
+	}
+
+	/// <summary>
+	/// An AD FS adapter component whose post-install tasks register the adapter.
+	/// </summary>
+	public interface IADFSComponent : IPostInstallComponent
+	{
+	}
 }

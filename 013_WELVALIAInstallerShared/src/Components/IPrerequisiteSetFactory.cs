@@ -1,5 +1,4 @@
 using WELVALIA.Constants;
-using WELVALIA.Installer.Shared.Components.PreInstall;
 using WELVALIA.Installer.Shared.Prerequisites;
 using WELVALIA.Installer.Shared.Prerequisites.WebApps;
 using WELVALIA.Installer.Shared.Tasks;

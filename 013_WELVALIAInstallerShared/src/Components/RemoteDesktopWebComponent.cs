@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using WELVALIA.Installer.Shared.Prerequisites.WebApps;
 using WELVALIA.Installer.Shared.PostApply;
-using WELVALIA.Installer.Shared.PostApply.ConfigureIisFilterTask;
+using static WELVALIA.Installer.Shared.PostApply.ConfigureIisFilterTask;
 using WELVALIA.Installer.Shared.Tasks;
 using WELVALIA.Installer.Shared.Utilities;
 using Microsoft.Web.Administration;
@@ -10,7 +10,6 @@ using System.Security.Principal;
 using WELVALIA.Installer.Shared.Prerequisites;
 using WELVALIA.Services.Interfaces.StringEnums;
 using WELVALIA.Utilities.Network;
-using WELVALIA.Utilities.ADManagement;
 
 namespace WELVALIA.Installer.Shared.Components
 {

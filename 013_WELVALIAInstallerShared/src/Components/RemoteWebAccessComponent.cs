@@ -1,9 +1,8 @@
 using WELVALIA.Installer.Shared.Prerequisites.WebApps;
 using WELVALIA.Installer.Shared.PostApply;
-using WELVALIA.Installer.Shared.PostApply.ConfigureIisFilterTask;
+using static WELVALIA.Installer.Shared.PostApply.ConfigureIisFilterTask;
 using WELVALIA.Installer.Shared.Tasks;
 using WELVALIA.Installer.Shared.Utilities;
-using WELVALIA.Utilities.ADManagement;
 using WELVALIA.Services.Interfaces.StringEnums;
 using WELVALIA.Utilities.Network;
 using System.Collections.Generic;

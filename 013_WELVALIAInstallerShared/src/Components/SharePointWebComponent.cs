@@ -6,12 +6,11 @@ using System.Security.Principal;
 using WELVALIA.Installer.Shared.Prerequisites;
 using WELVALIA.Installer.Shared.Prerequisites.WebApps;
 using WELVALIA.Installer.Shared.PostApply;
-using WELVALIA.Installer.Shared.PostApply.ConfigureIisFilterTask;
+using static WELVALIA.Installer.Shared.PostApply.ConfigureIisFilterTask;
 using WELVALIA.Installer.Shared.Tasks;
 using WELVALIA.Installer.Shared.Utilities;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.StringEnums;
-using WELVALIA.Utilities.ADManagement;
 using WELVALIA.Utilities.Network;
 using NLog;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using WELVALIA.Installer.Shared.Prerequisites.WebApps;
 using WELVALIA.Installer.Shared.PostApply;
-using WELVALIA.Installer.Shared.PostApply.ConfigureIisFilterTask;
+using static WELVALIA.Installer.Shared.PostApply.ConfigureIisFilterTask;
 using WELVALIA.Installer.Shared.Tasks;
 using Microsoft.Win32;
 using NLog;
@@ -10,7 +10,6 @@ using WELVALIA.Installer.Shared.Prerequisites;
 using System.DirectoryServices;
 using TaskList = System.Collections.Generic.List<WELVALIA.Installer.Shared.Tasks.ITask>;
 using WELVALIA.Utilities.Network;
-using WELVALIA.Utilities.ADManagement;
 
 namespace WELVALIA.Installer.Shared.Components
 {

@@ -6,9 +6,8 @@ using WELVALIA.Installer.Shared.Tasks;
 using WELVALIA.Installer.Shared.Utilities;
 using NLog;
 using WELVALIA.Services.Interfaces.StringEnums;
-using WELVALIA.Utilities.ADManagement;
 using WELVALIA.Utilities.Network;
-using WELVALIA.Installer.Shared.PostApply.ConfigureIisFilterTask;
+using static WELVALIA.Installer.Shared.PostApply.ConfigureIisFilterTask;
 
 namespace WELVALIA.Installer.Shared.Components
 {

@@ -4,7 +4,6 @@ using System.IO;
 using WELVALIA.Installer.Shared.Tasks;
 using WELVALIA.Core;
 using WELVALIA.Core.Thrift;
-using WELVALIA.Services.Interfaces.Paths;
 using WELVALIA.Utilities;
 using WELVALIA.Utilities.NET4;
 using WELVALIA.Utilities.Network;

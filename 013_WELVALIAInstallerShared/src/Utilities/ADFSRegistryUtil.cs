@@ -27,7 +27,7 @@ namespace WELVALIA.Installer.Shared.Utilities
         {
             AppNames = new List<IADFSComponent>
             {
-                installableComponentFactory.ADFS3
+                (IADFSComponent)installableComponentFactory.ADFS3
             };
         }
 

@@ -1,12 +1,9 @@
 using WELVALIA.Constants;
 using WELVALIA.Installer.Shared.Components;
 using WELVALIA.Installer.Shared.Prerequisites.WebApps;
-using WELVALIA.Installer.Shared.Prerequisites.ServiceAccounts.Database;
 using WELVALIA.Installer.Shared.Tasks;
-using WELVALIA.Services.Connector.Configuration;
 using WELVALIA.Services.Connector.Services;
 using WELVALIA.Services.Interfaces;
-using WELVALIA.Services.Interfaces.Communicator;
 using WELVALIA.Utilities;
 using WELVALIA.Utilities.Network;
 using Grpc.Core;

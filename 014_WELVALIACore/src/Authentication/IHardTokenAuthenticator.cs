@@ -1,9 +1,9 @@
 namespace WELVALIA.Core.Authentication
 {
-  using Services.Interfaces.DTOs;
+  using WELVALIA.Services.Interfaces.DTOs;
   using Users.Security;
   using Utilities;
-  using Utilities.Collections;
+  using WELVALIA.Utilities.Collections;
 
   /// <summary>
   /// Interface to access hard token authentication.

@@ -2,7 +2,7 @@ namespace WELVALIA.Core.Authentication
 {
     using System;
     using System.Collections;
-    using Services.Interfaces.DTOs;
+    using WELVALIA.Services.Interfaces.DTOs;
 
     /// <summary>
     /// A stub implementation of IExternalPasswordAuthenticator you can use in automated tests.

@@ -1,7 +1,7 @@
 namespace WELVALIA.Core.Thrift
 {
     using Api;
-    using Utilities.Collections;
+    using WELVALIA.Utilities.Collections;
 
     /// <summary>
     /// Persists the server identity used for provisioning; Load returns an empty Option when

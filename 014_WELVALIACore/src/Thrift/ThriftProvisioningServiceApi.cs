@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using WELVALIA.Services.Interfaces.Exceptions;
 using WELVALIA.Core.Thrift.Api;
-using ProvisioningService = WELVALIA.Core.Thrift.Api.ProvisioningService.Client;
 using SmsService = WELVALIA.Core.Thrift.Api.SmsService.Client;
 using StatisticsService = WELVALIA.Core.Thrift.Api.StatisticsService.Client;
 
 namespace WELVALIA.Core.Thrift
 {
+    // Declared here, not at the top, so it wins over the class WELVALIA.Core.ProvisioningService.
+    using ProvisioningService = WELVALIA.Core.Thrift.Api.ProvisioningService.Client;
+
     /// <summary>
     /// Talks Thrift to three service endpoints under one host. Calls that need a session go through
     /// WithAuthenticatedClient, which supplies the session id.

@@ -14,6 +14,9 @@ using WELVALIA.Utilities.Collections;
 
 namespace WELVALIA.Core.ThriftPush
 {
+    // Declared here, not at the top, so it wins over the class WELVALIA.Core.ProvisioningService.
+    using ProvisioningService = MockupApi.ProvisioningService;
+
     /// <summary>
     /// Implements the push provisioning API with one ProvisioningService Thrift client per
     /// instance. The transport can be kept open between calls when the caller asks to hold the

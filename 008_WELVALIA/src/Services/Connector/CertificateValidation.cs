@@ -4,7 +4,6 @@ using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.RegularExpressions;
 using WELVALIA.Utilities;
-using WELVALIA.Utilities.Security;
 using NLog;
 
 namespace WELVALIA.Services.Connector

@@ -127,7 +127,7 @@ namespace WELVALIA.Services.Connector
             {
                 case IntegrationMode.Database:
                     return CreateChannelFactory_Http<TService>(url);
-                case IntegrationMode.Registry:
+                case IntegrationMode.ActiveDirectory:
                     return CreateChannelFactory_Tcp<TService>(url);
                 default:
                     throw new Exception("Unhandled mode: " + mode);
@@ -361,10 +361,10 @@ namespace WELVALIA.Services.Connector
 
         private HostnameAndPort GetServerFromSrvRecords()
         {
-            // useSecond: true is passed here, unlike the call in GetServersHealth, which passes
-            // false to get all records. The first server that passes TestServer, in the order
-            // returned, is chosen.
-            var srvRecords = _dnsHelper.Lookup(WELVALIAConstants.WELVALIASrvName, useSecond: true);
+            // useSiteRecords: true is passed here, unlike the call in GetServersHealth, which passes
+            // false to get the domain-wide records only. The first server that passes TestServer,
+            // in the order returned, is chosen.
+            var srvRecords = _dnsHelper.Lookup(WELVALIAConstants.WELVALIASrvName, useSiteRecords: true);
             if (srvRecords.Count == 0)
             {
                 Logger.Warn("No SRV records returned for {0}", WELVALIAConstants.WELVALIASrvName);
@@ -422,8 +422,8 @@ namespace WELVALIA.Services.Connector
         /// </summary>
         public List<Server> GetServersHealth(string currentServerProcessId, string currentServerUri)
         {
-            // false in order to get all records, not only active with highest priority
-            var srvRecords = _dnsHelper.Lookup(WELVALIAConstants.WELVALIASrvName, useSecond: false); // false in order to get all records, not only active with highest priority
+            // false: the domain-wide records, without the site-specific ones
+            var srvRecords = _dnsHelper.Lookup(WELVALIAConstants.WELVALIASrvName, useSiteRecords: false);
 
             var threads = new Thread[srvRecords.Count];
             var result = new Server[srvRecords.Count];
@@ -588,7 +588,7 @@ namespace WELVALIA.Services.Connector
             {
                 // The legacy DiscoveryService exists only on net.tcp, so HTTP mode rethrows the
                 // error.
-                if (_connectionConfig.IntegrationMode.Value != IntegrationMode.Registry)
+                if (_connectionConfig.IntegrationMode.Value != IntegrationMode.ActiveDirectory)
                 {
                     throw;
                 }
@@ -683,7 +683,7 @@ namespace WELVALIA.Services.Connector
                     return string.Format("{0}://{1}:{2}/",
                         BindingConfig.EnableEndpointSecurity ? "https" : "http",
                         hostname, port.ToString(CultureInfo.InvariantCulture));
-                case IntegrationMode.Registry:
+                case IntegrationMode.ActiveDirectory:
                     return string.Format("net.tcp://{0}:{1}/",
                         hostname, port.ToString(CultureInfo.InvariantCulture));
                 default:
@@ -704,7 +704,7 @@ namespace WELVALIA.Services.Connector
                                           serviceType));
                     }
                     return ServiceRelativeEndpointMap_Http[serviceType];
-                case IntegrationMode.Registry:
+                case IntegrationMode.ActiveDirectory:
                     if (!ServiceRelativeEndpointMap_Tcp.ContainsKey(serviceType))
                     {
                         throw new InvalidOperationException(

@@ -1460,7 +1460,7 @@ namespace WELVALIA.Utilities.Network
 		public bool CoreDataExist()
 		{
             const string CustomUserStorageDirEntryName = "CN=Program Data";
-			const string CustomUserStorageDirEntryDn = WELVALIAConstants.CustomUserStorageDn + "," + CustomUserStorageDirEntryName;
+			string CustomUserStorageDirEntryDn = WELVALIAConstants.CustomUserStorageDn + "," + CustomUserStorageDirEntryName;
 
 			try
 			{

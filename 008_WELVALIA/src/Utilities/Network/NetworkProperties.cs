@@ -1,11 +1,8 @@
 using System;
 using System.IO;
 using System.Net.NetworkInformation;
-using DbUtilities;
 using WELVALIA.Utilities.DomainInfo;
 using WELVALIA.Utilities.DomainInfo.Sources;
-using WELVALIA.Utilities.Language;
-using WELVALIA.Utilities.PathProperties;
 using NLog;
 
 namespace WELVALIA.Utilities.Network

@@ -137,7 +137,7 @@ namespace WELVALIA.Utilities.Realms
             string authType = getCfgItem(configLines, "authType", null, false);
             if ( authType == null )
             {
-                res.AuthenticationType = LdapType == LdapServerType.ActiveDirectory ? AuthenticationTypes.Secure : AuthenticationTypes.None;
+                res.AuthenticationType = LdapType == LdapServerType.Windows ? AuthenticationTypes.Secure : AuthenticationTypes.None;
             }
             else
             {

@@ -5,9 +5,9 @@ namespace WELVALIA.Core.Authentication.Otp
     using System.Linq;
     using System.Text;
     using System.Text.RegularExpressions;
-    using Services.Interfaces;
-    using Services.Interfaces.DTOs;
-    using Utilities.Collections;
+    using WELVALIA.Services.Interfaces;
+    using WELVALIA.Services.Interfaces.DTOs;
+    using WELVALIA.Utilities.Collections;
 
     /// <summary>
     /// Validate whether a password or OTP is valid.

@@ -1,17 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using WELVALIA.Constants;
-using WELVALIA.Services.External;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using System.ServiceModel;
 using WELVALIA.Services.Interfaces.DTOs;
-using Microsoft.SharePoint;
-using Microsoft.SharePoint.Claims;
-using Microsoft.SharePoint.IdentityModel;
-using Microsoft.ApplicationServer.Claims;
 using System.Security.Claims;
 using NLog;
-using Microsoft.SharePoint.IdentityModel.Pages;
 using WELVALIA.Services.Connector;
 
 namespace WELVALIA.ExternalComponentCommon.TFA
@@ -38,7 +32,7 @@ namespace WELVALIA.ExternalComponentCommon.TFA
             Logger.Debug("Starting 2FA for user {0} with ip {1} from component {2} (sendSms={3}, sendPush={4})",
                 user, ip, componentType, sendSms, sendPush);
 
-            return AuthenticatorErrorHandling.WithStart2FAErrorHandling<StartTwoFactorResult>(() =>
+            return AuthenticatorErrorHandling.WithStart2FAErrorHandling(() =>
             {
                 var machineAndUserName = Services.Connector.ComponentRegistrationHelper.GetUserNameAndMachineName();
 

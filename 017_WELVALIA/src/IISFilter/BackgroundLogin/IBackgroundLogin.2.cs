@@ -1,4 +1,3 @@
-using WELVALIA.IISFilter.Configuration;
 using WELVALIA.IISFilter.Context;
 
 namespace WELVALIA.IISFilter.BackgroundLogin

@@ -3,8 +3,6 @@ using WELVALIA.IISFilter.BackgroundLogin;
 using WELVALIA.IISFilter.Context;
 using WELVALIA.ExternalComponentCommon;
 using NLog;
-using WELVALIA.ExternalComponentCommon.ActiveDirectory;
-using WELVALIA.ExternalComponentCommon.Extensions;
 using WELVALIA.IISFilter.Environment.RemoteDesktopWeb;
 
 namespace WELVALIA.IISFilter.BackgroundLogin

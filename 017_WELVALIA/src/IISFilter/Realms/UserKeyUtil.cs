@@ -1,6 +1,5 @@
 using System;
 using WELVALIA.ExternalComponentCommon;
-using WELVALIA.Utilities.Extensions;
 using Newtonsoft.Json;
 
 namespace WELVALIA.IISFilter.Realms

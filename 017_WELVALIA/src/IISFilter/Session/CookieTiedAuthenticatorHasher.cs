@@ -1,5 +1,4 @@
 using WELVALIA.IISFilter.Context;
-using WELVALIA.Utilities.Cryptography;
 using NLog;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using WELVALIA.IISFilter.Context;
 using WELVALIA.Utilities;
-using WELVALIA.Utilities.Cryptography;
 using NLog;
 using System;
 using System.Security.Cryptography;

@@ -39,7 +39,7 @@ namespace Pelvefen.Licensing {
     static readonly grpc::Marshaller<global::Pelvefen.Licensing.UpdateProductInstanceRequest> __Marshaller_pelvefen_licensing_UpdateProductInstanceRequest = grpc::Marshallers.Create((arg) => global::Google.Protobuf.MessageExtensions.ToByteArray(arg), global::Pelvefen.Licensing.UpdateProductInstanceRequest.Parser.ParseFrom);
     static readonly grpc::Marshaller<global::Pelvefen.Licensing.UpdateProductInstanceResponse> __Marshaller_pelvefen_licensing_UpdateProductInstanceResponse = grpc::Marshallers.Create((arg) => global::Google.Protobuf.MessageExtensions.ToByteArray(arg), global::Pelvefen.Licensing.UpdateProductInstanceResponse.Parser.ParseFrom);
     static readonly grpc::Marshaller<global::Pelvefen.Licensing.DeleteProductInstanceRequest> __Marshaller_pelvefen_licensing_DeleteProductInstanceRequest = grpc::Marshallers.Create((arg) => global::Google.Protobuf.MessageExtensions.ToByteArray(arg), global::Pelvefen.Licensing.DeleteProductInstanceRequest.Parser.ParseFrom);
-    static readonly grpc::Marshaller<global::Pelvefen.Licensing.DeleteResponse> __Marshaller_pelvefen_DeleteResponse = grpc::Marshallers.Create((arg) => global::Google.Protobuf.MessageExtensions.ToByteArray(arg), global::Pelvefen.Licensing.DeleteResponse.Parser.ParseFrom);
+    static readonly grpc::Marshaller<global::Pelvefen.DeleteResponse> __Marshaller_pelvefen_DeleteResponse = grpc::Marshallers.Create((arg) => global::Google.Protobuf.MessageExtensions.ToByteArray(arg), global::Pelvefen.DeleteResponse.Parser.ParseFrom);
 
     /// <summary>
     /// Each descriptor pairs the method name with its request and response marshallers. The name
@@ -96,7 +96,7 @@ namespace Pelvefen.Licensing {
     /// Delete reuses the shared DeleteResponse type through its own marshaller field. Changing that
     /// type changes the wire format of this method.
     /// </summary>
-    static readonly grpc::Method<global::Pelvefen.Licensing.DeleteProductInstanceRequest, global::Pelvefen.Licensing.DeleteResponse> __Method_Delete = new grpc::Method<global::Pelvefen.Licensing.DeleteProductInstanceRequest, global::Pelvefen.Licensing.DeleteResponse>(
+    static readonly grpc::Method<global::Pelvefen.Licensing.DeleteProductInstanceRequest, global::Pelvefen.DeleteResponse> __Method_Delete = new grpc::Method<global::Pelvefen.Licensing.DeleteProductInstanceRequest, global::Pelvefen.DeleteResponse>(
         grpc::MethodType.Unary,
         __ServiceName,
         "Delete",
@@ -178,7 +178,7 @@ namespace Pelvefen.Licensing {
       /// <summary>
       /// Delete an instance
       /// </summary>
-      public virtual global::System.Threading.Tasks.Task<global::Pelvefen.Licensing.DeleteResponse> Delete(global::Pelvefen.Licensing.DeleteProductInstanceRequest request, grpc::ServerCallContext context)
+      public virtual global::System.Threading.Tasks.Task<global::Pelvefen.DeleteResponse> Delete(global::Pelvefen.Licensing.DeleteProductInstanceRequest request, grpc::ServerCallContext context)
       {
         // Without an override, delete requests fail with Unimplemented and the instance stays in
         // place.
@@ -401,14 +401,14 @@ namespace Pelvefen.Licensing {
       /// <summary>
       /// Delete an instance
       /// </summary>
-      public virtual global::Pelvefen.Licensing.DeleteResponse Delete(global::Pelvefen.Licensing.DeleteProductInstanceRequest request, grpc::Metadata headers = null, global::System.DateTime? deadline = null, global::System.Threading.CancellationToken cancellationToken = default(global::System.Threading.CancellationToken))
+      public virtual global::Pelvefen.DeleteResponse Delete(global::Pelvefen.Licensing.DeleteProductInstanceRequest request, grpc::Metadata headers = null, global::System.DateTime? deadline = null, global::System.Threading.CancellationToken cancellationToken = default(global::System.Threading.CancellationToken))
       {
         return Delete(request, new grpc::CallOptions(headers, deadline, cancellationToken));
       }
       /// <summary>
       /// Delete an instance
       /// </summary>
-      public virtual global::Pelvefen.Licensing.DeleteResponse Delete(global::Pelvefen.Licensing.DeleteProductInstanceRequest request, grpc::CallOptions options)
+      public virtual global::Pelvefen.DeleteResponse Delete(global::Pelvefen.Licensing.DeleteProductInstanceRequest request, grpc::CallOptions options)
       {
         // Delete uses DeleteResponse, not a product-instance-specific response type, so its
         // marshaller differs in naming from the other pairs.
@@ -417,14 +417,14 @@ namespace Pelvefen.Licensing {
       /// <summary>
       /// Delete an instance
       /// </summary>
-      public virtual grpc::AsyncUnaryCall<global::Pelvefen.Licensing.DeleteResponse> DeleteAsync(global::Pelvefen.Licensing.DeleteProductInstanceRequest request, grpc::Metadata headers = null, global::System.DateTime? deadline = null, global::System.Threading.CancellationToken cancellationToken = default(global::System.Threading.CancellationToken))
+      public virtual grpc::AsyncUnaryCall<global::Pelvefen.DeleteResponse> DeleteAsync(global::Pelvefen.Licensing.DeleteProductInstanceRequest request, grpc::Metadata headers = null, global::System.DateTime? deadline = null, global::System.Threading.CancellationToken cancellationToken = default(global::System.Threading.CancellationToken))
       {
         return DeleteAsync(request, new grpc::CallOptions(headers, deadline, cancellationToken));
       }
       /// <summary>
       /// Delete an instance
       /// </summary>
-      public virtual grpc::AsyncUnaryCall<global::Pelvefen.Licensing.DeleteResponse> DeleteAsync(global::Pelvefen.Licensing.DeleteProductInstanceRequest request, grpc::CallOptions options)
+      public virtual grpc::AsyncUnaryCall<global::Pelvefen.DeleteResponse> DeleteAsync(global::Pelvefen.Licensing.DeleteProductInstanceRequest request, grpc::CallOptions options)
       {
         return CallInvoker.AsyncUnaryCall(__Method_Delete, null, options, request);
       }

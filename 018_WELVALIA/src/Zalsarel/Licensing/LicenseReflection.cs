@@ -85,7 +85,7 @@ namespace Zalsarel.Licensing {
       // exist before this file is built from them. Removing one makes any field that refers to its
       // types fail to resolve.
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
-          new pbr::FileDescriptor[] { global::Zalsarel.Edf2Reflection.Descriptor, global::Zalsarel.Product.ProductReflection.Descriptor, },
+          new pbr::FileDescriptor[] { global::Zalsarel.Edf2Reflection.Descriptor, global::Zalsarel.ProductReflection.Descriptor, },
           new pbr::GeneratedClrTypeInfo(null, new pbr::GeneratedClrTypeInfo[] {
             new pbr::GeneratedClrTypeInfo(typeof(global::Zalsarel.Licensing.License), global::Zalsarel.Licensing.License.Parser, new[]{ "Id", "Key", "DisplayName", "ActivationDate", "ExpirationDate", "Renewal", "Model", "Program", "Referral", "CustomerType", "Type", "Ownership", "DealCode", "Alert", "LicenseManager", "Item" }, null, new[]{ typeof(global::Zalsarel.Licensing.License.Types.Program), typeof(global::Zalsarel.Licensing.License.Types.CustomerType), typeof(global::Zalsarel.Licensing.License.Types.ContainerType), typeof(global::Zalsarel.Licensing.License.Types.OwnershipStatus) }, new pbr::GeneratedClrTypeInfo[] { new pbr::GeneratedClrTypeInfo(typeof(global::Zalsarel.Licensing.License.Types.Contact), global::Zalsarel.Licensing.License.Types.Contact.Parser, new[]{ "Id", "Name", "Mail" }, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Zalsarel.Licensing.License.Types.Alert), global::Zalsarel.Licensing.License.Types.Alert.Parser, new[]{ "Type", "Severity", "KbLink" }, null, new[]{ typeof(global::Zalsarel.Licensing.License.Types.Alert.Types.Type), typeof(global::Zalsarel.Licensing.License.Types.Alert.Types.Severity) }, null),

@@ -9,12 +9,10 @@ using WELVALIA.Constants;
 using WELVALIA.Services.Interfaces.Api;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.Services;
-using WELVALIA.Services.Connector.ServiceClients;
 using NLog;
 using NLog.Fluent;
 using WELVALIA.Utilities;
 using System.Net.NetworkInformation;
-using WELVALIA.WCF;
 
 namespace WELVALIA.Services.Connector.ConnectionConfig
 {

@@ -7,7 +7,6 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Configuration;
 using System.ServiceModel.Description;
 using WELVALIA.Constants;
-using WELVALIA.Services.Connector.ServiceClients;
 using WELVALIA.Services.Interfaces.Services;
 using WELVALIA.Services.Interfaces.Api;
 using WELVALIA.Services.Interfaces;

@@ -6,7 +6,6 @@ using WELVALIA.Services.Interfaces.DTOs;
 using System.Windows.Forms;
 using WELVALIA.Services.Interfaces.Services;
 using WELVALIA.Utilities;
-using WELVALIA.WCF;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.Fido;
 

@@ -81,6 +81,14 @@ namespace WELVALIA.Services.Shared.Statistics
         }
 
         /// <summary>
+        /// The component's member name is the component text, e.g. "Core".
+        /// </summary>
+        protected StatsEvent(string eventName, WelvaliaComponents component)
+            : this(eventName, component.ToString())
+        {
+        }
+
+        /// <summary>
         /// Wraps existing data as is; no time, component or id is set here.
         /// </summary>
         protected StatsEvent(StatsEventData eventData)

@@ -1,5 +1,4 @@
 using WELVALIA.IISFilter.Assets.Handlers;
-using WELVALIA.ExternalComponentCommon.Singleton;
 
 namespace WELVALIA.IISFilter.Assets.Resources
 {

@@ -1,7 +1,6 @@
 using System.Web;
 using WELVALIA.IISFilter.Assets.Mappers;
 using WELVALIA.IISFilter.Assets.Handlers;
-using WELVALIA.ExternalComponentCommon.Singleton;
 
 namespace WELVALIA.IISFilter.Assets.Resources
 {

@@ -1,4 +1,3 @@
-using WELVALIA.ExternalComponentCommon.Singleton;
 using WELVALIA.IISFilter.Assets.Handlers;
 using WELVALIA.IISFilter.Assets.Mappers;
 using System.Web;

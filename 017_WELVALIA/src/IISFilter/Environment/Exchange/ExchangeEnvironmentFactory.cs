@@ -1,5 +1,4 @@
 using System;
-using WELVALIA.IISFilter.ControlPanel;
 using WELVALIA.IISFilter.Helper;
 using NLog;
 

@@ -2,7 +2,6 @@ using WELVALIA.Services.Connector;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.IISFilter.Environment;
 using WELVALIA.IISFilter.Helper;
-using WELVALIA.IISFilter.IisObjects;
 using NLog;
 using System;
 

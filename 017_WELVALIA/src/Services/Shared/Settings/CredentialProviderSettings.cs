@@ -1,3 +1,4 @@
+using WELVALIA.Services.Interfaces.ApiDTOs;
 using System.Collections.Generic;
 using System.Linq;
 using WELVALIA.Services.Interfaces.StringEnums;

@@ -1,3 +1,4 @@
+using WELVALIA.Services.Interfaces.ApiDTOs;
 using System.Collections.Generic;
 
 namespace WELVALIA.Services.Shared.Settings

@@ -34,7 +34,7 @@ namespace WELVALIA.Core.Licensing
         /// or the defined secondary unit. Without a product, the code becomes 0 and the item is not
         /// relevant.
         /// </summary>
-        internal static LicenseItem LicensedItemToLicenseItem(Zalsarel.Licensing.License.Types.LicensedItem licensedItem, IUnitsInfo unitInfo)
+        internal static LicenseItem LicensedItemToLicenseItem(this Zalsarel.Licensing.License.Types.LicensedItem licensedItem, IUnitsInfo unitInfo)
         {
             return new LicenseItem
             {
@@ -63,17 +63,17 @@ namespace WELVALIA.Core.Licensing
         /// These casts keep the numeric value. They depend on both enums declaring the same numbers
         /// for the same members; a value with no match passes through unnamed.
         /// </summary>
-        internal static PathItem.ItemType PathItemTypeToItemType(LicensePool_PathItem.Types.Type pathItem)
+        internal static PathItem.ItemType PathItemTypeToItemType(this LicensePool_PathItem.Types.Type pathItem)
         {
             return (PathItem.ItemType)pathItem;
         }
 
-        internal static LicenseContainerType ContainerTypeToLicenseContainerType(Zalsarel.Licensing.License.Types.ContainerType containerType)
+        internal static LicenseContainerType ContainerTypeToLicenseContainerType(this Zalsarel.Licensing.License.Types.ContainerType containerType)
         {
             return (LicenseContainerType)containerType;
         }
 
-        internal static LicenseProgram ProgramToLicenseProgram(Zalsarel.Licensing.License.Types.Program program)
+        internal static LicenseProgram ProgramToLicenseProgram(this Zalsarel.Licensing.License.Types.Program program)
         {
             return (LicenseProgram)program;
         }
@@ -86,9 +86,9 @@ namespace WELVALIA.Core.Licensing
         {
             switch (licenseType_offline)
             {
-                case "FULL_PAID": return LicenseProgram.PaidForAndPurchasedSubscription;
-                case "TRIAL": return LicenseProgram.TrialSubscription;
-                case "NFR": return LicenseProgram.NotForResaleSubscription;
+                case "FULL_PAID": return LicenseProgram.Full;
+                case "TRIAL": return LicenseProgram.Trial;
+                case "NFR": return LicenseProgram.NotForResale;
                 default: throw new LicenseException(string.Format("Unknown offline activation type '{0}'", licenseType_offline));
             }
         }
@@ -147,9 +147,9 @@ namespace WELVALIA.Core.Licensing
         {
             switch (licenseType_offline)
             {
-                case "FULL_PAID": return LicenseDescription.PermanentLicense;
-                case "TRIAL": return LicenseDescription.TrialLicense;
-                case "NFR": return LicenseDescription.NotForResaleLicense;
+                case "FULL_PAID": return LicenseDescription.Full;
+                case "TRIAL": return LicenseDescription.Trial;
+                case "NFR": return LicenseDescription.NotForResale;
                 default: throw new LicenseException(string.Format("Unknown offline activation type '{0}'", licenseType_offline));
             }
         }

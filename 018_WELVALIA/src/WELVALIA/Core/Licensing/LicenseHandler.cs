@@ -1590,7 +1590,7 @@ namespace WELVALIA.Core.Licensing
             var activateResponse = Activate_PhaseTwo(license.Id, GetLicenseType(license), secondarylicense.Id, GetLicenseType(secondarylicense), false, displayName, fresh);
             if (activateResponse.Type == ActivateResponse.Types.Success)
             {
-                _licenseIdentity.ActivationType = ActivationType.ActivationKey;
+                _licenseIdentity.ActivationType = ActivationType.LicenseKey;
             }
             return activateResponse;
         }
@@ -1819,16 +1819,16 @@ namespace WELVALIA.Core.Licensing
                     switch (activationType)
                     {
                         case LicensePoolInfo.LicensePoolSource.EBA:
-                            _licenseIdentity.ActivationType = ActivationType.EBA;
+                            _licenseIdentity.ActivationType = ActivationType.BusinessAccount;
                             break;
                         case LicensePoolInfo.LicensePoolSource.EMA:
-                            _licenseIdentity.ActivationType = ActivationType.EMA;
+                            _licenseIdentity.ActivationType = ActivationType.MspAdministrator;
                             break;
                         case LicensePoolInfo.LicensePoolSource.EHA:
-                            _licenseIdentity.ActivationType = ActivationType.HomeAdmin;
+                            _licenseIdentity.ActivationType = ActivationType.HomeUser;
                             break;
                         case LicensePoolInfo.LicensePoolSource.ELA:
-                            _licenseIdentity.ActivationType = ActivationType.LocalAdmin;
+                            _licenseIdentity.ActivationType = ActivationType.SecurityAdmin;
                             break;
                         case LicensePoolInfo.LicensePoolSource.Unknown:
                         default:
@@ -2087,7 +2087,7 @@ namespace WELVALIA.Core.Licensing
                     return new ActivateResponse { Type = ActivateResponse.Types.Error, Error = e.Message };
                 }
 
-                _licenseIdentity.ActivationType = ActivationType.FileImport;
+                _licenseIdentity.ActivationType = ActivationType.Offline;
 
                 return new ActivateResponse { Type = ActivateResponse.Types.Success };
             }

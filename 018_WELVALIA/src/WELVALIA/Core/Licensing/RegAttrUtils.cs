@@ -93,20 +93,20 @@ namespace WELVALIA.Core.Licensing
                 case RegAttribute.Types.Key.Name:
                 case RegAttribute.Types.Key.Vatid:
                 case RegAttribute.Types.Key.ParentLicenseKey:
-                    return Interfaces.RegAttrInputType.SimpleText;
+                    return Interfaces.RegAttrInputType.Text;
                 case RegAttribute.Types.Key.Country:
                     return Interfaces.RegAttrInputType.Country;
                 case RegAttribute.Types.Key.ConfirmEmailNews:
                 case RegAttribute.Types.Key.ConfirmLicenseChangesEmailNotifications:
-                    return Interfaces.RegAttrInputType.CheckBox;
+                    return Interfaces.RegAttrInputType.Checkbox;
                 case RegAttribute.Types.Key.Note:
-                    return Interfaces.RegAttrInputType.MultilineText;
+                    return Interfaces.RegAttrInputType.Textarea;
                 case RegAttribute.Types.Key.PageBreak:
                 case RegAttribute.Types.Key.BlankSlot:
-                    return Interfaces.RegAttrInputType.MetaType;
+                    return Interfaces.RegAttrInputType.Meta;
                 default:
                     Logger.Error("Unknown registration attribute key '{0}' when determining input type.", regAttrKey);
-                    return Interfaces.RegAttrInputType.SimpleText;
+                    return Interfaces.RegAttrInputType.Text;
             }
         }
     }

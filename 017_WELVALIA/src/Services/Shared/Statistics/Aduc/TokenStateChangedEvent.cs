@@ -1,3 +1,4 @@
+using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Services.Interfaces.StringEnums;
 
 namespace WELVALIA.Services.Shared.Statistics.Aduc
