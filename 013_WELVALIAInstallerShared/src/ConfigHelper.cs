@@ -9,7 +9,7 @@ namespace WELVALIA.Installer.Shared
     public static class ConfigHelper
     {
         /// <summary>
-        /// Only ActiveDirectory and WorkGroup are supported; any other mode throws
+        /// Only ActiveDirectory and Database are supported; any other mode throws
         /// InvalidOperationException. includeServiceAccountIfNeeded affects only ActiveDirectory.
         /// </summary>
         public static ConfigFileSystemPermissionsBase GetConfigFilePermissions(IntegrationMode integrationMode, string installerUser, bool includeServiceAccountIfNeeded)
@@ -18,7 +18,7 @@ namespace WELVALIA.Installer.Shared
             {
                 case IntegrationMode.ActiveDirectory:
                     return new ADConfigFileSystemPermissions(installerUser, includeServiceAccountIfNeeded);
-                case IntegrationMode.WorkGroup:
+                case IntegrationMode.Database:
                     return new NonADConfigFileSystemPermissions(installerUser);
                 default:
                     throw new InvalidOperationException($"Unhandled mode {integrationMode.ToString()} when handling permissions for config");

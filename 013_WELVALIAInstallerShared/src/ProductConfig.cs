@@ -135,7 +135,7 @@ namespace WELVALIA.Installer.Shared
                 ValidateWhenVisible = true,
                 InstallationModesVisibility = InstallationModes.Install | InstallationModes.Modify,
                 VisibleOnModifyOnlyWhenAdding = true,
-                IntegrationModeOnly = IntegrationMode.Standalone,
+                IntegrationModeOnly = IntegrationMode.Database,
                 SetToPrereq = (val, currentlyConfiguredVal) =>
                 {
                     PrerequisiteFactory.Get<DatabaseConnectionPrereq>().SetDbType(val);
@@ -156,7 +156,7 @@ namespace WELVALIA.Installer.Shared
                 ValidateWhenVisible = true,
                 InstallationModesVisibility = InstallationModes.Install | InstallationModes.Modify,
                 VisibleOnModifyOnlyWhenAdding = true,
-                IntegrationModeOnly = IntegrationMode.Standalone,
+                IntegrationModeOnly = IntegrationMode.Database,
                 SetToPrereq = (val, currentlyConfiguredVal) =>
                 {
                     PrerequisiteFactory.Get<DatabaseConnectionPrereq>().SetDbConnectionString(val);

@@ -10,11 +10,9 @@ using WELVALIA.Core.HardTokens;
 using WELVALIA.ExternalComponentCommon.TFA;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.ExternalComponentCommon;
-using WELVALIA.ExternalComponentCommon.Java;
 using WELVALIA.Services.Interfaces.Services;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.DTOs;
-using WELVALIA.ExternalComponentCommon.Fido;
 using WELVALIA.ExternalComponentCommon.WebLoginScreen;
 
 namespace WELVALIA.Core

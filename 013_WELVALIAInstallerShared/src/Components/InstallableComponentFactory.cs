@@ -49,11 +49,11 @@ namespace WELVALIA.Installer.Shared.Components
             _integrationMode = integrationMode;
             switch (_integrationMode)
             {
-                case IntegrationMode.AD:
+                case IntegrationMode.ActiveDirectory:
                     _prerequisiteFactory = new ADPrerequisiteFactory();
                     _taskFactory = new ADTaskFactory();
                     break;
-                case IntegrationMode.NonAD:
+                case IntegrationMode.Database:
                     _prerequisiteFactory = new NonADPrerequisiteFactory();
                     _taskFactory = new NonADTaskFactory();
                     break;

@@ -72,7 +72,7 @@ namespace WELVALIA.Installer.Shared.Components
                 SecurityIdentifier appPoolSid;
                 // The app pool SID is resolved only in directory mode; standalone registrations
                 // carry a null SID but still carry the pool name.
-                if (_integrationMode == IntegrationMode.AD)
+                if (_integrationMode == IntegrationMode.ActiveDirectory)
                 {
                     appPoolSid = IisHelper.GetSidForApplicationPool(webAppModel.Pool, domainHelper);
                 }

@@ -91,7 +91,7 @@ namespace WELVALIA.Installer.Shared.Postrequsites
                         Connector.SetDefaultConfig(ConnectionConfig.ConfigCreator.CreateForSetup_AD());
                         break;
 
-                    case IntegrationMode.Standalone:
+                    case IntegrationMode.Database:
                         if (string.IsNullOrEmpty(AuthenticationServerAddress))
                         {
                             return null;

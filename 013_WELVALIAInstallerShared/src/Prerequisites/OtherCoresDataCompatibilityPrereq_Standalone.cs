@@ -14,7 +14,7 @@ namespace WELVALIA.Installer.Shared.Prerequisites
 			{
 				// dbType and dbConnectionString must be set through the setters before Execute;
 				// until then they are null.
-				return ServersUtil.GetServers(IntegrationMode.Standalone, dbType, dbConnectionString);
+				return ServersUtil.GetServers(IntegrationMode.Database, dbType, dbConnectionString);
 			}
 			catch (Exception ex)
 			{
@@ -38,7 +38,7 @@ namespace WELVALIA.Installer.Shared.Prerequisites
 
 		protected override bool IsCurrentComputer(string hostname)
 		{
-			return ServersUtil.IsCurrentComputer(IntegrationMode.Standalone, hostname);
+			return ServersUtil.IsCurrentComputer(IntegrationMode.Database, hostname);
 		}
 	}
 }

@@ -44,9 +44,9 @@ namespace WELVALIA.Installer.Shared.Tasks
 				case ProcessModelIdentityType.LocalService:
 					return Failure("The website application pool is running as LocalService, which is not supported. Change the pool identity to LocalSystem or a domain account and try again.");
 				case ProcessModelIdentityType.SpecificUser:
-					// A specific-user pool must be a domain account only in Radius mode; in other
+					// A specific-user pool must be a domain account only in ActiveDirectory mode; in other
 					// modes any user passes.
-					if (_integrationMode == IntegrationMode.Radius)
+					if (_integrationMode == IntegrationMode.ActiveDirectory)
 					{
 						string domainUserName = _appPool.ProcessModel.UserName;
 						if (!_domainHelper.IsDomainUser(domainUserName))
@@ -70,9 +70,9 @@ namespace WELVALIA.Installer.Shared.Tasks
 		{
 			get
 			{
-				// Outside Radius mode no SID is needed, so null is returned before the outcome is
+				// Outside ActiveDirectory mode no SID is needed, so null is returned before the outcome is
 				// checked.
-				if (_integrationMode != IntegrationMode.Radius)
+				if (_integrationMode != IntegrationMode.ActiveDirectory)
 				{
 					return null;
 				}

@@ -1,6 +1,5 @@
 using System.DirectoryServices;
 using WELVALIA.Core.Services;
-using WELVALIA.Core.LDAP;
 using WELVALIA.Core.Messaging;
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Utilities;

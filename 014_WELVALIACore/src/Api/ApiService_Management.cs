@@ -1066,7 +1066,7 @@ namespace WELVALIA.Core.Api
 
         #region MRK
 
-        public Mrk GetMasterRecoveryKeyAndInvalidateAfterLogin(UserRealm realm, string username, string componentKey, string componentType)
+        public WELVALIA.Services.Interfaces.DTOs.Mrk GetMasterRecoveryKeyAndInvalidateAfterLogin(UserRealm realm, string username, string componentKey, string componentType)
         {
             ApiParamsValidator.CheckRealm(realm, "realm");
             ApiParamsValidator.CheckNotNullAndNotEmpty(username, "username");

@@ -5,7 +5,7 @@ using WELVALIA.Services.Interfaces.StringEnums;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Core.Settings;
 using NLog;
-using WELVALIA.Core.SettingsAccess.RadiusSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.RadiusSettingsAccess;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using System.Collections.Generic;
 

@@ -6,7 +6,7 @@ using WELVALIA.Services.Interfaces;
 using WELVALIA.Core.Settings;
 using NLog;
 using System.Linq;
-using WELVALIA.Core.SettingsAccess.RadiusSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.RadiusSettingsAccess;
 using System.Collections.Generic;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 

@@ -4,11 +4,8 @@ using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Utilities;
 using WELVALIA.Utilities.Realms;
 using WELVALIA.Core.Storage;
-using WELVALIA.Core.Sms;
-using WELVALIA.Core.Storage.SmsStorage.Sms;
 using System.Drawing;
 using WELVALIA.Core.Email;
-using WELVALIA.Core.Email.EmailStorage.Email;
 using WELVALIA.Core.SettingsAccess;
 
 namespace WELVALIA.Core.Messaging

@@ -22,7 +22,7 @@ namespace WELVALIA.Core.Offline
         /// Moves stored signature counters forward to the highest values seen offline; a null or
         /// empty list returns without taking the user lock.
         /// </summary>
-        public void Synchronize(RealmKey realm, string username, List<Services.Interfaces.Fido.FidoCredential> offlineFido)
+        public void Synchronize(RealmKey realm, string username, List<WELVALIA.Services.Interfaces.Fido.FidoCredential> offlineFido)
         {
             if (offlineFido == null || offlineFido.Count == 0)
             {

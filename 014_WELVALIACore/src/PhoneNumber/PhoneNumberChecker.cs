@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using WELVALIA.Utilities.LogWrapper;
 using PhoneNumbers;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Core.SettingsAccess;

@@ -1,22 +1,14 @@
-using WELVALIA.Core.Radius;
 using WELVALIA.Core.Statistics;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Core.Thrift.Api;
-using WELVALIA.Core.Users.Provisioning;
-using WELVALIA.Core.Push.Security;
 using WELVALIA.Core.Push.Crypto;
-using WELVALIA.Core.SettingsAccess.UserPrefixSuffix;
-using WELVALIA.Services.Shared.Transport;
 using WELVALIA.Utilities;
 using WELVALIA.Utilities.Collections;
 using WELVALIA.Services.Interfaces.DTOs;
 using System.Threading.Tasks;
-using WELVALIA.Core.Exceptions;
 using WELVALIA.Core.Licensing;
 using WELVALIA.Utilities.Exceptions;
-using WELVALIA.Utilities.LogWrapper;
 using Newtonsoft.Json;
-using ErrorMessages = WELVALIA.Core.Constants.ErrorMessages;
 
 namespace WELVALIA.Core.Push
 {

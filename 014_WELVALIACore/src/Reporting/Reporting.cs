@@ -1,14 +1,11 @@
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Core.Reporting.ElasticConnector;
-using WELVALIA.Core.Version;
-using WELVALIA.Utilities.LogWrapper;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
-using WELVALIA.Services.Interfaces.DTOs.Reporting;
 using WELVALIA.Utilities;
 using Newtonsoft.Json;
 using WELVALIA.Core.Reporting.ElasticConnector.Models;

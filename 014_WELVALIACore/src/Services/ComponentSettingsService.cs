@@ -6,7 +6,6 @@ using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.Exceptions;
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Services.Interfaces.Services;
-using WELVALIA.WelvaliaComponentCommon;
 using WELVALIA.Services.Interfaces.StringEnums;
 using Newtonsoft.Json;
 using NLog;

@@ -19,7 +19,6 @@ using WELVALIA.Services.Interfaces.Services;
 using WELVALIA.Utilities;
 using WELVALIA.Utilities.Collections;
 using WELVALIA.Utilities.Realms;
-using WELVALIA.Core.Realms.Extensions;
 using RealmKey = WELVALIA.Utilities.Realms.RealmKey;
 
 namespace WELVALIA.Core.Services

@@ -15,7 +15,6 @@ using WELVALIA.Services.Interfaces.Exceptions;
 using WELVALIA.Services.Interfaces.Services;
 using WELVALIA.Services.Interfaces.StringEnums;
 using WELVALIA.Utilities;
-using WELVALIA.Utilities.HttpConfig;
 using NLog;
 using WELVALIA.Utilities.Network;
 

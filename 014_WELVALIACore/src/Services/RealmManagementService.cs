@@ -8,7 +8,6 @@ using WELVALIA.Core.Locking;
 using WELVALIA.Core.Realms;
 using WELVALIA.Core.Realms.Import;
 using WELVALIA.Core.Realms.Storage;
-using WELVALIA.Core.Realms.Sync;
 using WELVALIA.Core.SettingsAccess;
 using WELVALIA.Core.Storage;
 using WELVALIA.Core.Users;

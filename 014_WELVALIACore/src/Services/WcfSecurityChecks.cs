@@ -14,7 +14,6 @@ using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Services.Interfaces.Exceptions;
 using WELVALIA.Services.Interfaces.Services;
-using WELVALIA.ExternalComponentsServer.Server;
 using WELVALIA.Utilities;
 using WELVALIA.Utilities.Collections;
 using WELVALIA.Utilities.Network;

@@ -1,21 +1,16 @@
 using System;
 using System.Collections.Generic;
 using WELVALIA.Utilities;
-using WELVALIA.Utilities.LogWrapper;
 using WELVALIA.Utilities.Collections;
 using WELVALIA.Utilities.Exceptions;
 using WELVALIA.Core.SettingsAccess;
-using WELVALIA.Core.SettingsAccess.ApiSettingsAccess;
-using WELVALIA.Core.SettingsAccess.ComponentSettingsAccess;
-using WELVALIA.Core.SettingsAccess.CoreSettingsAccess;
-using WELVALIA.Core.SettingsAccess.RadiusSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.ApiSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.CoreSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.RadiusSettingsAccess;
 using WELVALIA.Core.Storage;
-using WELVALIA.Core.Constants;
 using WELVALIA.Core.Services;
-using WELVALIA.Core.Storage.Objects.CoreSettingsStorage;
-using WELVALIA.Core.Storage.Objects.ComponentTypesOptionsStorage;
-using WELVALIA.Core.SettingsAccess.IdentityProviderSettingsAccess;
-using WELVALIA.Core.SettingsAccess.InvitationSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.IdentityProviderSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.InvitationSettingsAccess;
 
 namespace WELVALIA.Core.Settings
 {

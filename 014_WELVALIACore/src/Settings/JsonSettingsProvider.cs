@@ -7,12 +7,11 @@ using Newtonsoft.Json;
 
 using WELVALIA.Core.Locking;
 using WELVALIA.Core.SettingsAccess;
-using WELVALIA.Core.SettingsAccess.ApiSettingsAccess;
-using WELVALIA.Core.SettingsAccess.ComponentTypeSettingsAccess;
-using WELVALIA.Core.SettingsAccess.GeneralSettingsAccess;
-using WELVALIA.Core.SettingsAccess.IdentityProviderSettingsAccess;
-using WELVALIA.Core.SettingsAccess.InvitationSettingsAccess;
-using WELVALIA.Core.SettingsAccess.RadiusSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.ApiSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.ComponentTypeSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.IdentityProviderSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.InvitationSettingsAccess;
+using static WELVALIA.Core.SettingsAccess.RadiusSettingsAccess;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.DTOs;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using WELVALIA.Core.Users.Security;
 using WELVALIA.Utilities;
-using WELVALIA.Utilities.Caching;
 using WELVALIA.Utilities.Logging;
 using WELVALIA.Utilities.Realms;
 using System.DirectoryServices;

@@ -8,10 +8,8 @@ using WELVALIA.Core.Users.Auditing;
 using WELVALIA.Core.Users.Security;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.Exceptions;
-using WELVALIA.Services.Interfaces.Logging;
 using WELVALIA.Utilities;
 using WELVALIA.Utilities.Realms;
-using WELVALIA.Utilities.SearchHelpers;
 using NLog;
 
 namespace WELVALIA.Core.Users

@@ -1,6 +1,5 @@
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Utilities;
-using WELVALIA.Utilities.LogWrapper;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 
 namespace WELVALIA.Core.WhitelistFilter

@@ -77,9 +77,9 @@ namespace WELVALIA.Installer.GarnoVex
 
         public static bool GetIntegrationConfigNeeded(List<string> featuresToInstall, List<string> featuresCurrentlyPresent, IntegrationMode integrationMode)
         {
-            // Integration config is needed only in Portable mode, and only when the change adds a
+            // Integration config is needed only in Database mode, and only when the change adds a
             // feature that needs it.
-            var needIntegrationConfig = integrationMode == IntegrationMode.Portable;
+            var needIntegrationConfig = integrationMode == IntegrationMode.Database;
             return PrereqUtils.AddingFeaturesNeedingIntegrationConfig(featuresToInstall, featuresCurrentlyPresent) && 
                 needIntegrationConfig;
         }

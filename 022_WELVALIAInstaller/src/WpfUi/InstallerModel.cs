@@ -119,7 +119,7 @@ namespace WELVALIA.Installer.WpfUi
                     case ServicesInterfaces.IntegrationMode.ActiveDirectory:
                         _prerequisiteSetFactory = new ADPrerequisiteSetFactory(_installableComponentFactory, _domainHelper, false);
                         break;
-                    case ServicesInterfaces.IntegrationMode.Standalone:
+                    case ServicesInterfaces.IntegrationMode.Database:
                         _prerequisiteSetFactory = new NonADPrerequisiteSetFactory();
                         break;
                     default:
@@ -1204,7 +1204,7 @@ namespace WELVALIA.Installer.WpfUi
                 string currentDbConnStr = null;
                 // The DB details are read only for Standalone. A failed read leaves them null, so
                 // uninstall can always go on.
-                if (IntegrationMode == IntegrationMode.Standalone)
+                if (IntegrationMode == IntegrationMode.Database)
                 {
                     try
                     {
@@ -1312,7 +1312,7 @@ namespace WELVALIA.Installer.WpfUi
             {
                 ViewModel.State = States.DisplayLicense;
             }
-            else if (Installing && IntegrationMode == IntegrationMode.Standalone && _computerConfig.Count > 0)
+            else if (Installing && IntegrationMode == IntegrationMode.Database && _computerConfig.Count > 0)
             {
                 ViewModel.State = States.IntegrationConfig;
             }
@@ -1335,7 +1335,7 @@ namespace WELVALIA.Installer.WpfUi
                 {
                     ViewModel.State = States.DisplayLicense;
                 }
-                else if (Installing && IntegrationMode == IntegrationMode.Standalone && _computerConfig.Count > 0)
+                else if (Installing && IntegrationMode == IntegrationMode.Database && _computerConfig.Count > 0)
                 {
                     ViewModel.State = States.IntegrationConfig;
                 }
@@ -1752,7 +1752,7 @@ namespace WELVALIA.Installer.WpfUi
         {
             // A Standalone deployment needs integration config only when features needing it are
             // being added. In every other case the collected config is cleared.
-            if (IntegrationMode == IntegrationMode.Standalone &&
+            if (IntegrationMode == IntegrationMode.Database &&
                 PrereqUtils.AddingFeaturesNeedingIntegrationConfig(GetSelectedFeatures(), GetFeaturesCurrentlyPresent()))
             {
                 var cfgFilePath = WELVALIAConstants.ComputerConfigFile;
@@ -1907,7 +1907,7 @@ namespace WELVALIA.Installer.WpfUi
                 {
                     ViewModel.State = States.ProductConfig;
                 }
-                else if (Installing && IntegrationMode == IntegrationMode.Standalone && _computerConfig.Count > 0)
+                else if (Installing && IntegrationMode == IntegrationMode.Database && _computerConfig.Count > 0)
                 {
                     ViewModel.State = States.IntegrationConfig;
                 }
@@ -2495,7 +2495,7 @@ namespace WELVALIA.Installer.WpfUi
                     {
                         ViewModel.State = States.DisplayLicense;
                     }
-                    else if (Installing && IntegrationMode == IntegrationMode.Standalone && _computerConfig.Count > 0)
+                    else if (Installing && IntegrationMode == IntegrationMode.Database && _computerConfig.Count > 0)
                     {
                         ViewModel.State = States.IntegrationConfig;
                     }

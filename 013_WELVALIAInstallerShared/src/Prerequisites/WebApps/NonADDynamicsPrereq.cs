@@ -8,6 +8,6 @@ namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
     /// </summary>
     public class NonADDynamicsPrereq : DynamicsPrereqBase
     {
-        public NonADDynamicsPrereq(DomainHelper domainHelper) : base(domainHelper, IntegrationMode.NonActiveDirectory) { }
+        public NonADDynamicsPrereq(DomainHelper domainHelper) : base(domainHelper, IntegrationMode.Database) { }
     }
 }

@@ -8,6 +8,6 @@ namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
     /// </summary>
     public class NonADOwaPrerequisite : OwaPrerequisiteBase
     {
-        public NonADOwaPrerequisite(DomainHelper domainHelper) : base(domainHelper, IntegrationMode.NonActiveDirectory) { }
+        public NonADOwaPrerequisite(DomainHelper domainHelper) : base(domainHelper, IntegrationMode.Database) { }
     }
 }

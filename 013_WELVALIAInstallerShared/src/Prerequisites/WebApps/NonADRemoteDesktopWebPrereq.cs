@@ -8,6 +8,6 @@ namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
     /// </summary>
     public class NonADRemoteDesktopWebPrereq : RemoteDesktopWebPrereqBase
     {
-        public NonADRemoteDesktopWebPrereq(DomainHelper domainHelper) : base(domainHelper, IntegrationMode.NonActiveDirectory) { }
+        public NonADRemoteDesktopWebPrereq(DomainHelper domainHelper) : base(domainHelper, IntegrationMode.Database) { }
     }
 }

@@ -8,6 +8,6 @@ namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
     /// </summary>
     public class NonADRemoteWebAccessPrereq : RemoteWebAccessPrereqBase
     {
-        public NonADRemoteWebAccessPrereq(DomainHelper domainHelper) : base(domainHelper, IntegrationMode.NonActiveDirectory) { }
+        public NonADRemoteWebAccessPrereq(DomainHelper domainHelper) : base(domainHelper, IntegrationMode.Database) { }
     }
 }

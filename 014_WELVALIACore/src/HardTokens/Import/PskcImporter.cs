@@ -4,7 +4,6 @@ using WELVALIA.Utilities;
 using NLog;
 using System.Security.Cryptography.X509Certificates; 
 
-using WELVALIA.Core.HardTokens.Import.Utils;
 
 namespace WELVALIA.Core.HardTokens.Import
 {

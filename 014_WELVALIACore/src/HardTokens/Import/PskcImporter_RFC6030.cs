@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Xml;
 using WELVALIA.Core.Authentication.Otp;
-using WELVALIA.Utilities.Crypto;
 using NLog;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Parameters;

@@ -5,7 +5,6 @@ using NLog;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using WELVALIA.Core.OTP;
 
 namespace WELVALIA.Core.HardTokens.Json
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Utilities;
 using WELVALIA.Utilities.Collections;
-using WELVALIA.Utilities.LogWrapper;
 
 namespace WELVALIA.Core.HardTokens.Storage
 {

@@ -1,5 +1,4 @@
 using System;
-using WELVALIA.Utilities.StringEncoders;
 using Newtonsoft.Json;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Parameters;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using WELVALIA.Utilities.LogWrapper;
 using WELVALIA.Utilities.Realms;
 using System;
-using WELVALIA.Core.Storage.Objects.RealmStorage;
 using WELVALIA.Core.Storage;
 
 namespace WELVALIA.Core.Realms.Storage

@@ -1,12 +1,10 @@
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Core.Reporting.ElasticConnector.Models;
-using WELVALIA.Utilities.LogWrapper;
 using System;
 using System.Collections.Concurrent;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using WELVALIA.Services.Interfaces.DTOs.Reporting;
 
 namespace WELVALIA.Core.Reporting.ElasticConnector
 {

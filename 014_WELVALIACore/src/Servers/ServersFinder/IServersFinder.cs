@@ -1,14 +1,9 @@
 using WELVALIA.Services.Interfaces.ApiDTOs;
-using WELVALIA.Services.Shared.Helpers;
-using WELVALIA.Services.Shared.Xml;
 using WELVALIA.Utilities;
 using WELVALIA.Core.Statistics;
-using WELVALIA.Core.Version;
-using WELVALIA.Utilities.LogWrapper;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Data.SQLite;
-using WELVALIA.Core.ServersSettings;
 
 
 namespace WELVALIA.Core.Servers.ServersFinder

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using WELVALIA.Utilities.LogWrapper;
-using WELVALIA.Core.Storage.Objects.ServerStorage;
 
 namespace WELVALIA.Core.Servers.Storage
 {

@@ -1,27 +1,11 @@
-using WELVALIA.Core.Helpers.BruteForceAttacksProtection;
-using WELVALIA.Core.Helpers.Searching;
 using WELVALIA.Core.Services.ComponentRegistration.Utils;
-using WELVALIA.Core.Services.ComponentRegistration.Utils.Client;
-using WELVALIA.Core.Services.ReportServices;
-using WELVALIA.Services.ClientConfiguration;
 using WELVALIA.Services.Connector;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.Exceptions;
-using WELVALIA.Services.Interfaces.Exceptions.ManagementAPI;
-using WELVALIA.Utilities.Caching;
-using WELVALIA.Utilities.IdentityAttributes;
-using WELVALIA.Core.Licensing.Interfaces.LoginSecurityConfiguration;
 using NLog;
 using System.ServiceModel;
 using System.ServiceModel.Web;
-using WELVALIA.Core.Services.ScheduledTasks;
-using WELVALIA.Core.Services.Stats;
-using WELVALIA.Core.Helpers.RandomNumbers;
-using WELVALIA.Services.ClientConfiguration.DTOs;
-using WELVALIA.Services.Interfaces.ApiDTOs.WELVALIAAppCredentials;
 using WELVALIA.Core.Services.Security;
-using WELVALIA.Core.Services.ReportServices.Converters;
-using WELVALIA.Core.Services.ManagementAPI;
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Utilities.Logging;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using WELVALIA.Core.Services.Security;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Utilities.Collections;
-using WELVALIA.Core.SettingsAccess.ComponentRegistrationSettingsVersioned;
 
 
 

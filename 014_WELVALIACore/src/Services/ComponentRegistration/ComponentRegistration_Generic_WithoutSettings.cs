@@ -4,14 +4,11 @@ using System.IO;
 using System.Linq;
 using WELVALIA.Core.Services.ComponentRegistration.Data;
 using WELVALIA.Core.Services.ComponentRegistration.Utils;
-using WELVALIA.Core.Services.ReportServices;
 using WELVALIA.Core.Services.Security;
 using WELVALIA.Core.Settings;
-using WELVALIA.Core.SettingsAccess.IdentityProviderSettingsAccess;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.Exceptions;
-using WELVALIA.Utilities.Caching;
 using NLog;
 using ApiDTOs = WELVALIA.Services.Interfaces.ApiDTOs;
 

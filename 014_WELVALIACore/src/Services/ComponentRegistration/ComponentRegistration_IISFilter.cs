@@ -2,7 +2,6 @@ using WELVALIA.Core.Services.ComponentRegistration.Data;
 using WELVALIA.Core.Services.ComponentRegistration.Utils;
 using WELVALIA.Core.Services.Security;
 using WELVALIA.Core.Settings;
-using WELVALIA.Core.Settings.CachedSettings;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.DTOs;

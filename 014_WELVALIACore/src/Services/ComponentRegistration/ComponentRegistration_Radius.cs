@@ -5,7 +5,6 @@ using System.Linq;
 using NLog;
 using WELVALIA.Core.Services.Security;
 using WELVALIA.Core.Settings;
-using WELVALIA.Core.Settings.CachedSettings;
 using WELVALIA.Core.SettingsAccess;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.ApiDTOs;

@@ -17,7 +17,6 @@ using WELVALIA.Utilities.Collections;
 using WELVALIA.Utilities.Exceptions;
 using WELVALIA.Core.Users;
 using WELVALIA.Core.Users.Auditing;
-using WELVALIA.Core.Users.Auth;
 using WELVALIA.Core.Users.Security;
 using WELVALIA.Core.Users.Json;
 using WELVALIA.Utilities.Network;

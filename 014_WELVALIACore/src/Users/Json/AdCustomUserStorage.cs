@@ -18,7 +18,6 @@ using WELVALIA.Utilities.Realms;
 using Newtonsoft.Json;
 using NLog;
 using WELVALIA.Utilities.Translations;
-using WELVALIA.Core.Users.AD.Services;
 using WELVALIA.Core.Settings;
 
 namespace WELVALIA.Core.Users.Json

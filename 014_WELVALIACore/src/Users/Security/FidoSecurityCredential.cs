@@ -5,7 +5,7 @@ namespace WELVALIA.Core.Users.Security
 {
     public class FidoSecurityCredential
     {
-        public FidoSecurityCredential(byte[] userId, List<Services.Interfaces.Fido.FidoCredential> credentials)
+        public FidoSecurityCredential(byte[] userId, List<WELVALIA.Services.Interfaces.Fido.FidoCredential> credentials)
         {
             // Stores a copy of the id, so later changes to the caller's array have no effect. A
             // null id stays null.
@@ -14,14 +14,14 @@ namespace WELVALIA.Core.Users.Security
         }
 
         public byte[] UserId { get; set; }
-        public List<Services.Interfaces.Fido.FidoCredential> Credentials { get; set; }
+        public List<WELVALIA.Services.Interfaces.Fido.FidoCredential> Credentials { get; set; }
 
         /// <summary>
         /// Starts with an empty list of registered credentials.
         /// </summary>
         public static FidoSecurityCredential Create(byte[] userId)
         {
-            return new FidoSecurityCredential(userId, new List<Services.Interfaces.Fido.FidoCredential>());
+            return new FidoSecurityCredential(userId, new List<WELVALIA.Services.Interfaces.Fido.FidoCredential>());
         }
     }
 }

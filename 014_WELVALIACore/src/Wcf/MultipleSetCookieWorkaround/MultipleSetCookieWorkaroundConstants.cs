@@ -1,4 +1,3 @@
-using WELVALIA.Utilities.LogWrapper;
 using System.Collections.Concurrent;
 using System.ServiceModel;
 using System.ServiceModel.Dispatcher;

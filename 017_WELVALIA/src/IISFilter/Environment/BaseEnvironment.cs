@@ -55,7 +55,7 @@ namespace WELVALIA.IISFilter.Environment
 			var interceptions = UrlsToIntercept;
 			// Internal filter URLs are always added to the ignore list, and their form depends on
 			// UseVirtualPathProvider.
-			var ignores = UrlsToIgnore.Concat(Constants.GetInternalUrlPatterns(UseVirtualPathProvider)).ToArray();
+			var ignores = UrlsToIgnore.Concat(Assets.Constants.GetInternalUrlPatterns(UseVirtualPathProvider)).ToArray();
 
 			// Patterns are joined with "|" without grouping, so each pattern must stand alone as
 			// an alternative. An empty array gives an empty pattern, which matches every path.

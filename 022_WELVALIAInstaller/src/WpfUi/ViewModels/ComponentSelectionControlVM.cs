@@ -165,7 +165,7 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
 
         public bool ManagementToolsVisibility
         {
-            get { return (_integrationMode == IntegrationMode.ECA_Tools);}
+            get { return (_integrationMode == IntegrationMode.ActiveDirectory);}
         }
 
         public bool AuthenticationServiceIsChecked

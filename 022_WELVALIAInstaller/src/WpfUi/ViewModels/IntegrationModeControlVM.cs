@@ -53,9 +53,9 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
                     return StringEnums.GetEnumFromStringValue<IntegrationMode>(config[ComputerConfig.entry_Integration_Mode]);
                 }
 
-                // With no entry the page reports ECA_Tools, but nothing is written to config until
+                // With no entry the page reports ActiveDirectory, but nothing is written to config until
                 // the mode is set.
-                return IntegrationMode.ECA_Tools;
+                return IntegrationMode.ActiveDirectory;
             }
             set
             {

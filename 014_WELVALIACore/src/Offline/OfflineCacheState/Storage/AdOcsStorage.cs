@@ -10,7 +10,6 @@ using WELVALIA.Core.Users.AD;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.Exceptions;
 using WELVALIA.Utilities;
-using WELVALIA.Utilities.Crypto;
 using WELVALIA.Utilities.Network;
 using WELVALIA.Utilities.Realms;
 using Newtonsoft.Json;

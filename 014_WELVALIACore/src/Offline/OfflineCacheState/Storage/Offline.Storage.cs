@@ -1,5 +1,4 @@
 using WELVALIA.Core.Storage;
-using WELVALIA.Utilities.LogWrapper;
 using WELVALIA.Utilities.Realms;
 using System.Collections.Generic;
 using System.Data.Entity;

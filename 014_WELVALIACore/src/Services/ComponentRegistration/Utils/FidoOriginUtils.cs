@@ -2,7 +2,6 @@ using WELVALIA.Core.Settings;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.StringEnums;
-using WELVALIA.Services.Shared.Contracts;
 using System;
 using System.Linq;
 

@@ -47,7 +47,7 @@ namespace WELVALIA.IISFilter.Environment.DynamicsCrm
             : base(config, configManager)
         {
             // pois is false here, while the remote access environments pass true.
-            this._identityExtractor = new GenericIdentityExtractor(pois: false);
+            this._identityExtractor = new GenericIdentityExtractor(allowLocalUsers: false);
         }
 
         /// <summary>

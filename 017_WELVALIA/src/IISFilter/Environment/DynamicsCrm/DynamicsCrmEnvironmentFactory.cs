@@ -40,7 +40,7 @@ namespace WELVALIA.IISFilter.Environment.DynamicsCrm
             return new DynamicsCrmConfig(
                 ComponentRegistrationHelper.RegisterComponent(
                     "iis_dynamics",
-                    new DynamicsCrmConfig(_applicationVersion).ToComponentRegistrationAdditionalParams(), updateEnvironmentConfig: true)
+                    new DynamicsCrmConfig(_applicationVersion).ToComponentRegistrationAdditionalParams(), canBeComponentStartup: true, getSettingsOnlyAfterVersion: null)
                 );
         }
     }

@@ -40,7 +40,7 @@ namespace WELVALIA.IISFilter.Environment.Exchange
             return new ExchangeConfig(
                 ComponentRegistrationHelper.RegisterComponent(
                     "iis_owa",
-                    new ExchangeConfig(_applicationVersion).ToComponentRegistrationAdditionalParams(), updateEnvironmentConfig: true)
+                    new ExchangeConfig(_applicationVersion).ToComponentRegistrationAdditionalParams(), canBeComponentStartup: true, getSettingsOnlyAfterVersion: null)
                 );
         }
     }
@@ -88,7 +88,7 @@ namespace WELVALIA.IISFilter.Environment.Exchange
             return new ExchangeControlPanelConfig(
                 ComponentRegistrationHelper.RegisterComponent(
                     "iis_owa_ctrl_panel",
-                    new ExchangeControlPanelConfig(_applicationVersion).ToComponentRegistrationAdditionalParams(), updateEnvironmentConfig: true)
+                    new ExchangeControlPanelConfig(_applicationVersion).ToComponentRegistrationAdditionalParams(), canBeComponentStartup: true, getSettingsOnlyAfterVersion: null)
                 );
         }
     }

@@ -38,7 +38,7 @@ namespace WELVALIA.IISFilter.Environment.Generic
 
             var componentRegistration = ComponentRegistrationHelper.RegisterComponent(
                 "iis_owa",
-                additionalParams
+                additionalParams, canBeComponentStartup: true, getSettingsOnlyAfterVersion: null
             );
 
             return new ExchangeConfig(componentRegistration); // Attention, this is intentional.

@@ -69,7 +69,7 @@ namespace WELVALIA.IISFilter.Environment.RemoteDesktopWeb
             return new RemoteDesktopWebConfig(
                 ComponentRegistrationHelper.RegisterComponent(
                     "iis_rdweb",
-                    new RemoteDesktopWebConfig(_applicationVersion).ToComponentRegistrationAdditionalParams(), updateEnvironmentConfig: true)
+                    new RemoteDesktopWebConfig(_applicationVersion).ToComponentRegistrationAdditionalParams(), canBeComponentStartup: true, getSettingsOnlyAfterVersion: null)
                 );
         }
     }
@@ -113,7 +113,7 @@ namespace WELVALIA.IISFilter.Environment.RemoteDesktopWeb
         {
             CookieTiedAuthenticatorHasher cookieTiedAuthenticatorHasher = new CookieTiedAuthenticatorHasher(new FIPSAwareAuthenticatorHasher(this.Config.HashSecret), new List<string> { "ASP.NET_SessionId" }, null, CookieTiedAuthenticatorHasher.CookieValueNormalization.OWA_TRIM);
             this._sessionManager = new CookieSessionManager(cookieTiedAuthenticatorHasher, base.SessionCookieName, null);
-            this._identityExtractor = new GenericIdentityExtractor(pois: true);
+            this._identityExtractor = new GenericIdentityExtractor(allowLocalUsers: true);
             this._backgroundLogin = new RemoteDesktopWebBackgroundLogin();
         }
 

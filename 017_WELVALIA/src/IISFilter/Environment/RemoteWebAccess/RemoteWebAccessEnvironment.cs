@@ -25,7 +25,7 @@ namespace WELVALIA.IISFilter.Environment.RemoteWebAccess
         {
             CookieTiedAuthenticatorHasher cookieTiedAuthenticatorHasher = new CookieTiedAuthenticatorHasher(new FIPSAwareAuthenticatorHasher(this.Config.HashSecret), new List<string> { "RemotePortalAuth" }, null, CookieTiedAuthenticatorHasher.CookieValueNormalization.NONE);
             this._sessionManager = new CookieSessionManager(cookieTiedAuthenticatorHasher, base.SessionCookieName, null);
-            this._identityExtractor = new GenericIdentityExtractor(pois: true);
+            this._identityExtractor = new GenericIdentityExtractor(allowLocalUsers: true);
         }
 
         public override ISessionManager SessionManager => this._sessionManager;
@@ -84,7 +84,7 @@ namespace WELVALIA.IISFilter.Environment.RemoteWebAccess
         {
             CookieTiedAuthenticatorHasher cookieTiedAuthenticatorHasher = new CookieTiedAuthenticatorHasher(new FIPSAwareAuthenticatorHasher(this.Config.HashSecret), new List<string> { "WebWorkplace" }, null, CookieTiedAuthenticatorHasher.CookieValueNormalization.NONE);
             this._sessionManager = new CookieSessionManager(cookieTiedAuthenticatorHasher, base.SessionCookieName, null);
-            this._identityExtractor = new GenericIdentityExtractor(pois: true);
+            this._identityExtractor = new GenericIdentityExtractor(allowLocalUsers: true);
         }
 
         public override ISessionManager SessionManager => this._sessionManager;

@@ -47,7 +47,7 @@ namespace WELVALIA.IISFilter.Environment.RemoteWebAccess
             return new RemoteWebAccessConfig(
                 ComponentRegistrationHelper.RegisterComponent(
                     "iis_rwa",
-                    new RemoteWebAccessConfig(this._applicationVersion).ToComponentRegistrationAdditionalParams(), updateEnvironmentConfig: true)
+                    new RemoteWebAccessConfig(this._applicationVersion).ToComponentRegistrationAdditionalParams(), canBeComponentStartup: true, getSettingsOnlyAfterVersion: null)
                 );
         }
     }

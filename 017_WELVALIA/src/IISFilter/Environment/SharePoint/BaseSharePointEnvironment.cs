@@ -19,11 +19,11 @@ namespace WELVALIA.IISFilter.Environment.SharePoint
 		{
             CookieTiedAuthenticatorHasher hasher = new CookieTiedAuthenticatorHasher(
                 new FIPSAwareAuthenticatorHasher(Config.HashSecret),
-                cookieValuePrefix: null,
-                cookieValueSuffix: null,
+                cookieNames: null,
+                headerNames: null,
                 cookieValueNormalization: CookieTiedAuthenticatorHasher.CookieValueNormalization.NONE);
 
-            _sessionManager = new CookieSessionManager(hasher, SessionCookieName);
+            _sessionManager = new CookieSessionManager(hasher, SessionCookieName, null);
 			_backgroundLogin = new SharePointBackgroundLogin();
 		}
 

@@ -41,7 +41,7 @@ namespace WELVALIA.IISFilter.Environment.SharePoint
 
             var componentRegistration = ComponentRegistrationHelper.RegisterComponent(
                 "iis_sharepoint",
-                additionalParams
+                additionalParams, canBeComponentStartup: true, getSettingsOnlyAfterVersion: null
             );
 
             return new SharePointConfig(componentRegistration);
