@@ -64,35 +64,35 @@ namespace WELVALIA.Core.WindowsService
 
         public static string DomainName
         {
-            get { return Utilities.Config.Helper.GetStringSetting(DomainNameSettingKey); }
+            get { return Utilities.Config.Helper.GetStringSetting(DomainNameSettingKey, null); }
         }
 
         public static string DomainUsername
         {
-            get { return Utilities.Config.Helper.GetStringSetting(DomainUsernameSettingKey); }
+            get { return Utilities.Config.Helper.GetStringSetting(DomainUsernameSettingKey, null); }
         }
 
         public static string DomainPassword
         {
-            get { return Utilities.Config.Helper.GetStringSetting(DomainPasswordSettingKey); }
+            get { return Utilities.Config.Helper.GetStringSetting(DomainPasswordSettingKey, null); }
         }
 
         public static string DomainControllers
         {
-            get { return Utilities.Config.Helper.GetStringSetting(DomainControllersSettingKey); }
+            get { return Utilities.Config.Helper.GetStringSetting(DomainControllersSettingKey, null); }
         }
 
         public static string DefaultRealmCategory
         {
-            get { return Utilities.Config.Helper.GetStringSetting(DefaultRealmCategorySettingKey); }
+            get { return Utilities.Config.Helper.GetStringSetting(DefaultRealmCategorySettingKey, null); }
         }
         public static string DefaultRealmId
         {
-            get { return Utilities.Config.Helper.GetStringSetting(DefaultRealmIdSettingKey); }
+            get { return Utilities.Config.Helper.GetStringSetting(DefaultRealmIdSettingKey, null); }
         }
         public static string DefaultRealmName
         {
-            get { return Utilities.Config.Helper.GetStringSetting(DefaultRealmNameSettingKey); }
+            get { return Utilities.Config.Helper.GetStringSetting(DefaultRealmNameSettingKey, null); }
         }
 
         public static bool LicenseHandlerStubbed
@@ -251,12 +251,12 @@ namespace WELVALIA.Core.WindowsService
 
         public static string FIDOMetadataServiceAccessToken
         {
-            get { return Utilities.Config.Helper.GetStringSetting(FIDOMetadataServiceAccessTokenKey); }
+            get { return Utilities.Config.Helper.GetStringSetting(FIDOMetadataServiceAccessTokenKey, null); }
         }
 
         public static string FIDOAttestationType
         {
-            get { return Utilities.Config.Helper.GetStringSetting(FIDOAttestationTypeKey); }
+            get { return Utilities.Config.Helper.GetStringSetting(FIDOAttestationTypeKey, null); }
         }
 
         public static string IntegrationModeOverride

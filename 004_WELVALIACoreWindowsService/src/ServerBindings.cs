@@ -18,6 +18,7 @@ using WELVALIA.Core.Notifications;
 using WELVALIA.Core.Push.Crypto;
 using WELVALIA.Core.Servers.Storage;
 using WELVALIA.Core.WhitelistFilter;
+using WELVALIA.CredentialProvider.NamedPipeProxyService.Util;
 using WELVALIA.Services.Interfaces.Api;
 using WELVALIA.Services.Interfaces.Services;
 using WELVALIA.Core.Services;
@@ -30,10 +31,9 @@ using WELVALIA.Utilities.Network;
 using WELVALIA.Core.WindowsService.Properties;
 using WELVALIA.Core.DataVersion;
 using WELVALIA.Core.Offline;
+using WELVALIA.Core.Remoted;
 using WELVALIA.Core.ApiOld;
 using WELVALIA.Services.Interfaces.ApiOld;
-using WELVALIA.Utilities.Crypto;
-using WELVALIA.Core.Users.Storage;
 using WELVALIA.Core.Users.AD;
 using WELVALIA.Utilities.Realms;
 using WELVALIA.Core.Realms;
@@ -44,30 +44,16 @@ using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.WebGUI;
 using Ninject;
-using Ninject.Parameters;
-using WELVALIA.Services.Interfaces.Services.Authentication;
-using WELVALIA.Services.Interfaces.Services.Discovery;
-using WELVALIA.Services.Interfaces.Services.Enums;
-using WELVALIA.Services.Interfaces.Services.HardTokenManagement;
-using WELVALIA.Services.Interfaces.Services.Invitation;
-using WELVALIA.Services.Interfaces.Services.Management.Mrk;
-using WELVALIA.Services.Interfaces.Services.Offline;
-using WELVALIA.Services.Interfaces.Services.SomeComponentsSettings;
-using WELVALIA.Services.Interfaces.Services.SystemManagement;
+using WELVALIA.Services.Interfaces;
 using WELVALIA.Core.HardTokens.Storage;
 using WELVALIA.Core.Licensing;
 using WELVALIA.Core.Licensing.Interfaces;
 using WELVALIA.Core.Mrk.Storage;
 using WELVALIA.Core.Offline.OfflineCacheState.Storage;
-using WELVALIA.Core.OptionalInvitationPrerequisites;
-using WELVALIA.Core.OptionalInvitationPrerequisites.Abstractions;
-using WELVALIA.Core.OtpCounting;
-using WELVALIA.Core.OtpCounting.Abstractions;
 using WELVALIA.Core.Reporting;
 using WELVALIA.Core.Statistics;
 using WELVALIA.Core.Storage.StorageOperations;
 using WELVALIA.Core.ThriftPush;
-using WELVALIA.Services.Interfaces.Services.ClientSettings;
 
 
 namespace WELVALIA.Core.WindowsService
@@ -136,13 +122,13 @@ namespace WELVALIA.Core.WindowsService
                 ).InSingletonScope();
 
             // Based on selected mode create DNS or Domain controller finder.
-            if (mode == IntegrationMode.USE_DNS)
+            if (mode == IntegrationMode.ActiveDirectory)
             {
                 Bind<IServersFinder>().To<ServersFinder_UsingDns>().InSingletonScope();
             }
-            // This check is separate from the DNS one. A mode that is neither USE_DNS nor USE_AD
+            // This check is separate from the DNS one. A mode that is neither ActiveDirectory nor Database
             // leaves IServersFinder unbound, and resolving ProductVersionService will then fail.
-            if (mode == IntegrationMode.USE_AD)
+            if (mode == IntegrationMode.Database)
             {
                 Bind<IServersFinder>().To<ServersFinder_UsingStorage>().InSingletonScope();
             }
@@ -198,10 +184,10 @@ namespace WELVALIA.Core.WindowsService
                     string dbType = BindingConfig.DbType;
                     string dbConnString = BindingConfig.DbConnectionString;
 
-                    // The wait only runs for a non-sqlite database in AD mode while the system is
+                    // The wait only runs for a non-sqlite database in Database mode while the system is
                     // still starting up. In that situation the database server may not be up yet.
                     // At any other time the provider is built at once.
-                    if (mode == IntegrationMode.USE_AD && dbType != "sqlite" && SystemStartup.IsInSystemStartup())
+                    if (mode == IntegrationMode.Database && dbType != "sqlite" && SystemStartup.IsInSystemStartup())
                     {
                         int seconds = BindingConfig.WaitingForDatabaseSeconds;
                         // A zero or negative setting skips the wait completely.
@@ -329,7 +315,7 @@ namespace WELVALIA.Core.WindowsService
                 alrilixGroups: new AdAlrilixGroups(this.Kernel.Get<DomainHelper>()),
                 userProperties: new AdUserProperties(this.Kernel.Get<DomainHelper>()),
                 groups: new AdGroups(this.Kernel.Get<DomainHelper>(), realmStorage),
-                serverStorage: new AdServerStorage());
+                servers: new AdServerStorage());
         }
 
         private IProvisioningServiceApi CreateThriftProvisioningServiceApi()
@@ -349,8 +335,8 @@ namespace WELVALIA.Core.WindowsService
 
             // Create the Push Provisioning API.
             ThriftMockupPushProvisioningServiceApi provApi = new ThriftMockupPushProvisioningServiceApi(
-                                                                                    address: BindingConfig.PushProvisioningApiAddress,
-                                                                                    licensingStorage: new SettingsLicensingCredentialStorage(NinjectKernel.Get<IStorageProvider>()));
+                                                                                    host: BindingConfig.PushProvisioningApiAddress,
+                                                                                    credentialStorage: new SettingsLicensingCredentialStorage(NinjectKernel.Get<IStorageProvider>()));
             return provApi;
         }
 
@@ -397,9 +383,9 @@ namespace WELVALIA.Core.WindowsService
                 userStorageStatic = new CachingAdUserStorage(userStorageStatic);
             }
 
-            // The custom storage caches SIDs and uses the realm storage to resolve users across
+            // The custom storage is obfuscated like the other AD storages and uses the realm storage to resolve users across
             // realms.
-            userStorageCustom = new AdCustomUserStorage(this.Kernel.Get<DomainHelper>(), cacheSid: true, settingsProvider: settingsProvider, realmStorage: realmStorage);
+            userStorageCustom = new AdCustomUserStorage(this.Kernel.Get<DomainHelper>(), obfuscateUserStorage: BindingConfig.UseAdStorageObfuscation, settingsProvider: settingsProvider, realmStorage: realmStorage);
 
             if (BindingConfig.AlrilixUserStorageCachingEnabled)
             {
@@ -505,7 +491,7 @@ namespace WELVALIA.Core.WindowsService
             {
                 return new RealmSettingsSerializable()
                 {
-                    NameMode = RealmNameMode.Both,
+                    NameMode = RealmNameMode.AD,
                     Name_Fqdn = fqdn,
                     Name_Netbios = netbios
                 };

@@ -43,7 +43,6 @@ using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Constants;
 using WELVALIA.Core.WhitelistFilter;
 using WELVALIA.Core.Wcf.MultipleSetCookieWorkaround;
-using WELVALIA.Core.Wcf.RestApiCors;
 using WELVALIA.Services.Interfaces.Services;
 using WELVALIA.Core.Notifications;
 
@@ -54,12 +53,12 @@ namespace WELVALIA.Core.WindowsService
         private static readonly NLog.Logger Logger = LogManager.GetCurrentClassLogger();
 
         private readonly Uri _baseAddress = new UriBuilder("net.tcp://localhost:" + BindingConfig.AlrilixServicePort + "/").Uri;
-        private readonly Uri _baseAddressAuthApi = (BindingConfig.EnableEndpointSecurity) ? new UriBuilder("https", "localhost", (int)BindingConfig.AlrilixAuthApiServicePort).Uri : new UriBuilder("http", "localhost", (int)BindingConfig.AlrilixAuthApiServicePort_NoSecure).Uri;
+        private readonly Uri _baseAddressAuthApi = (Services.BindingConfig.EnableEndpointSecurity) ? new UriBuilder("https", "localhost", (int)BindingConfig.AlrilixAuthApiServicePort).Uri : new UriBuilder("http", "localhost", (int)BindingConfig.AlrilixAuthApiServicePort_NoSecure).Uri;
 
         private readonly List<ServiceHost> _serviceHosts = new List<ServiceHost>();
         private IScheduler _jobScheduler;
 
-        private readonly ushort _apiPort = (BindingConfig.EnableEndpointSecurity) ? BindingConfig.AlrilixAuthApiServicePort : BindingConfig.AlrilixAuthApiServicePort_NoSecure;
+        private readonly ushort _apiPort = (Services.BindingConfig.EnableEndpointSecurity) ? BindingConfig.AlrilixAuthApiServicePort : BindingConfig.AlrilixAuthApiServicePort_NoSecure;
 
         private const int quotas_MaxStringContentLength = 2147483647;
         private const int quotas_MaxReceivedMessageSize = 128 * 1024 * 1024;
@@ -94,15 +93,15 @@ namespace WELVALIA.Core.WindowsService
 
             var integrationMode = NinjectKernel.Get<ICoreConfigurationProvider>().GetIntegrationMode();
             // The host name becomes part of origin, which also sets the FIDO relying party, so the
-            // name clients use must match it: the full DNS name in Standalone mode, the machine
+            // name clients use must match it: the full DNS name in ActiveDirectory mode, the machine
             // name otherwise.
-            string hostName = (integrationMode == IntegrationMode.Standalone) ? new DnsHelper().FullHostName : Environment.MachineName;
+            string hostName = (integrationMode == IntegrationMode.ActiveDirectory) ? new DnsHelper().FullHostName : Environment.MachineName;
             string origin =
                 string.Format(
                     "{0}://{1}:{2}/",
-                    BindingConfig.EnableEndpointSecurity ? "https" : "http",
+                    Services.BindingConfig.EnableEndpointSecurity ? "https" : "http",
                     hostName,
-                    BindingConfig.EnableEndpointSecurity ? BindingConfig.AlrilixAuthApiServicePort : BindingConfig.AlrilixAuthApiServicePort_NoSecure);
+                    Services.BindingConfig.EnableEndpointSecurity ? BindingConfig.AlrilixAuthApiServicePort : BindingConfig.AlrilixAuthApiServicePort_NoSecure);
 
             ApiService_Public.SetWebConsoleAddress(origin);
             HandleFIDO(origin, hostName);
@@ -133,9 +132,9 @@ namespace WELVALIA.Core.WindowsService
             // class.
             ServiceAuthorizationManager managementOnlyServiceAuthorizationManager = null;
 
-            // The net.tcp services exist only in Standalone mode; the HTTP services below are
+            // The net.tcp services exist only in ActiveDirectory mode; the HTTP services below are
             // hosted in every mode.
-            if (integrationMode == IntegrationMode.Standalone)
+            if (integrationMode == IntegrationMode.ActiveDirectory)
             {
                 _serviceHosts.Add(CreateServiceHost_Tcp<IApiService_Public>("ApiService_Public", managementOnlyServiceAuthorizationManager, increaseQuotas: false));
                 _serviceHosts.Add(CreateServiceHost_Tcp<IApiService_Authentication>("ApiService_Authentication", authenticationServiceAuthorizationManager, increaseQuotas: false));
@@ -171,62 +170,62 @@ namespace WELVALIA.Core.WindowsService
 
             WcfSecurityChecks.ProvideStatics(domainHelper, storageProvider.Get().settingsProvider, userAuthenticationService, integrationMode, NinjectKernel.Get<IWhitelistFilter>(), NinjectKernel.Get<IComponentSettingsService>(), storageProvider.Get().userStorage);
 
-            _jobScheduler = new StdSchedulerFactory().GetScheduler();
+            _jobScheduler = new StdSchedulerFactory().GetScheduler().GetAwaiter().GetResult();
 
-            if (integrationMode == IntegrationMode.WebSale)
+            if (integrationMode == IntegrationMode.Database)
             {
                 // Runs the registration once right away with no job context, then every minute
                 // through the scheduler.
                 var registerJob = new RegisterServerJob();
-                registerJob.Execute(null);
+                registerJob.Execute(null).GetAwaiter().GetResult();
 
                 var registerServerJobDetail = new JobDetailImpl("Register server job", null, typeof(RegisterServerJob));
-                _jobScheduler.ScheduleJob(registerServerJobDetail, TriggerBuilder.Create().WithCronSchedule(string.Format(@"0 */{0} * * * ?", 1)).Build());
+                _jobScheduler.ScheduleJob(registerServerJobDetail, TriggerBuilder.Create().WithCronSchedule(string.Format(@"0 */{0} * * * ?", 1)).Build()).GetAwaiter().GetResult();
             }
 
             var updateLicenseInfoJobDetail = new JobDetailImpl("Update licensing info job", null, typeof(UpdateLicenseInfoJob));
             var updateLicenseInfoTrigger = TriggerBuilder.Create().WithCronSchedule(CreateRandomSchedule(6)).Build();
-            _jobScheduler.ScheduleJob(updateLicenseInfoJobDetail, updateLicenseInfoTrigger);
+            _jobScheduler.ScheduleJob(updateLicenseInfoJobDetail, updateLicenseInfoTrigger).GetAwaiter().GetResult();
 
             var notificationSenderJobDetail = new JobDetailImpl("Sending throttled notifications job", null, typeof(NotificationSenderJob));
             var notificationSenderTrigger = TriggerBuilder.Create().WithCronSchedule(@"0 * * * * ?").Build(); // every minute
-            _jobScheduler.ScheduleJob(notificationSenderJobDetail, notificationSenderTrigger);
+            _jobScheduler.ScheduleJob(notificationSenderJobDetail, notificationSenderTrigger).GetAwaiter().GetResult();
 
-            if (integrationMode == IntegrationMode.Standalone)
+            if (integrationMode == IntegrationMode.ActiveDirectory)
             {
                 var pushUsageJobDetail = new JobDetailImpl("Push usage to ALRILIX Group job", null, typeof(AlrilixUserGroupsJob));
                 var pushUsageJobTrigger = TriggerBuilder.Create().WithCronSchedule(@"0 0 */4 * * ?").Build(); // every 4 hours
-                _jobScheduler.ScheduleJob(pushUsageJobDetail, pushUsageJobTrigger);
+                _jobScheduler.ScheduleJob(pushUsageJobDetail, pushUsageJobTrigger).GetAwaiter().GetResult();
             }
 
             var realmSyncJobDetail = new JobDetailImpl("Realm sync job", null, typeof(RealmSyncJob));
             var realmSyncTrigger = TriggerBuilder.Create().WithCronSchedule(@"0 0 * * * ?").Build(); // every hour
-            _jobScheduler.ScheduleJob(realmSyncJobDetail, realmSyncTrigger);
+            _jobScheduler.ScheduleJob(realmSyncJobDetail, realmSyncTrigger).GetAwaiter().GetResult();
 
             // run just one time
             var pushDataFromProvJobDetail = new JobDetailImpl("Get push data from Provisioning job", null, typeof(GetPushDataFromProvisioningJob));
             // Fires once, as soon as the scheduler starts; PushProvSchedulerListener is registered
             // on the same scheduler.
             var pushDataFromProvTrigger = TriggerBuilder.Create().StartNow().Build();
-            _jobScheduler.ScheduleJob(pushDataFromProvJobDetail, pushDataFromProvTrigger);
+            _jobScheduler.ScheduleJob(pushDataFromProvJobDetail, pushDataFromProvTrigger).GetAwaiter().GetResult();
             _jobScheduler.ListenerManager.AddSchedulerListener(new PushProvSchedulerListener(Core.WindowsService.NinjectKernel.Get<IPushProvisioningServiceThread>()));
 
             var elasticReconnectionJobDetail = new JobDetailImpl("ElasticSearch reconnection job", typeof(Jobs.ElasticReconnectionJob));
             var elasticReconnectionTrigger = TriggerBuilder.Create().WithCronSchedule(CreateRandomSchedule(6)).Build();
-            _jobScheduler.ScheduleJob(elasticReconnectionJobDetail, elasticReconnectionTrigger);
+            _jobScheduler.ScheduleJob(elasticReconnectionJobDetail, elasticReconnectionTrigger).GetAwaiter().GetResult();
 
             var elasticCleanupJobDetail = new JobDetailImpl("ElasticSearch cleanup job", typeof(Jobs.ElasticCleanupJob));
             var elasticCleanupJobTrigger = TriggerBuilder.Create().WithCronSchedule(@"0 1 0 ? * MON *").Build(); // every Monday at 00:01
-            _jobScheduler.ScheduleJob(elasticCleanupJobDetail, elasticCleanupJobTrigger);
+            _jobScheduler.ScheduleJob(elasticCleanupJobDetail, elasticCleanupJobTrigger).GetAwaiter().GetResult();
 
             var flushCountersJobDetail = new JobDetailImpl("Flush counters job", null, typeof(FlushCountersJob));
             var flushCountersTrigger = TriggerBuilder.Create().WithCronSchedule(CreateRandomSchedule(1)).Build();
-            _jobScheduler.ScheduleJob(flushCountersJobDetail, flushCountersTrigger);
+            _jobScheduler.ScheduleJob(flushCountersJobDetail, flushCountersTrigger).GetAwaiter().GetResult();
 
 
             var statisticsStart2FaSaveJobDetail = new JobDetailImpl("Save 2FA counters statistics and flush old ones", null, typeof(StatisticsStart2FaSaveJob));
             var statisticsStart2FaSaveTrigger = TriggerBuilder.Create().WithCronSchedule(CreateRandomSchedule(1)).Build();
-            _jobScheduler.ScheduleJob(statisticsStart2FaSaveJobDetail, statisticsStart2FaSaveTrigger);
+            _jobScheduler.ScheduleJob(statisticsStart2FaSaveJobDetail, statisticsStart2FaSaveTrigger).GetAwaiter().GetResult();
 
 
             // The daily statistics job runs once a day at the time of day worked out below; only
@@ -287,19 +286,19 @@ namespace WELVALIA.Core.WindowsService
                 // Quartz cron fields are seconds, minutes and hours. Example: 14:30:05 gives "5 30
                 // 14 ? * * *".
                 var sendStatisticsJobTrigger = TriggerBuilder.Create().WithCronSchedule(string.Format(@"{0} {1} {2} ? * * *", timeOfDay.Seconds, timeOfDay.Minutes, timeOfDay.Hours)).Build();
-                _jobScheduler.ScheduleJob(sendStatisticsJobDetail, sendStatisticsJobTrigger);
+                _jobScheduler.ScheduleJob(sendStatisticsJobDetail, sendStatisticsJobTrigger).GetAwaiter().GetResult();
             }
 
             // run just one time - one time initialization job
             var oneTimeInitJobDetail = new JobDetailImpl("One time initialization job", null, typeof(OneTimeInitializeJob));
             // Fires once at scheduler start, like the push data job above.
             var oneTimeInitTrigger = TriggerBuilder.Create().StartNow().Build();
-            _jobScheduler.ScheduleJob(oneTimeInitJobDetail, oneTimeInitTrigger);
+            _jobScheduler.ScheduleJob(oneTimeInitJobDetail, oneTimeInitTrigger).GetAwaiter().GetResult();
             _jobScheduler.ListenerManager.AddSchedulerListener(new OneTimeInitSchedulerListener(Core.WindowsService.NinjectKernel.Get<IStorageProvider>()));
 
             var exportCleanupJobDetail = new JobDetailImpl("Report export cleanup job", typeof(Jobs.ReportExportCleanupJob));
             var exportCleanupJobTrigger = TriggerBuilder.Create().WithCronSchedule(@"0 0 */2 * * ?").Build(); // every 2 hours
-            _jobScheduler.ScheduleJob(exportCleanupJobDetail, exportCleanupJobTrigger);
+            _jobScheduler.ScheduleJob(exportCleanupJobDetail, exportCleanupJobTrigger).GetAwaiter().GetResult();
         }
 
         private void CheckPorts(IntegrationMode integrationMode)
@@ -308,14 +307,14 @@ namespace WELVALIA.Core.WindowsService
             // startup.
             PortListeningCheck.CheckUdpPortAvailability(8001);
 
-            // The API port is checked in every mode; AlrilixServicePort only in Standalone mode, where
+            // The API port is checked in every mode; AlrilixServicePort only in ActiveDirectory mode, where
             // the net.tcp hosts use it.
             if (!PortListeningCheck.CheckTcpPortAvailability(_apiPort))
             {
                 throw new AddressAlreadyInUseException($"{ProtocolType.IPv4} AlrilixAuthApiServicePort port {_apiPort} is already in use by another program.");
             }
 
-            if (integrationMode == IntegrationMode.Standalone && !PortListeningCheck.CheckTcpPortAvailability(BindingConfig.AlrilixServicePort))
+            if (integrationMode == IntegrationMode.ActiveDirectory && !PortListeningCheck.CheckTcpPortAvailability(BindingConfig.AlrilixServicePort))
             {
                 throw new AddressAlreadyInUseException($"{ProtocolType.IPv4} AlrilixServicePort port {BindingConfig.AlrilixServicePort} is already in use by another program.");
             }
@@ -375,7 +374,7 @@ namespace WELVALIA.Core.WindowsService
             }
 
 
-            if (BindingConfig.EnableEndpointSecurity)
+            if (Services.BindingConfig.EnableEndpointSecurity)
             {
                 Logger.Debug("Configured to use NetTCP bindings with WCF Message Security");
                 myBinding.Security.Mode = SecurityMode.Message;
@@ -439,7 +438,7 @@ namespace WELVALIA.Core.WindowsService
                 myBinding.MaxBufferSize = quotas_MaxBufferSize;
             }
 
-            if (BindingConfig.EnableEndpointSecurity)
+            if (Services.BindingConfig.EnableEndpointSecurity)
             {
                 myBinding.Security.Mode = WebHttpSecurityMode.Transport;
                 // Client credentials are set only with transport security; with None, authType
@@ -519,13 +518,13 @@ namespace WELVALIA.Core.WindowsService
                 // label of its name.
                 var computerInfo = System.Net.Dns.GetHostEntry("");
                 var hostNameShort = computerInfo.HostName.Split('.')[0];
-                AuditLog.AuditEvent(AuditEvent.CoreServiceStarted, null, EventLogEntryType.Information, windowsIdentity: null, reason: AuditReason.NotSpecified, description: $"Server: {hostNameShort}");
+                AuditLog.AuditEvent(AuditEvent.AuthenticationServerStartup, null, EventLogEntryType.Information, specifiedAuditSubject: null, reason: AuditReason.NoReason, detail: $"Server: {hostNameShort}");
 
                 // Hosts open in list order, and an exception from any Open stops the rest, so the
                 // service fails to start.
                 _serviceHosts.ForEach(x => x.Open());
 
-                _jobScheduler.Start();
+                _jobScheduler.Start().GetAwaiter().GetResult();
 
                 Logger.Info("ALRILIX Core Service started.");
             }
@@ -539,15 +538,15 @@ namespace WELVALIA.Core.WindowsService
         public void Stop()
         {
             // Hosts close first so no new calls come in, then the scheduler stops running jobs,
-            // and only then are pending notifications sent, with sendAll, so nothing queued is
+            // and only then are pending notifications sent, with forceNow, so nothing queued is
             // lost.
             CloseServices();
-            _jobScheduler.Shutdown();
+            _jobScheduler.Shutdown().GetAwaiter().GetResult();
 
-            NinjectKernel.Get<INotificationManager>().SendOldNotifications(sendAll: true);
+            NinjectKernel.Get<INotificationManager>().SendOldNotifications(forceNow: true);
 
 
-            AuditLog.AuditEvent(AuditEvent.CoreServiceStopped, null, EventLogEntryType.Information);
+            AuditLog.AuditEvent(AuditEvent.AuthenticationServerShutdown, null, EventLogEntryType.Information);
             
         }
 
@@ -590,7 +589,7 @@ namespace WELVALIA.Core.WindowsService
 
         private static void HandleIntegratedRealm()
         {
-            StandardRealms.HasIntegratedRealm = (NinjectKernel.Get<ICoreConfigurationProvider>().GetIntegrationMode() == IntegrationMode.Standalone);
+            StandardRealms.HasIntegratedRealm = (NinjectKernel.Get<ICoreConfigurationProvider>().GetIntegrationMode() == IntegrationMode.ActiveDirectory);
             // The integrated realm is overridden only when category, id and name are all
             // configured.
             if (BindingConfig.DefaultRealmCategory != null && BindingConfig.DefaultRealmId != null && BindingConfig.DefaultRealmName != null)
@@ -627,7 +626,7 @@ namespace WELVALIA.Core.WindowsService
                 // it.
                 if (realm == null)
                 {
-                    var realmToStore = consoleRealm.FromUserRealm();
+                    var realmToStore = CoreRealmUtils.FromUserRealm(consoleRealm);
                     realmToStore.NameSuffix = 1;
                     storage.Get().realmStorage.SaveRealm(realmToStore);
                 }
@@ -731,7 +730,7 @@ namespace WELVALIA.Core.WindowsService
 
                     // Config values override stored values field by field; empty config values
                     // leave stored values as they are.
-                    var reports = settingsAccess.GetReports(separateMasterSettings: false);
+                    var reports = settingsAccess.GetReports(securePasswords: false);
                     if (reports == null)
                     {
                         reports = new ReportsSettings() { ElasticSearch = new ElasticSearchSettings() };
@@ -796,7 +795,7 @@ namespace WELVALIA.Core.WindowsService
                     }
 
                     // The s => false filter is passed to Set unchanged.
-                    settingsAccess.Set(new CoreSettings() { Reports = reports }, s => false);
+                    settingsAccess.Set(new WELVALIA.Services.Interfaces.ApiDTOs.CoreSettings() { Reports = reports }, s => false);
 
                     //All we need is already in database, we can remove one time usage values.... Good for security :-) 
                     ElasticsearchConfig.DeleteOneTimeValues();
@@ -823,9 +822,9 @@ namespace WELVALIA.Core.WindowsService
         private void HandleCoreComputerAutoInvitation()
         {
             var integrationMode = NinjectKernel.Get<ICoreConfigurationProvider>().GetIntegrationMode();
-            // Only in WebSale mode, and only once: existing credentials in the computer config
+            // Only in Database mode, and only once: existing credentials in the computer config
             // file are left alone.
-            if (integrationMode != IntegrationMode.WebSale)
+            if (integrationMode != IntegrationMode.Database)
                 return;
 
             try
@@ -874,9 +873,9 @@ namespace WELVALIA.Core.WindowsService
                 try
                 {
                     var settingsAccess = new Core.SettingsAccess.CoreSettingsAccess(NinjectKernel.Get<IStorageProvider>().Get().settingsProvider, reportEvents: null);
-                    var fidoSettings = settingsAccess.GetFIDO(currentFilterValues: null);
+                    var fidoSettings = settingsAccess.GetFIDO(settings: null);
                     fidoSettings.Attestation = attestationType;
-                    settingsAccess.Set(new CoreSettings() { FIDO = fidoSettings }, s => false);
+                    settingsAccess.Set(new WELVALIA.Services.Interfaces.ApiDTOs.CoreSettings() { FIDO = fidoSettings }, s => false);
                 }
                 catch (Exception e)
                 {
@@ -937,7 +936,7 @@ namespace WELVALIA.Core.WindowsService
 
         private void CheckCertificate()
         {
-            if (!BindingConfig.EnableEndpointSecurity)
+            if (!Services.BindingConfig.EnableEndpointSecurity)
             {
                 Logger.Trace("No need to check certificate - endpoint security disabled");
                 return;

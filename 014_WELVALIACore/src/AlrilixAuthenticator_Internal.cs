@@ -42,7 +42,7 @@ namespace WELVALIA.Core
 		{
 			// The console registers itself as the "alrilixWebConsole" component on every call, so
 			// settings are always fetched fresh and never cached here.
-			var regResult = componentSettingsService.RegisterInternalComponent(componentType, "alrilixWebConsole", machineName, isSinglePackageInstallation: false);
+			var regResult = componentSettingsService.RegisterInternalComponent(componentType, "alrilixWebConsole", machineName, componentStartup: false);
 			var settings = regResult.Settings;
 			// Forced on for the console whatever the stored settings say, so users without 2FA can
 			// still pass this authenticator.
@@ -65,9 +65,9 @@ namespace WELVALIA.Core
             return AuthenticatorErrorHandling.WithStart2FAErrorHandling(() => {
 				// Marked as an internal request; there is no Windows login, device or caller id
 				// for console sign-ins, so those are passed as null.
-				var res =  userAuthenticationService.StartTwoFactorAuthenticationInternal(user.Realm, user.UserName, ip, windowsLogin: null, userDevice: null, sendSms: sendSms, 
-					sendPush: sendPush, callerId: null, machineName: machineName, componentType: componentType, isInternalRequest: true,
-					isConfirmingEnrollment: confirmingEnrollment);
+				var res =  userAuthenticationService.StartTwoFactorAuthenticationInternal(user.Realm, user.UserName, ip, wlComponent: null, pushComponent: null, sendSms: sendSms, 
+					sendPush: sendPush, callerName: null, machineName: machineName, componentType: componentType, skipAuthenticationTypeSpecificErrors: true,
+					confirmingEnrollment: confirmingEnrollment);
 				Logger.Debug("TwoFactorAuthenticationTypes for user {0}: {1}", user, res.SuccessfulTwoFaTypes);
 				return res;
 			});
@@ -81,8 +81,8 @@ namespace WELVALIA.Core
 			// a rejected code, not an exception.
 			return AuthenticatorErrorHandling.WithAuthenticateErrorHandling(() =>
 			{
-				var res = userAuthenticationService.AuthenticateInternal(user.Realm, user.UserName, credential, workstationName: null,
-					userDevice: null, machineName: machineName, mrkComponent: null, componentType: componentType,
+				var res = userAuthenticationService.AuthenticateInternal(user.Realm, user.UserName, credential, computername: null,
+					callerName: null, machineName: machineName, mrkComponent: null, componentType: componentType,
 					generateSelfEnrollmentKey: generateSelfEnrollmentKey);
 				Logger.Debug("Authentication result for user {0}: {1}", user, res.Authenticated);
 				return res;
@@ -95,11 +95,11 @@ namespace WELVALIA.Core
 			Logger.Debug("Checking push challenge for user {0}", user);
 			return AuthenticatorErrorHandling.WithAuthenticateErrorHandling(() =>
 			{
-				var res = userAuthenticationService.CheckPushChallengeInternal(user.Realm, user.UserName, pushChallengeId, workstationName: null, 
+				var res = userAuthenticationService.CheckPushChallengeInternal(user.Realm, user.UserName, pushChallengeId, callerName: null, 
 					machineName: machineName, componentType: componentType, generateSelfEnrollmentKey: generateSelfEnrollmentKey);
 				return res;
 			},
-			() => new PushChallengeResult() { Result = PushChallengeRes.InvalidChallengeId });
+			() => new PushChallengeResult() { Result = PushChallengeRes.DoNotAskAgain });
 		}
 
 		public AuthResult MakeAssertion(UserAndRealm user, string clientResponse, string componentType, bool generateSelfEnrollmentKey)
@@ -107,8 +107,8 @@ namespace WELVALIA.Core
 			Logger.Debug("Making FIDO assertion for user {0}", user);
 			return AuthenticatorErrorHandling.WithAuthenticateErrorHandling(() =>
 			{
-				var res = userAuthenticationService.MakeAssertion(user.Realm, user.UserName, clientResponse, workstationName: null, machineName: machineName,
-					componentType: componentType, generateSelfEnrollmentKey: generateSelfEnrollmentKey, fidoCredential: null);
+				var res = userAuthenticationService.MakeAssertion(user.Realm, user.UserName, clientResponse, callerName: null, machineName: machineName,
+					componentType: componentType, generateSelfEnrollmentKey: generateSelfEnrollmentKey, offlineFido: null);
 				return res;
 			},
 			() => AuthResult.Failure);
@@ -121,7 +121,7 @@ namespace WELVALIA.Core
 			// FIDO-specific handler.
 			return AuthenticatorErrorHandling.WithFidoErrorHandling(() =>
 			{
-				var res = userAuthenticationService.MakeCredentialOptions(user.Realm, user.UserName, displayName, workstationName: null, machineName: machineName,
+				var res = userAuthenticationService.MakeCredentialOptions(user.Realm, user.UserName, displayName, callerName: null, machineName: machineName,
 					componentType: componentType);
 				return res;
 			});
@@ -132,10 +132,10 @@ namespace WELVALIA.Core
 			Logger.Debug("SelfEnroll for user {0}", user);
 			return AuthenticatorErrorHandling.WithGenericErrorHandling(() =>
 			{
-				// The optional enrollment flags are left null, leaving their choice to the
+				// The optional QR options are left null, leaving their choice to the
 				// service.
-				var res = userAuthenticationService.SelfEnroll(user.Realm, user.UserName, selfEnrollmentKey, userInput: userInput, workstationName: null,
-					existingPassphraseIsPartiallyEntered: null, skipServersideVerifications: null, giveEnrollmentKey: null, machineName: machineName, 
+				var res = userAuthenticationService.SelfEnroll(user.Realm, user.UserName, selfEnrollmentKey, userInput: userInput, callerName: null,
+					qrImageFormat: null, qrOneBitPixel: null, qrSize: null, machineName: machineName, 
 					componentType: componentType);
 				return res;
 			});

@@ -363,7 +363,7 @@ namespace WELVALIA.Core
     /// With a null realm, action runs over users across realms. structurePath can narrow the set
     /// further.
     /// </summary>
-    void WithUsers(bool tryOptimizeOutUnused, Action<WELVALIAUser> action, RealmKey realmOrNull, string structurePath = null);
+    void WithUsers(bool tryOptimizeOutUnused, Action<WELVALIAUser> action, RealmKey realmOrNull = null, string structurePath = null);
     List<SimpleUser> GetSimpleUserList(bool orderByGuid);
     void Shutdown();
     int CountUsers(RealmKey realm);

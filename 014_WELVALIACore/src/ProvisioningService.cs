@@ -107,14 +107,14 @@ namespace WELVALIA.Core
             JsonProvisioningToken token = null;
             switch (tokenType)
             {
-                case TokenTypes.OathEvent:
+                case TokenTypes.HOTP:
                     // An event-based token starts at counter 0, which is embedded in the seed.
                     var eventBasedCredential = new SoftTokenSecurityCredential_EventBased(secretKey, 0, null, false);
                     token = new JsonProvisioningToken(eventBasedCredential.SharedSecret, eventBasedCredential.Counter);
                     softTokenCredential = eventBasedCredential;
                     break;
 
-                case TokenTypes.OathTime:
+                case TokenTypes.TOTP:
                     // A time-based token uses a 30-second step. The seed counter is 0, and
                     // TimeStep is written as "30" in invariant culture.
                     var timeBasedCredential = new SoftTokenSecurityCredential_TimeBased(secretKey, 30, 0, null, false);

@@ -70,7 +70,7 @@ namespace WELVALIA.Core
                 {
                     if (_dataHashSalt == null)
                     {
-                        var dataHashSaltStr = _settingsProvider.GetCoreSetting(StringEnums.GetStringValue(SettingsScope.Global), _dataHashSaltKey);
+                        var dataHashSaltStr = _settingsProvider.GetCoreSetting(StringEnums.GetStringValue(SettingsScope.Core), _dataHashSaltKey);
                         if (dataHashSaltStr != null)
                             _dataHashSalt = Convert.FromBase64String(dataHashSaltStr);
                     }
@@ -84,7 +84,7 @@ namespace WELVALIA.Core
                         {
                             rngCsp.GetBytes(_dataHashSalt);
                         }
-                        _settingsProvider.SetCoreSetting(StringEnums.GetStringValue(SettingsScope.Global), _dataHashSaltKey, Convert.ToBase64String(_dataHashSalt));
+                        _settingsProvider.SetCoreSetting(StringEnums.GetStringValue(SettingsScope.Core), _dataHashSaltKey, Convert.ToBase64String(_dataHashSalt));
                     }
 
                     return _dataHashSalt;

@@ -96,7 +96,7 @@ namespace WELVALIA.Radius.WindowsService
         {
             this.eventLog1 = new System.Diagnostics.EventLog();
             ((System.ComponentModel.ISupportInitialize)(this.eventLog1)).BeginInit();
-            ServiceName = "SOLVEREN Secure Authentication RADIUS Service";
+            ServiceName = WELVALIA.Constants.Services.Radius;
             ((System.ComponentModel.ISupportInitialize)(this.eventLog1)).EndInit();
         }
         #endregion

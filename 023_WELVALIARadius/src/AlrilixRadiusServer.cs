@@ -241,14 +241,14 @@ namespace WELVALIA.Radius
             }
 
             /// <summary>
-            /// Turns hex text into bytes, two characters per byte. Parsing starts at offset 2. For
-            /// "0A1B2C" the result is {0x1B, 0x2C, 0}.
+            /// Turns "0x"-prefixed hex text into bytes, two characters per byte; parsing starts
+            /// after the prefix. For "0x0A1B2C" the result is {0x0A, 0x1B, 0x2C}.
             /// </summary>
             public static byte[] StringToByteArray(string hex)
             {
                 int length = hex.Length;
-                // The array has length/2 slots. For an odd length the last character is dropped.
-                var arr = new byte[Convert.ToInt32(length / 2 - 1) + 1];
+                // One slot per pair after the prefix. For an odd length the last character is dropped.
+                var arr = new byte[(length - 1) / 2];
                 var loopTo = Convert.ToInt32(length - 1);
                 for (int i = 2; i <= loopTo; i += 2)
                 {

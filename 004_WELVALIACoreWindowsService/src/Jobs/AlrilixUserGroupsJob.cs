@@ -3,6 +3,7 @@ using WELVALIA.Core.Storage;
 using WELVALIA.Services.Interfaces.DTOs;
 using NLog;
 using Quartz;
+using System.Threading.Tasks;
 
 namespace WELVALIA.Core.WindowsService.Jobs
 {
@@ -15,7 +16,7 @@ namespace WELVALIA.Core.WindowsService.Jobs
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             Logger.Trace("Adding ALRILIX users to relevant Active Directory groups...");
 
@@ -33,25 +34,25 @@ namespace WELVALIA.Core.WindowsService.Jobs
                 if (user.EnabledCredentials.HardTokens)
                 {
                     Logger.Trace("Hard Token User found, adding to group.");
-                    storage.alrilixGroups.AddUser(user.Realm, user.AD.Username, AlrilixGroup.AD_OtpHardToken);
+                    storage.alrilixGroups.AddUser(user.Realm, user.AD.Username, AlrilixGroup.HARD_TOKEN_USERS);
                     usageInfo.HardTokenUsers++;
                 }
                 else if (!user.EnabledCredentials.HardTokens)
                 {
                     Logger.Trace("Removing user from Hard Token OTP group.");
-                    storage.alrilixGroups.RemoveUser(user.Realm, user.AD.Username, AlrilixGroup.AD_OtpHardToken);
+                    storage.alrilixGroups.RemoveUser(user.Realm, user.AD.Username, AlrilixGroup.HARD_TOKEN_USERS);
                 }
 
                 if (user.EnabledCredentials.FIDO)
                 {
                     Logger.Trace("FIDO User found, adding to group.");
-                    storage.alrilixGroups.AddUser(user.Realm, user.AD.Username, AlrilixGroup.AD_OtpFIDO);
+                    storage.alrilixGroups.AddUser(user.Realm, user.AD.Username, AlrilixGroup.FIDO_USERS);
                     usageInfo.FIDOUsers++;
                 }
                 else if (!user.EnabledCredentials.FIDO)
                 {
                     Logger.Trace("Removing user from FIDO group.");
-                    storage.alrilixGroups.RemoveUser(user.Realm, user.AD.Username, AlrilixGroup.AD_OtpFIDO);
+                    storage.alrilixGroups.RemoveUser(user.Realm, user.AD.Username, AlrilixGroup.FIDO_USERS);
                 }
 
                 // The app group takes precedence over SMS. A user with both enabled is added only
@@ -59,20 +60,20 @@ namespace WELVALIA.Core.WindowsService.Jobs
                 if (user.EnabledCredentials.SomeOfMobileApp)
                 {
                     Logger.Trace("App User found, adding to group.");
-                    storage.alrilixGroups.AddUser(user.Realm, user.AD.Username, AlrilixGroup.AD_OtpApp);
+                    storage.alrilixGroups.AddUser(user.Realm, user.AD.Username, AlrilixGroup.APP_USERS);
                     usageInfo.AppUsers++;
                 }
                 else if (user.EnabledCredentials.SmsOtps)
                 {
                     Logger.Trace("SMS User found, adding to group.");
-                    storage.alrilixGroups.AddUser(user.Realm, user.AD.Username, AlrilixGroup.AD_OtpSms);
+                    storage.alrilixGroups.AddUser(user.Realm, user.AD.Username, AlrilixGroup.SMS_USERS);
                     usageInfo.SmsUsers++;
                 }
 
                 if (!user.EnabledCredentials.SomeOfMobileApp)
                 {
                     Logger.Trace("Removing user from Mobile Application OTP group.");
-                    storage.alrilixGroups.RemoveUser(user.Realm, user.AD.Username, AlrilixGroup.AD_OtpApp);
+                    storage.alrilixGroups.RemoveUser(user.Realm, user.AD.Username, AlrilixGroup.APP_USERS);
                 }
 
                 // This is equivalent to removing the user from SMS unless SMS is enabled and the
@@ -80,9 +81,9 @@ namespace WELVALIA.Core.WindowsService.Jobs
                 if (!user.EnabledCredentials.SmsOtps || (user.EnabledCredentials.SmsOtps && user.EnabledCredentials.SomeOfMobileApp))
                 {
                     Logger.Trace("Removing user from SMS OTP group.");
-                    storage.alrilixGroups.RemoveUser(user.Realm, user.AD.Username, AlrilixGroup.AD_OtpSms);
+                    storage.alrilixGroups.RemoveUser(user.Realm, user.AD.Username, AlrilixGroup.SMS_USERS);
                 }
-            });
+            }, null);
 
             Logger.Trace("Number of users enabled for SMS OTPS: {0}", usageInfo.SmsUsers);
             Logger.Trace("Number of users enabled for Mobile App OTPS: {0}", usageInfo.AppUsers);

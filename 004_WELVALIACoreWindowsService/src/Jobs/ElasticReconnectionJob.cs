@@ -1,6 +1,7 @@
 using WELVALIA.Core.Reporting;
 using NLog;
 using Quartz;
+using System.Threading.Tasks;
 using System;
 
 namespace WELVALIA.Core.WindowsService.Jobs
@@ -13,7 +14,7 @@ namespace WELVALIA.Core.WindowsService.Jobs
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

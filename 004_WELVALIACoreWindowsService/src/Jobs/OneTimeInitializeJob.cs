@@ -4,6 +4,7 @@ using WELVALIA.Core.Users;
 using WELVALIA.Services.Interfaces.Services;
 using NLog;
 using Quartz;
+using System.Threading.Tasks;
 
 namespace WELVALIA.Core.WindowsService.Jobs
 {
@@ -15,7 +16,7 @@ namespace WELVALIA.Core.WindowsService.Jobs
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             var storageProvider = NinjectKernel.Get<IStorageProvider>();
 
@@ -38,7 +39,7 @@ namespace WELVALIA.Core.WindowsService.Jobs
                         storage.userStorage.SaveUser(user);
                         count++;
                     }
-                });
+                }, null);
 
                 Logger.Trace("Number of user internal phone numbers updated: {0}", count);
                 storageProvider.Get().settingsProvider.SetCoreSetting("alrilixUpgradeFlags", "upgradeFlagInternalPhoneNumber", "2");

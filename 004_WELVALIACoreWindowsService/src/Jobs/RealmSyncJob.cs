@@ -42,7 +42,7 @@ namespace WELVALIA.Core.WindowsService.Jobs
 			}
 		}
 
-		public void Execute(IJobExecutionContext context)
+		public async Task Execute(IJobExecutionContext context)
 		{
 			// Next(1, 12) returns 1 to 11, so the delay is 10 to 110 seconds in steps of 10. For
 			// example, 3 gives 30000 ms.
@@ -82,7 +82,7 @@ namespace WELVALIA.Core.WindowsService.Jobs
 					Logger.Trace( "Enumerating..." );
 
 					IRealmStorage realmStorage = storage.realmStorage;
-					IEnumerable<WELVALIA.Core.Realms.Realm> realms = realmStorage.GetRealms();
+					IEnumerable<WELVALIA.Core.Realms.Realm> realms = realmStorage.GetRealms(false);
 
 					foreach ( var realm in realms )
 					{
@@ -90,8 +90,8 @@ namespace WELVALIA.Core.WindowsService.Jobs
 
 						RealmSyncOptions options = realmStorage.GetSyncOptions( realm.Key );
 
-						// Only realms whose sync type is TimeInterval are considered.
-						if ( RealmSyncOptions.GetType( options ) == RealmSyncType.TimeInterval )
+						// Only realms whose sync type is Enabled are considered.
+						if ( RealmSyncOptions.GetType( options ) == RealmSyncType.Enabled )
 						{
 							// SyncInterval is in hours. A realm is due once LastSync plus the
 							// interval is earlier than UtcNow. For example, LastSync at 08:00 UTC
@@ -128,7 +128,7 @@ namespace WELVALIA.Core.WindowsService.Jobs
 
 							if ( realm != null )
 							{
-								AuditLog.AuditEvent( AuditEvent.RealmSynchronized, item.Key.ToString(), EventLogEntryType.SuccessAudit, null, AuditReason.None, string.Format( "Realm \"{0}\" synchronized: Added/Updated/Deleted users {1}/{2}/{3}", realm.Name, done.AddedCount, done.UpdatedCount, done.DeletedCount ), null );
+								AuditLog.AuditEvent( AuditEvent.UpdateSyncRealm, item.Key.ToString(), EventLogEntryType.SuccessAudit, null, AuditReason.NoReason, string.Format( "Realm \"{0}\" synchronized: Added/Updated/Deleted users {1}/{2}/{3}", realm.Name, done.AddedCount, done.UpdatedCount, done.DeletedCount ), null );
 							}
 						}
 					}

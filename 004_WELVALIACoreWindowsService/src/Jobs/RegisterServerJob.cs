@@ -2,6 +2,7 @@ using WELVALIA.Core.Servers;
 using WELVALIA.Core.Storage;
 using NLog;
 using Quartz;
+using System.Threading.Tasks;
 
 namespace WELVALIA.Core.WindowsService.Jobs
 {
@@ -13,7 +14,7 @@ namespace WELVALIA.Core.WindowsService.Jobs
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             var storageProvider = NinjectKernel.Get<IStorageProvider>();
             var storage = storageProvider.Get();

@@ -2,6 +2,7 @@ using WELVALIA.Core.Services;
 using WELVALIA.Services.Interfaces.Services;
 using NLog;
 using Quartz;
+using System.Threading.Tasks;
 
 namespace WELVALIA.Core.WindowsService.Jobs
 {
@@ -10,7 +11,7 @@ namespace WELVALIA.Core.WindowsService.Jobs
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

@@ -4,6 +4,7 @@ using WELVALIA.Core.Storage;
 using WELVALIA.Services.Interfaces.Services;
 using NLog;
 using Quartz;
+using System.Threading.Tasks;
 
 namespace WELVALIA.Core.WindowsService.Jobs
 {
@@ -16,7 +17,7 @@ namespace WELVALIA.Core.WindowsService.Jobs
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

@@ -1,6 +1,7 @@
 using WELVALIA.Services.Interfaces.Services;
 using NLog;
 using Quartz;
+using System.Threading.Tasks;
 
 namespace WELVALIA.Core.WindowsService.Jobs
 {
@@ -8,7 +9,7 @@ namespace WELVALIA.Core.WindowsService.Jobs
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             var licenseService = NinjectKernel.Get<ILicensingService>();
             licenseService.GetLicenseStateDetail(true);

@@ -1,6 +1,8 @@
 using WELVALIA.Core.Push;
 using NLog;
 using Quartz;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace WELVALIA.Core.WindowsService.Listeners
 {
@@ -18,57 +20,62 @@ namespace WELVALIA.Core.WindowsService.Listeners
             _pushProvThread = pushProvThread;
         }
 
-        public void JobAdded(IJobDetail jobDetail)
+        public async Task JobAdded(IJobDetail jobDetail, CancellationToken cancellationToken)
         {
             
         }
 
-        public void JobDeleted(JobKey jobKey)
+        public async Task JobDeleted(JobKey jobKey, CancellationToken cancellationToken)
         {
             
         }
 
-        public void JobPaused(JobKey jobKey)
+        public async Task JobInterrupted(JobKey jobKey, CancellationToken cancellationToken)
+        {
+
+        }
+
+        public async Task JobPaused(JobKey jobKey, CancellationToken cancellationToken)
         {
             
         }
 
-        public void JobResumed(JobKey jobKey)
+        public async Task JobResumed(JobKey jobKey, CancellationToken cancellationToken)
         {
             
         }
 
-        public void JobScheduled(ITrigger trigger)
+        public async Task JobScheduled(ITrigger trigger, CancellationToken cancellationToken)
         {
             
         }
 
-        public void JobsPaused(string jobGroup)
+        public async Task JobsPaused(string jobGroup, CancellationToken cancellationToken)
         {
             
         }
 
-        public void JobsResumed(string jobGroup)
+        public async Task JobsResumed(string jobGroup, CancellationToken cancellationToken)
         {
             
         }
 
-        public void JobUnscheduled(TriggerKey triggerKey)
+        public async Task JobUnscheduled(TriggerKey triggerKey, CancellationToken cancellationToken)
         {
             
         }
 
-        public void SchedulerError(string msg, SchedulerException cause)
+        public async Task SchedulerError(string msg, SchedulerException cause, CancellationToken cancellationToken)
         {
 
         }
 
-        public void SchedulerInStandbyMode()
+        public async Task SchedulerInStandbyMode(CancellationToken cancellationToken)
         {
 
         }
 
-        public void SchedulerShutdown()
+        public async Task SchedulerShutdown(CancellationToken cancellationToken)
         {
             
         }
@@ -78,48 +85,48 @@ namespace WELVALIA.Core.WindowsService.Listeners
         /// calls on every run. It fires at the start of scheduler shutdown, before
         /// SchedulerShutdown.
         /// </summary>
-        public void SchedulerShuttingdown()
+        public async Task SchedulerShuttingdown(CancellationToken cancellationToken)
         {
             Logger.Trace("Stopping the push provisioning thread");
             _pushProvThread.StopGetPhoneMessages();   
         }
 
-        public void SchedulerStarted()
+        public async Task SchedulerStarted(CancellationToken cancellationToken)
         {
             
         }
 
-        public void SchedulerStarting()
+        public async Task SchedulerStarting(CancellationToken cancellationToken)
         {
             
         }
 
-        public void SchedulingDataCleared()
+        public async Task SchedulingDataCleared(CancellationToken cancellationToken)
         {
             
         }
 
-        public void TriggerFinalized(ITrigger trigger)
+        public async Task TriggerFinalized(ITrigger trigger, CancellationToken cancellationToken)
         {
             
         }
 
-        public void TriggerPaused(TriggerKey triggerKey)
+        public async Task TriggerPaused(TriggerKey triggerKey, CancellationToken cancellationToken)
         {
             
         }
 
-        public void TriggerResumed(TriggerKey triggerKey)
+        public async Task TriggerResumed(TriggerKey triggerKey, CancellationToken cancellationToken)
         {
             
         }
 
-        public void TriggersPaused(string triggerGroup)
+        public async Task TriggersPaused(string triggerGroup, CancellationToken cancellationToken)
         {
             
         }
 
-        public void TriggersResumed(string triggerGroup)
+        public async Task TriggersResumed(string triggerGroup, CancellationToken cancellationToken)
         {
             
         }

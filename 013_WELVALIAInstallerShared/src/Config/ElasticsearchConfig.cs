@@ -36,7 +36,7 @@ namespace WELVALIA.Installer.Shared.Config
 		public static ConfigEntry entry_Elasticsearch_Address;
 		#endregion
 
-		public static string Feature = LSWebAppUtils.LsPortalPages.Reports_Elasticsearch;
+		public static string Feature = WELVALIA.Constants.Installer.ElasticsearchFeature;
 		/// <summary>
 		/// Install, Modify and Upgrade27OrLater are flags, so an entry with this value is shown for
 		/// any of those modes and hidden on Uninstall and Upgrade26OrSooner.
@@ -54,7 +54,7 @@ namespace WELVALIA.Installer.Shared.Config
 		static ElasticsearchConfig()
 		{
 			// Restarting the core service makes it reload the rewritten config file.
-			featureToManualActions.Add(LSWebAppUtils.LsPortalPages.Reports_Elasticsearch, () => ServiceUtils.RestartService("ALRILIXCore"));
+			featureToManualActions.Add(WELVALIA.Constants.Installer.ElasticsearchFeature, () => ServiceUtils.RestartService("ALRILIXCore"));
 
 			#region Config entries instantiation
 			entry_Elasticsearch_User_Name = new ConfigEntry(keyBase)

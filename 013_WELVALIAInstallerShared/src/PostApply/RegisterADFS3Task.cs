@@ -45,7 +45,7 @@ namespace WELVALIA.Installer.Shared.PostApply
                 // surpress adapter registration in AD FS
                 // it will be registered by our installer
                 RegistryHelper.SetRegValue(
-                    RegistryScope.Local,
+                    RegistryScope.LocalMachine,
                     "Software\\SOLVEREN\\SOLVEREN Secure Authentication",
                     "registration_suppressed_adfs", 1);
                 // suppression is set only temporarily during AD FS installation and removed afterwards
@@ -73,7 +73,7 @@ namespace WELVALIA.Installer.Shared.PostApply
                 {
                     // Remove suppression otherwise AD FS upgrade will not work correctly
                     RegistryHelper.DeleteRegValue(
-                        RegistryScope.Local,
+                        RegistryScope.LocalMachine,
                         "Software\\SOLVEREN\\SOLVEREN Secure Authentication",
                         "registration_suppressed_adfs");
 

@@ -2,6 +2,7 @@ using System.Text;
 using WELVALIA.Installer.Shared.Tasks;
 using WELVALIA.Installer.Shared.Utilities;
 using WELVALIA.Services.Connector;
+using ConnectionConfig = WELVALIA.Services.Connector.ConnectionConfig;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Utilities.Network;
 using JetBrains.Annotations;

@@ -15,7 +15,7 @@ namespace WELVALIA.Installer.Shared.Prerequisites {
             try {
                 UacHelper.UacResult iAdmin = UacHelper.CheckIfIsAdmin();
                 if (
-                    iAdmin != UacHelper.UacResult.RUNNING_AS_ADMINISTRATOR &&
+                    iAdmin != UacHelper.UacResult.IS_ADMIN &&
                     iAdmin != UacHelper.UacResult.CAN_BE_ADMIN
                 ) {
                     return Failure("The installer is not running in Elevated mode.");

@@ -80,8 +80,8 @@ namespace WELVALIA.Installer.Shared.Prerequisites {
 					if (!invitationValidResponse.Valid) {
 						return Failure("Authentication Server invitation check failed. Please verify that Authentication Server is installed, accessible and that the provided invitation is valid and not expired.");
 					}
-					if (!invitationValidResponse.IntegrationType.HasFlag(IntegrationType.AuthenticationServer)) {
-						return Failure(Title + " check failed. Please verify that the provided invitation is from " + IntegrationType.AuthenticationServer.GetStringValue() + " environment.");
+					if (!invitationValidResponse.IntegrationType.HasFlag(IntegrationType.OnPrem)) {
+						return Failure(Title + " check failed. Please verify that the provided invitation is from " + IntegrationType.OnPrem.GetStringValue() + " environment.");
 					}
 					// A null Permissions value is treated as lacking authentication permission.
 					if (!invitationValidResponse.Permissions.HasValue || !invitationValidResponse.Permissions.Value.HasFlag(Services.Interfaces.DTOs.InvitationPermissions.Authentication)) {

@@ -40,7 +40,7 @@ namespace WELVALIA.Installer.Shared.Utilities
                 // SQLite.
                 AllDbConfiguration.DisableSqlite = true;
 
-                var databaseStorage = new StorageProvider(null, IntegrationMode.Database, false, dbType, DatabasesCommon.DisableConnectionPooling(dbConnectionString));
+                var databaseStorage = new StorageProvider(null, IntegrationMode.Database, false, dbType, DatabasesCommon.DisableConnectionPooling(dbConnectionString), InitializationType.CLEAR_DATABASE);
             }
         }
     }

@@ -408,14 +408,14 @@ namespace WELVALIA.Core.Api
 			// With FromMetadata, only MetadataUrl may be set and the manual fields must be null.
 			// With Manual, a single sign-on URL and a certificate are required, and MetadataUrl
 			// must be null. Any other ConfigurationType skips both branches.
-			if (configuration.OriginalIdentityProvider.ConfigurationType == ConfigurationType.FromMetadata)
+			if (configuration.OriginalIdentityProvider.ConfigurationType == IdentityProviderConfigurationTypes.FromMetadata)
 			{
 				CheckValidUrl(configuration.OriginalIdentityProvider.MetadataUrl, paramName, "OriginalIdentityProvider/MetadataUrl");
 				CheckNull(configuration.OriginalIdentityProvider.SingleSignOnDestination, paramName, "OriginalIdentityProvider/SingleSignOnDestination");
 				CheckNull(configuration.OriginalIdentityProvider.SingleLogoutDestination, paramName, "OriginalIdentityProvider/SingleLogoutDestination");
 				CheckNull(configuration.OriginalIdentityProvider.SignatureValidationCertificate, paramName, "OriginalIdentityProvider/SignatureValidationCertificate");
 			}
-			else if (configuration.OriginalIdentityProvider.ConfigurationType == ConfigurationType.Manual)
+			else if (configuration.OriginalIdentityProvider.ConfigurationType == IdentityProviderConfigurationTypes.Manual)
 			{
 				CheckValidUrl(configuration.OriginalIdentityProvider.SingleSignOnDestination, paramName, "OriginalIdentityProvider/SingleSignOnDestination");
 				if (configuration.OriginalIdentityProvider.SingleLogoutDestination != null)
@@ -434,14 +434,14 @@ namespace WELVALIA.Core.Api
 				// entries must leave the manual fields null, and manual entries must not set
 				// MetadataUrl. For manual entries, the logout destination and certificate are
 				// optional here.
-				if (serviceProvider.ConfigurationType == ConfigurationType.FromMetadata)
+				if (serviceProvider.ConfigurationType == IdentityProviderConfigurationTypes.FromMetadata)
 				{
 					CheckValidUrl(serviceProvider.MetadataUrl, paramName, "ServiceProviders[]/MetadataUrl");
 					CheckNull(serviceProvider.Issuer, paramName, "ServiceProviders[]/Issuer");
 					CheckNull(serviceProvider.SingleLogoutResponseDestination, paramName, "ServiceProviders[]/SingleLogoutResponseDestination");
 					CheckNull(serviceProvider.SignatureValidationCertificate, paramName, "ServiceProviders[]/SignatureValidationCertificate");
 				}
-				else if (serviceProvider.ConfigurationType == ConfigurationType.Manual)
+				else if (serviceProvider.ConfigurationType == IdentityProviderConfigurationTypes.Manual)
 				{
 					CheckValidUrl(serviceProvider.SingleSignOnDestination, paramName, "ServiceProviders[]/SingleSignOnDestination");
 					CheckValidUrl(serviceProvider.Issuer, paramName, "ServiceProviders[]/Issuer");
@@ -459,19 +459,19 @@ namespace WELVALIA.Core.Api
 				foreach (IdentityProviderConfiguration_ClaimsTranslationRule rule in serviceProvider.ClaimsTranslationRules)
 				{
 					CheckNotNull(rule, paramName, "ServiceProviders[]/ClaimsTranslationRules[]");
-					// This is the exact RuleParams count for each rule type: 2 for
-					// RenameSubjectToUid, 1 for RenameAttribute and 2 for RenameAttributes. An
-					// unknown type throws before the count is compared.
+					// This is the exact RuleParams count for each rule type: 2 for add (0), 1 for
+					// remove (1) and 2 for copy (2). An unknown type throws before the count is
+					// compared.
 					int num = 0;
-					if (rule.RuleType == ClaimsTranslationRuleType.RenameSubjectToUid)
+					if (rule.RuleType == 0)
 					{
 						num = 2;
 					}
-					else if (rule.RuleType == ClaimsTranslationRuleType.RenameAttribute)
+					else if (rule.RuleType == 1)
 					{
 						num = 1;
 					}
-					else if (rule.RuleType == ClaimsTranslationRuleType.RenameAttributes)
+					else if (rule.RuleType == 2)
 					{
 						num = 2;
 					}
@@ -479,7 +479,7 @@ namespace WELVALIA.Core.Api
 					{
 						ThrowError("Invalid rule type");
 					}
-					// The count must match exactly. For example, a RenameAttribute rule with two
+					// The count must match exactly. For example, a remove rule with two
 					// params is rejected just like one with none.
 					if (rule.RuleParams.Count != num)
 					{

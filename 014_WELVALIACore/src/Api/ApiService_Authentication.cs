@@ -174,8 +174,8 @@ namespace WELVALIA.Core.Api
                 // Both the successful and the full type lists are filtered, so an old client never
                 // sees the removed types in either one.
                 Logger.Trace("Filtering out FIDO for Windows Login 2.7");
-                res.SuccessfulTwoFaTypes.FilterAuthenticationTypesForOldComponents();
-                res.AllTwoFaTypes.FilterAuthenticationTypesForOldComponents();
+                res.SuccessfulTwoFaTypes.FilterAuthenticationTypesForOldComponents(supportsPush: true, supportsFido: false);
+                res.AllTwoFaTypes.FilterAuthenticationTypesForOldComponents(supportsPush: true, supportsFido: false);
             }
             return res;
         }

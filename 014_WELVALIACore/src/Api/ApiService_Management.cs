@@ -218,12 +218,12 @@ namespace WELVALIA.Core.Api
             // When names come from Active Directory, FQDN and NetBIOS names must not be supplied.
             // When an administrator sets them, both are required, non-empty, and length-checked.
             // Any other mode is rejected.
-            if (settings.NameMode == RealmNameMode.ImportFromActiveDirectory)
+            if (settings.NameMode == RealmNameMode.AUTOMATIC)
             {
                 ApiParamsValidator.CheckNull(settings.Name_Fqdn, "Name_Fqdn");
                 ApiParamsValidator.CheckNull(settings.Name_Netbios, "Name_Netbios");
             }
-            else if (settings.NameMode == RealmNameMode.NameSetByAdministrator)
+            else if (settings.NameMode == RealmNameMode.AD)
             {
                 ApiParamsValidator.CheckNotNullAndNotEmpty(settings.Name_Fqdn, "Name_Fqdn");
                 ApiParamsValidator.CheckNotTooLong(settings.Name_Fqdn, "Name_Fqdn");
@@ -935,7 +935,7 @@ namespace WELVALIA.Core.Api
             ApiParamsValidator.CheckNotNullAndNotEmpty(password, "password");
             // The user is created in the web console realm before its credentials are stored. If
             // storing the credentials fails, the user record already exists.
-            authenticationService.CreateUser(WELVALIA.Utilities.Realms.StandardRealms.CreateRealmForWebConsole, username, phone, email, displayname);
+            authenticationService.CreateUser(WELVALIA.Utilities.Realms.StandardRealms.CreateRealmForWebConsole, username, phone, email, displayname, null);
             new Core.SettingsAccess.ApiSettingsAccess(storageProvider.Get().settingsProvider).NewWebConsoleCredentials(username, password);
 
         }
@@ -945,7 +945,7 @@ namespace WELVALIA.Core.Api
             ApiParamsValidator.CheckValidName(username, "username");
             ApiParamsValidator.CheckNotNullAndNotEmpty(passwordHashed, "passwordHashed");
             ApiParamsValidator.CheckNotNullAndNotEmpty(passwordSalt, "passwordSalt");
-            authenticationService.CreateUser(WELVALIA.Utilities.Realms.StandardRealms.CreateRealmForWebConsole, username, phone, email, displayname);
+            authenticationService.CreateUser(WELVALIA.Utilities.Realms.StandardRealms.CreateRealmForWebConsole, username, phone, email, displayname, null);
             // The hash and salt are stored as given. No plain password is handled on this path.
             new Core.SettingsAccess.ApiSettingsAccess(storageProvider.Get().settingsProvider).NewWebConsoleCredentials(username, passwordHashed, passwordSalt);
         }
@@ -1093,8 +1093,7 @@ namespace WELVALIA.Core.Api
 
         public IList<SchemaProperty> GetMobileNumberProperties(bool preferred)
         {
-            // This uses field type None with the preferred flag.
-            return systemManagementService.GetPropertiesForCustomizableFields(preferred, CustomizableFieldTypes.None);
+            return systemManagementService.GetPropertiesForCustomizableFields(preferred, CustomizableFieldTypes.MobileNumber);
         }
         public IList<SchemaProperty> GetPropertiesForCustomizableFields(bool preferred, CustomizableFieldTypes fieldType)
         {

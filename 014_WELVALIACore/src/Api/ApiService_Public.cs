@@ -173,7 +173,7 @@ namespace WELVALIA.Core.Api
         /// </summary>
         public WebLoginScreenResponse HandleWebLoginScreenRequest(string requestJson, string sessionData)
         {
-            WebLoginScreenResponseMessage response = null;
+            object response = null;
             Dictionary<string, string> privateSessionData = null;
             if (sessionData != null)
             {
@@ -237,8 +237,7 @@ namespace WELVALIA.Core.Api
 
         public WebConsoleSessionInfo WebConsoleRefreshSessionIfNecessary()
         {
-            // Passes checkFor2FA false, so a refresh check does not require the second factor.
-            WcfSecurityChecks.VerifyRole_Management_NoLogAccessDenied(checkFor2FA: false);
+            WcfSecurityChecks.VerifyRole_Management_NoLogAccessDenied(oldApi: false);
 
             LoggedInUser user = WcfSecurityChecks.GetLoggedInUser();
 

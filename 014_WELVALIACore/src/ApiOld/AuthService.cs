@@ -86,7 +86,7 @@ namespace WELVALIA.Core.ApiOld
                         null,
                         false,
                         false
-                        )).AllTwoFaTypes.ToOtpTypes().ToArray()));
+                        )).AllTwoFaTypes.ToOtpTypes().ToArray(), ErrorEnum.None));
             }
             catch (Exception e)
             {
@@ -107,13 +107,13 @@ namespace WELVALIA.Core.ApiOld
             try
             {
                 var result = Authenticate(StandardRealms.IntegratedRealm, request.username, request.otp);
-                return ResponseHelper.CreateResponse(new AuthenticateResponse(result.Authenticated));
+                return ResponseHelper.CreateResponse(new AuthenticateResponse(result.Authenticated, ErrorEnum.None));
             }
             catch (WelvaliaAccountLockedorDisabled)
             {
                 Logger.Warn("AuthAPI:Authenticate; Account is locked; User: {0}",
                     LogStrings.UserAndRealm(request.username, StandardRealms.IntegratedRealm));
-                return ResponseHelper.CreateResponse(new AuthenticateResponse(false));
+                return ResponseHelper.CreateResponse(new AuthenticateResponse(false, ErrorEnum.None));
             }
             catch (Exception e)
             {

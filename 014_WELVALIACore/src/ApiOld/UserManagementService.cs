@@ -51,7 +51,7 @@ namespace WELVALIA.Core.ApiOld
                 HttpUtility.UrlDecode(id);
                 
                 // The realm argument is null, so the log shows the user with no realm.
-                Logger.Trace("Fetching profile for user '{0}' in realm '{1}'", LogStrings.UserAndRealm(id, null),  null);
+                Logger.Trace("Fetching profile for user '{0}' in realm '{1}'", LogStrings.UserAndRealm(id, (UserRealm)null),  null);
                 
                 var userProfile = _authenticationService.GetUserProfile(null, id);
                 var userAuthTypes = _authenticationService.GetAuthenticationTypes(null, id);
@@ -68,7 +68,7 @@ namespace WELVALIA.Core.ApiOld
         /// <summary>
         /// Enables soft tokens for the user and returns the provisioning result. Unless
         /// AllowTransitioning is set, a user who already has SMS OTPs is refused with
-        /// UserMigrationError.
+        /// ConflictingTokenProvisioned.
         /// </summary>
         public IResponse ProvisionMobileApp(ProvisionUserRequest request)
         {
@@ -88,7 +88,7 @@ namespace WELVALIA.Core.ApiOld
                 // user can fail here before anything changes.
                 if (!request.AllowTransitioning && _authenticationService.GetUserProfile(StandardRealms.IntegratedRealm, request.Username).AuthenticationTypes.Sms)
                 {
-                    return ResponseHelper.CreateResponse(new ErrorResponse(ErrorEnum.UserMigrationError));
+                    return ResponseHelper.CreateResponse(new ErrorResponse(ErrorEnum.ConflictingTokenProvisioned));
                 }
                 
                 // Soft tokens are enabled before Provision runs. If Provision then throws, the
@@ -108,7 +108,7 @@ namespace WELVALIA.Core.ApiOld
 
         /// <summary>
         /// Enables SMS OTPs for the user. Unless AllowTransitioning is set, a user who already has
-        /// soft tokens (OTP or push) is refused with UserMigrationError.
+        /// soft tokens (OTP or push) is refused with ConflictingTokenProvisioned.
         /// </summary>
         public IResponse ProvisionTextMessage(ProvisionUserRequest request)
         {
@@ -129,13 +129,13 @@ namespace WELVALIA.Core.ApiOld
                     var profile = _authenticationService.GetUserProfile(StandardRealms.IntegratedRealm, request.Username);
                     if (profile.AuthenticationTypes.SoftTokens || profile.AuthenticationTypes.SoftTokensPush)
                     {
-                        return ResponseHelper.CreateResponse(new ErrorResponse(ErrorEnum.UserMigrationError));     
+                        return ResponseHelper.CreateResponse(new ErrorResponse(ErrorEnum.ConflictingTokenProvisioned));     
                     }
                 }
                 
                 _authenticationService.EnableSmsOtps(StandardRealms.IntegratedRealm, request.Username);
 
-                // Success returns a GenericResponse carrying NoError, with no provisioning
+                // Success returns a GenericResponse carrying None, with no provisioning
                 // payload.
                 return ResponseHelper.CreateResponse();
             }

@@ -18,7 +18,7 @@ namespace WELVALIA.Core.Authentication
         {
         }
 
-        public AuthResultWithCredentials(AuthResult authResult, Credentials credentials, EnabledCredentials enabledCredentials, Audit2FaTypes? audit2FaType)
+        public AuthResultWithCredentials(AuthResult authResult, Credentials credentials, EnabledCredentials enabledCredentials, Audit2FaTypes? audit2FaType = null)
         {
             AuthResult = authResult;
             Credentials = credentials;

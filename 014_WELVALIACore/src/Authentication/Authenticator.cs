@@ -50,14 +50,14 @@ namespace WELVALIA.Core.Authentication
             {
                 // PAP compares plaintext directly, while MSCHAPv2 needs the NT challenge-response
                 // computed from the stored SMS password.
-                case AuthProtocolType.PAP:
+                case AuthProtocolType.Plaintext:
                     // Compare the plaintext password
                     var result = smsCredential.Password == ap.Password.Replace(" ", string.Empty);
                     Logger.Debug("Result of SMS password authentication: {0}", result);
 
                     return new AuthResult() { Authenticated = result };
 
-                case AuthProtocolType.MSCHAPv2:
+                case AuthProtocolType.MsChapV2:
                     // Compare the MSCHAPv2 response
                     // NOTE - we don't have to do any tunnelling of MSCHAPv2 as would be the case with regular AD authentication
 
@@ -98,7 +98,7 @@ namespace WELVALIA.Core.Authentication
             Logger.Debug("Result of SMS OTP authentication: {0}", result.Authenticated);
 
             // If the result was successful, delete the SMS credential
-            var newSmsOtpCredential = result.Authenticated
+            Option<SmsSecurityCredential> newSmsOtpCredential = result.Authenticated
                 ? new None<SmsSecurityCredential>()
                 : new Some<SmsSecurityCredential>(credentials.SmsOtp.Value);
             var newCredentials = new Credentials(newSmsOtpCredential, credentials.SoftToken, credentials.HardToken, credentials.Mrk, credentials.Push, credentials.FIDO);
@@ -358,7 +358,7 @@ namespace WELVALIA.Core.Authentication
                     // the split-off OTP.
                     var otpOnlyResult = AuthenticateSoftTokenOtp(credentials, enabledCredentials, parametersForSoftToken, new AuthenticationModeAndCounter
                     {
-                        mode = AuthenticationMode.Sequential  // leave counter at 0 to force look-back and -forward mode because OTP is in compound password
+                        mode = AuthenticationMode.CURRENT_COUNTER  // leave counter at 0 to force look-back and -forward mode because OTP is in compound password
                     });
                     if (otpOnlyResult.AuthResult.Authenticated)
                     {
@@ -410,7 +410,7 @@ namespace WELVALIA.Core.Authentication
                     };
                     var hardTokenResult = AuthenticateHardTokenOtp(credentials, enabledCredentials, parametersForHardToken, new AuthenticationModeAndCounter
                     {
-                        mode = AuthenticationMode.Sequential  // leave counter at 0 to force look-back and -forward mode because OTP is in compound password
+                        mode = AuthenticationMode.CURRENT_COUNTER  // leave counter at 0 to force look-back and -forward mode because OTP is in compound password
                     });
                     if (hardTokenResult.AuthResult.Authenticated)
                     {
@@ -500,11 +500,11 @@ namespace WELVALIA.Core.Authentication
             var normalAuthResult = AuthenticateResult(credentials, enabledCredentials, ap,
                 new AuthenticationModeAndCounter
                 {
-                    mode = AuthenticationMode.Sequential  // leave counter at 0 to force look-back and -forward mode
+                    mode = AuthenticationMode.CURRENT_COUNTER  // leave counter at 0 to force look-back and -forward mode
                 },
                 new AuthenticationModeAndCounter
                 {
-                    mode = AuthenticationMode.Sequential  // leave counter at 0 to force look-forward mode
+                    mode = AuthenticationMode.CURRENT_COUNTER  // leave counter at 0 to force look-forward mode
                 });
 
             PostAuthenticate(normalAuthResult, ap);
@@ -702,7 +702,7 @@ namespace WELVALIA.Core.Authentication
             switch (ap.ProtocolType)
             {
                 // PAP gives the plaintext to the directory as is, with no OTP splitting.
-                case AuthProtocolType.PAP:
+                case AuthProtocolType.Plaintext:
 
                     Logger.Trace("Authenticating plaintext request directly against AD.");
                     // OTP only in PAP
@@ -711,7 +711,7 @@ namespace WELVALIA.Core.Authentication
                         Authenticated = _externalPasswordAuthenticator.AuthenticatePlaintextPassword(ap.Username, ap.Password, ap.Realm)
                     };
 
-                case AuthProtocolType.MSCHAPv2:
+                case AuthProtocolType.MsChapV2:
 
                     Logger.Trace("Using NTLM proxy for authentication of MSCHAPv2 request via AD.");
                     // NT password only in MSCHAPv2

@@ -68,7 +68,7 @@ namespace WELVALIA.Core.Authentication
             // Estimates when the second code appeared on the server clock: one interval plus the
             // tolerance before submit. For example, submit 1000000 with a 30 s interval gives
             // 999960.
-            var secondOtpAppearTime_ServerTime = submitTime.ToUnixTime() - totpTimeInterval - timeComparisonTolerance;
+            var secondOtpAppearTime_ServerTime = DateTimeUtils.ToUnixTime(submitTime) - totpTimeInterval - timeComparisonTolerance;
             Logger.Trace("secondOtpAppearTime_ServerTime: {0}", secondOtpAppearTime_ServerTime);
 
             // Integer division gives the server's interval index. With the example above that is

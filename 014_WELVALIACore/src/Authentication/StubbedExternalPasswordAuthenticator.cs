@@ -60,7 +60,7 @@ namespace WELVALIA.Core.Authentication
             }
         }
 
-        public AuthResult AuthenticateNtlmPassword(CoreAuthParameters ap)
+        public AuthResult AuthenticateNtlmPassword(CoreAuthParameters ap, UserRealm_WithRegParams realm)
         {
             // A missing challenge or response is rejected and counted, rather than passed to
             // ByteArrayCompare, which would throw on null.
@@ -94,7 +94,7 @@ namespace WELVALIA.Core.Authentication
             }
         }
 
-        public bool AuthenticatePlaintextPassword(string username, string password)
+        public bool AuthenticatePlaintextPassword(string username, string password, UserRealm_WithRegParams realm)
         {
             // The username is ignored; only these three exact, case-sensitive passwords succeed,
             // and a null password fails.

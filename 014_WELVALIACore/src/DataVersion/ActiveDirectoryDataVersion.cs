@@ -29,14 +29,14 @@ namespace WELVALIA.Core.DataVersion
         /// </summary>
         public int GetDataVersion()
         {
-            string str = settings.GetCoreSetting(SettingsScope.CoreSettings.GetStringValue(), "DataVersion");
+            string str = settings.GetCoreSetting(SettingsScope.Core.GetStringValue(), "DataVersion");
             Logger.Trace("Data version: {0}", str);
             return int.Parse(str);
         }
 
         public int GetDataCompatibility()
         {
-            string str = settings.GetCoreSetting(SettingsScope.CoreSettings.GetStringValue(), "DataCompatibility");
+            string str = settings.GetCoreSetting(SettingsScope.Core.GetStringValue(), "DataCompatibility");
             Logger.Trace("Data compatibility: {0}", str);
             return int.Parse(str);
         }
@@ -53,9 +53,9 @@ namespace WELVALIA.Core.DataVersion
                 bool val;
                 // Only a value that is missing or can't be parsed is set to false; a valid value
                 // the admin stored is kept.
-                if (!Boolean.TryParse(settings.GetCoreSetting(SettingsScope.License.GetStringValue(), "hard_tokens_enabled"), out val))
+                if (!Boolean.TryParse(settings.GetCoreSetting(SettingsScope.Licensing.GetStringValue(), "hard_tokens_enabled"), out val))
                 {
-                    settings.SetCoreSetting(SettingsScope.License.GetStringValue(), "hard_tokens_enabled", false.ToString());
+                    settings.SetCoreSetting(SettingsScope.Licensing.GetStringValue(), "hard_tokens_enabled", false.ToString());
                 }
             }
             if (dataVersionFrom < 10)
@@ -71,13 +71,13 @@ namespace WELVALIA.Core.DataVersion
                         {
                             new RadiusAttributeBasicSettingsSerializable()
                             {
-                                AttributeType = RadiusAttributeTypes.STANDARD,
+                                AttributeType = RadiusAttributeTypes.ClientIP,
                                 VendorId = 1,
                                 AttributeId = 66
                             },
                             new RadiusAttributeBasicSettingsSerializable()
                             {
-                                AttributeType = RadiusAttributeTypes.STANDARD,
+                                AttributeType = RadiusAttributeTypes.ClientIP,
                                 VendorId = 1,
                                 AttributeId = 31
                             }
@@ -95,8 +95,8 @@ namespace WELVALIA.Core.DataVersion
         public void Set(int dataVersion, int dataCompatibility)
         {
             Logger.Trace("Saving: dataVersion={0}, dataCompatibility={1}", dataVersion, dataCompatibility);
-            settings.SetCoreSetting(SettingsScope.CoreSettings.GetStringValue(), "DataVersion", dataVersion.ToString(CultureInfo.InvariantCulture));
-            settings.SetCoreSetting(SettingsScope.CoreSettings.GetStringValue(), "DataCompatibility", dataCompatibility.ToString(CultureInfo.InvariantCulture));
+            settings.SetCoreSetting(SettingsScope.Core.GetStringValue(), "DataVersion", dataVersion.ToString(CultureInfo.InvariantCulture));
+            settings.SetCoreSetting(SettingsScope.Core.GetStringValue(), "DataCompatibility", dataCompatibility.ToString(CultureInfo.InvariantCulture));
         }
 
     }

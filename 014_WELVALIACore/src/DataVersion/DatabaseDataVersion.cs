@@ -60,7 +60,7 @@ namespace WELVALIA.Core.DataVersion
             if (dataVersionFrom < 4)
             {
                 // Set default value for hard_tokens_enabled.
-                string licenseScope = SettingsScope.License.GetStringValue();
+                string licenseScope = SettingsScope.Licensing.GetStringValue();
                 using (var contextLock = _storageWrapper.GetDbContext(ContextForEntity.CoreSettings, StorageAccessType.Write))
                 {
                     var entry = contextLock.CoreSettings
@@ -72,7 +72,7 @@ namespace WELVALIA.Core.DataVersion
                     {
                         contextLock.CoreSettings.Add(new DbCoreSettingsEntry()
                         {
-                            Scope = SettingsScope.License.GetStringValue(),
+                            Scope = SettingsScope.Licensing.GetStringValue(),
                             Key = "hard_tokens_enabled",
                             Value = false.ToString()
                         });
@@ -94,13 +94,13 @@ namespace WELVALIA.Core.DataVersion
                         {
                             new RadiusAttributeBasicSettingsSerializable()
                             {
-                                AttributeType = RadiusAttributeTypes.STANDARD,
+                                AttributeType = RadiusAttributeTypes.ClientIP,
                                 VendorId = 1,
                                 AttributeId = 66
                             },
                             new RadiusAttributeBasicSettingsSerializable()
                             {
-                                AttributeType = RadiusAttributeTypes.STANDARD,
+                                AttributeType = RadiusAttributeTypes.ClientIP,
                                 VendorId = 1,
                                 AttributeId = 31
                             }

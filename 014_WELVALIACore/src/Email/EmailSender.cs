@@ -225,7 +225,7 @@ namespace WELVALIA.Core.Email
                         client.Connect(
                             smtpConfig.Smtp
                             , smtpConfig.Port ?? 465
-                            , smtpConfig.SslTls
+                            , (MailKit.Security.SecureSocketOptions)smtpConfig.SslTls
                             );
 
                         // Note: only needed if the SMTP server requires authentication

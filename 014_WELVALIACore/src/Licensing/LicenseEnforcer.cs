@@ -33,7 +33,7 @@ namespace WELVALIA.Core.Licensing
         /// </summary>
         public LicenseStatus GetLicenseState()
         {
-            var state = _licensingService.GetLicenseStateSummary(instantly: false);
+            var state = _licensingService.GetLicenseStateSummary(forceUpdate: false);
 
             // Update notification manager with new state
             if (_notificationManager != null)
@@ -49,12 +49,12 @@ namespace WELVALIA.Core.Licensing
 
         /// <summary>
         /// Expired states only log here and sign-in still goes ahead. Only Disabled, NotActivated
-        /// and InactiveBlocked throw. ExpiredGracePassed is allowed for sign-in but blocked for
+        /// and Deactivated throw. ViolationLimitedFunctionality is allowed for sign-in but blocked for
         /// user management.
         /// </summary>
         private void AssertLicenseAllowsAuthentication_Internal(LicenseStatus licenseState)
         {
-            if (licenseState == LicenseStatus.ExpiredGrace || licenseState == LicenseStatus.ExpiredGracePassed)
+            if (licenseState == LicenseStatus.ViolationFullFunctionality || licenseState == LicenseStatus.ViolationLimitedFunctionality)
             {
                 Logger.Error("Your subscription has expired. Please renew your subscription to ensure continued operation.");
             }
@@ -71,7 +71,7 @@ namespace WELVALIA.Core.Licensing
                 throw new WelvaliaLicenseDisabledException(licenseState);
             }
 
-            if (licenseState == LicenseStatus.InactiveBlocked)
+            if (licenseState == LicenseStatus.Deactivated)
             {
                 Logger.Error("Error during authentication: Your subscription has been deactivated. Please reactivate your subscription to enable authentication.");
                 throw new WelvaliaLicenseDisabledException(licenseState);
@@ -96,7 +96,7 @@ namespace WELVALIA.Core.Licensing
                 throw new WelvaliaLicenseDisabledException(licenseState);
             }
 
-            if (licenseState == LicenseStatus.InactiveBlocked)
+            if (licenseState == LicenseStatus.Deactivated)
             {
                 Logger.Error("Error during user management: subscription has been deactivated. Please reactivate your subscription to enable user management.");
                 throw new WelvaliaLicenseDisabledException(licenseState);
@@ -108,7 +108,7 @@ namespace WELVALIA.Core.Licensing
                 throw new WelvaliaLicenseDisabledException(licenseState);
             }
 
-            if (licenseState == LicenseStatus.ExpiredGracePassed)
+            if (licenseState == LicenseStatus.ViolationLimitedFunctionality)
             {
                 Logger.Error("Error during user management: subscription is in a limited functionality state. Please renew your subscription to enable user management.");
                 throw new WelvaliaLicenseLimitedException();

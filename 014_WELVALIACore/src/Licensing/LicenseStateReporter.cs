@@ -15,7 +15,7 @@ namespace WELVALIA.Core.Licensing
 {
     /// <summary>
     /// Turns licence info into per-constraint states for users, SMS, expiry and the LIC_MODEL_1
-    /// feature. Grace start times are kept in the LICENSING settings scope, so reading a state can
+    /// feature. Grace start times are kept in the Licensing settings scope, so reading a state can
     /// also write settings.
     /// </summary>
     public class LicenseStateReporter
@@ -33,7 +33,7 @@ namespace WELVALIA.Core.Licensing
             get
             {
                 string userLimitTimeString = _settings
-                    .GetCoreSetting(SettingsScope.LICENSING.GetStringValue(), "TimeThatUserLimitWasExceeded");
+                    .GetCoreSetting(SettingsScope.Licensing.GetStringValue(), "TimeThatUserLimitWasExceeded");
 
                 // An empty or missing setting means no overuse is being tracked. Older stored
                 // formats are normalised by Pre27TimeHelper.
@@ -48,7 +48,7 @@ namespace WELVALIA.Core.Licensing
             get
             {
                 string timestamp = _settings
-                    .GetCoreSetting(SettingsScope.LICENSING.GetStringValue(), "TimeThatAlrilixFeatureWasSwitchedOff");
+                    .GetCoreSetting(SettingsScope.Licensing.GetStringValue(), "TimeThatAlrilixFeatureWasSwitchedOff");
 
                 // The value was stored with JsonConvert.SerializeObject, so it is read back as a
                 // JSON date string.
@@ -68,21 +68,21 @@ namespace WELVALIA.Core.Licensing
             {
                 if (remainingCredits == 0 && localOtpSmsUsersFunc())
                 {
-                    return new LicenseParameterState2(LicenseStatus.ExpiredGrace, LicenseConstraint2.Sms, "You have run out of OTP SMS credits.", null);
+                    return new LicenseParameterState2(LicenseStatus.ViolationFullFunctionality, LicenseConstraint2.SmsCredits, "You have run out of OTP SMS credits.", null);
                 }
                 else if (remainingCredits <= 10 && localOtpSmsUsersFunc())
                 {
                     string message = string.Format("You are running low on OTP SMS credits. {0} credits remaining.", remainingCredits.ToString(CultureInfo.InvariantCulture));
-                    return new LicenseParameterState2(LicenseStatus.ValidInsufficientResources, LicenseConstraint2.Sms, message, null);
+                    return new LicenseParameterState2(LicenseStatus.Warning, LicenseConstraint2.SmsCredits, message, null);
                 }
             }
 
-            return LicenseParameterState2.GetOk(LicenseConstraint2.Sms);
+            return LicenseParameterState2.GetOk(LicenseConstraint2.SmsCredits);
         }
 
         /// <summary>
         /// The first time the user count goes over the limit, the current time is stored as the
-        /// grace start. Seven days later the state becomes ExpiredGracePassed, whatever the overuse
+        /// grace start. Seven days later the state becomes ViolationLimitedFunctionality, whatever the overuse
         /// allowance is.
         /// </summary>
         private LicenseParameterState2 CheckUsers(uint currentUsers, uint licensedUsers)
@@ -96,7 +96,7 @@ namespace WELVALIA.Core.Licensing
                 if (userLimitTimestamp == null)
                 {
                     userLimitTimestamp = DateTime.UtcNow;
-                    _settings.SetCoreSetting(SettingsScope.LICENSING.GetStringValue(),
+                    _settings.SetCoreSetting(SettingsScope.Licensing.GetStringValue(),
                         "TimeThatUserLimitWasExceeded", JsonConvert.SerializeObject(userLimitTimestamp.Value));
                 }
                 else // grace has been exceeded
@@ -104,31 +104,31 @@ namespace WELVALIA.Core.Licensing
                     // For example, with an overuse start 8 days ago, UtcNow minus 7 days is later
                     // than that start, so the grace period has passed.
                     if (userLimitTimestamp < DateTime.UtcNow - TimeSpan.FromDays(7))
-                        return new LicenseParameterState2(LicenseStatus.ExpiredGracePassed, LicenseConstraint2.User, String.Format("You exceeded the user limit on {0}. Grace period has expired. Functionality is limited.", userLimitTimestamp.Value.ToShortDateString()));
+                        return new LicenseParameterState2(LicenseStatus.ViolationLimitedFunctionality, LicenseConstraint2.Users, String.Format("You exceeded the user limit on {0}. Grace period has expired. Functionality is limited.", userLimitTimestamp.Value.ToShortDateString()));
                 }
 
                 // Within the 7 days, going over by more than the overuse allowance already counts
                 // as grace passed.
                 LicenseStatus licStatus = (currentUsers <= licensedUsers + LicenseOverusage.LicensedUsersOverusage(licensedUsers)) ?
-                    LicenseStatus.ExpiredGrace : LicenseStatus.ExpiredGracePassed;
+                    LicenseStatus.ViolationFullFunctionality : LicenseStatus.ViolationLimitedFunctionality;
 
-                return new LicenseParameterState2(licStatus, LicenseConstraint2.User, String.Format("You have exceeded your user limit on {0}.", userLimitTimestamp.Value.ToShortDateString()));
+                return new LicenseParameterState2(licStatus, LicenseConstraint2.Users, String.Format("You have exceeded your user limit on {0}.", userLimitTimestamp.Value.ToShortDateString()));
             }
             else
             {
                 // Once usage is back within the limit, the timestamp is cleared so the next
                 // overuse starts a fresh 7-day grace.
                 if (userLimitTimestamp != null) // a user has been deleted and the user limit is no longer exceeded.
-                    _settings.SetCoreSetting(SettingsScope.LICENSING.GetStringValue(), "TimeThatUserLimitWasExceeded", "");
+                    _settings.SetCoreSetting(SettingsScope.Licensing.GetStringValue(), "TimeThatUserLimitWasExceeded", "");
             }
 
             // Check if close to user limit
             if (IsUsersCloseToLimit(licensedUsers, currentUsers))
             {
-                return new LicenseParameterState2(LicenseStatus.ValidInsufficientResources, LicenseConstraint2.User, string.Format("You are close to your user limit ({0} of {1} users used).", currentUsers, licensedUsers));
+                return new LicenseParameterState2(LicenseStatus.Warning, LicenseConstraint2.Users, string.Format("You are close to your user limit ({0} of {1} users used).", currentUsers, licensedUsers));
             }
 
-            return LicenseParameterState2.GetOk(LicenseConstraint2.User);
+            return LicenseParameterState2.GetOk(LicenseConstraint2.Users);
         }
 
         /// <summary>
@@ -144,11 +144,11 @@ namespace WELVALIA.Core.Licensing
         public LicenseState2 GetLicenseStateDetail(LicenseInfo licenseInfo, ActivationType licenseActivationType, Func<bool> localOtpSmsUsersFunc)
         {
             // A deactivated primary instance skips the user, expiry and model-message checks, and
-            // forces the feature state to InactiveBlocked.
-            LicenseParameterState2 users = (!licenseInfo.ProductInstance_Primary.Deactivated ? CheckUsers(licenseInfo.ProductInstance_Primary.Resource) : LicenseParameterState2.GetOk(LicenseConstraint2.User));
-            LicenseParameterState2 sms = (!licenseInfo.ProductInstance_Secondary.Deactivated ? CheckSms(licenseInfo.ProductInstance_Secondary.Resource, localOtpSmsUsersFunc) : LicenseParameterState2.GetOk(LicenseConstraint2.Sms));
-            LicenseParameterState2 expiry = (!licenseInfo.ProductInstance_Primary.Deactivated ? CheckExpiry(licenseInfo.ProductInstance_Primary.ExpiryDate, licenseInfo.ProductInstance_Secondary.ExpiryDate, licenseInfo.ProductInstance_Primary.Features.IndexOf("LIC_MODEL_1") != -1) : new LicenseParameterState2(LicenseStatus.Valid, LicenseConstraint2.Unknown, "Unknown"));
-            List<LicenseParameterState2> features = (!licenseInfo.ProductInstance_Primary.Deactivated ? CheckFeatures(licenseInfo.ProductInstance_Primary.Features, licenseInfo.ProductInstance_Primary.DisplayInfo.LicenseModelState) : new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.InactiveBlocked, LicenseConstraint2.Misc, "", "LIC_MODEL_1") });
+            // forces the feature state to Deactivated.
+            LicenseParameterState2 users = (!licenseInfo.ProductInstance_Primary.Deactivated ? CheckUsers(licenseInfo.ProductInstance_Primary.Resource) : LicenseParameterState2.GetOk(LicenseConstraint2.Users));
+            LicenseParameterState2 sms = (!licenseInfo.ProductInstance_Secondary.Deactivated ? CheckSms(licenseInfo.ProductInstance_Secondary.Resource, localOtpSmsUsersFunc) : LicenseParameterState2.GetOk(LicenseConstraint2.SmsCredits));
+            LicenseParameterState2 expiry = (!licenseInfo.ProductInstance_Primary.Deactivated ? CheckExpiry(licenseInfo.ProductInstance_Primary.ExpiryDate, licenseInfo.ProductInstance_Secondary.ExpiryDate, licenseInfo.ProductInstance_Primary.Features.IndexOf("LIC_MODEL_1") != -1) : new LicenseParameterState2(LicenseStatus.Ok, LicenseConstraint2.ExpiryDate, "Unknown"));
+            List<LicenseParameterState2> features = (!licenseInfo.ProductInstance_Primary.Deactivated ? CheckFeatures(licenseInfo.ProductInstance_Primary.Features, licenseInfo.ProductInstance_Primary.DisplayInfo.LicenseModelState) : new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.Deactivated, LicenseConstraint2.Feature, "", "LIC_MODEL_1") });
             String licenseModelStateMessage = (!licenseInfo.ProductInstance_Primary.Deactivated ? LicenseModelStateMessage(licenseInfo.ProductInstance_Primary.DisplayInfo.LicenseModelState) : "");
             uint consumedUsers = 0;
             if (licenseInfo.ProductInstance_Primary.ThisInstanceConsume > 0)
@@ -187,7 +187,7 @@ namespace WELVALIA.Core.Licensing
         }
 
         /// <summary>
-        /// With LIC_MODEL_1 on, an expired subscription is only ValidInsufficientResources, and the
+        /// With LIC_MODEL_1 on, an expired subscription is only Warning, and the
         /// message still says it has expired. The SMS expiry date is not used.
         /// </summary>
         private static LicenseParameterState2 CheckExpiry(DateTime? expiryDate_User, DateTime? expiryDate_SMS, bool alrilixFeatureOn)
@@ -196,7 +196,7 @@ namespace WELVALIA.Core.Licensing
             {
                 Logger.Warn("No subscription expiration date available.");
 
-                return new LicenseParameterState2(LicenseStatus.Valid, LicenseConstraint2.Unknown, "Unknown");
+                return new LicenseParameterState2(LicenseStatus.Ok, LicenseConstraint2.ExpiryDate, "Unknown");
             }
 
             // Expiry is counted from the end of the stored day. For example, the 1st becomes the
@@ -209,25 +209,25 @@ namespace WELVALIA.Core.Licensing
             if (expiryDate < DateTime.UtcNow - TimeSpan.FromDays(30))
             {
                 // Service disabled
-                return new LicenseParameterState2(alrilixFeatureOn ? LicenseStatus.ValidInsufficientResources : LicenseStatus.Disabled, LicenseConstraint2.Unknown, String.Format("Your subscription expired on {0}. System is disabled.", expiryDate.ToShortDateString()));
+                return new LicenseParameterState2(alrilixFeatureOn ? LicenseStatus.Warning : LicenseStatus.Disabled, LicenseConstraint2.ExpiryDate, String.Format("Your subscription expired on {0}. System is disabled.", expiryDate.ToShortDateString()));
             }
             else if (expiryDate < DateTime.UtcNow - TimeSpan.FromDays(7))
             {
                 // Functionality is limited
-                return new LicenseParameterState2(alrilixFeatureOn ? LicenseStatus.ValidInsufficientResources : LicenseStatus.ExpiredGracePassed, LicenseConstraint2.Unknown, String.Format("Your subscription expired on {0}. Functionality is limited.", expiryDate.ToShortDateString()));
+                return new LicenseParameterState2(alrilixFeatureOn ? LicenseStatus.Warning : LicenseStatus.ViolationLimitedFunctionality, LicenseConstraint2.ExpiryDate, String.Format("Your subscription expired on {0}. Functionality is limited.", expiryDate.ToShortDateString()));
             }
             else if (expiryDate < DateTime.UtcNow)
             {
                 // Functionality is limited, inform to pay soon
-                return new LicenseParameterState2(alrilixFeatureOn ? LicenseStatus.ValidInsufficientResources : LicenseStatus.ExpiredGrace, LicenseConstraint2.Unknown, String.Format("Your subscription expired on {0}.", expiryDate.ToShortDateString()));
+                return new LicenseParameterState2(alrilixFeatureOn ? LicenseStatus.Warning : LicenseStatus.ViolationFullFunctionality, LicenseConstraint2.ExpiryDate, String.Format("Your subscription expired on {0}.", expiryDate.ToShortDateString()));
             }
             else if (expiryDate < DateTime.UtcNow + TimeSpan.FromDays(30))
             {
-                return new LicenseParameterState2(LicenseStatus.ValidInsufficientResources, LicenseConstraint2.Unknown, String.Format("Your subscription will expire on {0}.", expiryDate.ToShortDateString()));
+                return new LicenseParameterState2(LicenseStatus.Warning, LicenseConstraint2.ExpiryDate, String.Format("Your subscription will expire on {0}.", expiryDate.ToShortDateString()));
             }
             else
             {
-                return LicenseParameterState2.GetOk(LicenseConstraint2.Unknown);
+                return LicenseParameterState2.GetOk(LicenseConstraint2.ExpiryDate);
             }
         }
 
@@ -235,13 +235,13 @@ namespace WELVALIA.Core.Licensing
         {
             switch (licenseModelState)
             {
-                case LicenseModelState.TRIAL:
+                case LicenseModelState.FreeOrTrial:
                     return ("Trial subscription");
-                case LicenseModelState.SUSPENDED:
+                case LicenseModelState.Suspended:
                     return "Suspended subscription";
-                case LicenseModelState.WILL_BE_INVALID:
+                case LicenseModelState.Extended:
                     return "Subscription will become invalid if not renewed";
-                case LicenseModelState.CANCELED:
+                case LicenseModelState.Canceled:
                     return "Canceled subscription";
                 default:
                     return "";
@@ -250,7 +250,7 @@ namespace WELVALIA.Core.Licensing
 
         /// <summary>
         /// When LIC_MODEL_1 is absent, a switch-off timestamp is recorded. After 7 days the state
-        /// is ExpiredGracePassed, and after 30 days it is Disabled. An INVALID model state disables
+        /// is ViolationLimitedFunctionality, and after 30 days it is Disabled. An Expired model state disables
         /// at once. The list always holds exactly one entry.
         /// </summary>
         private List<LicenseParameterState2> CheckFeatures(List<string> features, LicenseModelState licenseModelState)
@@ -265,10 +265,10 @@ namespace WELVALIA.Core.Licensing
                 {
                     // The timestamp is cleared when the feature comes back, so a later loss starts
                     // a new grace.
-                    _settings.SetCoreSetting(SettingsScope.LICENSING.GetStringValue(), "TimeThatAlrilixFeatureWasSwitchedOff", "");
+                    _settings.SetCoreSetting(SettingsScope.Licensing.GetStringValue(), "TimeThatAlrilixFeatureWasSwitchedOff", "");
                 }
 
-                return new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.Valid, LicenseConstraint2.Misc, "", "LIC_MODEL_1") };
+                return new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.Ok, LicenseConstraint2.Feature, "", "LIC_MODEL_1") };
             }
 
             // Check grace for ALRILIX-feature
@@ -276,23 +276,23 @@ namespace WELVALIA.Core.Licensing
             if (alrilixFeatureOffTimestamp == null)
             {
                 alrilixFeatureOffTimestamp = now;
-                _settings.SetCoreSetting(SettingsScope.LICENSING.GetStringValue(), "TimeThatAlrilixFeatureWasSwitchedOff", JsonConvert.SerializeObject(alrilixFeatureOffTimestamp));
+                _settings.SetCoreSetting(SettingsScope.Licensing.GetStringValue(), "TimeThatAlrilixFeatureWasSwitchedOff", JsonConvert.SerializeObject(alrilixFeatureOffTimestamp));
             }
 
-            if (licenseModelState == LicenseModelState.INVALID)
+            if (licenseModelState == LicenseModelState.Expired)
             {
-                return new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.Disabled, LicenseConstraint2.Misc, "", "LIC_MODEL_1") };
+                return new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.Disabled, LicenseConstraint2.Feature, "", "LIC_MODEL_1") };
             }
             else if (alrilixFeatureOffTimestamp < now - TimeSpan.FromDays(30))
             {
-                return new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.Disabled, LicenseConstraint2.Misc, "", "LIC_MODEL_1") };
+                return new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.Disabled, LicenseConstraint2.Feature, "", "LIC_MODEL_1") };
             }
             else if (alrilixFeatureOffTimestamp < now - TimeSpan.FromDays(7))
             {
-                return new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.ExpiredGracePassed, LicenseConstraint2.Misc, "", "LIC_MODEL_1") };
+                return new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.ViolationLimitedFunctionality, LicenseConstraint2.Feature, "", "LIC_MODEL_1") };
             }
 
-            return new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.ExpiredGrace, LicenseConstraint2.Misc, "", "LIC_MODEL_1") };
+            return new List<LicenseParameterState2>() { new LicenseParameterState2(LicenseStatus.ViolationFullFunctionality, LicenseConstraint2.Feature, "", "LIC_MODEL_1") };
         }
     }
 }

@@ -11,7 +11,7 @@ using NLog;
 namespace WELVALIA.Core.Licensing
 {
     /// <summary>
-    /// Keeps licensing credentials in the LICENSING settings scope. The log lines record only
+    /// Keeps licensing credentials in the Licensing settings scope. The log lines record only
     /// whether values are present, never the values.
     /// </summary>
     public class SettingsLicensingCredentialStorage : ILicensingServiceCredentialStorage
@@ -31,14 +31,14 @@ namespace WELVALIA.Core.Licensing
         {
             Logger.Info("Saving provisioning: {0}, {1}", !String.IsNullOrEmpty(serverIdentity.ApiKey), !String.IsNullOrEmpty(serverIdentity.SharedSecret));
 
-            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.LICENSING.GetStringValue(), ApiKey, serverIdentity.ApiKey);
-            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.LICENSING.GetStringValue(), SharedSecret, serverIdentity.SharedSecret);
+            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Licensing.GetStringValue(), ApiKey, serverIdentity.ApiKey);
+            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Licensing.GetStringValue(), SharedSecret, serverIdentity.SharedSecret);
         }
 
         public Option<ServerIdentity> Load_Provisioning()
         {
-            var apiKey = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.LICENSING.GetStringValue(), ApiKey);
-            var sharedSecret = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.LICENSING.GetStringValue(), SharedSecret);
+            var apiKey = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.Licensing.GetStringValue(), ApiKey);
+            var sharedSecret = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.Licensing.GetStringValue(), SharedSecret);
 
             // Both the key and the secret are required. Having only one counts as not provisioned.
             if (String.IsNullOrEmpty(apiKey) || String.IsNullOrEmpty(sharedSecret))
@@ -59,11 +59,11 @@ namespace WELVALIA.Core.Licensing
         {
             Logger.Info("Clearing provisioning");
 
-            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.LICENSING.GetStringValue(), ApiKey, null);
-            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.LICENSING.GetStringValue(), SharedSecret, null);
+            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Licensing.GetStringValue(), ApiKey, null);
+            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Licensing.GetStringValue(), SharedSecret, null);
             // Clearing provisioning also removes the newLicensing flag, which Save_Provisioning
             // does not set.
-            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.LICENSING.GetStringValue(), "newLicensing", null);
+            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Licensing.GetStringValue(), "newLicensing", null);
         }
 
         public void Save_ECP(LicenseIdentity licenseIdentity)
@@ -71,12 +71,12 @@ namespace WELVALIA.Core.Licensing
             Logger.Info("Saving ECP: {0}", licenseIdentity != null);
 
             // A null identity is stored as the JSON text "null", which Load_ECP treats as present.
-            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.LICENSING.GetStringValue(), LicenseIdentity, JsonConvert.SerializeObject(licenseIdentity));
+            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Licensing.GetStringValue(), LicenseIdentity, JsonConvert.SerializeObject(licenseIdentity));
         }
 
         public Option<LicenseIdentity> Load_ECP()
         {
-            var licenseIdentityString = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.LICENSING.GetStringValue(), LicenseIdentity);
+            var licenseIdentityString = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.Licensing.GetStringValue(), LicenseIdentity);
 
             if (String.IsNullOrEmpty(licenseIdentityString))
             {
@@ -92,7 +92,7 @@ namespace WELVALIA.Core.Licensing
         {
             Logger.Info("Clearing ECP");
 
-            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.LICENSING.GetStringValue(), LicenseIdentity, null);
+            _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Licensing.GetStringValue(), LicenseIdentity, null);
         }
     }
 }

@@ -158,10 +158,10 @@ namespace WELVALIA.Core.Messaging
             var deliveryConfig = new DeliveryConfig(type, _storageProvider.Get().settingsProvider);
             switch (deliveryConfig.Mode)
             {
-                case DeliveryType.Email:
+                case DeliveryType.ByEmail:
                     Logger.Trace("Delivery by email, email is really needed");
                     return true;
-                case DeliveryType.CustomApp:
+                case DeliveryType.ByCustomApp:
                     Logger.Trace("Delivery by custom app, email is needed if used in command line");
                     // A custom command needs the email only if its command line references the
                     // EMAIL attribute.
@@ -181,10 +181,10 @@ namespace WELVALIA.Core.Messaging
             var deliveryConfig = new DeliveryConfig(type, _storageProvider.Get().settingsProvider);
             switch (deliveryConfig.Mode)
             {
-                case DeliveryType.SolverenSms:
+                case DeliveryType.BySolverenServers:
                     Logger.Trace("Delivery by SOLVEREN servers, phone number is really needed");
                     return true;
-                case DeliveryType.CustomApp:
+                case DeliveryType.ByCustomApp:
                     Logger.Trace("Delivery by custom app, phone number is needed if used in command line");
                     // Same rule as for email: the phone is required only when the command line
                     // references PHONE.
@@ -246,7 +246,7 @@ namespace WELVALIA.Core.Messaging
             // Reads the provisioning setting each call, so a change in delivery settings takes
             // effect without a restart.
             var deliveryConfig = new DeliveryConfig(MessageType.Provisioning, _storageProvider.Get().settingsProvider);
-            return deliveryConfig.Mode == DeliveryType.Email;
+            return deliveryConfig.Mode == DeliveryType.ByEmail;
         }
 
         /// <summary>
@@ -266,7 +266,7 @@ namespace WELVALIA.Core.Messaging
             var deliveryConfig = new DeliveryConfig(type, _storageProvider.Get().settingsProvider);
             switch (deliveryConfig.Mode)
             {
-                case DeliveryType.SolverenSms:
+                case DeliveryType.BySolverenServers:
                     Logger.Debug("Sending message");
                     Logger.Trace("AlrilixMessageSender: Sending message to [{0}] by SOLVEREN servers...", userName);
                     // The phone is normalized here but not null-checked; CheckUserProperties is
@@ -279,7 +279,7 @@ namespace WELVALIA.Core.Messaging
                         Logger.Trace("Skipping message sending by SOLVEREN servers because of offline activation.");
                         throw new WelvaliaLicenseOfflineException();
                     }
-                    if (type == MessageType.SendOtp)
+                    if (type == MessageType.SendingOTP)
                     {
                         // Only OTP sends refresh the license for SMS usage; provisioning SMS does
                         // not.
@@ -289,7 +289,7 @@ namespace WELVALIA.Core.Messaging
                     _provisioningServiceApi.SendSms(checkedPhoneNumber, message);
                     break;
 
-                case DeliveryType.CustomApp:
+                case DeliveryType.ByCustomApp:
                     Logger.Debug("Sending message");
                     Logger.Trace("AlrilixMessageSender: Sending message to [{0}] by custom application using command: {1}", userName, deliveryConfig.CmdLine);
                     // authorization
@@ -317,12 +317,12 @@ namespace WELVALIA.Core.Messaging
                     RunExternalCommand(result);
                     break;
 
-                case DeliveryType.Email:
+                case DeliveryType.ByEmail:
                     Logger.Trace("AlrilixMessageSender: Sending message to [{0}] by email to: [{1}]", userName, email);
                     // build title
                     StringBuilder title = new StringBuilder();
                     title.Append("SOLVEREN Secure Authentication");
-                    if (type == MessageType.SendOtp)
+                    if (type == MessageType.SendingOTP)
                     {
                         Logger.Debug("Sending message");
                         title.Append(" OTP");
@@ -415,7 +415,7 @@ namespace WELVALIA.Core.Messaging
                         Mode = deliverySettings.Provisioning.Value;
                         CmdLine = deliverySettings.ProvisioningCustomApp;
                         break;
-                    case MessageType.SendOtp:
+                    case MessageType.SendingOTP:
                         Mode = deliverySettings.SendingOTP.Value;
                         CmdLine = deliverySettings.OtpCustomApp;
                         break;

@@ -350,19 +350,19 @@ namespace WELVALIA.Core.Notifications
 			// States not listed here send nothing.
 			switch((LicenseStatus)notifications.licenseState)
 			{
-				case LicenseStatus.ERROR:
+				case LicenseStatus.Deactivated:
 					AddNotification(type: licenseNotif, title: licenseTitle, description: $"Your subscription has been deactivated. {productName} functionality has been disabled.");
 					break;
-				case LicenseStatus.CLOSE:
+				case LicenseStatus.Warning:
 					AddNotification(type: licenseNotif, title: licenseTitle, description: "Your subscription is close to the allowed limits or became invalid for other reasons.");
 					break;
-				case LicenseStatus.EXCEEDED:
+				case LicenseStatus.ViolationFullFunctionality:
 					AddNotification(type: licenseNotif, title: licenseTitle, description: "Your subscription has exceeded the allowed limits or became invalid for other reasons.");
 					break;
-				case LicenseStatus.DEGRADED:
+				case LicenseStatus.ViolationLimitedFunctionality:
 					AddNotification(type: licenseNotif, title: licenseTitle, description: $"Your subscription has exceeded the allowed limits or became invalid for other reasons. {productName} functionality has been limited.");
 					break;
-				case LicenseStatus.RESTRICTED:
+				case LicenseStatus.Disabled:
 					AddNotification(type: licenseNotif, title: licenseTitle, description: $"Your subscription has exceeded the allowed limits or became invalid for other reasons. {productName} functionality has been disabled.");
 					break;
 			}

@@ -25,7 +25,7 @@ namespace WELVALIA.Core.Offline
         public OfflineFido GenerateAll(RealmKey realm, string username, string origin)
         {
             var realStorage = _storageProvider.Get();
-            var user = realStorage.userStorage.GetUser(realm, username).GetOrElseThrow<Services.Interfaces.Exceptions.WelvaliaUserNotFoundException>();
+            var user = realStorage.userStorage.GetUser(realm, username).GetOrElseThrow<WELVALIA.Services.Interfaces.Exceptions.WelvaliaUserNotFoundException>();
 
             var coreSettings = new SettingsAccess.CoreSettingsAccess(realStorage.settingsProvider, null);
             var globalSettings = coreSettings.GetFIDO(null);

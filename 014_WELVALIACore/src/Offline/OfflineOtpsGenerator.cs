@@ -1,4 +1,5 @@
 using WELVALIA.Core.Authentication.Otp;
+using WELVALIA.Core.HardTokens;
 using WELVALIA.Core.Offline.OfflineCacheState;
 using WELVALIA.Core.Storage;
 using WELVALIA.Services.Interfaces.DTOs;
@@ -39,7 +40,7 @@ namespace WELVALIA.Core.Offline
         public OfflineOtpsGeneratorResult GenerateAll(RealmKey realm, string username, string hashSalt, int offlineOtpsCount)
         {
             var realStorage = _storage.Get();
-            var user = realStorage.userStorage.GetUser(realm, username).GetOrElseThrow<Services.Interfaces.Exceptions.WelvaliaUserNotFoundException>();
+            var user = realStorage.userStorage.GetUser(realm, username).GetOrElseThrow<WELVALIA.Services.Interfaces.Exceptions.WelvaliaUserNotFoundException>();
 
             // A fresh 128-byte random key per call ties the client's hash batch to the state saved
             // for it.

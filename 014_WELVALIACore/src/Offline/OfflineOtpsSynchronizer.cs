@@ -39,7 +39,7 @@ namespace WELVALIA.Core.Offline
 			using (ObjectsLocking.LockUser(username, realm))
 			{
 				var realStorage = _storage.Get();
-				var user = realStorage.userStorage.GetUser(realm, username).GetOrElseThrow<Services.Interfaces.Exceptions.WelvaliaUserNotFoundException>();
+				var user = realStorage.userStorage.GetUser(realm, username).GetOrElseThrow<WELVALIA.Services.Interfaces.Exceptions.WelvaliaUserNotFoundException>();
 
 				if (lastUsedOfflineOtpHashes.Soft != null && user.EnabledCredentials.SoftTokens && user.Credentials.SoftToken.HasValue)
 				{

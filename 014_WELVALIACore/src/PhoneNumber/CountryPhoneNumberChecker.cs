@@ -48,7 +48,7 @@ namespace WELVALIA.Core.PhoneNumber
             //try skip evaluation and exceptions using regex
             if (!BareMinimumRegex.IsMatch(cleanNumber))
             {
-                result.Status = PhoneNumberStatus.Bad;
+                result.Status = PhoneNumberStatus.Invalid;
                 return result;
             }
             PhoneNumbers.PhoneNumber number;
@@ -63,7 +63,7 @@ namespace WELVALIA.Core.PhoneNumber
             }
             catch (NumberParseException)
             {
-                result.Status = PhoneNumberStatus.Maybe;
+                result.Status = PhoneNumberStatus.Unrecognized;
                 return result;
             }
             // Good only when the cleaned input already equals country code plus national number,
@@ -71,12 +71,12 @@ namespace WELVALIA.Core.PhoneNumber
             String numberString2 = number.CountryCode.ToString() + number.NationalNumber.ToString();
             if (cleanNumber.Equals(numberString2) || cleanNumber.Equals("+" + numberString2))
             {
-                result.Status = PhoneNumberStatus.Good;
+                result.Status = PhoneNumberStatus.Valid;
                 return result;
             }
             else
             {
-                result.Status = PhoneNumberStatus.Maybe;
+                result.Status = PhoneNumberStatus.Unrecognized;
                 return result;
             }
         }

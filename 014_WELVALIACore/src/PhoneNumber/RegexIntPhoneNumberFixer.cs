@@ -28,11 +28,11 @@ namespace WELVALIA.Core.PhoneNumber
             string resultNumber = null;
             switch (status)
             {
-                case PhoneNumberStatus.Maybe:
+                case PhoneNumberStatus.Unrecognized:
                     // Numbers without "+" are assumed international and get the sign prepended.
                     resultNumber = "+"+cleanNumber;
                     break;
-                case PhoneNumberStatus.Good:
+                case PhoneNumberStatus.Valid:
                     resultNumber = cleanNumber;
                     break;
             }
@@ -47,9 +47,9 @@ namespace WELVALIA.Core.PhoneNumber
         
         /// <summary> Returns result for already cleaned number </summary>
         private PhoneNumberStatus EvaluateCleanNumber(string cleanNumber) {
-            if (!IntDigitsRegex.IsMatch(cleanNumber)) return PhoneNumberStatus.Bad;
-            if (!cleanNumber.StartsWith("+")) return PhoneNumberStatus.Maybe;
-            return PhoneNumberStatus.Good;
+            if (!IntDigitsRegex.IsMatch(cleanNumber)) return PhoneNumberStatus.Invalid;
+            if (!cleanNumber.StartsWith("+")) return PhoneNumberStatus.Unrecognized;
+            return PhoneNumberStatus.Valid;
         }
 
     }

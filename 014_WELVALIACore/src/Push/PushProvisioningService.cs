@@ -367,7 +367,7 @@ namespace WELVALIA.Core.Push
             {
                 byte[] publicKeyRaw = Convert.FromBase64String(receivedKeyData.Key);
 
-                Credentials.SoftTokenCredentials tokenCredentials = user.Credentials.SoftToken.Value;
+                Users.Security.SoftTokenSecurityCredentialBase tokenCredentials = user.Credentials.SoftToken.Value;
                 byte[] SharedSecret = tokenCredentials.SharedSecret;
 
                 // The hash is recomputed from the received key and the user's shared secret, so a

@@ -21,7 +21,7 @@ namespace WELVALIA.Core.Realms
         /// <summary>
         /// FullName adds the suffix when it is not 1, e.g. "Corp" with suffix 2 becomes "Corp (2)".
         /// </summary>
-        public static UserRealm_WithInfo ToUserRealm(Realm realm)
+        public static UserRealm_WithInfo ToUserRealm(this Realm realm)
         {
             return new UserRealm_WithInfo
             {
@@ -34,11 +34,11 @@ namespace WELVALIA.Core.Realms
             };
         }
 
-        public static Realm FromUserRealm(UserRealm_WithRegParams realm)
+        public static Realm FromUserRealm(this UserRealm_WithRegParams realm)
         {
             return new Realm
             {
-                Key = realm.ExtractRealmKey(),
+                Key = RealmUtils.ExtractRealmKey(realm),
                 Name = realm.Name,
                 Category = realm.Category
             };
@@ -50,7 +50,7 @@ namespace WELVALIA.Core.Realms
         /// </summary>
         public static string ToTrustedDomainOrNull(UserRealm_WithRegParams realm, IRealmStorage realmStorage)
         {
-            var receivedRealmKey = realm.ExtractRealmKey();
+            var receivedRealmKey = RealmUtils.ExtractRealmKey(realm);
             var storedRealm = realmStorage.LoadRealm(receivedRealmKey, false);
             if (storedRealm == null)
             {

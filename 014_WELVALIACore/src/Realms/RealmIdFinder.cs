@@ -48,9 +48,9 @@ namespace WELVALIA.Core.Realms
             // Only auth realms with custom naming are considered; the name matches either FQDN or
             // NetBIOS, ignoring case.
             var realmsFound = storageProvider.Get()
-                .realmStorage.GetRealms(loadOrganizationalUnits: false)
+                .realmStorage.GetRealms(withOrganizationalUnits: false)
                 .Where(r => r.Key.Type == "auth")
-                .Where(r => r.Settings.NameMode == RealmNameMode.Custom)
+                .Where(r => r.Settings.NameMode == RealmNameMode.AD)
                 .Where(r => string.Equals(r.Settings.Name_Fqdn, realmName, StringComparison.InvariantCultureIgnoreCase) || string.Equals(r.Settings.Name_Netbios, realmName, StringComparison.InvariantCultureIgnoreCase))
                 .ToList();
 

@@ -101,7 +101,7 @@ namespace WELVALIA.Core.Realms
                                     //if user attribute name was not specified in the configuration, lets use default ones
                                     if (ldapSyncParams.UserAttributeName == null)
                                     {   //IsADLds == false -> its Active Directory, isLds == true -> its Lightweight Directory Services (ADLDS)
-                                        userAttribute = options.LdapType == LdapServerType.ActiveDirectory ? "SamAccountName" : "cn";
+                                        userAttribute = options.LdapType == LdapServerType.Windows ? "SamAccountName" : "cn";
                                     }
                                     else
                                     {
@@ -440,7 +440,7 @@ namespace WELVALIA.Core.Realms
                             //if user attribute name was not specified in the configuration, lets use default ones
                             if (ldapSyncParams.UserAttributeName == null)
                             {   //IsADLds == false -> its Active Directory, isLds == true -> its Lightweight Directory Services (ADLDS)
-                                userAttribute = options.LdapType == LdapServerType.ActiveDirectory ? "SamAccountName" : "cn";
+                                userAttribute = options.LdapType == LdapServerType.Windows ? "SamAccountName" : "cn";
                             }
                             else
                             {

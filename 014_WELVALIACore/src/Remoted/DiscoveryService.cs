@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Services.Interfaces.Services;
 
@@ -14,9 +15,9 @@ namespace WELVALIA.Core.Remoted
         /// </summary>
         private static string _assemblyVersion;
 
-        public ServiceDiscoveryInfo Discover()
+        public ServiceDiscoveryInfo Discover(CompatibilityComponent? clientComponent, string componentType, string clientComponentVersion, int? clientComponentCompatibility)
         {
-            return new ServiceDiscoveryInfo { ServerVersion = AssemblyVersion };
+            return new ServiceDiscoveryInfo { ServerVersion = AssemblyVersion, ProcessId = Servers.ProcessId.CreateProcessId() };
         }
 
         private static string AssemblyVersion

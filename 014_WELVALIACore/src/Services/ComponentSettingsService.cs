@@ -56,12 +56,12 @@ namespace WELVALIA.Core.Services
             {
                 // The fourth argument is the component state; the old entry point has none, and
                 // startup is never audited here.
-                SettingsKeyType settingsKey = RegisterComponentInternal(componentType, WcfSecurityChecks.ResolveAuthenticationCaller(callerName, machineName), additionalParams, null, componentRegistration, false);
+                SettingsKeyType settingsKey = RegisterComponentInternal(componentType, WcfSecurityChecks.ResolveAuthenticationCaller(callerName, machineName, true, false), additionalParams, null, componentRegistration, false);
                 string result = JsonConvert.SerializeObject(componentRegistration.GetCurrentSettingsRaw(settingsKey));
 
                 // This scope expects the older single-server RADIUS settings layout, so the JSON
                 // is converted after serialization.
-                if (scope == SettingsScope.access_gate_office)
+                if (scope == SettingsScope.RADIUS)
                 {
                     result = RadiusSettingsAccess.ConvertRadiusSettingsToOld_OneServer(result);
                 }
@@ -97,7 +97,7 @@ namespace WELVALIA.Core.Services
 
             lock (registrationLock)
             {
-                settingsKey = RegisterComponentInternal(componentType, WcfSecurityChecks.ResolveAuthenticationCaller(callerName, machineName), additionalParams, componentState, componentRegistration, componentStartup);
+                settingsKey = RegisterComponentInternal(componentType, WcfSecurityChecks.ResolveAuthenticationCaller(callerName, machineName, true, false), additionalParams, componentState, componentRegistration, componentStartup);
 
                 return componentRegistration.GetCurrentSettings(settingsKey, getSettingsOnlyAfterVersion);
             }
@@ -129,7 +129,7 @@ namespace WELVALIA.Core.Services
 
             lock (registrationLock)
             {
-                newSettingsKey = RegisterComponentInternal(componentType, resolvedCaller, null, new ComponentState() { Compatibility = ComponentCompatibility.NONE, Version = version.ToString() }, componentRegistration, componentStartup);
+                newSettingsKey = RegisterComponentInternal(componentType, resolvedCaller, null, new ComponentState() { Compatibility = 0, Version = version.ToString() }, componentRegistration, componentStartup);
 
                 return componentRegistration.GetCurrentSettings(newSettingsKey, null);
             }
@@ -275,7 +275,7 @@ namespace WELVALIA.Core.Services
             Logger.Trace("Unregistering component: {0}", componentType);
 
             // try to resolve caller in all possible ways - use settings key or lookup by machine name
-            var resolvedCaller = WcfSecurityChecks.ResolveAuthenticationCaller(callerName, machineName, false);
+            var resolvedCaller = WcfSecurityChecks.ResolveAuthenticationCaller(callerName, machineName, false, false);
 
             callerName = null;
             // The caller has been resolved; the raw name and machine name are cleared so nothing
@@ -392,7 +392,7 @@ namespace WELVALIA.Core.Services
         /// </summary>
         public int? GetHighestSeenCompatibility(string componentType, string callerName, MachineNameType machineName)
         {
-            var resolvedCaller = WcfSecurityChecks.ResolveAuthenticationCaller(callerName, machineName, false);
+            var resolvedCaller = WcfSecurityChecks.ResolveAuthenticationCaller(callerName, machineName, false, false);
 
             callerName = null;
             machineName = null;
@@ -441,7 +441,7 @@ namespace WELVALIA.Core.Services
         /// </summary>
         public List<OriginInfo> GetAllOrigins()
         {
-            var componentTypes = Core.Services.ComponentTypesRepository.Get();
+            var componentTypes = ComponentTypesRepository.Get();
             var result = new List<OriginInfo>();
 
             foreach (var componentType in componentTypes)
@@ -614,7 +614,7 @@ namespace WELVALIA.Core.Services
 
             // An unknown type is tolerated here, unlike elsewhere, and treated as FIDO-capable;
             // GetComponentRegistrationByComponentType below still uses Single and throws for it.
-            var componentTypeInfo = Core.Services.ComponentTypesRepository.Get().SingleOrDefault(t => t.Key == componentType);
+            var componentTypeInfo = ComponentTypesRepository.Get().SingleOrDefault(t => t.Key == componentType);
             if (componentTypeInfo != null)
             {
                 if (!componentTypeInfo.SupportsFIDO)

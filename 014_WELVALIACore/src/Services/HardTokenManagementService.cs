@@ -376,7 +376,7 @@ namespace WELVALIA.Core.Services
 
                     Logger.Info("The hard token '{0}' successfully deleted.", oldToken);
 
-                    AuditLog.AuditEvent(AuditEvent.DeleteHardToken, oldToken);
+                    AuditLog.AuditEvent(AuditEvent.DeleteHardToken, oldToken, System.Diagnostics.EventLogEntryType.SuccessAudit);
                 }
             }
             catch (WelvaliaHardTokenNotFoundException)
@@ -531,7 +531,8 @@ namespace WELVALIA.Core.Services
                         AuditLog.AuditEvent(
                             AuditEvent.AssignHardToken,
                             userAndRealm,
-                            eventData: new ReportEventDataSerializable().AddUserAndRealm(user.AD.Username, user.Realm)
+                            System.Diagnostics.EventLogEntryType.SuccessAudit,
+                            reportEventData: new ReportEventDataSerializable().AddUserAndRealm(user.AD.Username, user.Realm)
                         );
                     }
                     catch (WelvaliaException e)
@@ -643,7 +644,8 @@ namespace WELVALIA.Core.Services
                     AuditLog.AuditEvent(
                         AuditEvent.RevokeHardToken,
                         userAndRealm,
-                        eventData: new ReportEventDataSerializable().AddUserAndRealm(user.AD.Username, user.Realm)
+                        System.Diagnostics.EventLogEntryType.SuccessAudit,
+                        reportEventData: new ReportEventDataSerializable().AddUserAndRealm(user.AD.Username, user.Realm)
                     );
                 }
                 catch (WelvaliaException e)
@@ -815,7 +817,7 @@ namespace WELVALIA.Core.Services
 
                 // The audit message includes the previous GUID only when one was found. Event data
                 // is attached only when the user was loaded.
-                AuditLog.AuditEvent(AuditEvent.RevokeHardToken, auditMessage, eventData: user != null ? new ReportEventDataSerializable().AddUserAndRealm(user.AD.Username, user.Realm) : null);
+                AuditLog.AuditEvent(AuditEvent.RevokeHardToken, auditMessage, System.Diagnostics.EventLogEntryType.SuccessAudit, reportEventData: user != null ? new ReportEventDataSerializable().AddUserAndRealm(user.AD.Username, user.Realm) : null);
             }
             catch (WelvaliaHardTokenNotFoundException)
             {
@@ -892,7 +894,7 @@ namespace WELVALIA.Core.Services
                             hardTokenSerialNumber
                         );
 
-                        AuditLog.AuditEvent(AuditEvent.ResynchronizeHardToken, auditMessage);
+                        AuditLog.AuditEvent(AuditEvent.ResynchronizeHardToken, auditMessage, System.Diagnostics.EventLogEntryType.SuccessAudit);
 
                         return;
                     }
@@ -937,7 +939,7 @@ namespace WELVALIA.Core.Services
             {
                 // PskcImporter.Import receives the file and the password as they are. An empty
                 // result is reported as an error before storage is touched.
-                var importedHardTokens = PskcImporter.Import(pskcContents, pskcPassword);
+                var importedHardTokens = HardTokens.Import.PskcImporter.Import(pskcContents, pskcPassword);
 
                 if (importedHardTokens.Count == 0)
                 {
@@ -975,7 +977,7 @@ namespace WELVALIA.Core.Services
                 // The import is audited before the zero-saved check, so a file made up only of
                 // duplicates still writes an audit entry and then throws.
                 var auditLogMessage = "PSKC file";
-                AuditLog.AuditEvent(AuditEvent.ImportHardTokens, auditLogMessage);
+                AuditLog.AuditEvent(AuditEvent.ImportHardTokens, auditLogMessage, System.Diagnostics.EventLogEntryType.SuccessAudit);
 
                 Logger.Debug("Number of imported hard tokens successfully saved: {0}", hardTokens.Count);
                 if (hardTokens.Count == 0)

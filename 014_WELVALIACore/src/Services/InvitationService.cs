@@ -15,6 +15,7 @@ using WELVALIA.Services.Interfaces.Exceptions;
 using WELVALIA.Services.Interfaces.Services;
 using WELVALIA.Services.Interfaces.StringEnums;
 using WELVALIA.Utilities;
+using WELVALIA.Utilities.HttpConfig;
 using NLog;
 using WELVALIA.Utilities.Network;
 
@@ -106,7 +107,7 @@ namespace WELVALIA.Core.Services
             // Rejects callers whose admin identity cannot be resolved, so each invitation records
             // who created it.
             var loggedInUser = WcfSecurityChecks.GetLoggedInUser();
-            if (loggedInUser.Type == LoggedInUserType.Unknown)
+            if (loggedInUser.Type == LoggedInUserType.UNKNOWN)
             {
                 throw new Exception("Unable to get logged in admin user");
             }
@@ -190,9 +191,9 @@ namespace WELVALIA.Core.Services
             // stay unset, and the rest of the info is still returned.
             try
             {
-                var url = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.Global.GetStringValue(), "external_url");
-                var thumbprint = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.Global.GetStringValue(), "external_certificate_hash");
-                var dateString = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.Global.GetStringValue(), "external_certificate_expiration");
+                var url = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.Core.GetStringValue(), "external_url");
+                var thumbprint = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.Core.GetStringValue(), "external_certificate_hash");
+                var dateString = _storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.Core.GetStringValue(), "external_certificate_expiration");
 
                 if (!String.IsNullOrEmpty(url))
                 {
@@ -212,7 +213,7 @@ namespace WELVALIA.Core.Services
 
             // This read sits outside the try, so an unparsable stored value throws from this
             // method.
-            info.NoIncludeInternal = bool.Parse(_storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.Global.GetStringValue(), "external_no_include_internal") ?? "false");
+            info.NoIncludeInternal = bool.Parse(_storageProvider.Get().settingsProvider.GetCoreSetting(SettingsScope.Core.GetStringValue(), "external_no_include_internal") ?? "false");
 
             return info;
         }
@@ -222,10 +223,10 @@ namespace WELVALIA.Core.Services
             // An empty URL clears all external settings and resets the exclusion flag to false.
             if (String.IsNullOrEmpty(url))
             {
-                _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Global.GetStringValue(), "external_url", string.Empty);
-                _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Global.GetStringValue(), "external_certificate_hash", string.Empty);
-                _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Global.GetStringValue(), "external_certificate_expiration", string.Empty);
-                _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Global.GetStringValue(), "external_no_include_internal", false.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Core.GetStringValue(), "external_url", string.Empty);
+                _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Core.GetStringValue(), "external_certificate_hash", string.Empty);
+                _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Core.GetStringValue(), "external_certificate_expiration", string.Empty);
+                _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Core.GetStringValue(), "external_no_include_internal", false.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 Logger.Debug("External access certificate info deleted from storage.");
 
@@ -249,10 +250,10 @@ namespace WELVALIA.Core.Services
                             throw new WelvaliaException("External access certificate thumbprint not equal to specified one.");
                         }
 
-                        _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Global.GetStringValue(), "external_url", url);
-                        _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Global.GetStringValue(), "external_certificate_hash", certInfo.Thumbprint);
-                        _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Global.GetStringValue(), "external_certificate_expiration", certInfo.NotAfter.ToString());
-                        _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Global.GetStringValue(), "external_no_include_internal", noIncludeInternal.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                        _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Core.GetStringValue(), "external_url", url);
+                        _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Core.GetStringValue(), "external_certificate_hash", certInfo.Thumbprint);
+                        _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Core.GetStringValue(), "external_certificate_expiration", certInfo.NotAfter.ToString());
+                        _storageProvider.Get().settingsProvider.SetCoreSetting(SettingsScope.Core.GetStringValue(), "external_no_include_internal", noIncludeInternal.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                         Logger.Debug("New external access certificate info set to storage.");
 

@@ -48,7 +48,7 @@ namespace WELVALIA.Core.Services
 
         public Mrk GetMasterRecoveryKey(UserRealm realm, string userName, string computerKey, string componentType)
         {
-            realm = realm.AddRealmDefaults();
+            realm = RealmUtils.AddRealmDefaults(realm);
             if (string.IsNullOrEmpty(computerKey))
                 return null;
 
@@ -66,7 +66,7 @@ namespace WELVALIA.Core.Services
         public Mrk GetMasterRecoveryKeyAndInvalidateAfterLogin(UserRealm realm, string userName, string computerKey,
             MrkComponent? mrkComponent, string componentType)
         {
-            realm = realm.AddRealmDefaults();
+            realm = RealmUtils.AddRealmDefaults(realm);
 
             if (string.IsNullOrEmpty(computerKey))
                 return null;
@@ -76,7 +76,7 @@ namespace WELVALIA.Core.Services
             if (!mrkComponent.HasValue && componentType == null)
                 componentType = "windows_login";
             else if (mrkComponent.HasValue && componentType == null)
-                componentType = mrkComponent.Value.FromMrkComponent();
+                componentType = DefaultComponentTypesConversions.FromMrkComponent(mrkComponent.Value);
             else if (!mrkComponent.HasValue && componentType != null)
             {
                 // ok

@@ -128,11 +128,11 @@ namespace WELVALIA.Core.Services
                 return new ProductVersionState(
                     curVersion >= ver
                         ? ProductVersionStatus.Ok
-                        : ProductVersionStatus.NewAvailable,
-                    latestDownloadUrl: path.Insert(0, _versionCheckProductUrl + '/').ToString(), // insert base url
-                    latestVersion: ver.ToString(),
-                    currentVersion: curVersion.ToString(),
-                    changeLogUrl: changelogPath.ToString());
+                        : ProductVersionStatus.OutOfDate,
+                    url: path.Insert(0, _versionCheckProductUrl + '/').ToString(), // insert base url
+                    mostRecentVersion: ver.ToString(),
+                    currentInstalledVersion: curVersion.ToString(),
+                    changelogPath: changelogPath.ToString());
 
             }
             catch (Exception ex)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.DirectoryServices;
+using AuthenticationTypes = System.DirectoryServices.AuthenticationTypes;
 using NLog;
 using System.Linq;
 using WELVALIA.Core.Locking;
@@ -163,7 +164,7 @@ namespace WELVALIA.Core.Services
             // path reports any real storage error.
             try
             {
-                if (_storage.Get().realmStorage.LoadRealm(r.Key) != null)
+                if (_storage.Get().realmStorage.LoadRealm(r.Key, false) != null)
                 {
                     realmExists = true;
                 }
@@ -185,7 +186,7 @@ namespace WELVALIA.Core.Services
                     AuditEvent.CreateRealm,
                     newRealm.FullName,
                     EventLogEntryType.SuccessAudit,
-                    data: new ReportEventDataSerializable().AddRealm(r.Key));
+                    reportEventData: new ReportEventDataSerializable().AddRealm(r.Key));
 
                 return newRealm;
             }
@@ -380,7 +381,7 @@ namespace WELVALIA.Core.Services
 
                     // The id comes from the server GUID, so the same directory cannot be
                     // registered as two sync realms.
-                    if (storage.LoadRealm(key) != null)
+                    if (storage.LoadRealm(key, false) != null)
                     {
                         throw WelvaliaRealmAlreadyExists.Construct(serverGuid);
                     }
@@ -456,7 +457,7 @@ namespace WELVALIA.Core.Services
                         AuditEvent.CreateSyncRealm,
                         realmName,
                         EventLogEntryType.SuccessAudit,
-                        data: new ReportEventDataSerializable().AddRealm(key));
+                        reportEventData: new ReportEventDataSerializable().AddRealm(key));
 
                     return createSyncRealmResult;
                 }
@@ -504,7 +505,7 @@ namespace WELVALIA.Core.Services
                     // Explicit attribute lists are requested only for Active Directory; other
                     // servers return their default attributes, hence the cn and ou fallbacks for
                     // the name.
-                    if (ldapType == LdapServerType.ActiveDirectory)
+                    if (ldapType == LdapServerType.Windows)
                     {
                         searcher.Configure().PropertiesToLoad.Add("name");
                         searcher.Configure().PropertiesToLoad.Add("distinguishedName");
@@ -577,7 +578,7 @@ namespace WELVALIA.Core.Services
             Logger.Trace("Getting realm sync for ({0}).", realmKey.Text);
 
 
-            if (_storage.Get().realmStorage.LoadRealm(realmKey) == null)
+            if (_storage.Get().realmStorage.LoadRealm(realmKey, false) == null)
             {
                 throw WelvaliaRealmNotFoundException.Construct(realmKey.Text);
             }
@@ -620,7 +621,7 @@ namespace WELVALIA.Core.Services
                         Id = realm.Id,
                         Type = "auth"
                     };
-                    if (_storage.Get().realmStorage.LoadRealm(realmKey) != null)
+                    if (_storage.Get().realmStorage.LoadRealm(realmKey, false) != null)
                     {
                         syncParams.Password = _storage.Get().realmStorage.GetSyncOptions(realmKey).Password;
                     }
@@ -669,7 +670,7 @@ namespace WELVALIA.Core.Services
                         AuditEvent.UpdateSyncRealm,
                         realmName,
                         EventLogEntryType.SuccessAudit,
-                        data: new ReportEventDataSerializable().AddRealm(key));
+                        reportEventData: new ReportEventDataSerializable().AddRealm(key));
 
                     var setSyncRealmResult = new SetSyncRealmResult
                     {
@@ -724,7 +725,7 @@ namespace WELVALIA.Core.Services
                 AuditEvent.DeleteRealm,
                 realmName,
                 EventLogEntryType.SuccessAudit,
-                data: new ReportEventDataSerializable().AddRealm(realmKey));
+                reportEventData: new ReportEventDataSerializable().AddRealm(realmKey));
         }
 
         public int DeleteEmptyRealms(string categoryFilter)
@@ -771,7 +772,7 @@ namespace WELVALIA.Core.Services
                             AuditEvent.DeleteEmptyRealm,
                             realmName,
                             EventLogEntryType.SuccessAudit,
-                            data: new ReportEventDataSerializable().AddRealm(realm.Key));
+                            reportEventData: new ReportEventDataSerializable().AddRealm(realm.Key));
                     }
                 }
 
@@ -811,7 +812,7 @@ namespace WELVALIA.Core.Services
                     throw new WelvaliaRealmImportException("Invalid realm arguments");
                 }
 
-                if (_storage.Get().realmStorage.LoadRealm(realmKey) == null)
+                if (_storage.Get().realmStorage.LoadRealm(realmKey, false) == null)
                 {
                     throw WelvaliaRealmNotFoundException.Construct(realmKey.Text);
                 }
@@ -827,11 +828,11 @@ namespace WELVALIA.Core.Services
                 IRealmImportParser importParser = null;
                 switch (options.Type)
                 {
-                    case RealmImportFileType.CSV:
+                    case RealmImportFileType.csv:
                         Logger.Debug("Parsing CSV data");
                         importParser = new RealmImportCsvParser(fileContents, options);
                         break;
-                    case RealmImportFileType.LDF:
+                    case RealmImportFileType.ldf:
                         Logger.Debug("Parsing LDF data");
                         importParser = new RealmImportLdfParser(fileContents, options);
                         break;
@@ -881,7 +882,7 @@ namespace WELVALIA.Core.Services
                     AuditEvent.RealmImportUsers,
                     realm.Id,
                     EventLogEntryType.Information,
-                    data: new ReportEventDataSerializable().AddRealm(realmKey));
+                    reportEventData: new ReportEventDataSerializable().AddRealm(realmKey));
 
                 // Every new user gets the realm's default credential set, which also decides which
                 // subscription counters are consumed below.
@@ -951,6 +952,7 @@ namespace WELVALIA.Core.Services
                         AuditEvent.RealmImportUsersWithout2FA,
                         realm.Id,
                         EventLogEntryType.Warning,
+                        null,
                         AuditReason.LicenseOverused,
                         $"{limitedUsers} from {newEntries.Count + updatedEntries.Count} created without default 2Fa types, because of subscription limits",
                         new ReportEventDataSerializable().AddRealm(realmKey));
@@ -961,7 +963,7 @@ namespace WELVALIA.Core.Services
                         AuditEvent.RealmImportUsers,
                         realm.Id,
                         EventLogEntryType.SuccessAudit,
-                        data: new ReportEventDataSerializable().AddRealm(realmKey));
+                        reportEventData: new ReportEventDataSerializable().AddRealm(realmKey));
                 }
 
                 Logger.Debug("Imported {0} users", newEntries.Count + updatedEntries.Count);
@@ -1011,7 +1013,7 @@ namespace WELVALIA.Core.Services
                 realm2.Settings.Name_Fqdn = settings.Name_Fqdn;
                 realm2.Settings.Name_Netbios = settings.Name_Netbios;
 
-                if (settings.NameMode == RealmNameMode.FQDN && !string.Equals(realm2.Name, settings.Name_Fqdn, StringComparison.InvariantCultureIgnoreCase))
+                if (settings.NameMode == RealmNameMode.AD && !string.Equals(realm2.Name, settings.Name_Fqdn, StringComparison.InvariantCultureIgnoreCase))
                 {
                     realm2.Name = settings.Name_Fqdn;
                     // Resetting the suffix to 0 forces SaveRealmWithNameConflictsResolution to

@@ -362,7 +362,7 @@ namespace WELVALIA.Core.Services
                             {
                                 Name = (jwtData.domain) != null ? string.Format("{0}\\{1}", jwtData.domain, jwtData.user) : jwtData.user, 
                                 Id = jwtData.id,
-                                Type = (jwtData.domain) != null ? LoggedInUserType.DOMAIN_USER : LoggedInUserType.API
+                                Type = (jwtData.domain) != null ? LoggedInUserType.DOMAIN_USER : LoggedInUserType.WEB_CONSOLE_ADMIN
                             });
 
                         return;
@@ -406,7 +406,7 @@ namespace WELVALIA.Core.Services
                             {
                                 Name = jwtData.user,
                                 Id = jwtData.id,
-                                Type = (jwtData.domain != null) ? LoggedInUserType.DOMAIN_USER : LoggedInUserType.API
+                                Type = (jwtData.domain != null) ? LoggedInUserType.DOMAIN_USER : LoggedInUserType.WEB_CONSOLE_ADMIN
                             });
                 }
 
@@ -799,7 +799,7 @@ namespace WELVALIA.Core.Services
 
             // Windows group checks apply only in Active Directory integration mode. In any other
             // mode, Windows callers are never granted a role.
-            if (_integrationMode != IntegrationMode.ACTIVE_DIRECTORY)
+            if (_integrationMode != IntegrationMode.ActiveDirectory)
             {
                 Logger.Trace("Not in AD mode");
                 return null;
@@ -1057,7 +1057,7 @@ namespace WELVALIA.Core.Services
 
                 string fixedMachineName;
 
-                if (credentials.Type == CredentialsType.COMPONENT_CREDENTIALS)
+                if (credentials.Type == CredentialsType.ComponentCredentials)
                 {
                     Logger.Trace("Component credentials");
 
@@ -1476,7 +1476,7 @@ namespace WELVALIA.Core.Services
         {
             // Each credential type maps to a LoggedInUser type, which ResolveAuthenticationCaller
             // later uses to choose the resolution path. Any other type throws.
-            if (credentials.Type == CredentialsType.API_CREDENTIALS)
+            if (credentials.Type == CredentialsType.CustomerCredentials)
             {
                 return new LoggedInUser() 
                 {
@@ -1487,7 +1487,7 @@ namespace WELVALIA.Core.Services
                 };
             }
 
-            if (credentials.Type == CredentialsType.COMPONENT_CREDENTIALS)
+            if (credentials.Type == CredentialsType.ComponentCredentials)
             {
                 return new LoggedInUser()
                 {

@@ -18,7 +18,7 @@ namespace WELVALIA.Core.Settings
         /// <summary>
         /// All keys here are read and written under the core component's scope.
         /// </summary>
-        private static readonly string CoreScope = ComponentType.Core.GetStringValue();
+        private static readonly string CoreScope = SettingsScope.Core.GetStringValue();
 
         public CoreSettings(ISettingsProvider provider)
         {
@@ -67,12 +67,12 @@ namespace WELVALIA.Core.Settings
 
         private string GetSetting(string name)
         {
-            return _provider.Get(CoreScope, name);
+            return _provider.GetCoreSetting(CoreScope, name);
         }
 
         private void SetSetting(string name, string value)
         {
-            _provider.Set(CoreScope, name, value);
+            _provider.SetCoreSetting(CoreScope, name, value);
         }
     }
 }

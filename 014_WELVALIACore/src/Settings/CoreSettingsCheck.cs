@@ -1,7 +1,6 @@
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.StringEnums;
 using WELVALIA.Utilities;
-using WELVALIA.Utilities.Extensions;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -23,13 +22,13 @@ namespace WELVALIA.Core.Settings
     /// </summary>
     public static bool IsCoreSetting(string scope, string key)
     {
-      if (scope == SettingsScope.MailQueues.GetStringValue())
+      if (scope == SettingsScope.OWA.GetStringValue())
         return false; // not core config
 
-      if (scope == SettingsScope.MailPattern.GetStringValue())
+      if (scope == SettingsScope.RADIUS.GetStringValue())
         return false; // not core config
 
-      if (scope == SettingsScope.Admin.GetStringValue()) {
+      if (scope == SettingsScope.AuthApi.GetStringValue()) {
         if (key == "api_consumers")
           return false; // not core config
 
@@ -37,22 +36,22 @@ namespace WELVALIA.Core.Settings
           return false; // not core config
       }
 
-      if (scope == SettingsScope.Telephony.GetStringValue())
+      if (scope == SettingsScope.IISFilter.GetStringValue())
         return false; // not core config
 
-      if (scope == SettingsScope.MessageTemplate.GetStringValue())
+      if (scope == SettingsScope.WindowsLocalCredentialProvider.GetStringValue())
         return false; // not core config
 
-      if (scope == SettingsScope.JobDefinition.GetStringValue())
+      if (scope == SettingsScope.ADFSAdapter.GetStringValue())
         return false; // not core config
 
-      if (scope == SettingsScope.DynamicQuery.GetStringValue())
+      if (scope == SettingsScope.Components.GetStringValue())
         return false; // not core config
 
-      if (scope == SettingsScope.Cti.GetStringValue())
+      if (scope == SettingsScope.ComponentTypesOptions.GetStringValue())
         return false; // not core config
 
-      if (scope == SettingsScope.Lookup.GetStringValue())
+      if (scope == SettingsScope.IdentityProviderConfigurations.GetStringValue())
         return false; // not core config
 
       return true;

@@ -4,6 +4,7 @@ using System.Linq;
 using WELVALIA.Core.Storage;
 using Newtonsoft.Json;
 using WELVALIA.Services.Interfaces;
+using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Services.Interfaces.Exceptions;
 using WELVALIA.Core.SettingsAccess;
 
@@ -46,7 +47,7 @@ namespace WELVALIA.Core.Settings
                 using (var setSetting = _storageWrapper.GetDbContext(ContextForEntity.ApiConsumers, StorageAccessType.Write))
                 {
                     // Legacy API consumer
-                    var legacyList = setSetting.ApiConsumers.Where(o => o.Type == ApiConsumerType.WebAdmin);
+                    var legacyList = setSetting.ApiConsumers.Where(o => o.Type == CredentialsType.WebAdminCredentials);
                     // Tracks whether any row was changed, so SaveChanges is called only when there
                     // is something to write.
                     var nowSaveChanges = false;
@@ -141,7 +142,7 @@ namespace WELVALIA.Core.Settings
         {
             // The scope and key are validated before any database work, so an invalid pair never
             // opens a context.
-            SettingsAccess.CoreSettingsCheck.CheckCoreSetting(scope, key);
+            CoreSettingsCheck.CheckCoreSetting(scope, key);
             // Prepare DB context for read
             using (var setSetting = _storageWrapper.GetDbContext(ContextForEntity.CoreSettings, StorageAccessType.Read))
             {
@@ -162,7 +163,7 @@ namespace WELVALIA.Core.Settings
         {
             // This is the same validation as the getter, so a pair that can be written can also be
             // read back.
-            SettingsAccess.CoreSettingsCheck.CheckCoreSetting(scope, key);
+            CoreSettingsCheck.CheckCoreSetting(scope, key);
             // Prepare DB context for write
             using (var setSetting = _storageWrapper.GetDbContext(ContextForEntity.CoreSettings, StorageAccessType.Write))
             {
@@ -276,7 +277,7 @@ namespace WELVALIA.Core.Settings
             {
                 // Only rows of type Customer are returned. Web admin and component rows are
                 // excluded.
-                dbResult = setSetting.ApiConsumers.Where(o => o.Type == ApiConsumerType.Customer).ToList();
+                dbResult = setSetting.ApiConsumers.Where(o => o.Type == CredentialsType.CustomerCredentials).ToList();
             }
 
             // Cast object
@@ -295,7 +296,7 @@ namespace WELVALIA.Core.Settings
             using (var setSetting = _storageWrapper.GetDbContext(ContextForEntity.ApiConsumers, StorageAccessType.Read))
             {
                 // Only rows of type Component are returned.
-                dbResult = setSetting.ApiConsumers.Where(o => o.Type == ApiConsumerType.Component).ToList();
+                dbResult = setSetting.ApiConsumers.Where(o => o.Type == CredentialsType.ComponentCredentials).ToList();
             }
 
             // Cast object
@@ -315,7 +316,7 @@ namespace WELVALIA.Core.Settings
             {
                 // The match on the user name is exact. It is not upper-cased, unlike the web admin
                 // names normalized at startup.
-                apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == ApiConsumerType.Customer && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
+                apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == CredentialsType.CustomerCredentials && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
             }
 
             // Output object
@@ -344,7 +345,7 @@ namespace WELVALIA.Core.Settings
             {
                 // Web admin names are stored upper-cased by the startup upgrade, so a caller that
                 // passes a lower-case name will not match an upgraded row.
-                apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == ApiConsumerType.WebAdmin && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
+                apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == CredentialsType.WebAdminCredentials && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
             }
 
             // Output object
@@ -373,7 +374,7 @@ namespace WELVALIA.Core.Settings
             {
                 // The lookup is restricted to Component rows, so a customer with the same user
                 // name is never returned here.
-                apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == ApiConsumerType.Component && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
+                apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == CredentialsType.ComponentCredentials && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
             }
 
             // Output object
@@ -423,17 +424,17 @@ namespace WELVALIA.Core.Settings
                 if (includeComponentCred && componentsApiEnabled)
                 {
                     // All API consumers
-                    queryConsumers = queryConsumers.Where(o => o.Type == ApiConsumerType.Component || o.Type == ApiConsumerType.Customer);
+                    queryConsumers = queryConsumers.Where(o => o.Type == CredentialsType.ComponentCredentials || o.Type == CredentialsType.CustomerCredentials);
                 }
                 else if (includeComponentCred)
                 {
                     // Only components - API is disabled
-                    queryConsumers = queryConsumers.Where(o => o.Type == ApiConsumerType.Component);
+                    queryConsumers = queryConsumers.Where(o => o.Type == CredentialsType.ComponentCredentials);
                 }
                 else
                 {
                     // Only customers
-                    queryConsumers = queryConsumers.Where(o => o.Type == ApiConsumerType.Customer);
+                    queryConsumers = queryConsumers.Where(o => o.Type == CredentialsType.CustomerCredentials);
                 }
                 // Filter by username
                 apiConsumerDb = queryConsumers.Where(o => o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
@@ -521,7 +522,7 @@ namespace WELVALIA.Core.Settings
             {
                 // Only a Customer row with this exact user name is deleted. A component or web
                 // admin row with the same name stays.
-                var apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == ApiConsumerType.Customer && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
+                var apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == CredentialsType.CustomerCredentials && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
                 if (apiConsumerDb == null)
                 {
                     // Deleting something that does not exist is an error here, not a silent no-op.
@@ -541,7 +542,7 @@ namespace WELVALIA.Core.Settings
             using (var setSetting = _storageWrapper.GetDbContext(ContextForEntity.ApiConsumers, StorageAccessType.Write))
             {
                 // Only a Component row with this exact user name is deleted.
-                var apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == ApiConsumerType.Component && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
+                var apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == CredentialsType.ComponentCredentials && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
                 if (apiConsumerDb == null)
                 {
                     // A missing component consumer throws, as for the other delete methods.
@@ -561,7 +562,7 @@ namespace WELVALIA.Core.Settings
             {
                 // Web admin names are upper-case after the startup upgrade, so the caller must
                 // pass the stored form.
-                var apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == ApiConsumerType.WebAdmin && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
+                var apiConsumerDb = setSetting.ApiConsumers.Where(o => o.Type == CredentialsType.WebAdminCredentials && o.ApiUsername.Equals(apiUserName)).FirstOrDefault();
                 if (apiConsumerDb == null)
                 {
                     // A missing web admin consumer throws rather than being ignored.

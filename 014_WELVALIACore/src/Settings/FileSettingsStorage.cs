@@ -42,22 +42,23 @@ namespace WELVALIA.Core.Settings
             }
         }
 
-        public string Load()
+        public LoadResult Load(int? onlyDifferentVersionThan = null)
         {
             // The lock covers only this instance. Another instance pointing at the same file is
             // not serialized with this one.
             lock (_lock)
             {
-                return File.ReadAllText(_filename);
+                return new LoadResult { DataOrNull = File.ReadAllText(_filename) };
             }
         }
 
-        public void Save(string value)
+        public SaveResult Save(string value)
         {
             lock (_lock)
             {
                 File.WriteAllText(_filename, value);
             }
+            return new SaveResult();
         }
     }
 }

@@ -9,20 +9,21 @@ namespace WELVALIA.Core.Settings
         private string _data = "";
         private readonly object _dataLock = new object();
 
-        public string Load()
+        public LoadResult Load(int? onlyDifferentVersionThan = null)
         {
             lock (_dataLock)
             {
-                return _data;
+                return new LoadResult { DataOrNull = _data };
             }            
         }
 
-        public void Save(string value)
+        public SaveResult Save(string value)
         {
             lock (_dataLock)
             {
                 _data = value;    
             }            
+            return new SaveResult();
         }
     }
 }

@@ -71,7 +71,7 @@ namespace WELVALIA.Core.Settings
                 var apiConsumer = apiConsumers[i];
                 // Only web admin consumers are normalized; customer and component usernames keep
                 // their case.
-                if (apiConsumer.Type != CredentialsType.WebAdmin) continue;
+                if (apiConsumer.Type != CredentialsType.WebAdminCredentials) continue;
 
                 string upper = apiConsumer.ApiUsername.ToUpperInvariant();
                 // Changed are entries whose name is not upper case or that have auth API access
@@ -112,22 +112,22 @@ namespace WELVALIA.Core.Settings
             if (settings.IsEmpty())
             {
                 Logger.Debug("Setting storage was empty, writing our version.");
-                settings.SetRawString(SettingsScope.Alrilix.GetStringValue(),
+                settings.SetRawString(SettingsScope.Core.GetStringValue(),
                     "DataVersion",
                     10.ToString(CultureInfo.InvariantCulture));
-                settings.SetRawString(SettingsScope.Alrilix.GetStringValue(),
+                settings.SetRawString(SettingsScope.Core.GetStringValue(),
                     "DataCompatibility",
                     10.ToString(CultureInfo.InvariantCulture));
             }
             else
             {
                 // A store with data but no version marker gets version and compatibility 0.
-                if (settings.GetRawString(SettingsScope.Alrilix.GetStringValue(), "DataVersion") == null)
+                if (settings.GetRawString(SettingsScope.Core.GetStringValue(), "DataVersion") == null)
                 {
                     Logger.Trace(
                         "Data version not set yet, but some settings exist, setting 0 (< 2.7), because the settings had to be created by some version < 2.7 (which did not store data version)");
-                    settings.SetRawString(SettingsScope.Alrilix.GetStringValue(), "DataVersion", 0.ToString(CultureInfo.InvariantCulture));
-                    settings.SetRawString(SettingsScope.Alrilix.GetStringValue(),
+                    settings.SetRawString(SettingsScope.Core.GetStringValue(), "DataVersion", 0.ToString(CultureInfo.InvariantCulture));
+                    settings.SetRawString(SettingsScope.Core.GetStringValue(),
                         "DataCompatibility",
                         0.ToString(CultureInfo.InvariantCulture));
                 }
@@ -142,7 +142,7 @@ namespace WELVALIA.Core.Settings
             Logger.Trace("Adding settings key to RADIUS servers");
             List<RadiusServerSettingsSerializable> servers =
                 settings.GetCollection<List<RadiusServerSettingsSerializable>>(
-                    SettingsScope.Servers.GetStringValue(), "Servers");
+                    SettingsScope.RADIUS.GetStringValue(), "Servers");
             Logger.Trace("Updating servers data");
             bool needsUpdate = false;
             // Entries are changed in place on the cached list, unlike the copy-on-write used
@@ -161,7 +161,7 @@ namespace WELVALIA.Core.Settings
 
             if (needsUpdate)
             {
-                settings.SetCollection(SettingsScope.Servers.GetStringValue(),
+                settings.SetCollection(SettingsScope.RADIUS.GetStringValue(),
                     "Servers", servers);
             }
         }
@@ -262,7 +262,7 @@ namespace WELVALIA.Core.Settings
             // ApiUsername identifies an entry. Returns the cached list, which callers must not
             // change.
             return settings.GetCollection<List<ApiConsumerSettingsSerializable>>(
-                SettingsScope.Api.GetStringValue(),
+                SettingsScope.AuthApi.GetStringValue(),
                 "api_consumers");
         }
 
@@ -273,7 +273,7 @@ namespace WELVALIA.Core.Settings
         public IReadOnlyList<ApiConsumerSettingsSerializable> GetAllCustomerCredentials()
         {
             // Builds a new filtered list; elements are still the cached instances.
-            return GetAllApiConsumersInternal().Where(o => { return o.Type == CredentialsType.Customer; }).ToList();
+            return GetAllApiConsumersInternal().Where(o => { return o.Type == CredentialsType.CustomerCredentials; }).ToList();
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace WELVALIA.Core.Settings
         /// <returns></returns>
         public IReadOnlyList<ApiConsumerSettingsSerializable> GetAllComponentCredentials()
         {
-            return GetAllApiConsumersInternal().Where(o => { return o.Type == CredentialsType.Component; }).ToList();
+            return GetAllApiConsumersInternal().Where(o => { return o.Type == CredentialsType.ComponentCredentials; }).ToList();
         }
 
         /// <summary>
@@ -291,7 +291,7 @@ namespace WELVALIA.Core.Settings
         /// <param name="apiConsumerSettings">The API consumer settings.</param>
         private void ClearAndSetAllApiConsumers(List<ApiConsumerSettingsSerializable> apiConsumerSettings)
         {
-            settings.SetCollection(SettingsScope.Api.GetStringValue(),
+            settings.SetCollection(SettingsScope.AuthApi.GetStringValue(),
                 "api_consumers", apiConsumerSettings);
         }
 
@@ -306,7 +306,7 @@ namespace WELVALIA.Core.Settings
             {
                 // Username match is ordinal and case-sensitive; web admin names are upper-cased at
                 // startup, so look them up in upper case.
-                return o.Type == CredentialsType.Customer && o.ApiUsername == apiUserName;
+                return o.Type == CredentialsType.CustomerCredentials && o.ApiUsername == apiUserName;
             }).FirstOrDefault();
 
             if (consumer == null)
@@ -327,7 +327,7 @@ namespace WELVALIA.Core.Settings
         {
             var consumer = GetAllApiConsumersInternal().Where(o =>
             {
-                return o.Type == CredentialsType.WebAdmin && o.ApiUsername == apiUserName;
+                return o.Type == CredentialsType.WebAdminCredentials && o.ApiUsername == apiUserName;
             }).FirstOrDefault();
 
             if (consumer == null)
@@ -346,7 +346,7 @@ namespace WELVALIA.Core.Settings
         {
             var consumer = GetAllApiConsumersInternal().Where(o =>
             {
-                return o.Type == CredentialsType.Component && o.ApiUsername == apiUserName;
+                return o.Type == CredentialsType.ComponentCredentials && o.ApiUsername == apiUserName;
             }).FirstOrDefault();
 
             if (consumer == null)
@@ -376,8 +376,8 @@ namespace WELVALIA.Core.Settings
                 return null;
             }
             return GetAllApiConsumers()
-                .Where(o => (includeComponentCred && o.Type == CredentialsType.Component ||
-                             includeCustomerCred && o.Type == CredentialsType.Customer) &&
+                .Where(o => (includeComponentCred && o.Type == CredentialsType.ComponentCredentials ||
+                             includeCustomerCred && o.Type == CredentialsType.CustomerCredentials) &&
                             o.ApiUsername == apiUserName
                 )
                 .FirstOrDefault();
@@ -391,7 +391,7 @@ namespace WELVALIA.Core.Settings
         {
             // All edits of the consumer list take this composite lock so concurrent
             // read-modify-write cycles do not lose changes.
-            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.Api.GetStringValue(),
+            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.AuthApi.GetStringValue(),
                        "api_consumers"))
             {
                 var all = GetAllApiConsumersInternal();
@@ -420,7 +420,7 @@ namespace WELVALIA.Core.Settings
         /// <param name="apiConsumerSettingsSerializable">The API consumer settings serializable.</param>
         public void UpdateApiConsumer(ApiConsumerSettingsSerializable apiConsumerSettingsSerializable)
         {
-            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.Api.GetStringValue(),
+            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.AuthApi.GetStringValue(),
                        "api_consumers"))
             {
                 var all = GetAllApiConsumersInternal();
@@ -460,13 +460,13 @@ namespace WELVALIA.Core.Settings
         /// <param name="apiUserName">Name of the API user.</param>
         public void DeleteCustomerApiConsumer(string apiUserName)
         {
-            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.Api.GetStringValue(),
+            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.AuthApi.GetStringValue(),
                        "api_consumers"))
             {
                 var all = GetAllApiConsumersInternal();
                 var consumer = all.Where(o =>
                 {
-                    return o.Type == CredentialsType.Customer && o.ApiUsername == apiUserName;
+                    return o.Type == CredentialsType.CustomerCredentials && o.ApiUsername == apiUserName;
                 }).FirstOrDefault();
 
                 if (consumer == null)
@@ -487,13 +487,13 @@ namespace WELVALIA.Core.Settings
         /// <param name="apiUserName">Name of the API user.</param>
         public void DeleteComponentApiConsumer(string apiUserName)
         {
-            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.Api.GetStringValue(),
+            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.AuthApi.GetStringValue(),
                        "api_consumers"))
             {
                 var all = GetAllApiConsumersInternal();
                 var consumer = all.Where(o =>
                 {
-                    return o.Type == CredentialsType.Component && o.ApiUsername == apiUserName;
+                    return o.Type == CredentialsType.ComponentCredentials && o.ApiUsername == apiUserName;
                 }).FirstOrDefault();
 
                 if (consumer == null)
@@ -512,13 +512,13 @@ namespace WELVALIA.Core.Settings
         /// <param name="apiUserName">Name of the API user.</param>
         public void DeleteWebAdminApiConsumer(string apiUserName)
         {
-            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.Api.GetStringValue(),
+            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.AuthApi.GetStringValue(),
                        "api_consumers"))
             {
                 var all = GetAllApiConsumersInternal();
                 var consumer = all.Where(o =>
                 {
-                    return o.Type == CredentialsType.WebAdmin && o.ApiUsername == apiUserName;
+                    return o.Type == CredentialsType.WebAdminCredentials && o.ApiUsername == apiUserName;
                 }).FirstOrDefault();
 
                 if (consumer == null)
@@ -541,7 +541,7 @@ namespace WELVALIA.Core.Settings
         {
             // RADIUS servers are kept in a list, identified by SettingsKey rather than
             // componentId.
-            SettingsScope scope = SettingsScope.Servers;
+            SettingsScope scope = SettingsScope.RADIUS;
             string settingsKey = "Servers";
 
             using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(scope.GetStringValue(), settingsKey))
@@ -625,7 +625,7 @@ namespace WELVALIA.Core.Settings
             SettingsScope scope = componentType.ToSettingsScope();
             switch (scope)
             {
-                case SettingsScope.ComponentRegistrationMachines:
+                case SettingsScope.WindowsLocalCredentialProvider:
                     // This covers all the classic components
 
                     SetComponentInternal<ComponentRegistration.ComponentRegistration_Generic_WithSettings.GenericMachineSettingsSerializable_WithSettings>(
@@ -635,27 +635,27 @@ namespace WELVALIA.Core.Settings
                     return;
                 // Authenticator components are written under the IIS filter scope but in the
                 // credential provider key; readers and removers use the same pairing.
-                case SettingsScope.AuthenticatorComponentRegistrationMachines:
+                case SettingsScope.RDPCredentialProvider:
                     // This covers all the classic components
                     SetComponentInternal<ComponentRegistration.ComponentRegistration_Generic_WithSettings.GenericMachineSettingsSerializable_WithSettings>(
-                        SettingsScope.IisFilterMachines.GetStringValue(),
+                        SettingsScope.IISFilter.GetStringValue(),
                         "credential_provider_machines",
                         componentId, componentType, data);
                     return;
-                case SettingsScope.IisFilterMachines:
+                case SettingsScope.IISFilter:
                     SetComponentInternal<ComponentRegistration.ComponentRegistration_IISFilter.IISFilterEnvironmentSettingsSerializable>(
                         scope.GetStringValue(),
                         "iis_filter_environments",
                         componentId, componentType, data, true);
                     return;
-                case SettingsScope.ADFSAdapterMachines:
+                case SettingsScope.ADFSAdapter:
                     SetComponentInternal<ComponentRegistration.ComponentRegistration_Generic_WithSettings.GenericMachineSettingsSerializable_WithSettings>(
                         scope.GetStringValue(),
                         "adfs_adapter_machines",
                         componentId, componentType, data, false);
                     return;
                 // The cast throws if data is not a RADIUS server settings object.
-                case SettingsScope.Servers:
+                case SettingsScope.RADIUS:
                     // This covers the single instance "radius_server" and multiple instance "radius_client"
                     SetRadiusComponentInternal(componentId, componentType, (RadiusServerSettingsSerializable) data);
                     return;
@@ -725,7 +725,7 @@ namespace WELVALIA.Core.Settings
         {
             // SingleOrDefault throws if two servers' keys match regardless of case; a server with
             // a null SettingsKey makes the lambda throw.
-            var res = settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.Servers.GetStringValue(),
+            var res = settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.RADIUS.GetStringValue(),
                     "Servers")
                 .SingleOrDefault(c => { return c.SettingsKey.Equals(machineName, StringComparison.OrdinalIgnoreCase); });
 
@@ -751,27 +751,27 @@ namespace WELVALIA.Core.Settings
 
             switch (scope)
             {
-                case SettingsScope.ComponentRegistrationMachines:
+                case SettingsScope.WindowsLocalCredentialProvider:
                     return FindComponentIdByMachineNameInternal<ComponentRegistration.ComponentRegistration_Generic_WithSettings.GenericMachineSettingsSerializable_WithSettings>(
                         scope.GetStringValue(),
                         "credential_provider_machines",
                         machineName, componentType);
-                case SettingsScope.AuthenticatorComponentRegistrationMachines:
+                case SettingsScope.RDPCredentialProvider:
                     return FindComponentIdByMachineNameInternal<ComponentRegistration.ComponentRegistration_Generic_WithSettings.GenericMachineSettingsSerializable_WithSettings>(
-                        SettingsScope.IisFilterMachines.GetStringValue(),
+                        SettingsScope.IISFilter.GetStringValue(),
                         "credential_provider_machines",
                         machineName, componentType);
-                case SettingsScope.IisFilterMachines:
+                case SettingsScope.IISFilter:
                     return FindComponentIdByMachineNameInternal<ComponentRegistration.ComponentRegistration_IISFilter.IISFilterEnvironmentSettingsSerializable>(
                         scope.GetStringValue(),
                         "iis_filter_environments",
                         machineName, componentType, true);
-                case SettingsScope.ADFSAdapterMachines:
+                case SettingsScope.ADFSAdapter:
                     return FindComponentIdByMachineNameInternal<ComponentRegistration.ComponentRegistration_Generic_WithSettings.GenericMachineSettingsSerializable_WithSettings>(
                         scope.GetStringValue(),
                         "adfs_adapter_machines",
                         machineName, componentType);
-                case SettingsScope.Servers:
+                case SettingsScope.RADIUS:
                     return FindRadiusComponentIdByMachineNameInternal(machineName);
 
             }
@@ -803,7 +803,7 @@ namespace WELVALIA.Core.Settings
         private object GetRadiusComponentInternal(string componentId)
         {
             // Ordinal, case-sensitive match on SettingsKey; a missing server returns null.
-            return settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.Servers.GetStringValue(),
+            return settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.RADIUS.GetStringValue(),
                     "Servers")
                 .Find(s => { return componentId.Equals(s.SettingsKey, StringComparison.Ordinal); });
         }
@@ -814,7 +814,7 @@ namespace WELVALIA.Core.Settings
         /// <param name="callback">The callback.</param>
         private void GetRadiusComponentsInternal(Action<string, RadiusServerSettingsSerializable> callback)
         {
-            foreach (var radiusServer in settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.Servers.GetStringValue(),
+            foreach (var radiusServer in settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.RADIUS.GetStringValue(),
                          "Servers"))
             {
                 callback(radiusServer.SettingsKey, radiusServer);
@@ -828,7 +828,7 @@ namespace WELVALIA.Core.Settings
         private int GetRadiusComponentCountInternal()
         {
             return
-                settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.Servers.GetStringValue(),
+                settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.RADIUS.GetStringValue(),
                     "Servers").Count;
         }
 
@@ -933,23 +933,23 @@ namespace WELVALIA.Core.Settings
             SettingsScope scope = componentType.ToSettingsScope();
             switch (scope)
             {
-                case SettingsScope.ComponentRegistrationMachines:
+                case SettingsScope.WindowsLocalCredentialProvider:
                     return (T) GetComponentInternal<T>(scope.GetStringValue(),
                         "credential_provider_machines", componentId,
                         componentType);
-                case SettingsScope.AuthenticatorComponentRegistrationMachines:
-                    return (T)GetComponentInternal<T>(SettingsScope.IisFilterMachines.GetStringValue(),
+                case SettingsScope.RDPCredentialProvider:
+                    return (T)GetComponentInternal<T>(SettingsScope.IISFilter.GetStringValue(),
                         "credential_provider_machines", componentId,
                         componentType);
-                case SettingsScope.IisFilterMachines:
+                case SettingsScope.IISFilter:
                     return (T) GetComponentInternal<T>(scope.GetStringValue(),
                         "iis_filter_environments", componentId,
                         componentType, true);
-                 case SettingsScope.ADFSAdapterMachines:
+                 case SettingsScope.ADFSAdapter:
                     return (T) GetComponentInternal<T>(scope.GetStringValue(),
                         "adfs_adapter_machines", componentId,
                         componentType);
-                case SettingsScope.Servers:
+                case SettingsScope.RADIUS:
                     // Cast to T fails unless T fits the RADIUS server type; a missing server gives
                     // null.
                     return (T) GetRadiusComponentInternal(componentId);
@@ -980,7 +980,7 @@ namespace WELVALIA.Core.Settings
 
                 Logger.Trace("Getting very old core setting for OWA");
                 string raw = settings.GetRawString(
-                    SettingsScope.General.GetStringValue(), "AllowNon2FaUsers");
+                    SettingsScope.OWA.GetStringValue(), "AllowNon2FaUsers");
                 // The old value is removed even when it fails to parse, so the migration runs
                 // once; a bad value leaves allowNon2FA null.
                 if (raw != null)
@@ -997,18 +997,18 @@ namespace WELVALIA.Core.Settings
 
                     Logger.Trace("Deleting very old core setting for OWA");
                     // Removed without a composite lock; it is a single raw value.
-                    settings.RemoveValue(SettingsScope.General.GetStringValue(), "AllowNon2FaUsers");
+                    settings.RemoveValue(SettingsScope.OWA.GetStringValue(), "AllowNon2FaUsers");
                 }
 
                 Logger.Trace("Getting old single OWA/ECP items (pre-2.8)");
                 using (
-                    ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.IisFilterMachines.GetStringValue(),
+                    ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.IISFilter.GetStringValue(),
                         "iis_filter_environments"))
                 {
                     Dictionary<string, ComponentRegistration.ComponentRegistration_IISFilter.IISFilterEnvironmentSettingsSerializable> allData =
                         settings.GetCollection<
                             Dictionary<string, ComponentRegistration.ComponentRegistration_IISFilter.IISFilterEnvironmentSettingsSerializable>>(
-                            SettingsScope.IisFilterMachines.GetStringValue(),
+                            SettingsScope.IISFilter.GetStringValue(),
                             "iis_filter_environments");
                     // Old single items were keyed by the bare web app key, with no machine prefix,
                     // unlike current "<machine>_<web app key>" entries.
@@ -1027,7 +1027,7 @@ namespace WELVALIA.Core.Settings
                         // migration is consumed once and is not applied again.
                         allData = CacheUtils.WillBeModified_CollectionShallowCopy(allData);
                         allData.Remove(key);
-                        settings.SetCollection(SettingsScope.IisFilterMachines.GetStringValue(),
+                        settings.SetCollection(SettingsScope.IISFilter.GetStringValue(),
                             "iis_filter_environments", allData);
                     }
                 }
@@ -1047,27 +1047,27 @@ namespace WELVALIA.Core.Settings
             SettingsScope scope = componentType.ToSettingsScope();
             switch (scope)
             {
-                case SettingsScope.ComponentRegistrationMachines:
+                case SettingsScope.WindowsLocalCredentialProvider:
                     GetComponentsInternal(scope.GetStringValue(),
                         "credential_provider_machines", componentType,
                         false, callback);
                     return;
-                case SettingsScope.AuthenticatorComponentRegistrationMachines:
-                    GetComponentsInternal(SettingsScope.IisFilterMachines.GetStringValue(),
+                case SettingsScope.RDPCredentialProvider:
+                    GetComponentsInternal(SettingsScope.IISFilter.GetStringValue(),
                         "credential_provider_machines", componentType,
                         false, callback);
                     return;
-                case SettingsScope.IisFilterMachines:
+                case SettingsScope.IISFilter:
                     GetComponentsInternal(scope.GetStringValue(),
                         "iis_filter_environments", componentType, true,
                         callback);
                     return;
-                 case SettingsScope.ADFSAdapterMachines:
+                 case SettingsScope.ADFSAdapter:
                     GetComponentsInternal(scope.GetStringValue(),
                         "adfs_adapter_machines", componentType,
                         false, callback);
                     return;
-                case SettingsScope.Servers:
+                case SettingsScope.RADIUS:
                     // RADIUS entries live in a list, not a dictionary; each is handed out with its
                     // SettingsKey as id, and the cast to T fails unless T fits
                     // RadiusServerSettingsSerializable.
@@ -1096,19 +1096,19 @@ namespace WELVALIA.Core.Settings
             SettingsScope scope = componentType.ToSettingsScope();
             switch (scope)
             {
-                case SettingsScope.ComponentRegistrationMachines:
+                case SettingsScope.WindowsLocalCredentialProvider:
                     return GetComponentCountInternal<T>(scope.GetStringValue(),
                         "credential_provider_machines", componentType);
-                case SettingsScope.AuthenticatorComponentRegistrationMachines:
-                    return GetComponentCountInternal<T>(SettingsScope.IisFilterMachines.GetStringValue(),
+                case SettingsScope.RDPCredentialProvider:
+                    return GetComponentCountInternal<T>(SettingsScope.IISFilter.GetStringValue(),
                         "credential_provider_machines", componentType);
-                case SettingsScope.IisFilterMachines:
+                case SettingsScope.IISFilter:
                     return GetComponentCountInternal<T>(scope.GetStringValue(),
                         "iis_filter_environments", componentType, true);
-                 case SettingsScope.ADFSAdapterMachines:
+                 case SettingsScope.ADFSAdapter:
                     return GetComponentCountInternal<T>(scope.GetStringValue(),
                         "adfs_adapter_machines", componentType);
-                case SettingsScope.Servers:
+                case SettingsScope.RADIUS:
                     return GetRadiusComponentCountInternal();
                 default:
                     return GetComponentCountInternal<T>(scope.GetStringValue(), componentType, componentType);
@@ -1145,7 +1145,7 @@ namespace WELVALIA.Core.Settings
                     // under the connector id, which is dropped with it.
                     if (componentType == "identity_provider_connector")
                     {
-                        settings.RemoveValue(SettingsScope.IdentityProviderConfig.GetStringValue(), componentId);
+                        settings.RemoveValue(SettingsScope.IdentityProviderConfigurations.GetStringValue(), componentId);
                     }
 
                     return true;
@@ -1165,12 +1165,12 @@ namespace WELVALIA.Core.Settings
         private bool RemoveRadiusComponentInternal(string componentId)
         {
             using (
-                ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.Servers.GetStringValue(),
+                ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.RADIUS.GetStringValue(),
                     "Servers"))
             {
                 List<RadiusServerSettingsSerializable> allData =
                     settings.GetCollection<List<RadiusServerSettingsSerializable>>(
-                        SettingsScope.Servers.GetStringValue(),
+                        SettingsScope.RADIUS.GetStringValue(),
                         "Servers");
 
                 // Ordinal match; SingleOrDefault throws if two servers share the key.
@@ -1181,7 +1181,7 @@ namespace WELVALIA.Core.Settings
                 {
                     allData = CacheUtils.WillBeModified_CollectionShallowCopy(allData);
                     allData.Remove(item);
-                    settings.SetCollection(SettingsScope.Servers.GetStringValue(),
+                    settings.SetCollection(SettingsScope.RADIUS.GetStringValue(),
                         "Servers", allData);
                     return true;
                 }
@@ -1205,28 +1205,28 @@ namespace WELVALIA.Core.Settings
             SettingsScope scope = componentType.ToSettingsScope();
             switch (scope)
             {
-                case SettingsScope.ComponentRegistrationMachines:
+                case SettingsScope.WindowsLocalCredentialProvider:
                     return RemoveComponentInternal<ComponentRegistration.ComponentRegistration_Generic_WithSettings.GenericMachineSettingsSerializable_WithSettings>(
                         scope.GetStringValue(),
                         "credential_provider_machines", componentId,
                         componentType);
-                case SettingsScope.AuthenticatorComponentRegistrationMachines:
+                case SettingsScope.RDPCredentialProvider:
                     return RemoveComponentInternal<ComponentRegistration.ComponentRegistration_Generic_WithSettings.GenericMachineSettingsSerializable_WithSettings>(
-                        SettingsScope.IisFilterMachines.GetStringValue(),
+                        SettingsScope.IISFilter.GetStringValue(),
                         "credential_provider_machines", componentId,
                         componentType);
-                case SettingsScope.IisFilterMachines:
+                case SettingsScope.IISFilter:
                     return RemoveComponentInternal<ComponentRegistration.ComponentRegistration_IISFilter.IISFilterEnvironmentSettingsSerializable>(
                         scope.GetStringValue(),
                         "iis_filter_environments", componentId,
                         componentType,
                         true);
-                case SettingsScope.ADFSAdapterMachines:
+                case SettingsScope.ADFSAdapter:
                     return RemoveComponentInternal<ComponentRegistration.ComponentRegistration_Generic_WithSettings.GenericMachineSettingsSerializable_WithSettings>(
                         scope.GetStringValue(),
                         "adfs_adapter_machines", componentId,
                         componentType);
-                case SettingsScope.Servers:
+                case SettingsScope.RADIUS:
                     return RemoveRadiusComponentInternal(componentId);
                 default:
                     if (componentType == "identity_provider_connector")
@@ -1258,7 +1258,7 @@ namespace WELVALIA.Core.Settings
         public RadiusClientSettingsSerializable GetRadiusClient(string clientId, string serverId)
         {
             var getRadiusDataForClientResult = RadiusSearch(
-                settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.Servers.GetStringValue(),
+                settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.RADIUS.GetStringValue(),
                     "Servers"), clientId, serverId, true);
 
             // RadiusSearch was told the client must exist, so the index is valid; the returned
@@ -1274,7 +1274,7 @@ namespace WELVALIA.Core.Settings
         /// <param name="data">The data.</param>
         public void SetRadiusClient(string clientId, string serverId, RadiusClientSettingsSerializable data)
         {
-            SettingsScope scope = SettingsScope.Servers;
+            SettingsScope scope = SettingsScope.RADIUS;
             string settingsKey = "Servers";
 
             using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(scope.GetStringValue(), settingsKey))
@@ -1316,7 +1316,7 @@ namespace WELVALIA.Core.Settings
         /// <param name="serverId">The server id (settings key of the parent server).</param>
         public void RemoveRadiusClient(string clientId, string serverId)
         {
-            SettingsScope scope = SettingsScope.Servers;
+            SettingsScope scope = SettingsScope.RADIUS;
             string settingsKey = "Servers";
 
             using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(scope.GetStringValue(), settingsKey))
@@ -1360,7 +1360,7 @@ namespace WELVALIA.Core.Settings
         {
             // SingleOrDefault throws if two servers share the same settings key.
             var getRadiusDataForClientResult =
-                settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.Servers.GetStringValue(),
+                settings.GetCollection<List<RadiusServerSettingsSerializable>>(SettingsScope.RADIUS.GetStringValue(),
                     "Servers").SingleOrDefault(
                         item => { return item.SettingsKey.Equals(serverId); });
             if (getRadiusDataForClientResult != null)
@@ -1450,7 +1450,7 @@ namespace WELVALIA.Core.Settings
         {
             // Configurations are stored per connector under the connector id as key, so the
             // connector must exist before its configurations are read or written.
-            var identityProviderServer = GetComponentInternal<IdentityProviderServerSettingsSerializable>(SettingsScope.IdentityProvider.GetStringValue(),
+            var identityProviderServer = GetComponentInternal<IdentityProviderServerSettingsSerializable>(SettingsScope.Components.GetStringValue(),
                 "identity_provider_connector", serverId, "identity_provider_connector");
             if (identityProviderServer == null)
             {
@@ -1458,7 +1458,7 @@ namespace WELVALIA.Core.Settings
             }
 
             // caching inner - does not load all - always only this
-            var all = settings.GetCollection<List<IdentityProviderConfigurationSerializable>>(SettingsScope.IdentityProviderConfig.GetStringValue(), serverId);
+            var all = settings.GetCollection<List<IdentityProviderConfigurationSerializable>>(SettingsScope.IdentityProviderConfigurations.GetStringValue(), serverId);
 
             foreach (var configuration in all)
             {
@@ -1479,14 +1479,14 @@ namespace WELVALIA.Core.Settings
         /// <param name="data">The data.</param>
         public void SetIdentityProviderConfiguration(string configurationId, string serverId, IdentityProviderConfigurationSerializable data)
         {
-            var identityProviderServer = GetComponentInternal<IdentityProviderServerSettingsSerializable>(SettingsScope.IdentityProvider.GetStringValue(),
+            var identityProviderServer = GetComponentInternal<IdentityProviderServerSettingsSerializable>(SettingsScope.Components.GetStringValue(),
                 "identity_provider_connector", serverId, "identity_provider_connector");
             if (identityProviderServer == null)
             {
                 throw WelvaliaItemNotFoundException.Create("Identity Provider Connector", serverId);
             }
 
-            SettingsScope scope = SettingsScope.IdentityProviderConfig;
+            SettingsScope scope = SettingsScope.IdentityProviderConfigurations;
             string settingsKey = serverId;
 
             // The lock is per connector key, so edits to different connectors do not block one
@@ -1520,20 +1520,20 @@ namespace WELVALIA.Core.Settings
         /// <param name="serverId">The server id (settings key of the parent server).</param>
         public void RemoveIdentityProviderConfiguration(string configurationId, string serverId)
         {
-            var identityProviderServer = GetComponentInternal<IdentityProviderServerSettingsSerializable>(SettingsScope.IdentityProvider.GetStringValue(),
+            var identityProviderServer = GetComponentInternal<IdentityProviderServerSettingsSerializable>(SettingsScope.Components.GetStringValue(),
                 "identity_provider_connector", serverId, "identity_provider_connector");
             if (identityProviderServer == null)
             {
                 throw WelvaliaItemNotFoundException.Create("Identity Provider Connector", serverId);
             }
 
-            SettingsScope scope = SettingsScope.IdentityProviderConfig;
+            SettingsScope scope = SettingsScope.IdentityProviderConfigurations;
             string settingsKey = serverId;
 
             using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(scope.GetStringValue(), settingsKey))
             {
                 // caching inner - does not load all - always only this
-                var all = settings.GetCollection<List<IdentityProviderConfigurationSerializable>>(SettingsScope.IdentityProviderConfig.GetStringValue(), serverId);
+                var all = settings.GetCollection<List<IdentityProviderConfigurationSerializable>>(SettingsScope.IdentityProviderConfigurations.GetStringValue(), serverId);
 
                 // The loop returns right after the first removal, so the enumerated list is never
                 // changed during enumeration, and the copy removes the same instance.
@@ -1559,7 +1559,7 @@ namespace WELVALIA.Core.Settings
         /// <returns></returns>
         public IReadOnlyList<IdentityProviderConfigurationSerializable> GetIdentityProviderConfigurationList(string serverId)
         {
-            var identityProviderServer = GetComponentInternal<IdentityProviderServerSettingsSerializable>(SettingsScope.IdentityProvider.GetStringValue(),
+            var identityProviderServer = GetComponentInternal<IdentityProviderServerSettingsSerializable>(SettingsScope.Components.GetStringValue(),
                 "identity_provider_connector", serverId, "identity_provider_connector");
             if (identityProviderServer == null)
             {
@@ -1567,7 +1567,7 @@ namespace WELVALIA.Core.Settings
             }
 
             // caching inner - does not load all - always only this
-            var all = settings.GetCollection<List<IdentityProviderConfigurationSerializable>>(SettingsScope.IdentityProviderConfig.GetStringValue(), serverId);
+            var all = settings.GetCollection<List<IdentityProviderConfigurationSerializable>>(SettingsScope.IdentityProviderConfigurations.GetStringValue(), serverId);
 
             // Returns the cached list instance; callers must not change it.
             return all;
@@ -1584,7 +1584,7 @@ namespace WELVALIA.Core.Settings
         {
             // SingleOrDefault throws if two invitations share a name; names are meant to be
             // unique, which SetInvitation keeps by upserting on Name.
-            var all = settings.GetCollection<List<InvitationSerializable>>(SettingsScope.Api.GetStringValue(),
+            var all = settings.GetCollection<List<InvitationSerializable>>(SettingsScope.AuthApi.GetStringValue(),
                 "invitations");
             var res = all.SingleOrDefault(invitation => { return invitation.Name == name; });
             if (res != null)
@@ -1602,7 +1602,7 @@ namespace WELVALIA.Core.Settings
         /// <returns></returns>
         public IReadOnlyList<InvitationSerializable> GetInvitationsByCode(string code)
         {
-            var allInvitations = settings.GetCollection<List<InvitationSerializable>>(SettingsScope.Api.GetStringValue(),
+            var allInvitations = settings.GetCollection<List<InvitationSerializable>>(SettingsScope.AuthApi.GetStringValue(),
                 "invitations");
             // Several invitations may share one code, so all matches are returned.
             return allInvitations.Where(invitation => { return invitation.Code == code; }).ToList();
@@ -1614,7 +1614,7 @@ namespace WELVALIA.Core.Settings
         /// <param name="data">The invitation group.</param>
         public void SetInvitation(InvitationSerializable data)
         {
-            SettingsScope scope = SettingsScope.Api;
+            SettingsScope scope = SettingsScope.AuthApi;
             string settingsKey = "invitations";
 
             using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(scope.GetStringValue(), settingsKey))
@@ -1642,7 +1642,7 @@ namespace WELVALIA.Core.Settings
         /// <returns></returns>
         public IReadOnlyList<InvitationSerializable> GetInvitations()
         {
-            return settings.GetCollection<List<InvitationSerializable>>(SettingsScope.Api.GetStringValue(),
+            return settings.GetCollection<List<InvitationSerializable>>(SettingsScope.AuthApi.GetStringValue(),
                 "invitations");
         }
 
@@ -1662,7 +1662,7 @@ namespace WELVALIA.Core.Settings
                                           && ComponentTypesRepository.Get().Single(x => x.Key == componentType).SupportsWhitelist;
 
             string json =
-                settings.GetRawString(SettingsScope.ComponentTypes.GetStringValue(), componentType);
+                settings.GetRawString(SettingsScope.ComponentTypesOptions.GetStringValue(), componentType);
 
             if (json == null)
             {
@@ -1716,7 +1716,7 @@ namespace WELVALIA.Core.Settings
             }
 
             // Written without a composite lock; the value is a single raw string, replaced whole.
-            settings.SetRawString(SettingsScope.ComponentTypes.GetStringValue(), componentType, JsonConvert.SerializeObject(clone));
+            settings.SetRawString(SettingsScope.ComponentTypesOptions.GetStringValue(), componentType, JsonConvert.SerializeObject(clone));
         }
 
         /// <summary>
@@ -1727,7 +1727,7 @@ namespace WELVALIA.Core.Settings
         {
             // Each missing or unparsable boolean defaults to false; a missing offline mode
             // defaults to SMS and app; a missing or bad OTP count defaults to 20.
-            var oldPlace = SettingsScope.WindowsLoginMachines.GetStringValue();
+            var oldPlace = SettingsScope.WindowsLocalCredentialProvider.GetStringValue();
             var ret = new LocalLoginSettingsSerializable();
 
             var value = settings.GetRawString(oldPlace, "safe_mode_enabled");
@@ -1743,7 +1743,7 @@ namespace WELVALIA.Core.Settings
             value = settings.GetRawString(oldPlace, "offline_mode");
             if (string.IsNullOrEmpty(value))
             {
-                ret.OfflineMode = OfflineOTPMode.SMSAndAPP;
+                ret.OfflineMode = OfflineOTPMode.Cache;
             }
             else
             {
@@ -1768,7 +1768,7 @@ namespace WELVALIA.Core.Settings
         /// <param name="settings">The settings.</param>
         private void SetLocalLoginSettingsToOldPlace(LocalLoginSettingsSerializable settings)
         {
-            var oldPlace = SettingsScope.WindowsLoginMachines.GetStringValue();
+            var oldPlace = SettingsScope.WindowsLocalCredentialProvider.GetStringValue();
             // Booleans are written as "True"/"False", which bool.TryParse reads back regardless of
             // case.
             this.settings.SetRawString(oldPlace, "safe_mode_enabled", settings.SafeModeEnabled.ToString(CultureInfo.InvariantCulture));
@@ -1807,7 +1807,7 @@ namespace WELVALIA.Core.Settings
         {
             // Read-modify-write of the shared bit mask; the lock keeps concurrent writers for
             // different component types from losing each other's bits.
-            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.Alrilix.GetStringValue(),
+            using (ObjectsLocking.LockJsonSettingsProviderCompositeSetting(SettingsScope.Core.GetStringValue(),
                        "whitelist_component_list"))
             {
                 uint whitelist = GetWhiteListInternal();
@@ -1825,7 +1825,7 @@ namespace WELVALIA.Core.Settings
                 }
 
                 string s = whitelist.ToString(CultureInfo.InvariantCulture);
-                settings.SetRawString(SettingsScope.Alrilix.GetStringValue(), "whitelist_component_list", s);
+                settings.SetRawString(SettingsScope.Core.GetStringValue(), "whitelist_component_list", s);
             }
         }
 
@@ -1836,7 +1836,7 @@ namespace WELVALIA.Core.Settings
         private uint GetWhiteListInternal()
         {
             uint whitelist = 0;
-            string s = settings.GetRawString(SettingsScope.Alrilix.GetStringValue(), "whitelist_component_list");
+            string s = settings.GetRawString(SettingsScope.Core.GetStringValue(), "whitelist_component_list");
             if (!String.IsNullOrEmpty(s))
             {
                 if (!uint.TryParse(s, out whitelist))

@@ -5,7 +5,6 @@ using System.Dynamic;
 using WELVALIA.Constants;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.StringEnums;
-using WELVALIA.Utilities.Extensions;
 using Newtonsoft.Json;
 using NLog;
 

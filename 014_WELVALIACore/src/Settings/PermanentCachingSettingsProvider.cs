@@ -123,14 +123,14 @@ namespace WELVALIA.Core.Settings
                         _apiCredentials_webconsole.Clear();
                         foreach (var apiConsumer in allApiConsumers)
                         {
-                            // Entity and Agent share one dictionary, and WebAdmin has its own. Any
+                            // Customer and component credentials share one dictionary, web admin ones have their own. Any
                             // other type aborts the whole load.
-                            if (apiConsumer.Type == CredentialsType.Entity || apiConsumer.Type == CredentialsType.Agent)
+                            if (apiConsumer.Type == CredentialsType.CustomerCredentials || apiConsumer.Type == CredentialsType.ComponentCredentials)
                             {
                                 _apiCredentials_customerAndComponent.Add(apiConsumer.ApiUsername,
                                     apiConsumer);
                             }
-                            else if (apiConsumer.Type == CredentialsType.WebAdmin)
+                            else if (apiConsumer.Type == CredentialsType.WebAdminCredentials)
                             {
                                 _apiCredentials_webconsole.Add(apiConsumer.ApiUsername, apiConsumer);
                             }
@@ -233,7 +233,7 @@ namespace WELVALIA.Core.Settings
 
                         try
                         {
-                            if (apiConsumerSettingsSerializable.Type == CredentialsType.Entity || apiConsumerSettingsSerializable.Type == CredentialsType.Agent)
+                            if (apiConsumerSettingsSerializable.Type == CredentialsType.CustomerCredentials || apiConsumerSettingsSerializable.Type == CredentialsType.ComponentCredentials)
                             {
                                 ApiConsumerSettingsSerializable apiConsumerSettings;
                                 // This duplicate check runs after the store has already accepted
@@ -248,7 +248,7 @@ namespace WELVALIA.Core.Settings
                                 _apiCredentials_customerAndComponent.Add(apiConsumerSettingsSerializable.ApiUsername,
                                     apiConsumerSettingsSerializable);
                             }
-                            else if (apiConsumerSettingsSerializable.Type == CredentialsType.WebAdmin)
+                            else if (apiConsumerSettingsSerializable.Type == CredentialsType.WebAdminCredentials)
                             {
                                 ApiConsumerSettingsSerializable apiConsumerSettings;
                                 if (_apiCredentials_webconsole.TryGetValue(apiConsumerSettingsSerializable.ApiUsername, out apiConsumerSettings))
@@ -305,7 +305,7 @@ namespace WELVALIA.Core.Settings
                         {
                             ApiConsumerSettingsSerializable apiConsumerSettings;
                             if (!_apiCredentials_customerAndComponent.TryGetValue(apiUserName, out apiConsumerSettings)
-                                || apiConsumerSettings.Type != CredentialsType.Agent)
+                                || apiConsumerSettings.Type != CredentialsType.ComponentCredentials)
                             {
                                 throw WelvaliaItemNotFoundException.Create("ApiConsumer",
                                     apiUserName);
@@ -358,7 +358,7 @@ namespace WELVALIA.Core.Settings
                         {
                             ApiConsumerSettingsSerializable apiConsumerSettings;
                             if (!_apiCredentials_customerAndComponent.TryGetValue(apiUserName, out apiConsumerSettings)
-                                || apiConsumerSettings.Type != CredentialsType.Entity)
+                                || apiConsumerSettings.Type != CredentialsType.CustomerCredentials)
                             {
                                 throw WelvaliaItemNotFoundException.Create("ApiConsumer",
                                     apiUserName);
@@ -408,7 +408,7 @@ namespace WELVALIA.Core.Settings
                         {
                             ApiConsumerSettingsSerializable apiConsumerSettings;
                             if (!_apiCredentials_webconsole.TryGetValue(apiUserName, out apiConsumerSettings)
-                                || apiConsumerSettings.Type != CredentialsType.WebAdmin)
+                                || apiConsumerSettings.Type != CredentialsType.WebAdminCredentials)
                             {
                                 throw WelvaliaItemNotFoundException.Create("ApiConsumer",
                                     apiUserName);
@@ -493,7 +493,7 @@ namespace WELVALIA.Core.Settings
                         {
                             // ToList runs inside the read lock. Enumerating the Where query lazily
                             // after the lock is released would race with writers.
-                            var list = _apiCredentials_customerAndComponent.Values.Where(o => o.Type == CredentialsType.Agent);
+                            var list = _apiCredentials_customerAndComponent.Values.Where(o => o.Type == CredentialsType.ComponentCredentials);
                             return useCopy ? list.ToList().DeepClone() : list.ToList();
                         });
                 }
@@ -519,7 +519,7 @@ namespace WELVALIA.Core.Settings
                         _rwLockApiCredentials,
                         () =>
                         {
-                            var list = _apiCredentials_customerAndComponent.Values.Where(o => o.Type == CredentialsType.Entity);
+                            var list = _apiCredentials_customerAndComponent.Values.Where(o => o.Type == CredentialsType.CustomerCredentials);
                             return useCopy ? list.ToList().DeepClone() : list.ToList();
                         });
                 }
@@ -550,7 +550,7 @@ namespace WELVALIA.Core.Settings
                     {
                         ApiConsumerSettingsSerializable apiConsumerSettings;
                         if (_apiCredentials_customerAndComponent.TryGetValue(apiUserName, out apiConsumerSettings)
-                            && apiConsumerSettings.Type == CredentialsType.Agent)
+                            && apiConsumerSettings.Type == CredentialsType.ComponentCredentials)
                         {
                             return useCopy ? apiConsumerSettings.DeepClone() : apiConsumerSettings;
                         }
@@ -585,8 +585,8 @@ namespace WELVALIA.Core.Settings
                     {
                         ApiConsumerSettingsSerializable apiConsumerSettings;
                         if (_apiCredentials_customerAndComponent.TryGetValue(apiUserName, out apiConsumerSettings)
-                            && ((includeComponentCred && apiConsumerSettings.Type == CredentialsType.Agent)
-                                || (includeCustomerCred && apiConsumerSettings.Type == CredentialsType.Entity)))
+                            && ((includeComponentCred && apiConsumerSettings.Type == CredentialsType.ComponentCredentials)
+                                || (includeCustomerCred && apiConsumerSettings.Type == CredentialsType.CustomerCredentials)))
                         {
                             return useCopy ? apiConsumerSettings.DeepClone() : apiConsumerSettings;
                         }
@@ -614,7 +614,7 @@ namespace WELVALIA.Core.Settings
                     {
                         ApiConsumerSettingsSerializable apiConsumerSettings;
                         if (_apiCredentials_customerAndComponent.TryGetValue(apiUserName, out apiConsumerSettings)
-                            && apiConsumerSettings.Type == CredentialsType.Entity)
+                            && apiConsumerSettings.Type == CredentialsType.CustomerCredentials)
                         {
                             return useCopy ? apiConsumerSettings.DeepClone() : apiConsumerSettings;
                         }
@@ -674,7 +674,7 @@ namespace WELVALIA.Core.Settings
 
                         try
                         {
-                            if (apiConsumerSettingsSerializable.Type == CredentialsType.Entity || apiConsumerSettingsSerializable.Type == CredentialsType.Agent)
+                            if (apiConsumerSettingsSerializable.Type == CredentialsType.CustomerCredentials || apiConsumerSettingsSerializable.Type == CredentialsType.ComponentCredentials)
                             {
                                 ApiConsumerSettingsSerializable apiConsumerSettings;
                                 if (!_apiCredentials_customerAndComponent.TryGetValue(apiConsumerSettingsSerializable.ApiUsername, out apiConsumerSettings))
@@ -691,7 +691,7 @@ namespace WELVALIA.Core.Settings
                                 }
                                 _apiCredentials_customerAndComponent[apiConsumerSettingsSerializable.ApiUsername] = apiConsumerSettingsSerializable;
                             }
-                            else if (apiConsumerSettingsSerializable.Type == CredentialsType.WebAdmin)
+                            else if (apiConsumerSettingsSerializable.Type == CredentialsType.WebAdminCredentials)
                             {
                                 ApiConsumerSettingsSerializable apiConsumerSettings;
                                 if (!_apiCredentials_webconsole.TryGetValue(apiConsumerSettingsSerializable.ApiUsername, out apiConsumerSettings))
@@ -976,7 +976,7 @@ namespace WELVALIA.Core.Settings
         {
 
 
-            if (!_forceUseUnderlyingStorage)
+            if (!_forceUseUnderlyingStorageCoreSettings)
             {
 
                 bool unloadCache = false;

@@ -16,12 +16,12 @@ namespace WELVALIA.Core.Settings
 
         public string Get(string component, string key)
         {
-            return provider.Get(component, key);
+            return provider.GetOld(component, key);
         }
 
         public void Set(string component, string key, string value)
         {
-            provider.Set(component, key, value);
+            provider.SetOld(component, key, value);
         }
     }
 }

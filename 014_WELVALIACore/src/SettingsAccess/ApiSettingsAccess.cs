@@ -51,7 +51,7 @@ namespace WELVALIA.Core.SettingsAccess
             /// Records written before the Type field existed come back as Customer, because
             /// Populate fills in the default when the property is absent.
             /// </summary>
-            [DefaultValue(CredentialsType.Customer)]
+            [DefaultValue(CredentialsType.CustomerCredentials)]
             [JsonProperty(DefaultValueHandling = DefaultValueHandling.Populate)]
             public CredentialsType Type { get; set; }
             /// <summary>
@@ -377,7 +377,7 @@ namespace WELVALIA.Core.SettingsAccess
                 ApiPassword = apiPasswordHashed,
                 ApiPasswordSalt = apiPasswordSalt,
                 Name = "Web Console Credentials",
-                Type = CredentialsType.InternalAdmin,
+                Type = CredentialsType.WebAdminCredentials,
                 EnabledForAuthApi = false,
                 EnabledForManagementApi = true,
                 CoreComputer = false,
@@ -403,7 +403,7 @@ namespace WELVALIA.Core.SettingsAccess
                 ApiPassword = apiPasswordHashed,
                 ApiPasswordSalt = salt,
                 Name = credentialsName,
-                Type = CredentialsType.Customer,
+                Type = CredentialsType.CustomerCredentials,
                 EnabledForAuthApi = enableAuthApi,
                 EnabledForManagementApi = enableManagementApi,
                 CoreComputer = false,
@@ -433,7 +433,7 @@ namespace WELVALIA.Core.SettingsAccess
                 ApiPassword = apiPasswordHashed,
                 ApiPasswordSalt = salt,
                 Name = computerName,
-                Type = CredentialsType.Component,
+                Type = CredentialsType.ComponentCredentials,
                 EnabledForAuthApi = true,
                 EnabledForManagementApi = coreComputer,
                 CoreComputer = coreComputer,

@@ -90,7 +90,7 @@ namespace WELVALIA.Core.SettingsAccess
 
         public string GetMobileAppTokenName(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "mobile_app_token_name", value =>
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "mobile_app_token_name", value =>
                 !String.IsNullOrEmpty(value)
                     ? value
                     : "Your Company", settings);
@@ -99,19 +99,19 @@ namespace WELVALIA.Core.SettingsAccess
 
         public string GetMobileNumberAttribute(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "mobile_number_attribute", value =>
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "mobile_number_attribute", value =>
                 !String.IsNullOrEmpty(value) ? value : "mobile", settings);
         }
 
         public string GetEmailAttribute(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "email_attribute", value =>
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "email_attribute", value =>
                 !String.IsNullOrEmpty(value) ? value : "mail", settings);
         }
 
         public string GetDisplaynameAttribute(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "displayname_attribute", value =>
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "displayname_attribute", value =>
                 !String.IsNullOrEmpty(value) ? value : "displayName", settings);
         }
 
@@ -119,38 +119,38 @@ namespace WELVALIA.Core.SettingsAccess
         {
             // A missing or unparsable value counts as false. Biometrics and hard tokens instead
             // default to true.
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "mobile_app_pin_enforced",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "mobile_app_pin_enforced",
                 value => bool.TryParse(value, out bool result) ? result : false, settings);
         }
 
         public bool? GetMobileAppBiometricsAllowed(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "mobile_app_biometrics_allowed",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "mobile_app_biometrics_allowed",
                 value => bool.TryParse(value, out bool result) ? result : true, settings);
         }
 
         public bool? GetMobileAppIpConfirmationEnforced(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "mobile_app_ip_confirmation_enforced",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "mobile_app_ip_confirmation_enforced",
                 value => bool.TryParse(value, out bool result) ? result : false, settings);
         }
 
         public bool? GetWhitelistEnabled(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "whitelist_enabled_list",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "whitelist_enabled_list",
                 value => bool.TryParse(value, out bool result) ? result : false, settings);
         }
 
         public string GetWhitelistIpList(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting<string>(SettingsScope.Server.GetStringValue(), "whitelist_ip_list",
+            return GetCoreSetting<string>(SettingsScope.Core.GetStringValue(), "whitelist_ip_list",
                 value => !String.IsNullOrEmpty(value) ? value : "", settings);
         }
 
         public WELVALIA.Services.Interfaces.ApiDTOs.NotificationSettings GetNotifications(IReadOnlyDictionary<string,
             IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "notifications",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "notifications",
                 value =>
                 {
                     NotificationSettings result = new NotificationSettings();
@@ -192,14 +192,14 @@ namespace WELVALIA.Core.SettingsAccess
         public WELVALIA.Services.Interfaces.ApiDTOs.SMTPSettings GetSmtp(IReadOnlyDictionary<string,
             IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "smtp",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "smtp",
                 value =>
                 {
                     SMTPSettings result =
                         new SMTPSettings()
                         {
                             Port = 465,
-                            SslTls = SmtpSecurity.SslTls,
+                            SslTls = SmtpSecurity.SslOnConnect,
                         };
 
                     try
@@ -239,19 +239,19 @@ namespace WELVALIA.Core.SettingsAccess
 
         public bool? GetPerComponentTypeWhitelistEnabled(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "per_component_type_whitelist_enabled",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "per_component_type_whitelist_enabled",
                 value => bool.TryParse(value, out bool result) ? result : false, settings);
         }
 
         public DeliverySettings GetDelivery(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "delivery",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "delivery",
                 value =>
                 {
                     DeliverySettings result = new DeliverySettings();
                     try
                     {
-                        // After a successful parse, any unset delivery types fall back to None and
+                        // After a successful parse, any unset delivery types fall back to BySolverenServers and
                         // null strings and maps are filled in below.
                         result = JsonConvert.DeserializeObject<DeliverySettings>(value);
                     }
@@ -261,12 +261,12 @@ namespace WELVALIA.Core.SettingsAccess
 
                     if (!result.Provisioning.HasValue)
                     {
-                        result.Provisioning = DeliveryType.None;
+                        result.Provisioning = DeliveryType.BySolverenServers;
                     }
 
                     if (!result.SendingOTP.HasValue)
                     {
-                        result.SendingOTP = DeliveryType.None;
+                        result.SendingOTP = DeliveryType.BySolverenServers;
                     }
 
                     if (result.ProvisioningCustomApp == null)
@@ -290,25 +290,25 @@ namespace WELVALIA.Core.SettingsAccess
 
         public bool GetApiEnabled(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.HTTP.GetStringValue(), "api_enabled",
+            return GetCoreSetting(SettingsScope.AuthApi.GetStringValue(), "api_enabled",
                 value => bool.TryParse(value, out bool result) ? result : false, settings);
         }
 
         public bool GetHardTokensEnabled(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Registrations.GetStringValue(), "hard_tokens_enabled",
+            return GetCoreSetting(SettingsScope.HardTokens.GetStringValue(), "hard_tokens_enabled",
                 value => bool.TryParse(value, out bool result) ? result : true, settings);
         }
 
         public bool GetSelfEnrollmentEnabled(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "self_enrollment_enabled",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "self_enrollment_enabled",
                 value => bool.TryParse(value, out bool result) ? result : false, settings);
         }
 
         public DefaultUserConfig GetDefaultUserConfig(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            var defaultUserConfigHistory = GetCoreSetting(SettingsScope.Server.GetStringValue(),
+            var defaultUserConfigHistory = GetCoreSetting(SettingsScope.Core.GetStringValue(),
                 "default_user_config",
                 value =>
                 {
@@ -335,14 +335,14 @@ namespace WELVALIA.Core.SettingsAccess
 
         public string GetJwtKey(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "jwt_key",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "jwt_key",
                 value => !string.IsNullOrEmpty(value) ? value : string.Empty, settings);
         }
 
         public ReportsSettings GetReports(bool securePasswords,
             IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "reports",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "reports",
                 value =>
                 {
                     ReportsSettings result = new ReportsSettings();
@@ -395,7 +395,7 @@ namespace WELVALIA.Core.SettingsAccess
 
         public FIDOSettings GetFIDO(IReadOnlyDictionary<string, IReadOnlyDictionary<string, string>> settings = null)
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "fido",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "fido",
                 value =>
                 {
                     FIDOSettings result = new FIDOSettings();
@@ -435,7 +435,7 @@ namespace WELVALIA.Core.SettingsAccess
 
             if (settings.MobileAppTokenName != null)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(),
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(),
                     "mobile_app_token_name", settings.MobileAppTokenName, value => value, true));
             }
 
@@ -448,7 +448,7 @@ namespace WELVALIA.Core.SettingsAccess
                     throw new WelvaliaException("invalid mobile number attribute");
                 }
 
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(),
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(),
                     "mobile_number_attribute", settings.MobileNumberAttribute, value => value, true));
             }
 
@@ -459,7 +459,7 @@ namespace WELVALIA.Core.SettingsAccess
                     throw new WelvaliaException("invalid email attribute");
                 }
 
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(),
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(),
                     "email_attribute", settings.EmailAttribute, value => value, true));
             }
 
@@ -470,26 +470,26 @@ namespace WELVALIA.Core.SettingsAccess
                     throw new WelvaliaException("invalid displayname attribute");
                 }
 
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(),
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(),
                     "displayname_attribute", settings.DisplaynameAttribute, value => value, true));
             }
 
             if (settings.MobileAppPinEnforced.HasValue)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(),
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(),
                     "mobile_app_pin_enforced", settings.MobileAppPinEnforced, value => value.ToString(), true));
             }
 
             if (settings.MobileAppBiometricsAllowed.HasValue)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(),
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(),
                     "mobile_app_biometrics_allowed", settings.MobileAppBiometricsAllowed, value => value.ToString(),
                     true));
             }
 
             if (settings.MobileAppIpConfirmationEnforced.HasValue)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(),
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(),
                     "mobile_app_ip_confirmation_enforced", settings.MobileAppIpConfirmationEnforced,
                     value => value.ToString(), true));
             }
@@ -497,19 +497,19 @@ namespace WELVALIA.Core.SettingsAccess
 
             if (settings.Notifications != null)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(), "notifications", settings.Notifications,
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(), "notifications", settings.Notifications,
                     value => JsonConvert.SerializeObject(value), true));
             }
 
             if (settings.Smtp != null)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(), "smtp", settings.Smtp,
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(), "smtp", settings.Smtp,
                     value => JsonConvert.SerializeObject(value), true));
             }
 
             if (settings.WhitelistEnabled.HasValue)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(),
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(),
                     "whitelist_enabled_list", settings.WhitelistEnabled, value => value.ToString(), true));
             }
 
@@ -526,13 +526,13 @@ namespace WELVALIA.Core.SettingsAccess
                     throw new WelvaliaException("invalid IP list: " + e.Message);
                 }
 
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(), "whitelist_ip_list", settings.WhitelistIpList,
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(), "whitelist_ip_list", settings.WhitelistIpList,
                     value => value, true));
             }
 
             if (settings.PerComponentTypeWhitelistEnabled.HasValue)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(),
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(),
                     "per_component_type_whitelist_enabled", settings.PerComponentTypeWhitelistEnabled,
                     value => value.ToString(), true));
             }
@@ -545,25 +545,25 @@ namespace WELVALIA.Core.SettingsAccess
                 {
                     throw new WelvaliaException("The new ALRILIX versions support only DeliverySettings with authorized commands. Please set AuthorizedCommand to true and if needed, authorize the command on the target computers according to instructions in Web Console.");
                 }
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(), "delivery", settings.Delivery,
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(), "delivery", settings.Delivery,
                     value => JsonConvert.SerializeObject(value), true));
             }
 
             if (settings.ApiEnabled.HasValue)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.HTTP.GetStringValue(), "api_enabled",
+                setOperations.Add(() => SetCoreSetting(SettingsScope.AuthApi.GetStringValue(), "api_enabled",
                     settings.ApiEnabled, value => value.ToString(), true));
             }
 
             if (settings.HardTokensEnabled.HasValue)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Registrations.GetStringValue(), "hard_tokens_enabled",
+                setOperations.Add(() => SetCoreSetting(SettingsScope.HardTokens.GetStringValue(), "hard_tokens_enabled",
                     settings.HardTokensEnabled, value => value.ToString(), true));
             }
 
             if (settings.SelfEnrollmentEnabled.HasValue)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(),
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(),
                     "self_enrollment_enabled", settings.SelfEnrollmentEnabled, value => value.ToString(), true));
             }
 
@@ -585,7 +585,7 @@ namespace WELVALIA.Core.SettingsAccess
                         // The value passed in is used only for its null check. What gets stored is
                         // the whole history, with the new item last. GetDefaultUserConfig returns
                         // the last item, so the order of appends decides which config is current.
-                        SetCoreSetting(SettingsScope.Server.GetStringValue(), "default_user_config",
+                        SetCoreSetting(SettingsScope.Core.GetStringValue(), "default_user_config",
                             settings.DefaultUserConfig,
                             value => JsonConvert.SerializeObject(defaultUserConfig), true);
                     }
@@ -594,7 +594,7 @@ namespace WELVALIA.Core.SettingsAccess
 
             if (settings.JwtKey != null)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(), "jwt_key", settings.JwtKey,
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(), "jwt_key", settings.JwtKey,
                     value => value, false));
             }
 
@@ -618,7 +618,7 @@ namespace WELVALIA.Core.SettingsAccess
                         }
                     }
 
-                    SetCoreSetting(SettingsScope.Server.GetStringValue(), "reports", settings.Reports,
+                    SetCoreSetting(SettingsScope.Core.GetStringValue(), "reports", settings.Reports,
                         value =>
                         {
                             if (!string.IsNullOrEmpty(value.ElasticSearch.Password))
@@ -641,7 +641,7 @@ namespace WELVALIA.Core.SettingsAccess
 
             if (settings.FIDO != null)
             {
-                setOperations.Add(() => SetCoreSetting(SettingsScope.Server.GetStringValue(), "fido", settings.FIDO,
+                setOperations.Add(() => SetCoreSetting(SettingsScope.Core.GetStringValue(), "fido", settings.FIDO,
                     value => JsonConvert.SerializeObject(value), true));
             }
 
@@ -661,7 +661,7 @@ namespace WELVALIA.Core.SettingsAccess
         /// </summary>
         internal DefaultUserConfigWithHistorySerialzable GetDefaultUserConfigHistory()
         {
-            return GetCoreSetting(SettingsScope.Server.GetStringValue(), "default_user_config",
+            return GetCoreSetting(SettingsScope.Core.GetStringValue(), "default_user_config",
                 value =>
                 {
                     try
@@ -774,7 +774,7 @@ namespace WELVALIA.Core.SettingsAccess
         /// </summary>
         private static string FixValueForLog(string scope, string key, string value)
         {
-            if (scope == SettingsScope.Server.GetStringValue())
+            if (scope == SettingsScope.Core.GetStringValue())
             {
                 if (key == "reports")
                 {

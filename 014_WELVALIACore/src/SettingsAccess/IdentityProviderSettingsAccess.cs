@@ -250,9 +250,9 @@ namespace WELVALIA.Core.SettingsAccess
 
         private static void ValidateRealmConfiguration(IdentityProviderConfiguration configuration)
         {
-            // In Specified mode both Realm and RealmName are required; in every other mode both
+            // In SELECTED_REALM mode both Realm and RealmName are required; in every other mode both
             // must be null or empty. An empty string counts as not specified in either branch.
-            if (configuration.RealmMode == IdentityProviderRealmMode.Specified)
+            if (configuration.RealmMode == IdentityProviderRealmMode.SELECTED_REALM)
             {
                 if (string.IsNullOrEmpty(configuration.Realm))
                 {

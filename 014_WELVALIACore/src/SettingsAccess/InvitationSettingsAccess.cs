@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using WELVALIA.Core.Services.Exceptions;
 using WELVALIA.Core.Services.Security;
 using WELVALIA.Core.Settings;
 using WELVALIA.Services.Interfaces.DTOs;
@@ -102,7 +101,7 @@ namespace WELVALIA.Core.SettingsAccess
                 {
                     Valid = false,
                     Permissions = null,
-                    IntegrationType = IntegrationType.Unknown
+                    IntegrationType = IntegrationType.None
                 };
 
                 // Only the first match is judged. Permissions and integration type are filled in
@@ -111,8 +110,8 @@ namespace WELVALIA.Core.SettingsAccess
                 return new InvitationValidResponse
                 {
                     Valid = IsInvitationValid(invitation),
-                    Permissions = InvitationPermissions.QuerySettings,
-                    IntegrationType = IntegrationType.SmartOffice
+                    Permissions = InvitationPermissions.Authentication,
+                    IntegrationType = IntegrationType.OnPrem
                 };
             }
         }

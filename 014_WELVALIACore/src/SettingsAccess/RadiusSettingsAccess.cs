@@ -69,7 +69,6 @@ namespace WELVALIA.Core.SettingsAccess
                     EventLogEntryType.SuccessAudit,
                     detail: null,
                     reason: AuditReason.NoReason,
-                    exception: null,
                     reportEventData: CreateReportEventData(serverSettingsKey));
 
                 return FromSerializable(client);
@@ -122,7 +121,6 @@ namespace WELVALIA.Core.SettingsAccess
                     EventLogEntryType.SuccessAudit,
                     detail: null,
                     reason: AuditReason.NoReason,
-                    exception: null,
                     reportEventData: CreateReportEventData(serverSettingsKey));
 
                 return client;
@@ -159,7 +157,6 @@ namespace WELVALIA.Core.SettingsAccess
                     EventLogEntryType.SuccessAudit,
                     detail: null,
                     reason: AuditReason.NoReason,
-                    exception: null,
                     reportEventData: CreateReportEventData(serverSettingsKey));
             }
         }
@@ -598,14 +595,14 @@ namespace WELVALIA.Core.SettingsAccess
             registration.IncrementVersion(settingsKey);
         }
 
-        private Services.Interfaces.DTOs.ReportEventDataSerializable CreateReportEventData(string serverSettingsKey)
+        private WELVALIA.Services.Interfaces.DTOs.ReportEventDataSerializable CreateReportEventData(string serverSettingsKey)
         {
             var registration = new ComponentRegistration_Radius(_settingsProvider);
             // Throws if no component is registered under this settings key, after the settings
             // change has already been stored.
             string componentName = registration.GetComponent(serverSettingsKey).Info.Name;
 
-            return new Services.Interfaces.DTOs.ReportEventDataSerializable().AddComponent("radius", serverSettingsKey, componentName);
+            return new WELVALIA.Services.Interfaces.DTOs.ReportEventDataSerializable().AddComponent("radius", serverSettingsKey, componentName);
         }
 
         #endregion

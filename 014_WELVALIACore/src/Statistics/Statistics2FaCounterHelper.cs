@@ -27,10 +27,10 @@ namespace WELVALIA.Core.Statistics
                 int maxMinuteSoFar = GetMax(counters, 60);
                 int maxHourSoFar = GetMax(counters, 3600);
 
-                string strSoFar = settingsProvider.GetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_second_frame");
-                string strMinuteSoFar = settingsProvider.GetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_minute_frame");
-                string strHourSoFar = settingsProvider.GetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_hour_frame");
-                string strDaySoFar = settingsProvider.GetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_day_frame");
+                string strSoFar = settingsProvider.GetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_second_frame");
+                string strMinuteSoFar = settingsProvider.GetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_minute_frame");
+                string strHourSoFar = settingsProvider.GetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_hour_frame");
+                string strDaySoFar = settingsProvider.GetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_day_frame");
 
                 // A setting that is missing or not a number becomes 0, so the first real value
                 // always gets stored.
@@ -41,24 +41,24 @@ namespace WELVALIA.Core.Statistics
 
                 if (intSoFar < maxSoFar)
                 {
-                    settingsProvider.SetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_second_frame", maxSoFar.ToString());
+                    settingsProvider.SetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_second_frame", maxSoFar.ToString());
                 }
 
                 if (intMinuteSoFar < maxMinuteSoFar)
                 {
-                    settingsProvider.SetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_minute_frame", maxMinuteSoFar.ToString());
+                    settingsProvider.SetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_minute_frame", maxMinuteSoFar.ToString());
                 }
 
                 if (intHourSoFar < maxHourSoFar)
                 {
-                    settingsProvider.SetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_hour_frame", maxHourSoFar.ToString());
+                    settingsProvider.SetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_hour_frame", maxHourSoFar.ToString());
                 }
 
                 // The day total is written only when it is positive, so nothing is stored before
                 // the first start.
                 if ((intDaySoFar + newCount) > 0)
                 {
-                    settingsProvider.SetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_day_frame", (intDaySoFar + newCount).ToString());
+                    settingsProvider.SetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_day_frame", (intDaySoFar + newCount).ToString());
                 }
             }
         }
@@ -98,12 +98,12 @@ namespace WELVALIA.Core.Statistics
             int[] counters = statisticsService.GetStatistics2FaCounters();
             statisticsService.FlushStatistics2FaCounters();
 
-            string strSoFar = settingsProvider.GetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_second_frame");
-            string strMinuteSoFar = settingsProvider.GetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_minute_frame");
-            string strHourSoFar = settingsProvider.GetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_hour_frame");
-            string strDaySoFar = settingsProvider.GetCoreSetting(SettingsScope.Counters2Fa.GetStringValue(), "start2fa_day_frame");
+            string strSoFar = settingsProvider.GetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_second_frame");
+            string strMinuteSoFar = settingsProvider.GetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_minute_frame");
+            string strHourSoFar = settingsProvider.GetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_hour_frame");
+            string strDaySoFar = settingsProvider.GetCoreSetting(SettingsScope.Start2FaCounters.GetStringValue(), "start2fa_day_frame");
 
-            settingsProvider.RemoveScope(SettingsScope.Counters2Fa.GetStringValue());
+            settingsProvider.RemoveScope(SettingsScope.Start2FaCounters.GetStringValue());
 
             int.TryParse(strSoFar, out var intSoFar);
             int.TryParse(strMinuteSoFar, out var intMinuteSoFar);

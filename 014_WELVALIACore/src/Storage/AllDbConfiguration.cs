@@ -1,5 +1,7 @@
+using System.Data.Common;
 using System.Data.Entity;
 using System.Data.Entity.Core.Common;
+using System.Data.Entity.Core.EntityClient;
 using System.Data.Entity.Infrastructure;
 using System.Data.Entity.SqlServer;
 using System.Data.SQLite;
@@ -44,6 +46,18 @@ namespace WELVALIA.Core.Storage
 			this.SetProviderFactory(providerInvariantName, SQLiteProviderFactory.Instance);
 			// Register the provider in the provider services map
 			this.SetProviderServices(providerInvariantName, (DbProviderServices)SQLiteProviderFactory.Instance.GetService(typeof(DbProviderServices)));
+			// Mono lacks the internal DbConnection.ProviderFactory that Entity Framework reads
+			this.SetProviderFactoryResolver(new ProviderFactoryResolver());
+		}
+
+		private class ProviderFactoryResolver : IDbProviderFactoryResolver
+		{
+			public DbProviderFactory ResolveProviderFactory(DbConnection connection)
+			{
+				if (connection is SQLiteConnection) return SQLiteFactory.Instance;
+				if (connection is EntityConnection) return EntityProviderFactory.Instance;
+				return DbProviderFactories.GetFactory(connection);
+			}
 		}
 
 		private void Configure_MsSql()
@@ -60,10 +74,12 @@ namespace WELVALIA.Core.Storage
 			// Register the provider factory for the provider under its 'well-known name' 
 			// and using the bases class instance, even though the configuration will use provider-specific derived types.
 			this.SetProviderFactory(invariantName, NpgsqlFactory.Instance);
+#if EF6_NPGSQL // EntityFramework6.Npgsql (NpgsqlServices) is not served: without it EF refuses PostgreSQL
 			// Register the provider services (essential for non-DbProviderFactory based stacks)
 			this.SetProviderServices(invariantName, NpgsqlServices.Instance);
 			// Register the Npgsql EF connection factory (optional)
 			this.SetDefaultConnectionFactory(new NpgsqlConnectionFactory());
+#endif
 		}
 	}
 }

@@ -1,10 +1,9 @@
-using WELVALIA.Core.Constants;
 using WELVALIA.Core.HardTokens;
 using WELVALIA.Core.Mrk.Storage;
 using WELVALIA.Core.Offline.OfflineCacheState.Storage;
 using WELVALIA.Core.Realms;
-using WELVALIA.Core.Services.ComponentRegistration.ComponentRegistration_Generic_WithoutSettings;
-using WELVALIA.Core.Services.ComponentRegistration.ComponentRegistration_IISFilter;
+using static WELVALIA.Core.Services.ComponentRegistration.ComponentRegistration_Generic_WithoutSettings;
+using static WELVALIA.Core.Services.ComponentRegistration.ComponentRegistration_IISFilter;
 using WELVALIA.Core.SettingsAccess;
 using WELVALIA.Core.Users;
 using WELVALIA.Services.Interfaces.ApiDTOs;
@@ -114,7 +113,7 @@ namespace WELVALIA.Core.Storage
                     var syncOptions = new RealmSyncOptions()
                     {
                         ServerPath = "LDAP://" + realm.Name,
-                        LdapType = WELVALIA.Services.Interfaces.DTOs.LdapServerType.MicrosoftActiveDirectoryServer,
+                        LdapType = WELVALIA.Services.Interfaces.DTOs.LdapServerType.Windows,
                         ConfigStr = "objFilter=(&(objectCategory=person)(objectClass=user));\nauthType=1;\nattrUser=sAMAccountName;\nattrDN=distinguishedName",
                         User = "",//there will be default sync user
                         Password = "",

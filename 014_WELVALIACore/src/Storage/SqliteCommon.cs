@@ -22,6 +22,12 @@ namespace WELVALIA.Core.Storage
 				string dir = Path.GetDirectoryName(filePath);
 				Directory.CreateDirectory(dir);
 
+				// The permissions are Windows ACLs, which other platforms (Mono) do not have.
+				if (System.Environment.OSVersion.Platform != System.PlatformID.Win32NT)
+				{
+					return;
+				}
+
 				var perms = new NonADConfigFileSystemPermissions();
 				var dirInfo = new DirectoryInfo(dir);
 				// A folder named "db" gets the directory permissions; any other location gets

@@ -1,6 +1,5 @@
 using System.Data.Entity;
 using WELVALIA.Core.Settings;
-using WELVALIA.Core.Version;
 
 namespace WELVALIA.Core.Storage
 {

@@ -1,3 +1,4 @@
+using WELVALIA.Core.DataVersion;
 using WELVALIA.Core.Groups;
 using WELVALIA.Core.HardTokens.Storage;
 using WELVALIA.Core.Mrk.Storage;
@@ -28,19 +29,19 @@ namespace WELVALIA.Core.Storage
 		private StorageContainer storage = null;
 
 		public StorageProvider(Func<StorageContainer> createAdStorage,
-			Services.Interfaces.IntegrationMode mode,
+			WELVALIA.Services.Interfaces.IntegrationMode mode,
 			bool useStorageCache,
 			string dbType,
 			string dbConnectionString,
-			InitializationType initializationType)
+			InitializationType initializationType = InitializationType.MIGRATE_TO_LATEST)
 		{
 			// Directory mode builds its storage from the supplied factory; database mode builds it
 			// here.
-			if (mode == Services.Interfaces.IntegrationMode.Ad)
+			if (mode == WELVALIA.Services.Interfaces.IntegrationMode.ActiveDirectory)
 			{
 				storage = createAdStorage();
 			}
-			else if (mode == Services.Interfaces.IntegrationMode.Database)
+			else if (mode == WELVALIA.Services.Interfaces.IntegrationMode.Database)
 			{
 				var storageWrapper = new StorageWrapper(dbType, dbConnectionString, WELVALIAConstants.DatabaseStorageDir, false, initializationType);
 

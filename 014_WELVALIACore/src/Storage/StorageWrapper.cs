@@ -100,7 +100,7 @@ namespace WELVALIA.Core.Storage
 			switch (_dbType)
 			{
 				case DbBaseTypes.Sqlite_One:
-					if (storageAccessType == StorageAccessType.READ)
+					if (storageAccessType == StorageAccessType.Read)
 					{
 						_rwLocks[DbBaseTypes.Sqlite_One].EnterReadLock();
 					}
@@ -118,7 +118,7 @@ namespace WELVALIA.Core.Storage
 			}
 
 			// Only the per-entity SQLite layout reaches this point.
-			if (storageAccessType == StorageAccessType.READ)
+			if (storageAccessType == StorageAccessType.Read)
 			{
 				_rwLocks[entity.ToString()].EnterReadLock();
 			}
@@ -137,7 +137,7 @@ namespace WELVALIA.Core.Storage
 			switch (_dbType)
 			{
 				case DbBaseTypes.Sqlite_One:
-					if (storageAccessType == StorageAccessType.READ)
+					if (storageAccessType == StorageAccessType.Read)
 					{
 						_rwLocks[DbBaseTypes.Sqlite_One].ExitReadLock();
 					}
@@ -154,7 +154,7 @@ namespace WELVALIA.Core.Storage
 					return;
 			}
 
-			if (storageAccessType == StorageAccessType.READ)
+			if (storageAccessType == StorageAccessType.Read)
 			{
 				_rwLocks[entity.ToString()].ExitReadLock();
 			}

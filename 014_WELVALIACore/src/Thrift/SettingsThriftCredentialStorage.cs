@@ -6,7 +6,7 @@ using WELVALIA.Utilities.Collections;
 namespace WELVALIA.Core.Thrift
 {
     /// <summary>
-    /// Stores the API key and shared secret as two values in the Api settings section.
+    /// Stores the API key and shared secret as two values in the AuthApi settings section.
     /// </summary>
     public class SettingsThriftCredentialStorage : IThriftProvisionServiceCredentialStorage
     {
@@ -21,8 +21,8 @@ namespace WELVALIA.Core.Thrift
 
         public void Save(ServerIdentity serverIdentity)
         {
-            _settingsStorage.Set(ComponentType.Api.GetStringValue(), ApiKey, serverIdentity.ApiKey);
-            _settingsStorage.Set(ComponentType.Api.GetStringValue(), SharedSecret, serverIdentity.SharedSecret);
+            _settingsStorage.SetCoreSetting(SettingsScope.AuthApi.GetStringValue(), ApiKey, serverIdentity.ApiKey);
+            _settingsStorage.SetCoreSetting(SettingsScope.AuthApi.GetStringValue(), SharedSecret, serverIdentity.SharedSecret);
         }
 
         /// <summary>
@@ -31,8 +31,8 @@ namespace WELVALIA.Core.Thrift
         /// </summary>
         public Option<ServerIdentity> Load()
         {
-            var apiKey = _settingsStorage.Get(ComponentType.Api.GetStringValue(), ApiKey);
-            var sharedSecret = _settingsStorage.Get(ComponentType.Api.GetStringValue(), SharedSecret);
+            var apiKey = _settingsStorage.GetCoreSetting(SettingsScope.AuthApi.GetStringValue(), ApiKey);
+            var sharedSecret = _settingsStorage.GetCoreSetting(SettingsScope.AuthApi.GetStringValue(), SharedSecret);
 
             if (string.IsNullOrEmpty(apiKey) || string.IsNullOrEmpty(sharedSecret))
             {
@@ -47,8 +47,8 @@ namespace WELVALIA.Core.Thrift
         /// </summary>
         public void Clear()
         {
-            _settingsStorage.Set(ComponentType.Api.GetStringValue(), ApiKey, null);
-            _settingsStorage.Set(ComponentType.Api.GetStringValue(), SharedSecret, null);
+            _settingsStorage.SetCoreSetting(SettingsScope.AuthApi.GetStringValue(), ApiKey, null);
+            _settingsStorage.SetCoreSetting(SettingsScope.AuthApi.GetStringValue(), SharedSecret, null);
         }
     }
 }

@@ -19,11 +19,11 @@ namespace WELVALIA.Core.UserProperties
         {
             switch (fieldType)
             {
-                case CustomizableFieldTypes.Mobilenumber:
+                case CustomizableFieldTypes.MobileNumber:
                     return PreferredAdSchemaPropertiesForMobileNumber;
                 case CustomizableFieldTypes.Email:
                     return PreferredAdSchemaPropertiesForEmail;
-                case CustomizableFieldTypes.Displayname:
+                case CustomizableFieldTypes.DisplayName:
                     return PreferredAdSchemaPropertiesForDisplayname;
                 default:
                     return null;

@@ -22,7 +22,7 @@ namespace WELVALIA.Core.Users
 
 		/// <param name="defaultUserConfigFromStorage">The configuration stored in the database</param>
 		/// <param name="enabledCredentialsOverride">Overriding enabled options (such as when creating multiple users in the UI)</param>
-		static internal Config Create(RealmKey realm, DefaultUserConfig defaultUserConfigFromStorage, EnabledCredentials enabledCredentialsOverride)
+		static internal Config Create(RealmKey realm, DefaultUserConfig defaultUserConfigFromStorage, EnabledCredentials enabledCredentialsOverride = null)
 		{
 			var config = new Config();
 

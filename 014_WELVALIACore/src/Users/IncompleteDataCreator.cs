@@ -160,7 +160,7 @@ namespace WELVALIA.Core.Users
             {
                 Logger.Trace("User does not have phone number defined");
 
-                if (messageSender.DeliveryOptionsUsePhoneNumber(MessageType.SelfEnrollment))
+                if (messageSender.DeliveryOptionsUsePhoneNumber(MessageType.SendingOTP))
                 {
                     Logger.Trace("Phone number really needed");
                     return false;
@@ -182,7 +182,7 @@ namespace WELVALIA.Core.Users
             {
                 Logger.Trace("User does not have email defined");
 
-                if (messageSender.DeliveryOptionsUseEmail(MessageType.SelfEnrollment))
+                if (messageSender.DeliveryOptionsUseEmail(MessageType.SendingOTP))
                 {
                     Logger.Trace("Email really needed");
                     return false;

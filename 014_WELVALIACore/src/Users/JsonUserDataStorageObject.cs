@@ -24,7 +24,7 @@ namespace WELVALIA.Core.Users
         /// </summary>
         public JsonUserDataStorageObject()
         {
-            SoftTokenType = TokenTypes.MilliSecs30Digits8Sha1HexEncoded;
+            SoftTokenType = TokenTypes.TOTP;
         }
 
         /// <summary>
@@ -68,8 +68,8 @@ namespace WELVALIA.Core.Users
             TwoFactorAuthIsLocked = user.TwoFaLocked;
 
             // Audit times that were never set are stored as null.
-            LastFailedAuthentication = user.Audit.LastFailedAuthentication.ToNullable();
-            LastSuccessfulAuthentication = user.Audit.LastSuccessfulAuthentication.ToNullable();
+            LastFailedAuthentication = Option.ToNullable(user.Audit.LastFailedAuthentication);
+            LastSuccessfulAuthentication = Option.ToNullable(user.Audit.LastSuccessfulAuthentication);
             LifetimeFailures = user.Audit.LifetimeFailures;
             LifetimeSuccesses = user.Audit.LifetimeSuccesses;
             UnsuccessfulAttempts = user.Audit.UnsuccessfulAttempts;

@@ -171,7 +171,7 @@ namespace WELVALIA.Core.Users
             }
 
             var config = DefaultUserConfigCreator.Create(realm, new CoreSettingsAccess(_settingsProvider).GetDefaultUserConfig(), enabledCredentials);
-            var adUser = InMemoryADUserAccount.Create(username, enabled: true, locked: false, syncPhone: syncPhone, syncEmail: syncEmail, syncDisplayname: syncDisplayname, distringuished: distinguished);
+            var adUser = InMemoryADUserAccount.Create(username, enabled: true, locked: false, syncPhoneNumber: syncPhone, syncEmail: syncEmail, syncDisplayname: syncDisplayname, distinguishedName: distinguished);
             var data = new JsonUserDataStorageObject(config);
 
             data.ManualPhoneNumber = phone;

@@ -26,7 +26,7 @@ namespace WELVALIA.Core.WhitelistFilter
         public bool ConstIsInWhitelist { set{ lock(_lock){ constIsInWhitelist = value; } } }
         
 
-        public bool IsInWhitelist(string ip, WELVALIA.Services.Interfaces.WhitelistComponent wlComponent)
+        public bool IsInWhitelist(string ip, string componentType)
         {
             lock (_lock)
             {

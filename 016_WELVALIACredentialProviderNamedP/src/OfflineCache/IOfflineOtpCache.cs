@@ -24,7 +24,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache
         CheckMrkResult CheckMrkOffline(UserKey user, string mrk, ImpersonationParams impersonationParamsOrNull);
         bool IsUserCacheEmpty();
         void UpdateUser(UserKey user, CachedAuthenticationTypes types, ImpersonationParams impersonationParamsOrNull);
-        void UpdateUser(UserKey user, OfflineOtpHashes hashes, Mrk mrk, FidoCredentialList fidoCredentials, ImpersonationParams impersonationParamsOrNull);
+        void UpdateUser(UserKey userKey, OfflineOtpHashes nextHashes, Mrk nextMrkData, FidoCredentialList nextFidoForCache, ImpersonationParams impersonationParams);
         void ClearOtpsIfNotNeeded();
         bool OtpsNeeded();
         RemainingOtpResult GetRemainingOtpCount(UserKey user, ImpersonationParams impersonationParamsOrNull);

@@ -33,7 +33,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache
         private ManualResetEvent _sleepEvent;
         private List<UserOtpInfo> _offlineLogins = new List<UserOtpInfo>();
         private OfflineOtpCache _cache;
-        private Func<string, IAuthenticator> authenticatorCreatorUsingSid;
+        private Func<string, TFA.AlrilixAuthenticator_Online> authenticatorCreatorUsingSid;
         private Thread _autoSync;
         /// <summary>
         /// Makes the first wait after the thread starts use the shorter first interval, and later
@@ -56,7 +56,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache
             internal UserRealm_WithAutoRegParams realm { get; set; }
         }
 
-        public OfflineCacheAutoSync(OfflineOtpCache cache, Func<string, IAuthenticator> authenticatorCreatorUsingSid)
+        public OfflineCacheAutoSync(OfflineOtpCache cache, Func<string, TFA.AlrilixAuthenticator_Online> authenticatorCreatorUsingSid)
         {
             Logger.Trace("OfflineCacheAutoSync initialized");
             _cache = cache;
@@ -254,7 +254,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache
 				var itemAuthenticator = authenticatorCreatorUsingSid(item.SID);
 
                 // This will make auth types online
-                itemAuthenticator.StartTwoFactorAuthentication(new UserAndRealm { UserName = item.user.UserName, Realm = item.realm.WithAutoRegParams() }, null, false, false, "windows_login", false);
+                itemAuthenticator.StartTwoFactorAuthentication(new UserAndRealm { UserName = item.user.UserName, Realm = RealmUtils.WithAutoRegParams(item.realm) }, null, false, false, "windows_login", false);
                 Logger.Trace("User authentication types have been updated");
 
                 // Re-checked per user: if offline OTPs are no longer needed, the item is dropped
@@ -274,7 +274,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache
                 {
                     Logger.Trace("Calling AuthenticateAndSync interface with params: user={0}, sid={1}", item.user, item.SID);
 
-                    var authresult = itemAuthenticator.Authenticate(new UserAndRealm { UserName = item.user.UserName, Realm = item.realm.WithAutoRegParams() }, unpackedOtp, "windows_login", false);
+                    var authresult = itemAuthenticator.Authenticate(new UserAndRealm { UserName = item.user.UserName, Realm = RealmUtils.WithAutoRegParams(item.realm) }, unpackedOtp, "windows_login", false);
 
                     if (!authresult.Authenticated)
                     {

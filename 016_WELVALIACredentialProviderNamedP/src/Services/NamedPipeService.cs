@@ -16,7 +16,8 @@ using WELVALIA.ExternalComponentCommon;
 using WELVALIA.ExternalComponentCommon.TFA;
 using WELVALIA.ExternalComponentCommon.WebLoginScreen;
 using WELVALIA.Services.Interfaces.DTOs;
-using WELVALIA.Utilities.NET4;
+using MessageType = WELVALIA.CredentialProvider.NamedPipeProxyService.DTOs.MessageType;
+using UserIdentity = WELVALIA.Utilities.NET4.UserIdentity;
 
 namespace WELVALIA.CredentialProvider.NamedPipeProxyService.Services {
     public class NamedPipeService {
@@ -202,7 +203,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.Services {
                         var paramsFromUi = new ParamsFromUi(paramsFromUiStr);
 
                         bool isOnlineLogin;
-                        if (cpType == CredentialProviderType.Local) {
+                        if (cpType == CredentialProviderType.RDP) {
                             isOnlineLogin = true;
                         }
                         else {

@@ -31,7 +31,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.Services
         private readonly Thread _backgroundStartupThread;
 
         // Authenticator
-        private IAuthenticator authenticator;
+        private AlrilixAuthenticator_Online authenticator;
 
         // Offline Cache
         private IOfflineOtpCache cache;

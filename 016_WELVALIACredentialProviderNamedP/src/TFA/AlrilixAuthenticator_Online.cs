@@ -16,7 +16,6 @@ using WELVALIA.CredentialProvider.NamedPipeProxyService.Util;
 using WELVALIA.CredentialProvider.NamedPipeProxyService.Services;
 using WELVALIA.CredentialProvider.NamedPipeProxyService.DTOs;
 using WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache;
-using WELVALIA.ExternalComponentCommon.SelfEnrollment;
 
 namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
 {
@@ -237,18 +236,18 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
             {
                 var names = ComponentRegistrationHelper.GetUserNameAndMachineName();
                 var res = Connector.Instance.ApiService_Authentication.AuthenticateAndSync(
-                    lastHashesWithOffsets: lastHashes,
+                    lastUsedOfflineOtps: lastHashes,
                     mrkUsedOffline: mrkUsedOffline,
                     realm: (UserRealm)user.Realm,
-                    userName: user.UserName,
-                    password: credential,
-                    endpointSid: sid, //user's AD endpoint SID here;
-                    senderName: names.UserName,
-                    senderMachine: names.MachineName,
+                    username: user.UserName,
+                    otp: credential,
+                    offlineOtpsHashSalt: sid, //user's AD endpoint SID here;
+                    callerName: names.UserName,
+                    machineName: names.MachineName,
                     componentType: componentType,
-                    autoSync: isAutoSync,
+                    isAutoSync: isAutoSync,
                     generateSelfEnrollmentKey: generateSelfEnrollmentKey,
-                    compatibility: Connector.GetDefaultCompatibility(),
+                    componentCompatibility: Connector.GetDefaultCompatibility(),
                     offlineFido: offlineFido);
 
                 Logger.Debug("Authentication result for user {0}: {1}", user, res.AuthenticationResult.Authenticated);
@@ -334,15 +333,15 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
                 // Unlike the other sync calls, this one also passes the offlineCacheKey given at
                 // construction.
                 return Connector.Instance.ApiService_Authentication.CheckPushChallengeAndSyncNew(
-                    lastHashesWithOffsets: lastHashes,
+                    lastUsedOfflineOtps: lastHashes,
                     mrkUsedOffline: mrkUsedOffline,
                     realm: (UserRealm)user.Realm,
-                    userName: user.UserName,
+                    username: user.UserName,
                     pushChallengeId: pushChallengeId,
                     offlineCacheKey: offlineCacheKey,
-                    endpointSid: sid, //user's AD endpoint SID here;
-                    senderName: names.UserName,
-                    senderMachine: names.MachineName,
+                    offlineOtpsHashSalt: sid, //user's AD endpoint SID here;
+                    callerName: names.UserName,
+                    machineName: names.MachineName,
                     componentType: componentType,
                     generateSelfEnrollmentKey: generateSelfEnrollmentKey,
                     offlineFido: offlineFido);
@@ -679,7 +678,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
             {
                 return AuthenticatorErrorHandling.WithGenericErrorHandling(() =>
                 {
-                    ComponentRegistrationResult registration = ComponentRegistrationHelper.RegisterComponent(
+                    ComponentRegistration registration = ComponentRegistrationHelper.RegisterComponent(
                         componentType, null, componentStartup, null);
                     return registration.Settings;
                 });

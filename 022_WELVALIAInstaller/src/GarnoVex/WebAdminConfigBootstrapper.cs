@@ -25,7 +25,7 @@ namespace WELVALIA.Installer.GarnoVex
             Logger.Trace("Bootstrapper: preparing config for GUI");
             // Valid stored credentials mean the admin page is not shown. An empty dictionary is
             // returned rather than null, so callers can still loop over it.
-            if (webConsoleCredentialsStatus == WebConsoleAdminCredentialsStatus.Valid)
+            if (webConsoleCredentialsStatus == WebConsoleAdminCredentialsStatus.None)
             {
                 Logger.Trace("Bootstrapper: WebAdmin config not needed");
                 return new Dictionary<ConfigEntry, string>();

@@ -288,8 +288,8 @@ namespace WELVALIA.Installer.WpfUi
         }
 
         /// <summary>
-        /// Any version below 2.7.0 counts as UpgradeFrom2. For example, 2.6.x gives UpgradeFrom2
-        /// and 2.7.0 gives Upgrade. Upgrading is checked first, so it wins over the other actions.
+        /// Any version below 2.7.0 counts as Upgrade26OrSooner. For example, 2.6.x gives Upgrade26OrSooner
+        /// and 2.7.0 gives Upgrade27OrLater. Upgrading is checked first, so it wins over the other actions.
         /// </summary>
         private InstallationModes GetInstallationMode()
         {
@@ -297,20 +297,20 @@ namespace WELVALIA.Installer.WpfUi
             {
                 if (_upgradedVersion < new Version(2, 7, 0))
                 {
-                    return InstallationModes.UpgradeFrom2;
+                    return InstallationModes.Upgrade26OrSooner;
                 }
                 else
                 {
-                    return InstallationModes.Upgrade;
+                    return InstallationModes.Upgrade27OrLater;
                 }
             }
             else if (Changing)
             {
-                return InstallationModes.Change;
+                return InstallationModes.Modify;
             }
             else if (Uninstalling)
             {
-                return InstallationModes.Remove;
+                return InstallationModes.Uninstall;
             }
             else
             {
@@ -377,7 +377,8 @@ namespace WELVALIA.Installer.WpfUi
         /// Handles the end of apply. On a successful Change where the component selection is
         /// unchanged, no config MSI ran, so product, web admin, computer and Elasticsearch config
         /// are applied directly. After that it copies logs, reports errors or a restart, runs the
-        /// Elasticsearch postrequisites and moves to the completion page.
+        /// components' post-install tasks and the Elasticsearch postrequisites and moves to the
+        /// completion page.
         /// </summary>
         private void BootstrapAppOnApplyComplete(object sender, ApplyCompleteEventArgs args)
         {
@@ -490,6 +491,20 @@ namespace WELVALIA.Installer.WpfUi
                     break;
                 case ApplyRestart.None:
                     break;
+            }
+
+            // Post-install tasks of the installed web app and AD FS components register the IIS
+            // filter and the AD FS adapter; they run once the packages are in place.
+            if (!Uninstalling)
+            {
+                var installedFeatures = Repairing ? GetFeaturesCurrentlyPresent() : GetSelectedFeatures();
+                foreach (var task in ComponentUtil.FeaturesToComponents(InstallableComponentFactory, installedFeatures)
+                             .OfType<IPostInstallComponent>()
+                             .SelectMany(component => component.GetPostInstallTasks(false)))
+                {
+                    task.Execute();
+                    Logger.Trace("Post-install task '{0}': {1} {2}", task.Title, task.Outcome, task.AllMessages);
+                }
             }
 
             // Reads the Elasticsearch values left in the computer config file. The info
@@ -1389,7 +1404,7 @@ namespace WELVALIA.Installer.WpfUi
                         SetEngineVariable(msiVar.Key, msiVar.Value);
                     }
 
-                    if (WebAdminNeeded() != WebConsoleAdminCredentialsStatus.NoUserChangesNecessary)
+                    if (WebAdminNeeded() != WebConsoleAdminCredentialsStatus.None)
                     {
                         var webAdminMsiVars = WebAdminConfigBootstrapper.PrepareVariablesForMsi(
                            this.ViewModel.WebAdminConfigControl.GetConfig(),
@@ -1401,7 +1416,7 @@ namespace WELVALIA.Installer.WpfUi
                         }
                     }
 
-                    if (ElasticsearchConfigNeeded() != ElasticsearchConfigStatus.NoUserChangesNecessary)
+                    if (ElasticsearchConfigNeeded() != ElasticsearchConfigStatus.None)
                     {
                         var esMsiVars = ElasticsearchConfigBootstrapper.PrepareVariablesForMsi(
                            this.ViewModel.ElasticsearchConfigControl.GetConfig(),
@@ -2261,7 +2276,7 @@ namespace WELVALIA.Installer.WpfUi
                 LogPrereqs("prereqs", allPrereqs);
             }
 
-            if (allPrereqs.All(p => p.State == TaskState.Evaluated && p.Outcome == TaskOutcome.Success))
+            if (allPrereqs.All(p => p.State == TaskState.Complete && p.Outcome == TaskOutcome.Success))
             {
                 Logger.Trace("All prerequisites already evaluated to Success");
 
@@ -2269,7 +2284,7 @@ namespace WELVALIA.Installer.WpfUi
                 return;
             }
 
-            var needsEvalPrereq = allPrereqs.Where(p => !(p.State == TaskState.Evaluated && p.Outcome == TaskOutcome.Success)).ToList();
+            var needsEvalPrereq = allPrereqs.Where(p => !(p.State == TaskState.Complete && p.Outcome == TaskOutcome.Success)).ToList();
 
             LogPrereqs("needsEvalPrereq", needsEvalPrereq);
             ViewModel.SelectedChecksControl.Prerequisites = new ObservableCollection<PrerequisiteVM>(

@@ -8,7 +8,7 @@ namespace WELVALIA.Utilities.NET4.UserIdentity
     /// <summary>
     /// Logs the user on and impersonates them on the current thread until disposed.
     /// </summary>
-    public class WindowsIdentityImpersonation : IImpersonation
+    public class WindowsIdentityImpersonation : IDisposable
     {
         private readonly SafeHandle token;
         private readonly WindowsImpersonationContext context;

@@ -77,6 +77,9 @@ namespace WELVALIA.Services.Connector
         private static string GetCurrentUserName()
         {
             WindowsIdentity identity = WindowsIdentity.GetCurrent();
+            // Mono has no Windows SIDs (WindowsIdentity.User throws there): the account name stands.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                return identity.Name;
             SecurityIdentifier is_sid = identity.User;
             SecurityIdentifier system_sid = new SecurityIdentifier(WellKnownSidType.LocalSystemSid, null);
             SecurityIdentifier network_sid = new SecurityIdentifier(WellKnownSidType.NetworkServiceSid, null);

@@ -18,7 +18,7 @@ namespace WELVALIA.Services.Interfaces
         /// The ten "classic" keys; ToWhitelistComponent, ToMrkComponent and ToPushComponent accept
         /// only these. Matching is ordinal and case-sensitive, and null gives false.
         /// </summary>
-        public static bool IsClassicComponentType(string componentType)
+        public static bool IsClassicComponentType(this string componentType)
         {
             if (componentType == "windows_login")
                 return true;
@@ -55,7 +55,7 @@ namespace WELVALIA.Services.Interfaces
             }
         }
 
-        public static WhitelistComponent ToWhitelistComponent(string componentType)
+        public static WhitelistComponent ToWhitelistComponent(this string componentType)
         {
             CheckClassicComponentTypes(componentType);
             // windows_login maps to NONE, and FromWhitelistComponent maps NONE back to
@@ -112,7 +112,7 @@ namespace WELVALIA.Services.Interfaces
         /// Unlike the other converters this never throws: every iis_* key shares IISFilter, and
         /// unknown keys or null fall back to Components.
         /// </summary>
-        public static SettingsScope ToSettingsScope(string componentType)
+        public static SettingsScope ToSettingsScope(this string componentType)
         {
             if (componentType == "windows_login")
                 return SettingsScope.WindowsLocalCredentialProvider;
@@ -329,7 +329,7 @@ namespace WELVALIA.Services.Interfaces
         /// Only the six iis_* keys have a web app key; every other key throws, including iis_* keys
         /// not listed here.
         /// </summary>
-        public static WebAppKeys ToWebAppKey(string componentType)
+        public static WebAppKeys ToWebAppKey(this string componentType)
         {
             if (componentType == "iis_owa")
                 return WebAppKeys.Exchange;

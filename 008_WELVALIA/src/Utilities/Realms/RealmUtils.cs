@@ -31,7 +31,7 @@ namespace WELVALIA.Utilities.Realms
         /// <summary>
         /// Both the conversions below require a non-empty Type and Id, and throw otherwise.
         /// </summary>
-        public static RealmKey ExtractRealmKey(UserRealm realm)
+        public static RealmKey ExtractRealmKey(this UserRealm realm)
         {
             CheckRealm(realm);
             return new RealmKey

@@ -67,7 +67,7 @@ namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
             get
             {
                 // Throws only when not evaluated or failed; every other outcome returns the root.
-                if (Outcome == TaskOutcome.NotEvaluated || Outcome == TaskOutcome.Failure)
+                if (Outcome == TaskOutcome.Unknown || Outcome == TaskOutcome.Failure)
                 {
                     throw new InvalidOperationException($"The {nameof(WebRoot)} cannot be determined if the evaluation outcome was not successful.");
                 }

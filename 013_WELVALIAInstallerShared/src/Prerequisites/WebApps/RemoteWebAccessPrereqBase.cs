@@ -77,8 +77,8 @@ namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
         {
             get
             {
-                // Any outcome other than NotEvaluated or Failure exposes the root.
-                if (Outcome == TaskOutcome.NotEvaluated || Outcome == TaskOutcome.Failure)
+                // Any outcome other than Unknown or Failure exposes the root.
+                if (Outcome == TaskOutcome.Unknown || Outcome == TaskOutcome.Failure)
                 {
                     throw new InvalidOperationException($"The {nameof(WebRoot)} cannot be determined if the evaluation outcome was not successful.");
                 }
@@ -92,7 +92,7 @@ namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
             get
             {
                 // Guarded the same way as WebRoot, since both are set together.
-                if (Outcome == TaskOutcome.NotEvaluated || Outcome == TaskOutcome.Failure)
+                if (Outcome == TaskOutcome.Unknown || Outcome == TaskOutcome.Failure)
                 {
                     throw new InvalidOperationException($"The {nameof(UsesFakeFiles)} cannot be determined if the evaluation outcome was not successful.");
                 }

@@ -40,7 +40,7 @@ namespace WELVALIA.Core.ApiOld.Helpers
 
 		/// <summary>
 		/// The subtype checks must come before the WelvaliaException check. If that base check ran
-		/// first, every specific code would collapse into GeneralError. These error bodies keep the
+		/// first, every specific code would collapse into Fault. These error bodies keep the
 		/// status the operation context already holds.
 		/// </summary>
 		internal static IResponse CreateResponse(Exception exception)
@@ -55,14 +55,14 @@ namespace WELVALIA.Core.ApiOld.Helpers
 				return new ErrorResponse(ErrorEnum.MissingOrInvalidPhoneNumber);
 
 			if(exception is WelvaliaLicenseOfflineException)
-				return new ErrorResponse(ErrorEnum.LicenseExpired);
+				return new ErrorResponse(ErrorEnum.OfflineActivationError);
 
 			// Only this error passes the exception message through to the caller.
 			if (exception is WelvaliaUserInvalidOperationException)
-				return new ErrorResponse(ErrorEnum.InvalidUserOperation, exception.Message);
+				return new ErrorResponse(ErrorEnum.UserHandlingError, exception.Message);
 
 			if(exception is WelvaliaException)
-				return new ErrorResponse(ErrorEnum.GeneralError);
+				return new ErrorResponse(ErrorEnum.Fault);
 
 			// Any exception that is not a WelvaliaException gives 500 with a null body.
 			var context = WebOperationContext.Current;
@@ -74,7 +74,7 @@ namespace WELVALIA.Core.ApiOld.Helpers
 
 		internal static IResponse CreateResponse()
 		{
-			return new GenericResponse(ErrorEnum.NoError);
+			return new GenericResponse(ErrorEnum.None);
 		}
 	}
 }

@@ -35,7 +35,7 @@ namespace WELVALIA.Core.Authentication.Mrk
 
                 if (BitConverter.IsLittleEndian)
                 {
-                    counterBytes = counterBytes.Reverse().ToArray();
+                    counterBytes = Enumerable.Reverse(counterBytes).ToArray();
                 }
 
                 var saltBytesLength = Salt.Length*2;

@@ -44,7 +44,7 @@ namespace WELVALIA.Core.Authentication.Otp
                 var counterBytes = BitConverter.GetBytes(Counter);
                 if (BitConverter.IsLittleEndian)
                 {
-                    counterBytes = counterBytes.Reverse().ToArray();
+                    counterBytes = Enumerable.Reverse(counterBytes).ToArray();
                 }
                 return counterBytes;
             }
@@ -149,17 +149,17 @@ namespace WELVALIA.Core.Authentication.Otp
             // (In the next version only one counter shoud be sent and more than it should be tested.)
             switch (modeAndCounter.mode)
             {
-                case WELVALIA.Services.Interfaces.DTOs.AuthenticationMode.Legacy:
+                case WELVALIA.Services.Interfaces.DTOs.AuthenticationMode.CURRENT_COUNTER:
                     firstCounter = otpData.Counter;
                     lastCounter = otpData.Counter + 25 - 1;
                     break;
-                case WELVALIA.Services.Interfaces.DTOs.AuthenticationMode.Legacy25:
+                case WELVALIA.Services.Interfaces.DTOs.AuthenticationMode.EXACT_COUNTER:
                     // Legacy25 and Direct read counter.Value, which throws when no counter was
                     // sent.
                     firstCounter = modeAndCounter.counter.Value;
                     lastCounter = modeAndCounter.counter.Value + 25 - 1;
                     break;
-                case WELVALIA.Services.Interfaces.DTOs.AuthenticationMode.Direct:
+                case WELVALIA.Services.Interfaces.DTOs.AuthenticationMode.EXACT_COUNTER_ONE_OTP:
                     firstCounter = modeAndCounter.counter.Value;
                     lastCounter = modeAndCounter.counter.Value;
                     break;

@@ -95,7 +95,7 @@ namespace WELVALIA.Core.Authentication.Otp
 
                 switch (ap.ProtocolType)
                 {
-                    case WELVALIA.Services.Interfaces.AuthProtocolType.Pap:
+                    case WELVALIA.Services.Interfaces.AuthProtocolType.Plaintext:
                         // Spaces typed by the user are removed before comparing.
                         if (generated.Item1 == ap.Password.Replace(" ", string.Empty))
                         {

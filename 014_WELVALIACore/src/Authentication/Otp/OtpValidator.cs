@@ -63,12 +63,12 @@ namespace WELVALIA.Core.Authentication.Otp
             var generated = generator.Generate(otpData);
             switch (ap.ProtocolType)
             {
-                case AuthProtocolType.Chap:
+                case AuthProtocolType.Plaintext:
                     // Spaces are stripped from the submitted password, so "123 456" matches a
                     // generated "123456".
                     if (generated.Item1 == ap.Password.Replace(" ", string.Empty))
                     {
-                        // CHAP yields no MS-CHAPv2 success string and empty keys.
+                        // Plaintext yields no MS-CHAPv2 success string and empty keys.
                         return Option.Create(Tuple.Create(generated.Item2, "", Encoding.Unicode.GetBytes("")));
                     }
                     else

@@ -186,7 +186,7 @@ namespace WELVALIA.Core.HardTokens.Storage
                         Dictionary<string, HardTokenData> sortedOutTokens;
                         List<KeyValuePair<string, HardTokenData>> pairList = duplicateTokens.ToList();
                         if (pairList.TrueForAll(t => t.Value.HardTokenType
-                                          == TokenTypes.HMACBasedOneTimePasswordCompatibleHardToken))
+                                          == TokenTypes.HOTP))
                         {
                             // Ranking for HOTP: the highest counter wins, so a token is never
                             // rolled back to a counter that would accept already-used passwords.
@@ -207,7 +207,7 @@ namespace WELVALIA.Core.HardTokens.Storage
              * If the Token is a TOTP Token, resolve conflict to TOTP token with highest counter.
              */
             else if (pairList.TrueForAll(t => t.Value.HardTokenType
-                             == TokenTypes.TimeBasedOneTimePasswordCompatibleHardToken))
+                             == TokenTypes.TOTP))
             {
                 // Same ranking as HOTP, but ordered by the time-interval counter, so the copy that
                 // has advanced furthest in time wins.

@@ -119,7 +119,7 @@ namespace WELVALIA.Core.Mrk.Storage
 						var dict = new Dictionary<string, MrkData>();
 						foreach (SearchResult r in result)
 						{
-							var mrkCommonName = r.Properties.GetFirst(CommonNameKey);
+							var mrkCommonName = (string)r.Properties.GetFirst(CommonNameKey);
 							if (mrkCommonName.Contains(AdStorageHelper.CnfSuffix))
 							{
 								includeCloudId = true;
@@ -221,7 +221,7 @@ namespace WELVALIA.Core.Mrk.Storage
 
 		private MrkData InflateMrk(ResultPropertyCollection mrkResultProperties)
 		{
-			var json = mrkResultProperties.GetFirst("alrilixMRKData");
+			var json = (string)mrkResultProperties.GetFirst("alrilixMRKData");
 			return DeserializeMRK(json);
 		}
 
@@ -338,9 +338,9 @@ namespace WELVALIA.Core.Mrk.Storage
 				foreach (SearchResult resultItem in adResult)
 				{
 					var prop = resultItem.Properties;
-					var realm = prop.GetFirstOrNull("alrilixUserRealm");
-					var userName = prop.GetFirstOrNull("alrilixUserName");
-					var commonName = resultItem.Properties.GetFirst(CommonNameKey);
+					var realm = (string)prop.GetFirstOrNull("alrilixUserRealm");
+					var userName = (string)prop.GetFirstOrNull("alrilixUserName");
+					var commonName = (string)resultItem.Properties.GetFirst(CommonNameKey);
 					// Either attribute is enough to go on; an entry with both missing cannot be
 					// matched to a component.
 					if (realm != null || userName != null)

@@ -7,7 +7,6 @@ using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Services.Interfaces.Exceptions;
-using WelvaliaDiagnostics;
 using Newtonsoft.Json;
 using NLog;
 

@@ -447,7 +447,7 @@ namespace WELVALIA.Core.Services.ComponentRegistration
 
         private string GetCurrentEnvironmentKey()
         {
-            WebAppKey webAppKey = DefaultComponentTypesConversions.ToWebAppKey(_componentType);
+            WebAppKeys webAppKey = DefaultComponentTypesConversions.ToWebAppKey(_componentType);
             return StringEnums.GetStringValue(webAppKey);
         }
 

@@ -6,6 +6,7 @@ using WELVALIA.Core.Services.ComponentRegistration.Data;
 using WELVALIA.Core.Services.ComponentRegistration.Utils;
 using WELVALIA.Core.Services.Security;
 using WELVALIA.Core.Settings;
+using static WELVALIA.Core.SettingsAccess.IdentityProviderSettingsAccess;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Services.Interfaces.Exceptions;
@@ -167,7 +168,7 @@ namespace WELVALIA.Core.Services.ComponentRegistration
             var identityProviders = _settingsProvider.GetIdentityProviderConfigurationList(foundSettingsKey);
             foreach (var identityProvider in identityProviders)
             {
-                result.IdentityProviderConfigurations.Add(identityProvider.FromSerializable());
+                result.IdentityProviderConfigurations.Add(FromSerializable(identityProvider));
             }
 
             return result;

@@ -1,30 +1,10 @@
 using System.Data.Entity;
 using System.Data.Common;
-using WELVALIA.Core.Users.Db;
-using WELVALIA.Core.Components.Db;
-using WELVALIA.Core.Settings.Db;
-using WELVALIA.Core.HardTokens.Db;
-using WELVALIA.Core.Mrk.Db;
-using WELVALIA.Core.Offline.OfflineCacheState.Db;
-using WELVALIA.Core.Storage.Db;
-using WELVALIA.Core.Realms.Db;
-using WELVALIA.Core.RadiusClients.Db;
 using System.Data.Entity.Infrastructure;
-using WELVALIA.Core.IdentityProviders.Configurations.Db;
-using WELVALIA.Core.Invitations.Db;
-using WELVALIA.Core.ApiConsumers.Db;
-using WELVALIA.Core.ComponentTypeOptions.Db;
-using WELVALIA.Core.Servers.Db;
-using WELVALIA.Services.Interfaces.ComponentTypeOptions;
 using WELVALIA.Core.Users;
-using WELVALIA.Core.Components;
 using WELVALIA.Core.Servers;
 using WELVALIA.Services.Shared;
 using System.Security.Cryptography.X509Certificates;
-using WELVALIA.Core.ApiConsumers.Storage;
-using WELVALIA.Core.IdentityProviders.Configurations;
-using WELVALIA.Core.Invitations.Storage;
-using WELVALIA.Core.RadiusClients.Storage;
 using WELVALIA.Utilities;
 using WELVALIA.Core.Realms.Storage;
 using WELVALIA.Core.Settings;
@@ -32,11 +12,7 @@ using WELVALIA.Core.Storage;
 using WELVALIA.Core.HardTokens.Storage;
 using WELVALIA.Core.Mrk.Storage;
 using WELVALIA.Core.Offline.OfflineCacheState.Storage;
-using WELVALIA.Core.Components.Storage;
-using WELVALIA.Core.ComponentTypeOptions.Storage;
 using WELVALIA.Core.Licensing;
-using WELVALIA.Core.Servers.License.Storage;
-using WELVALIA.Core.Users.Storage;
 
 namespace WELVALIA.Core.Storage.DbContextsOne
 {

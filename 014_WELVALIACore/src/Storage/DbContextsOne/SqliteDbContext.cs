@@ -4,7 +4,6 @@ using System.Data.Entity;
 using System.Data.Entity.Core;
 using System.Data.SQLite;
 using System.Linq;
-using WELVALIA.Core.Storage.Entities;
 using NLog;
 
 namespace WELVALIA.Core.Storage.DbContextsOne

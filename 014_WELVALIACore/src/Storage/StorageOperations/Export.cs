@@ -4,7 +4,6 @@ using WELVALIA.Constants;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.Exceptions;
-using WELVALIA.Utilities.Extensions;
 using NLog;
 
 namespace WELVALIA.Core.Storage.StorageOperations
@@ -28,7 +27,7 @@ namespace WELVALIA.Core.Storage.StorageOperations
 
             // In AD mode the data is copied through the storage objects rather than table by
             // table, so the target needs a full storage container.
-            if (integrationModeProvider.GetIntegrationMode() == IntegrationMode.AD)
+            if (integrationModeProvider.GetIntegrationMode() == IntegrationMode.ActiveDirectory)
             {
                 Logger.Info("Doing storage level copy");
                 StorageContainer storageContainer = storageProvider.Get();

@@ -1,6 +1,5 @@
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Core.Storage;
-using WELVALIA.Utilities.LogWrapper;
 using WELVALIA.Utilities;
 using System.Security.AccessControl;
 using WELVALIA.Utilities.Exceptions;

@@ -119,7 +119,7 @@ namespace WELVALIA.Core.Users.AD
             // write, and a failed save makes the read throw.
             if (user.NeedMigration())
             {
-                user.DoProfileMigration();
+                user.DoProfileMigration(null);
                 SaveUser(user);
             }
 

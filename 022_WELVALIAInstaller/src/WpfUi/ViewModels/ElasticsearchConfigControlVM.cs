@@ -207,9 +207,9 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
 
         public bool Specified
         {
-            // Any status other than Optional_Ca_Skip_Disabled always counts as specified. With
+            // Any status other than Optional always counts as specified. With
             // that status, a user name must be entered.
-            get { return this.status != ElasticsearchConfigStatus.Optional_Ca_Skip_Disabled || !string.IsNullOrEmpty(this.Value_Elasticsearch_User); }
+            get { return this.status != ElasticsearchConfigStatus.Optional || !string.IsNullOrEmpty(this.Value_Elasticsearch_User); }
         }
 
         public string NextButtonText {

@@ -149,8 +149,8 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
             AdditionalConfigControl = new AdditionalConfigControlVM();
             AdditionalConfigControl.MoveBack += AdditionalConfigControlOnMoveBack;
             AdditionalConfigControl.MoveNext += AdditionalConfigControlOnMoveNext;
-            // The flow mode starts at the enum default, so branches keyed on StandardFlow or
-            // ModifyFlow depend on which member that is until someone sets UiFlowMode.
+            // The flow mode starts at the enum default, so branches keyed on Install or
+            // Upgrade depend on which member that is until someone sets UiFlowMode.
             UiFlowMode = default(InstallerFlowMode);
         }
         /// <summary>
@@ -178,12 +178,12 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
         }
         
         /// <summary>
-        /// In ModifyFlow the additional config page is skipped, so the handler raises the same
+        /// In Upgrade the additional config page is skipped, so the handler raises the same
         /// event that page would raise on Next.
         /// </summary>
         private void SelectedChecksControlOnMoveNext(object sender, EventArgs eventArgs)
         {
-            if (UiFlowMode == InstallerFlowMode.ModifyFlow)
+            if (UiFlowMode == InstallerFlowMode.Upgrade)
                 RaiseEvent(RequestMoveNextFromAdditionalConfig, null);
             else
                 RaiseEvent(RequestAdditionalConfig, null);
@@ -196,10 +196,10 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
 
         private void StartupChecksControlOnMoveNext(object sender, EventArgs eventArgs)
         {
-            // In ModifyFlow the first event sets up component selection for an upgrade and the
+            // In Upgrade the first event sets up component selection for an upgrade and the
             // second opens product config. They stay in this order so the selection exists before
             // the next page.
-            if (UiFlowMode == InstallerFlowMode.ModifyFlow)
+            if (UiFlowMode == InstallerFlowMode.Upgrade)
             {
                 RaiseEvent(RequestComponentSelection_Upgrade, null);
                 RaiseEvent(RequestProductConfig, null);
@@ -232,14 +232,14 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
             // unchanged.
             switch (UiFlowMode)
             {
-                case InstallerFlowMode.StandardFlow:
+                case InstallerFlowMode.Install:
                     State = States.StartupChecks;
                     break;
-                case InstallerFlowMode.ModifyFlow:
+                case InstallerFlowMode.Upgrade:
                     State = States.DisplayLicense;
                     break;
-                case InstallerFlowMode.UninstallFlow:
-                    // In UninstallFlow the selection is cleared so a later choice on the mode page
+                case InstallerFlowMode.Modify:
+                    // In Modify the selection is cleared so a later choice on the mode page
                     // does not inherit it.
                     ComponentSelectionControl.SelectedComponents.Clear();
                     State = States.InstallModeSelection;
@@ -313,12 +313,12 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
         }
 
         /// <summary>
-        /// Back from startup checks goes to integration mode only in StandardFlow. Every other mode
+        /// Back from startup checks goes to integration mode only in Install. Every other mode
         /// returns to the license page.
         /// </summary>
         private void StartupChecksControlOnMoveBack(object sender, EventArgs eventArgs)
         {
-            if (UiFlowMode == InstallerFlowMode.StandardFlow)
+            if (UiFlowMode == InstallerFlowMode.Install)
                 State = States.IntegrationMode;
             else
                 State = States.DisplayLicense;
@@ -351,16 +351,16 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
         
         private void LicenseControlOnMoveNext(object sender, EventArgs eventArgs)
         {
-            // Acceptance is recorded before branching. In any flow mode besides StandardFlow and
-            // ModifyFlow nothing else happens here.
+            // Acceptance is recorded before branching. In any flow mode besides Install and
+            // Upgrade nothing else happens here.
             LicenseAccepted = true;
             
             switch (UiFlowMode)
             {
-                case InstallerFlowMode.StandardFlow:
+                case InstallerFlowMode.Install:
                     RaiseEvent(RequestIntegrationMode, null);
                     break;
-                case InstallerFlowMode.ModifyFlow:
+                case InstallerFlowMode.Upgrade:
                     RaiseEvent(RequestComponentSelection_Upgrade, null);
                     RaiseEvent(RequestProductConfig, null);
                     break;

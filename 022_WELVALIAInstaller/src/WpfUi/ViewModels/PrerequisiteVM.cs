@@ -101,9 +101,9 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
             {
                 case TaskState.NotStarted:
                     return Prerequisite.States.NotStarted;
-                case TaskState.Executing:
+                case TaskState.Busy:
                     return Prerequisite.States.Busy;
-                case TaskState.Completed:
+                case TaskState.Complete:
                     switch (prerequisite.Outcome)
                     {
                         case TaskOutcome.Success:

@@ -169,10 +169,10 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
         }
 
         /// <summary>
-        /// Any status other than NoEnvVar counts as specified even with an empty user name. With
-        /// NoEnvVar, a non-empty user name is needed.
+        /// Any status other than Optional counts as specified even with an empty user name. With
+        /// Optional, a non-empty user name is needed.
         /// </summary>
-        public bool Specified { get { return status != WebConsoleAdminCredentialsStatus.NoEnvVar || !string.IsNullOrEmpty(Value_WebConsole_User); } }
+        public bool Specified { get { return status != WebConsoleAdminCredentialsStatus.Optional || !string.IsNullOrEmpty(Value_WebConsole_User); } }
 
         public string NextButtonText
         {

@@ -69,7 +69,7 @@ namespace WELVALIA.Core.Services.ComponentRegistration.Utils
                 // callers inside this process never generate two different local origins.
                 lock (OriginLock)
                 {
-                    string origin = settingsProvider.GetCoreSetting(SettingsScope.ALRILIX.GetStringValue(), "fido_origin_local");
+                    string origin = settingsProvider.GetCoreSetting(SettingsScope.Core.GetStringValue(), "fido_origin_local");
                     if (origin == null)
                     {
                         Logger.Trace("Creating new local origin");
@@ -78,7 +78,7 @@ namespace WELVALIA.Core.Services.ComponentRegistration.Utils
                         const string pattern = "https://{0}.local.alrilix.localhost:0";
                         Guid originGuid = Guid.NewGuid();
                         origin = string.Format(pattern, originGuid.ToString("D").ToLowerInvariant());
-                        settingsProvider.SetCoreSetting(SettingsScope.ALRILIX.GetStringValue(), "fido_origin_local", origin);
+                        settingsProvider.SetCoreSetting(SettingsScope.Core.GetStringValue(), "fido_origin_local", origin);
                     }
                     Logger.Trace("Local origin: {0}", origin);
                     return origin;

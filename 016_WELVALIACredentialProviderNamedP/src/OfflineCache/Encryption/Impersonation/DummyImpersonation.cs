@@ -14,7 +14,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache.Encrypt
         private static Dictionary<int, string> threadToImpersonatedUser = new Dictionary<int, string>();
         internal DummyImpersonation(ImpersonationCredentials credentials)
         {
-            userName = credentials.userName;
+            userName = credentials.UserKey.UserName;
             lock (threadToImpersonatedUser)
             {
                 // Nesting on the same thread is rejected. Each instance must be disposed before

@@ -1750,9 +1750,9 @@ namespace WELVALIA.Core.Licensing
                     });
                 }
 
-                // Pools are ordered by the display name of their Owner path item. Every pool must
+                // Pools are ordered by the display name of their Account path item. Every pool must
                 // have an Owner item, or FirstOrDefault returns null and .DisplayName throws.
-                return new ActivateResponse { Type = ActivateResponse.Types.Success, LicensePools = licensePools.OrderBy(lp => lp.Path.Where(pi => pi.Type == PathItem.ItemType.Owner).FirstOrDefault().DisplayName).ToList() };
+                return new ActivateResponse { Type = ActivateResponse.Types.Success, LicensePools = licensePools.OrderBy(lp => lp.Path.Where(pi => pi.Type == PathItem.ItemType.Account).FirstOrDefault().DisplayName).ToList() };
             }
         }
 

@@ -1,0 +1,4 @@
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
+
+// Burn's BootstrapperApplicationFactory creates the bootstrapper application named here.
+[assembly: BootstrapperApplication(typeof(WELVALIA.Installer.GarnoVex.GarnoVex))]
