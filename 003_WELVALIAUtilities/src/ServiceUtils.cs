@@ -53,6 +53,54 @@ namespace WELVALIA.Utilities
         }
 
         /// <summary>
+        /// Stops the service and waits until it has stopped; false when that fails.
+        /// </summary>
+        public static bool StopService(string serviceName)
+        {
+            try
+            {
+                using (var sc = new ServiceController(serviceName))
+                {
+                    if (sc.Status != ServiceControllerStatus.Stopped)
+                    {
+                        sc.Stop();
+                    }
+                    sc.WaitForStatus(ServiceControllerStatus.Stopped, StatusTimeout);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logger.Warn(ex, "Unable to stop service {0}", serviceName);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Starts the service and waits until it runs; false when that fails.
+        /// </summary>
+        public static bool StartService(string serviceName)
+        {
+            try
+            {
+                using (var sc = new ServiceController(serviceName))
+                {
+                    if (sc.Status != ServiceControllerStatus.Running)
+                    {
+                        sc.Start();
+                    }
+                    sc.WaitForStatus(ServiceControllerStatus.Running, StatusTimeout);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logger.Warn(ex, "Unable to start service {0}", serviceName);
+                return false;
+            }
+        }
+
+        /// <summary>
         /// The account the service logs on as (Win32_Service.StartName), or null when the service
         /// is not installed or cannot be queried.
         /// </summary>

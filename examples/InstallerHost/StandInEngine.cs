@@ -113,7 +113,7 @@ namespace InstallerHost
                 {
                     packageStatus = E_FAIL;
                     Messages.Add(string.Format("Package {0} failed: {1}: {2}", package.Id, ex.GetType().Name, ex.Message));
-                    _ba.OnError(ErrorType.Windows, package.Id, E_FAIL, ex.Message, 0, new string[0], 0);
+                    _ba.OnError(ErrorType.WindowsInstaller, package.Id, E_FAIL, ex.Message, 0, 0, new string[0], 0);
                 }
                 _ba.OnExecuteProgress(package.Id, 100, 100);
                 _ba.OnExecutePackageComplete(package.Id, packageStatus, ApplyRestart.None, 0);
@@ -198,7 +198,7 @@ namespace InstallerHost
         public void GetPackageCount(out int count) { count = _packages.Count; }
         public int GetVariableNumeric(string name, out long value) { value = 0; return E_NOTFOUND; }
         public int GetVariableVersion(string name, out long value) { value = 0; return E_NOTFOUND; }
-        public void EvaluateCondition(string condition, ref bool value) { throw new NotSupportedException("Conditions are not evaluated by the stand-in engine."); }
+        public void EvaluateCondition(string condition, out bool value) { throw new NotSupportedException("Conditions are not evaluated by the stand-in engine."); }
         public void SendEmbeddedError(int errorCode, string message, int uiHint, out int result) { result = 0; }
         public void SendEmbeddedProgress(int progressPercentage, int overallPercentage, out int result) { result = 0; }
         public void SetUpdate(string localSource, string downloadSource, long size, UpdateHashType hashType, byte[] hash, int hashSize) { }

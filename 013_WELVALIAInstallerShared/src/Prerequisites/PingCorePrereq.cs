@@ -21,7 +21,7 @@ namespace WELVALIA.Installer.Shared.Prerequisites
                 // The setup configuration is set as the connector default before the instance is
                 // read, so the ping goes to the server chosen for setup.
                 Connector.SetDefaultConfig(ConfigCreator.CreateForSetup_AD());
-                IApiService pingService = Connector.Instance.ApiService_Public;
+                WELVALIA.Services.Interfaces.Api.IApiService_Public pingService = Connector.Instance.ApiService_Public;
                 // The cast throws if the public API service does not also implement the retryable
                 // interface. The catch-all below turns that into a Failure.
                 bool coreIsOk = ((WELVALIA.Services.Interfaces.Services.IRetryableService)pingService).Ping();

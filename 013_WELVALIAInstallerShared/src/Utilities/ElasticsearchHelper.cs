@@ -474,7 +474,7 @@ namespace WELVALIA.Installer.Shared.Utilities
             {
                 // create password hash
                 var result = ExternalCommandExecution.Run("\"" + hashToolPath + "\"",
-                                  "-p " + ExternalCommandExecution.QuoteArgument(password),
+                                  "-p " + ExternalCommandExecution.QuoteArgument(password, true),
                                   null);
 
                 if (result.ExitCode != 0 || !string.IsNullOrWhiteSpace(result.StandardError))

@@ -488,7 +488,7 @@ namespace WELVALIA.Core.Authentication
         }
 
         /// <summary>
-        /// Both modes use Sequential with a counter of 0, which lets the validators search around
+        /// Both modes use CURRENT_COUNTER with a counter of 0, which lets the validators search around
         /// the stored counter instead of needing an exact one.
         /// </summary>
         public AuthResultWithCredentials Authenticate(

@@ -3,7 +3,6 @@ using System;
 using NLog;
 using WELVALIA.Installer.Shared;
 using WELVALIA.Installer.Shared.Utilities;
-using WELVALIA.Installer.Shared.Services;
 using WELVALIA.Installer.Shared.Tasks;
 using WELVALIA.Installer.Shared.Prerequisites;
 

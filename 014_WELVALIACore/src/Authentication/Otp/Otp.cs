@@ -154,7 +154,7 @@ namespace WELVALIA.Core.Authentication.Otp
                     lastCounter = otpData.Counter + 25 - 1;
                     break;
                 case WELVALIA.Services.Interfaces.DTOs.AuthenticationMode.EXACT_COUNTER:
-                    // Legacy25 and Direct read counter.Value, which throws when no counter was
+                    // EXACT_COUNTER and EXACT_COUNTER_ONE_OTP read counter.Value, which throws when no counter was
                     // sent.
                     firstCounter = modeAndCounter.counter.Value;
                     lastCounter = modeAndCounter.counter.Value + 25 - 1;

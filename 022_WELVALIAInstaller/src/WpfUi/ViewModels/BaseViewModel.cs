@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 
 namespace WELVALIA.Installer.WpfUi.ViewModels
 {
@@ -45,6 +46,20 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
             }
             field = value;
             this.Notify(expression);
+            return true;
+        }
+
+        /// <summary>
+        /// The same with the caller's property name, for setters that do not name themselves.
+        /// </summary>
+        protected bool UpdateAndNotify<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
+        {
+            if (value.Equals(field))
+            {
+                return false;
+            }
+            field = value;
+            this.Notify(propertyName);
             return true;
         }
 

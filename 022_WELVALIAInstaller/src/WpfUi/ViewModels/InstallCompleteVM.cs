@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Threading;
 using WELVALIA.Installer.WpfUi.Helpers;
 using WELVALIA.Installer.WpfUi.Utility;
-using EventDescription = WELVALIA.Services.Interfaces.EventDescription;
 
 namespace WELVALIA.Installer.WpfUi.ViewModels
 {

@@ -1,4 +1,3 @@
-using WELVALIA.Installer.Business.BootstrapperApplication;
 using WELVALIA.Services.Interfaces.StringEnums;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;

@@ -1,3 +1,4 @@
+using System;
 using System.DirectoryServices.ActiveDirectory;
 using WELVALIA.Utilities.Collections;
 using NLog;
@@ -28,6 +29,11 @@ namespace WELVALIA.Utilities.DomainInfo.Sources
             catch (ActiveDirectoryObjectNotFoundException ex) // only this exception from the docs
             {
                 Logger.Trace(ex, "Not joined to domain.");
+                throw new NotJoinedToDomainException();
+            }
+            catch (NotImplementedException ex) // Mono has no Active Directory: never joined there
+            {
+                Logger.Trace(ex, "Not joined to domain (no Active Directory on this platform).");
                 throw new NotJoinedToDomainException();
             }
         }

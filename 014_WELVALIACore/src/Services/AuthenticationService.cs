@@ -1,0 +1,6 @@
+namespace WELVALIA.Core.Services
+{
+    public class AuthenticationService
+    {
+    }
+}

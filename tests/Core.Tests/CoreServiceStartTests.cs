@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using WELVALIA.Constants;
+using WELVALIA.Core.WindowsService;
+using WELVALIA.Utilities;
+using WELVALIA.Utilities.Logging;
+using Xunit;
+
+namespace Core.Tests
+{
+    public class CoreServiceStartTests
+    {
+        /// <summary>
+        /// Points every program-data path at a scratch folder (Mono fixes the common application
+        /// data folder at /usr/share).
+        /// </summary>
+        private static string UseScratchProgramData()
+        {
+            var scratch = Path.Combine(Path.GetTempPath(), "core-tests-" + Guid.NewGuid().ToString("N"));
+            var programData = WELVALIAConstants.LocalDataFolderLocation;
+            foreach (var field in typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(string) && !f.IsLiteral))
+            {
+                var value = (string)field.GetValue(null);
+                if (value != null && value.StartsWith(programData))
+                    field.SetValue(null, scratch + value.Substring(programData.Length));
+            }
+            Directory.CreateDirectory(scratch);
+            return scratch;
+        }
+
+        /// <summary>
+        /// The web-console admin as the installer writes it: the salted hash and the salt, encrypted.
+        /// </summary>
+        private static void WriteWebAdminConfig(string user, string password)
+        {
+            var salt = CryptoHelper.generateSalt();
+            var config = new AppConfig(WELVALIAConstants.WebAdminConfigFile);
+            config.Set("WebConsoleUser", user);
+            config.Set("WebConsolePassword", CryptoHelper.EncryptStringToStringWithIV_Aes(CryptoHelper.HashDataWithoutSalt(password + ".ALRILIX." + salt)));
+            config.Set("WebConsolePasswordSalt", CryptoHelper.EncryptStringToStringWithIV_Aes(salt));
+            config.Save();
+        }
+
+        [Fact]
+        public void StartsAnswersDiscoverAndStops()
+        {
+            var scratch = UseScratchProgramData();
+            WelvaliaLoggingConfiguration.ConfigureServiceLogging("CoreTests", true);
+            WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
+
+            var service = new WelvaliaCoreService();
+            service.Start();
+            try
+            {
+                string response;
+                using (var client = new WebClient())
+                {
+                    client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                    response = client.UploadString("http://localhost:18002/Discover", "{}");
+                }
+                Assert.Contains("\"ServerVersion\":\"1.0.0\"", response);
+                Assert.True(File.Exists(Path.Combine(WELVALIAConstants.DatabaseStorageDir, WELVALIAConstants.CoreSettingsDatabaseStorageFileName))
+                    || Directory.EnumerateFiles(WELVALIAConstants.DatabaseStorageDir).Any(), "local SQLite storage under " + scratch);
+            }
+            finally
+            {
+                service.Stop();
+            }
+        }
+    }
+}
