@@ -34,7 +34,7 @@ namespace InstallerHost
             File.WriteAllText(configFile, HostConfig);
             var setup = new AppDomainSetup
             {
-                ApplicationBase = Path.GetDirectoryName(typeof(BurnHost).Assembly.Location),
+                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
                 ConfigurationFile = configFile
             };
             var domain = AppDomain.CreateDomain("Burn", null, setup);

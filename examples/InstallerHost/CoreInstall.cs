@@ -76,6 +76,8 @@ namespace InstallerHost
         private static readonly string[] ProductFeatures = { "Core_Service", "Reports_Elasticsearch", "Management_Tools", "Radius_Server", "Win_Credential_Provider", "Credential_Provider" };
         private const string AdminUser = "admin";
         private const string AdminPassword = "Example-Passw0rd";
+        /// <summary>A port other than the default, so the product config has a change to write.</summary>
+        public const string ApiPort = "8301";
 
         private readonly CoreInstallReport _report = new CoreInstallReport();
         private readonly List<string> _selected = new List<string> { "Core_Service" };
@@ -119,6 +121,7 @@ namespace InstallerHost
             // Components: Authentication Server; it needs no invitation, so on to the product config.
             var productConfig = ProductConfigBootstrapper.PrepareConfigForGui(_selected, _present, _installFolder, InstallationModes.Install, new Dictionary<ConfigEntry, string>(), _mode);
             productConfig[ProductConfig.entry_DbType] = "sqlite";
+            productConfig[ProductConfig.entry_Core_Port_Api] = ApiPort;
             _report.ProductConfigErrors.AddRange(ProductConfigBootstrapper.ValidateConfigForGui(productConfig, _selected).Select(v => v.Key.EntryName + ": " + v.Value));
 
             var webAdminStatus = WebAdminNeededCheck.WebAdminNeeded(_mode, InstallationModes.Install, productConfig[ProductConfig.entry_DbType], productConfig[ProductConfig.entry_DbConnectionString], false);

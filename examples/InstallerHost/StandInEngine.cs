@@ -1,7 +1,9 @@
 // Stand-in for WiX Burn's engine (Burn is a native Windows host that is not here): it keeps the
 // bundle variables, and answers Detect, Plan and Apply by calling the bootstrapper application
 // back the way Burn does, through IBootstrapperApplication. Each package's work (what its MSI
-// would do) is a delegate run during Apply; a package that throws fails the apply like an MSI error.
+// would do) is a delegate run during Apply; a package that throws fails the apply like an MSI
+// error. Unlike Burn it rolls nothing back: the later packages still run, so each one's outcome
+// shows.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -120,7 +122,6 @@ namespace InstallerHost
                 if (packageStatus != S_OK)
                 {
                     status = packageStatus;
-                    break;
                 }
             }
             _ba.OnExecuteComplete(status);

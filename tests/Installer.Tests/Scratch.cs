@@ -4,7 +4,7 @@ using System.IO;
 namespace Installer.Tests
 {
     /// <summary>A folder under the temp dir, removed afterwards.</summary>
-    internal sealed class Scratch : IDisposable
+    public sealed class Scratch : IDisposable
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "installer-tests-" + Guid.NewGuid().ToString("N"));
 

@@ -9,7 +9,7 @@ namespace WELVALIA.Core.Statistics
 {
     /// <summary>
     /// Keeps the peak 2FA start counts per second, minute and hour, plus a running day total, in
-    /// the Counters2Fa settings scope.
+    /// the Start2FaCounters settings scope.
     /// </summary>
     public class Statistics2FaCounterHelper
     {
@@ -17,11 +17,11 @@ namespace WELVALIA.Core.Statistics
         {
             if (statisticsService != null && settingsProvider != null)
             {
-                // The sum returned by the flush is added to the day total, while the peaks come
-                // from the array read after the flush.
-                int newCount = statisticsService.FlushStatistics2FaCountersGetSum();
-
+                // The peaks come from the array read before the flush, and the sum returned by the
+                // flush is added to the day total.
                 int[] counters = statisticsService.GetStatistics2FaCounters();
+
+                int newCount = statisticsService.FlushStatistics2FaCountersGetSum();
 
                 int maxSoFar = GetMax(counters, 1);
                 int maxMinuteSoFar = GetMax(counters, 60);

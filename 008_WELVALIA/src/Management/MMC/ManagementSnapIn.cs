@@ -7,12 +7,14 @@ using System.Windows.Threading;
 using WELVALIA.Management.MMC.Domain;
 using WELVALIA.Management.MMC.Root;
 using WELVALIA.Services.Connector;
+using ConnectionConfig = WELVALIA.Services.Connector.ConnectionConfig;
 using WELVALIA.Services.Interfaces.Exceptions;
 using WELVALIA.Services.Shared.Statistics.Mmc;
 using WELVALIA.Utilities.Logging;
 using Microsoft.ManagementConsole;
 using Microsoft.ManagementConsole.Advanced;
 using NLog;
+using Action = System.Action;
 
 namespace WELVALIA.Management.MMC
 {
@@ -88,10 +90,10 @@ namespace WELVALIA.Management.MMC
         /// <summary>
         /// Runs f and turns any exception into a logged error dialog. The catch order matters: the
         /// specific exception types must stay ahead of WelvaliaException and Exception. A fatal client
-        /// error returns without a dialog unless dialogOnly is set, because SetError moves the
-        /// snap-in into the error state instead.
+        /// error returns without a dialog while produceRestartExceptions is set, because SetError
+        /// moves the snap-in into the error state instead.
         /// </summary>
-        public void WithErrorHandling(Action f, Func<MessageBoxParameters, DialogResult> dialogFunction, bool dialogOnly = false)
+        public void WithErrorHandling(Action f, Func<MessageBoxParameters, DialogResult> buttonClickAction, bool produceRestartExceptions = true)
         {
             string error = null;
             try
@@ -102,7 +104,7 @@ namespace WELVALIA.Management.MMC
             {
                 error = ex.Message;
                 Logger.Error(error);
-                if (!dialogOnly)
+                if (produceRestartExceptions)
                 {
                     SetError(error, ex);
                     return;
@@ -132,7 +134,7 @@ namespace WELVALIA.Management.MMC
             {
                 try
                 {
-                    dialogFunction(new MessageBoxParameters
+                    buttonClickAction(new MessageBoxParameters
                     {
                         Text = error,
                         Caption = "Error",

@@ -82,7 +82,7 @@ namespace WELVALIA.Management.MMC
         {
             // Dialog only: a fatal client error is shown but does not put the snap-in into its
             // error state or clear the tree.
-            SnapIn.WithErrorHandling(f, SnapIn.Console.ShowDialog, true);
+            SnapIn.WithErrorHandling(f, SnapIn.Console.ShowDialog, false);
         }
 
         protected void ShowWarningMessage(string message, string title, Func<MessageBoxParameters,DialogResult> showDialog)

@@ -1,5 +1,4 @@
 using WELVALIA.Management.MMC.UI.Controls;
-using WELVALIA.Management.MMC.UI.Dialogs;
 using WELVALIA.Management.MMC.UI.ViewModels;
 using WELVALIA.Management.MMC.WpfInterop;
 using WELVALIA.Services.Connector;
@@ -127,7 +126,7 @@ namespace WELVALIA.Management.MMC.AdvancedSettings
         {
             WithErrorHandling(() =>
             {
-                this.UpdateApi(this.GetCurrentCoreSettings());
+                this.UpdateApi(GetCurrentCoreSettings());
             });
         }
         #endregion

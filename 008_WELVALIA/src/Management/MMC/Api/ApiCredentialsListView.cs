@@ -1,4 +1,3 @@
-using BusinessCommon;
 using WELVALIA.Management.MMC.WpfInterop;
 using WELVALIA.Services.Connector;
 using WELVALIA.Services.Interfaces.ApiDTOs;
@@ -10,9 +9,6 @@ using System.Windows.Forms;
 using System.Linq;
 using System.Collections.Generic;
 using System.Security.Principal;
-using WELVALIA.Services.Api;
-using WELVALIA.Core.Environment;
-using WELVALIA.Shared.Cache;
 using WELVALIA.Services.Shared.Statistics.Mmc;
 
 namespace WELVALIA.Management.MMC.Api

@@ -12,6 +12,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
+using Action = System.Action;
 
 namespace WELVALIA.Management.MMC.Computers
 {
@@ -192,9 +193,7 @@ namespace WELVALIA.Management.MMC.Computers
                         baseComponentsList.Add(baseComponent);
 
                     }
-                    // The returned row count is not checked, so a partial update is not reported
-                    // here.
-                    int updatedRowNumbers = Connector.Instance.ApiService_Management.SetComponentSettings(_componentType, baseComponentsList);
+                    Connector.Instance.ApiService_Management.SetComponentSettings(_componentType, baseComponentsList);
 
                     // A set keeps duplicate keys from the server from being unregistered twice.
                     HashSet<string> changedAdapters = new HashSet<string>();

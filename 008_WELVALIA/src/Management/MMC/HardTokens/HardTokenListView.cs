@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Microsoft.ManagementConsole;
 using Microsoft.ManagementConsole.Advanced;
 
-using WELVALIA.Management.MMC.Utilities;
 using WELVALIA.Management.MMC.WpfInterop;
 
 using WELVALIA.Services.Interfaces.Exceptions;

@@ -5,7 +5,6 @@ using System.Drawing;
 
 using WELVALIA.Management.MMC.UI.Controls;
 using WELVALIA.Management.MMC.UI.ViewModels;
-using WELVALIA.Management.MMC.Utilities;
 using WELVALIA.Services.Connector;
 
 namespace WELVALIA.Management.MMC.HardTokens

@@ -1,14 +1,10 @@
 using System;
 using WELVALIA.Management.MMC.Computers;
-using WELVALIA.Management.MMC.Utils;
 using WELVALIA.Management.MMC.UI.ViewModels;
 using WELVALIA.Management.MMC.UI.Controls;
 using WELVALIA.Management.MMC.WpfInterop;
-using WELVALIA.Management.MMC.Protect.RemoteDesktop.Forms;
 using NLog;
-using WELVALIA.Management.MMC.General;
 using Microsoft.ManagementConsole;
-using WELVALIA.Management.MMC.UI.Forms;
 using WinForms = System.Windows.Forms;
 using WELVALIA.Services.Shared.Statistics.Mmc;
 

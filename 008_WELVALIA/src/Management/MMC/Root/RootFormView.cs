@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using WELVALIA.Management.MMC.Computers;
 using WELVALIA.Management.MMC.Domain;
-using WELVALIA.Management.MMC.Utils;
 using WELVALIA.Management.MMC.UI.ViewModels;
 using WELVALIA.Management.MMC.UI.Controls;
 using WELVALIA.Management.MMC.WpfInterop;

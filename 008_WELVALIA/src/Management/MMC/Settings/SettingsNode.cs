@@ -1,5 +1,4 @@
 using Microsoft.ManagementConsole;
-using WELVALIA.Management.MMC.Utils;
 using WELVALIA.Management.MMC.WpfInterop;
 using WELVALIA.Management.MMC.UI.Controls;
 

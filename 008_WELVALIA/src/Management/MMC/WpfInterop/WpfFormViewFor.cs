@@ -7,17 +7,21 @@ namespace WELVALIA.Management.MMC.WpfInterop
 {
     public class WpfFormViewFor<TControl,TControlViewModel> : WelvaliaFormView
         where TControl : UserControl, new()
-        where TControlViewModel : INotifyPropertyChanged
+        where TControlViewModel : INotifyPropertyChanged, new()
     {
         /// <summary>
         /// OnInitialize sets this; the hosted control does not exist before then.
         /// </summary>
         private bool _initialized;
         
+        /// <summary>
+        /// Each view gets a new view model, handed to its control.
+        /// </summary>
         protected override void OnInitialize(AsyncStatus status)
         {
             base.OnInitialize(status);
             _initialized = true;
+            ViewModel = new TControlViewModel();
         }
 
         public TControl WpfControl

@@ -23,6 +23,15 @@ namespace WELVALIA.Management.MMC.WpfInterop
             set { WpfControl.DataContext = value; }
         }
 
+        /// <summary>
+        /// The page's control, as the WPF host it is.
+        /// </summary>
+        public new WpfHostFor<TControl> Control
+        {
+            get { return (WpfHostFor<TControl>)base.Control; }
+            set { base.Control = value; }
+        }
+
         public TControl WpfControl
         {
             get { return ((WpfHostFor<TControl>)Control).HostedControl; }

@@ -10,7 +10,7 @@ namespace WELVALIA.Management.MMC.WpfInterop
         where TFormView : FormView, new()
         where TControl : Control, new()
         {
-            public WpfScopeNodeFor(string treeName, bool hideExpansionIcon, string viewName=null):base(hideExpansionIcon)
+            public WpfScopeNodeFor(string treeName, bool displayInBrowseTab, string viewName=null):base(displayInBrowseTab)
         {
             // An empty or missing view name falls back to the tree name.
             if (string.IsNullOrEmpty(viewName))

@@ -161,9 +161,9 @@ namespace WELVALIA.Services.Interfaces.Api
             summary: "Gets user realms.",
             remarks: "In AD mode, includes the realm corresponding to the default domain, too.")]
         IList<RealmInfo> GetRealms(
-            [Description("Include count of users in the response. Can take longer.") ] bool withUserCount,
-            [Description("If specified, returns only realms from the specified category.") ] string categoryFilter,
-            [Description("If specified, returns only this realm.") ] UserRealm realmFilter);
+            [Description("Include count of users in the response. Can take longer.") ] bool withUserCount = false,
+            [Description("If specified, returns only realms from the specified category.") ] string categoryFilter = null,
+            [Description("If specified, returns only this realm.") ] UserRealm realmFilter = null);
 
         /// <summary>
         /// Gets categories of existing realms.
@@ -450,7 +450,7 @@ namespace WELVALIA.Services.Interfaces.Api
         [SwaggerWcfPath(
             summary: "Gets settings for a component type.")]
         List<ComponentTypeInfoWithSettings> GetComponentTypeSettings(
-            [Description("Type of the authentication component. For custom components, use \"custom\". If not specified, returns settings for all component types.") ] string componentType);
+            [Description("Type of the authentication component. For custom components, use \"custom\". If not specified, returns settings for all component types.") ] string componentType = null);
 
         /// <summary>
         /// Gets statistics for a component type.

@@ -6,6 +6,7 @@ namespace WELVALIA.Services.Interfaces.DTOs
     public enum MessageType
     {
         Provisioning = 1,
-        SendingOTP = 2
+        SendingOTP = 2,
+        All = Provisioning | SendingOTP
     }
 }

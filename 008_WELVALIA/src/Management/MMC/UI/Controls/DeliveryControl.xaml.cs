@@ -350,7 +350,7 @@ namespace WELVALIA.Management.MMC.UI.Controls
                 if (hideKeyList)
                     HideKeyList();
                 else
-                    ShowKeyList(((sender as Button) == ProvisioningShowKeysButton) ? Services.Interfaces.DTOs.MessageType.Provisioning : Services.Interfaces.DTOs.MessageType.SendingOtp);
+                    ShowKeyList(((sender as Button) == ProvisioningShowKeysButton) ? Services.Interfaces.DTOs.MessageType.Provisioning : Services.Interfaces.DTOs.MessageType.SendingOTP);
             }
             catch (Exception ex)
             {
@@ -365,7 +365,7 @@ namespace WELVALIA.Management.MMC.UI.Controls
                 Key key = e.Key;
 
                 if (key == Key.Space || key == Key.Return)
-                    ShowKeyList(((sender as Button) == ProvisioningShowKeysButton) ? Services.Interfaces.DTOs.MessageType.Provisioning : Services.Interfaces.DTOs.MessageType.SendingOtp);
+                    ShowKeyList(((sender as Button) == ProvisioningShowKeysButton) ? Services.Interfaces.DTOs.MessageType.Provisioning : Services.Interfaces.DTOs.MessageType.SendingOTP);
             }
             catch (Exception ex)
             {
@@ -420,7 +420,7 @@ namespace WELVALIA.Management.MMC.UI.Controls
             {
                 searchTimer.Stop();
                 if (PopupKeys.IsOpen)
-                    LoadKeywords((activeCmd == ProvisioningCommnadLine) ? Services.Interfaces.DTOs.MessageType.Provisioning : Services.Interfaces.DTOs.MessageType.SendingOtp);
+                    LoadKeywords((activeCmd == ProvisioningCommnadLine) ? Services.Interfaces.DTOs.MessageType.Provisioning : Services.Interfaces.DTOs.MessageType.SendingOTP);
             }
             catch (Exception ex)
             {
@@ -530,7 +530,7 @@ namespace WELVALIA.Management.MMC.UI.Controls
                 if (e.Key == Key.System && e.SystemKey == Key.Down)
                 {
                     e.Handled = true;
-                    ShowKeyList((sender == ProvisioningCommnadLine) ? Services.Interfaces.DTOs.MessageType.Provisioning : Services.Interfaces.DTOs.MessageType.SendingOtp);
+                    ShowKeyList((sender == ProvisioningCommnadLine) ? Services.Interfaces.DTOs.MessageType.Provisioning : Services.Interfaces.DTOs.MessageType.SendingOTP);
                 }
             }
             catch (Exception ex)

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq.Expressions;
 using WELVALIA.Management.MMC.UI.Validation;
 using WELVALIA.Services.Interfaces.ApiDTOs;
-using WELVALIA.Services.Interfaces.DataDTOs;
 using WELVALIA.Utilities;
 
 namespace WELVALIA.Management.MMC.UI.ViewModels

@@ -24,6 +24,10 @@ namespace WELVALIA.Management.MMC.UI.ViewModels
         /// Offline, not responding, connection timeout or unable to authenticate.
         /// </summary>
         [StringValue("Pink")]
-        Offline
+        Offline,
+        /// <summary>
+        /// Reachable, but reporting an error.
+        /// </summary>
+        HasError
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using WELVALIA.Services.Interfaces.ApiDTOs;
-using WELVALIA.Services.Types;
 using System.Collections.ObjectModel;
 
 namespace WELVALIA.Management.MMC.UI.ViewModels

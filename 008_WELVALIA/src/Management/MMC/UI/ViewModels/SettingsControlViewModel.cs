@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using System.Windows;
-using WELVALIA.Services.Types;
 using WELVALIA.Services.Connector;
 
 

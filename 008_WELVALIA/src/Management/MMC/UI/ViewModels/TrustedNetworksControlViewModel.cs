@@ -1,6 +1,5 @@
 using WELVALIA.Management.MMC.UI.Utility;
 using WELVALIA.Management.MMC.UI.Validation;
-using WELVALIA.Services.Types;
 using System;
 using WELVALIA.Services.Connector;
 

@@ -1,4 +1,3 @@
-using WELVALIA.Services.Interfaces.DataDTOs;
 
 namespace WELVALIA.Management.MMC.UI.ViewModels
 {
