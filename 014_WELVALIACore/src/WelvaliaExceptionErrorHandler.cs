@@ -85,10 +85,13 @@ namespace WELVALIA.Core
                 Logger.Debug("Exception Stacktrace \n{0}", error.GetBaseException().StackTrace);
 
                 // Only the status code is set here; the fault message itself is left as WCF
-                // created it.
+                // created it, except on Mono, which cannot write that message on a web endpoint
+                // (the failed write ends the process), so the reply there has no body.
                 if (isWebService)
                 {
                     WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.InternalServerError;
+                    if (WELVALIA.Core.Wcf.WcfRuntime.IsMono)
+                        fault = Message.CreateMessage(MessageVersion.None, "*");
                 }
             }
         }

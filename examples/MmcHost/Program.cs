@@ -1,29 +1,29 @@
-using System;
-using System.IO;
-using System.Linq;
-using Microsoft.ManagementConsole;
-using WELVALIA.Management.MMC;
-using MmcConsole = Microsoft.ManagementConsole.Console;
-
 namespace MmcHost
 {
     /// <summary>
-    /// Does MMC's part for the snap-in: creates it, selects its root node (whose view builds the
-    /// tree), then walks the tree, showing each node's view and listing what it shows. Message
-    /// boxes are printed and answered Yes/OK. Needs an X display for the WinForms parts (Xvfb).
-    /// Arguments: [a PSKC file to import through the Hard Tokens node].
+    /// Does MMC's part for the snap-in: loads it and selects its root node (whose view builds the
+    /// tree), walks the tree showing each node's view, then runs the RADIUS client, API
+    /// credential, hard token import and computers window jobs. Needs an X display for the
+    /// WinForms windows (Xvfb). Arguments: [PSKC file to import [its password]].
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            MmcConsole.HostMessageBoxHandler = Host.AnswerYes;
             var host = new Host(System.Console.Out);
             var snapIn = host.Start();
             host.Walk(snapIn.RootNode);
-            System.Console.WriteLine("snap-in state: {0} {1}", snapIn.State, snapIn.ErrorMessage);
+            if (snapIn.State == WELVALIA.Management.MMC.ManagementSnapIn.States.Running)
+            {
+                host.RadiusClients(snapIn);
+                host.ApiCredentials(snapIn);
+                if (args.Length > 0)
+                    host.ImportHardTokens(snapIn, args[0], args.Length > 1 ? args[1] : "");
+                host.OpenComputers(snapIn);
+            }
+            System.Console.WriteLine("root: {0}", Host.State(host.Root));
             snapIn.HostShutdown();
-            return 0;
+            return snapIn.State == WELVALIA.Management.MMC.ManagementSnapIn.States.Running ? 0 : 1;
         }
     }
 }

@@ -141,7 +141,7 @@ namespace CredentialProvider.Tests
             var cache = new OfflineOtpCache(new EncryptionFacade(c => new DummyImpersonation(c)), true, true);
             cache.SetGlobalConfig(new LocalLoginSettings
             {
-                SafeModeEnabled = false, ScreenLockEnabled = true, UACEnabled = true, OfflineMode = OfflineOTPMode.IgnoreWhenUserNotCached,
+                SafeModeEnabled = false, ScreenLockEnabled = true, UACEnabled = true, OfflineMode = OfflineOTPMode.Cache,
                 AllowWithNotPossibleCredentials = false, OfflineOtpsCountSetting = 20,
             }, CredentialProviderType.Local);
             cache.SetMachineConfig(new ComponentSettings { Enabled = true, AllowNon2FaUsers = false }, CredentialProviderType.Local);

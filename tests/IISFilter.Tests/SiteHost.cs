@@ -17,6 +17,13 @@ namespace IISFilter.Tests
     {
         private static readonly string[] TestOnlyAssemblies = { "xunit", "Microsoft.TestPlatform", "Microsoft.VisualStudio", "testhost", "IISFilter.Tests" };
 
+        /// <summary>
+        /// The Active Directory domain the DC-locator stand-in knows; the site's forms users are in it.
+        /// </summary>
+        public const string Domain = "EXAMPLE";
+        public const string DomainDns = "example.local";
+        public const string DomainGuid = "2f1c4a7e-0b6d-4c55-9a1e-3d2b8c7f6e10";
+
         private readonly Process _process;
 
         public string Root { get; }
@@ -43,7 +50,7 @@ namespace IISFilter.Tests
             }
             string bin = Path.Combine(Root, "bin");
             Directory.CreateDirectory(bin);
-            foreach (string dll in Directory.GetFiles(output, "*.dll").Where(f => !TestOnlyAssemblies.Any(Path.GetFileName(f).StartsWith)))
+            foreach (string dll in Directory.GetFiles(output, "*.dll").Concat(Directory.GetFiles(output, "*.so")).Where(f => !TestOnlyAssemblies.Any(Path.GetFileName(f).StartsWith)))
             {
                 File.Copy(dll, Path.Combine(bin, Path.GetFileName(dll)));
             }
@@ -58,6 +65,7 @@ namespace IISFilter.Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
+                EnvironmentVariables = { ["NETAPI32_DOMAINS"] = Domain + "=" + DomainDns + "=" + DomainGuid },
             });
             _process.OutputDataReceived += (s, e) => { };
             _process.ErrorDataReceived += (s, e) => { };

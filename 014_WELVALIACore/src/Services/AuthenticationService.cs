@@ -1148,10 +1148,21 @@ namespace WELVALIA.Core.Services
             return LoadUser(realm.ExtractRealmKey(), username).Construct2FATypes();
         }
 
+        /// <summary>
+        /// -1 when the users cannot be counted (the callers check for it).
+        /// </summary>
         public int GetUsersCount(UserRealm realm)
         {
-            realm = RealmUtils.AddRealmDefaults(realm);
-            return _storageProvider.Get().userStorage.CountUsers(realm.ExtractRealmKey());
+            try
+            {
+                realm = RealmUtils.AddRealmDefaults(realm);
+                return _storageProvider.Get().userStorage.CountUsers(realm.ExtractRealmKey());
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e, "Unable to count users of realm {0}", realm);
+                return -1;
+            }
         }
 
         public List<UserProfile> GetUserList(UserRealm realm, string categoryFilter, string structurePath)

@@ -713,7 +713,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache
 
             foreach (LocalLoginSettings settings in _cacheData.GlobalConfiguration.Values)
             {
-                if (settings.OfflineMode == OfflineOTPMode.CacheOTPs)
+                if (settings.OfflineMode == OfflineOTPMode.Cache)
                 {
                     return true;
                 }

@@ -122,7 +122,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache
                 SafeModeEnabled = true,
                 ScreenLockEnabled = true,
                 UACEnabled = true,
-                OfflineMode = OfflineOTPMode.OneTimeOnly,
+                OfflineMode = OfflineOTPMode.DenyAccess,
                 AllowWithNotPossibleCredentials = false,
                 OfflineOtpsCountSetting = 20
             };

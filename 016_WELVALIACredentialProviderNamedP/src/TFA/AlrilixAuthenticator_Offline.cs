@@ -155,12 +155,12 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
                 case CredentialProviderUsageScenario.Standard:
                     // Offline mode "Offline" means the site chose to let everyone in while the
                     // server is unreachable.
-                    if (ls.OfflineMode == ApiDTOs.OfflineOTPMode.Offline)
+                    if (ls.OfflineMode == ApiDTOs.OfflineOTPMode.AllowAccess)
                     {
                         Logger.Debug("Offline mode is {0}, allowing access", ls.OfflineMode.GetStringValue());
                         return ResultUtils.CreateResultWithout2FA();
                     }
-                    else if (ls.OfflineMode == ApiDTOs.OfflineOTPMode.VerifyIfUserCached || ls.OfflineMode == ApiDTOs.OfflineOTPMode.IgnoreWhenUserNotCached)
+                    else if (ls.OfflineMode == ApiDTOs.OfflineOTPMode.DenyAccess || ls.OfflineMode == ApiDTOs.OfflineOTPMode.Cache)
                     {
                         bool isUserCacheEmpty = OfflineCacheErrorHandling.WithWarningsCollecting(warningsCollector, WarningFails.CHECKING_IF_USER_CACHE_EMPTY, () =>
                         {
@@ -193,7 +193,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
 
                         // VerifyIfUserCached never offers offline 2FA: the user is either let
                         // through as a non-2FA user or denied.
-                        if (ls.OfflineMode == ApiDTOs.OfflineOTPMode.VerifyIfUserCached)
+                        if (ls.OfflineMode == ApiDTOs.OfflineOTPMode.DenyAccess)
                         {
                             if (!cachedAuthTypes.TwoFactorAuthEnabled)
                             {
@@ -213,7 +213,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
                             throw new ExternalComponentException(MessageConstants.ErrorOfflineModeDenyAccess);
                         }
 
-                        if (ls.OfflineMode == ApiDTOs.OfflineOTPMode.IgnoreWhenUserNotCached)
+                        if (ls.OfflineMode == ApiDTOs.OfflineOTPMode.Cache)
                         {
                             return Start2FaCacheMode(user, cachedAuthTypes, ls.AllowWithNotPossibleCredentials.Value);
                         }
@@ -348,7 +348,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
             // Push needs the server, so offline it is always denied.
             return new PushChallengeResult()
             {
-                Result = PushChallengeRes.Denied,
+                Result = PushChallengeRes.Declined,
             };
         }
 
@@ -423,7 +423,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
             // existing.
             return new ApiDTOs.PhoneNumberResult()
             {
-                Status = ApiDTOs.PhoneNumberStatus.NotExists,
+                Status = ApiDTOs.PhoneNumberStatus.Invalid,
             };
         }
 

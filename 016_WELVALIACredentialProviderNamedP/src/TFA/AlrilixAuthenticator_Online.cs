@@ -314,7 +314,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
                     return Connector.Instance.ApiService_Authentication.CheckPushChallengeNew((UserRealm)user.Realm, user.UserName, pushChallengeId, names.UserName, names.MachineName, componentType, generateSelfEnrollmentKey);
                 }, () =>
                 {
-                    return new PushChallengeResult { Result = PushChallengeRes.Failure };
+                    return new PushChallengeResult { Result = PushChallengeRes.DoNotAskAgain };
                 });
 
                 Logger.Debug("Push notification check result: {0}", res.Result);
@@ -348,10 +348,10 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
             }, () =>
             {
                 // Errors become a Failure push result, so the cache is not updated.
-                return new PushChallengeAndSyncResult() { PushChallengeResult = new PushChallengeResult { Result = PushChallengeRes.Failure } };
+                return new PushChallengeAndSyncResult() { PushChallengeResult = new PushChallengeResult { Result = PushChallengeRes.DoNotAskAgain } };
             });
 
-            if(syncRes.PushChallengeResult.Result == PushChallengeRes.Success)
+            if(syncRes.PushChallengeResult.Result == PushChallengeRes.Authorized)
             {
                 try
                 {
@@ -699,7 +699,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.TFA
         {
             if (componentType != "windows_login") return false;
             if (globalConfig == null) return false;
-            if (globalConfig.OfflineMode != OfflineOTPMode.ReuseLastOTPAndExpectedNextOTP) return false;
+            if (globalConfig.OfflineMode != OfflineOTPMode.Cache) return false;
             return true;
         }
 

@@ -1,3 +1,4 @@
+using WELVALIA.Constants;
 using WELVALIA.Services.Connector;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Shared.Settings;
@@ -16,9 +17,12 @@ namespace WELVALIA.ADFSAdapter {
         /// </summary>
         public MachineConfig GetMachineConfig() {
             try {
-                var settings = ComponentRegistrationHelper.RegisterComponent<ADFSAdapterMachineSettings>(ComponentType.ADFSAdapter, null);
-                if (settings != null) {
-                    return new MachineConfig(settings);
+                var registration = ComponentRegistrationHelper.RegisterComponent(DefaultComponentTypes.ADFS, null, true, null);
+                if (registration?.Settings != null) {
+                    return new MachineConfig(new ADFSAdapterMachineSettings {
+                        Enabled = registration.Settings.Enabled.Value,
+                        AllowNon2FaUsers = registration.Settings.AllowNon2FaUsers.Value,
+                    });
                 }
             } catch (Exception ex) {
                 Logger.ErrorException("Error while loading machine config", ex);

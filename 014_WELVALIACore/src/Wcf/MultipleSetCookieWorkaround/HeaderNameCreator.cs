@@ -131,7 +131,18 @@ namespace WELVALIA.Core.Wcf.MultipleSetCookieWorkaround {
             // reply.Properties["httpResponse"] is a HttpResponseMessageProperty object
             var httpObj = reply.Properties["httpResponse"];
             // Hacky way to get object
-            var traditionalObj = httpObj.GetType().GetField( "traditionalProperty", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ).GetValue( httpObj );
+            var traditionalField = httpObj.GetType().GetField( "traditionalProperty", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance );
+            if( traditionalField == null ) {
+                // Mono writes every value of a header on its own line, so the headers only need
+                // their real name.
+                foreach( var key in httpResponse.Headers.AllKeys.Where( x => x.StartsWith( "set-cookie-" ) ).ToList() ) {
+                    var value = httpResponse.Headers[key];
+                    httpResponse.Headers.Remove( key );
+                    httpResponse.Headers.Add( MultipleSetCookieWorkaroundConstants.SetCookieHeaderName, value );
+                }
+                return;
+            }
+            var traditionalObj = traditionalField.GetValue( httpObj );
 
             // replacing headers collection with our own
             var headers = traditionalObj.GetType().GetField( "headers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic );

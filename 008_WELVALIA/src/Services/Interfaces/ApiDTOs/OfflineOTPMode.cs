@@ -13,19 +13,6 @@ namespace WELVALIA.Services.Interfaces.ApiDTOs
         [StringValue("Allow Access")]
         AllowAccess = 1,
         [StringValue("Deny Access")]
-        DenyAccess = 2,
-        // Names the credential provider proxy uses for the same modes.
-        [StringValue("Cache")]
-        CacheOTPs = Cache,
-        [StringValue("Cache")]
-        ReuseLastOTPAndExpectedNextOTP = Cache,
-        [StringValue("Cache")]
-        IgnoreWhenUserNotCached = Cache,
-        [StringValue("Cache")]
-        OneTimeOnly = Cache,
-        [StringValue("Allow Access")]
-        Offline = AllowAccess,
-        [StringValue("Deny Access")]
-        VerifyIfUserCached = DenyAccess
+        DenyAccess = 2
     }
 }

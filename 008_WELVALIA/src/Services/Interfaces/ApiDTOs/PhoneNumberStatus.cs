@@ -8,7 +8,5 @@ namespace WELVALIA.Services.Interfaces.ApiDTOs
         Invalid = 0,
         Unrecognized = 1,
         Valid = 2,
-        // The credential provider proxy's name for a number it cannot look up.
-        NotExists = Invalid,
     }
 }

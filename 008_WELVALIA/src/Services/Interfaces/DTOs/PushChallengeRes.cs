@@ -9,9 +9,5 @@ namespace WELVALIA.Services.Interfaces.DTOs
         Authorized = 1,
         Declined = 2,
         DoNotAskAgain = 3,
-        // Names the credential provider proxy uses for the same results.
-        Success = Authorized,
-        Denied = Declined,
-        Failure = Declined,
     }
 }
