@@ -450,7 +450,7 @@ namespace WELVALIA.Core.WindowsService
                 myBinding.Security.Mode = WebHttpSecurityMode.None;
             }
 
-            var endpoint = host.AddServiceEndpoint(typeof(TContractType), myBinding, string.Empty);
+            var endpoint = host.AddServiceEndpoint(typeof(TContractType), WcfRuntime.IsMono ? MonoWebHttpBehavior.CreateBinding(myBinding) : myBinding, string.Empty);
 
             // HTTP/HTTPS help pages - disable
             var debugBehavior = host.Description.Behaviors.Find<ServiceDebugBehavior>();
@@ -458,10 +458,8 @@ namespace WELVALIA.Core.WindowsService
             debugBehavior.HttpsHelpPageEnabled = false;
 
             // REST endpoints
-            var webBehavior = new WebHttpBehavior
-            {
-                DefaultOutgoingResponseFormat = System.ServiceModel.Web.WebMessageFormat.Json
-            };
+            var webBehavior = WcfRuntime.IsMono ? new MonoWebHttpBehavior() : new WebHttpBehavior();
+            webBehavior.DefaultOutgoingResponseFormat = System.ServiceModel.Web.WebMessageFormat.Json;
             // Index 0 is the endpoint added just above, the only one on this host.
             host.Description.Endpoints[0].Behaviors.Add(webBehavior);
 
@@ -474,6 +472,8 @@ namespace WELVALIA.Core.WindowsService
             }
 
             host.Description.Behaviors.Add(CreateThrottling());
+            if (WcfRuntime.IsMono)
+                MonoWebHttpBehavior.AddServiceTypeBehaviors(host);
             host.Description.Behaviors.Add(new SecurityHeadersInspectorBehavior());
 
             // Multiple/duplicit 'Set-Cookie' headers workaround behavior

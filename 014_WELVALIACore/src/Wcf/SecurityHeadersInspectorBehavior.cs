@@ -9,8 +9,7 @@ namespace WELVALIA.Core.Wcf
 {
     /// <summary>
     /// Adds the security headers to every HTTP reply of the host: X-Frame-Options always,
-    /// Strict-Transport-Security when StrictTransportSecurityEnabled is set; where needed, keeps
-    /// the requests readable for the JWT check.
+    /// Strict-Transport-Security when StrictTransportSecurityEnabled is set.
     /// </summary>
     public class SecurityHeadersInspectorBehavior : IServiceBehavior
     {
@@ -22,11 +21,7 @@ namespace WELVALIA.Core.Wcf
         {
             foreach (ChannelDispatcher channelDispatcher in serviceHostBase.ChannelDispatchers)
                 foreach (EndpointDispatcher endpointDispatcher in channelDispatcher.Endpoints)
-                {
                     endpointDispatcher.DispatchRuntime.MessageInspectors.Add(new SecurityHeadersInspector());
-                    if (WcfRuntime.IsMono)
-                        endpointDispatcher.DispatchRuntime.MessageInspectors.Add(new RequestCopyInspector());
-                }
         }
 
         public void Validate(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase)

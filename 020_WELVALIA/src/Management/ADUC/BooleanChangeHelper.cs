@@ -1,4 +1,3 @@
-using WELVALIA.Utilities.Extensions;
 
 namespace WELVALIA.Management.ADUC
 {

@@ -1,5 +1,4 @@
 using System;
-using WELVALIA.Services.Extensions;
 using System.Windows.Forms;
 using System.DirectoryServices;
 

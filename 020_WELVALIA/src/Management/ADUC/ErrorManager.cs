@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using WELVALIA.Services.Connector;
 using WELVALIA.Services.Interfaces.Exceptions;
 using NLog;
-using WELVALIA.Utilities.Credentials;
-using WELVALIA.Utilities.Extensions;
 
 namespace WELVALIA.Management.ADUC
 {

@@ -1,5 +1,5 @@
 using Connector = WELVALIA.Services.Connector.Connector;
-using static WELVALIA.Services.Interfaces.ApiDTOs;
+using WELVALIA.Services.Interfaces.ApiDTOs;
 
 namespace WELVALIA.Management.ADUC.SingleUser
 {

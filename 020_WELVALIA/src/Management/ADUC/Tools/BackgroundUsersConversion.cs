@@ -6,7 +6,6 @@ using System.Security.Principal;
 using System.Threading;
 using WELVALIA.Services.Connector;
 using WELVALIA.Services.Interfaces.DTOs;
-using WELVALIA.Utilities.Extensions;
 using WELVALIA.Utilities.Network;
 using NLog;
 using WELVALIA.Utilities.Realms;
