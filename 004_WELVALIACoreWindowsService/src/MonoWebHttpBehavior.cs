@@ -15,11 +15,12 @@ using System.Xml;
 namespace WELVALIA.Core.WindowsService
 {
     /// <summary>
-    /// The web endpoints as Mono's WCF hosts them: its formatter reads one wrapped JSON parameter
-    /// only, it never asks the error handlers for the fault (the fault it writes itself, and an
-    /// empty request body, end the process). This behavior reads every wrapped parameter, answers
-    /// an operation's exception with the fault the error handlers provide, and its binding writes
-    /// no body for faults and accepts empty requests.
+    /// The web endpoints as Mono's WCF hosts them. Its formatter reads only the first parameter of
+    /// a wrapped JSON request; the fault it writes itself for an exception ends the process, as
+    /// does an empty request body; the error handlers' fault goes out without their HTTP status.
+    /// This behavior reads every wrapped parameter and answers an operation's exception with the
+    /// fault and status the error handlers provide; its binding accepts empty requests and writes
+    /// no body for Mono's own faults.
     /// </summary>
     public class MonoWebHttpBehavior : WebHttpBehavior
     {

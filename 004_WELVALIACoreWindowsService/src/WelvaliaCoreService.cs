@@ -552,6 +552,15 @@ namespace WELVALIA.Core.WindowsService
 
         private void CloseServices()
         {
+            if (WcfRuntime.IsMono)
+            {
+                // Mono's ServiceHost fails to begin an asynchronous close, so there the hosts
+                // close one after another.
+                _serviceHosts.ForEach(host => host.Close());
+                Logger.Debug("All services closed.");
+                return;
+            }
+
             // All closes start together and are then awaited, so stopping takes about as long as
             // the slowest host rather than the sum of all of them.
             var asyncResults = new IAsyncResult[_serviceHosts.Count];

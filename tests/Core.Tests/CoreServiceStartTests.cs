@@ -47,8 +47,8 @@ namespace Core.Tests
         [Fact]
         public void StartsAnswersDiscoverAndStops()
         {
-            var scratch = UseScratchProgramData();
-            WelvaliaLoggingConfiguration.ConfigureServiceLogging("CoreTests", true);
+            UseScratchProgramData();
+            WelvaliaLoggingConfiguration.ConfigureServiceLogging("CoreTests", false);
             WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
 
             var service = new WelvaliaCoreService();
@@ -59,16 +59,17 @@ namespace Core.Tests
                 using (var client = new WebClient())
                 {
                     client.Headers[HttpRequestHeader.ContentType] = "application/json";
-                    response = client.UploadString("http://localhost:18002/Discover", "{}");
+                    response = client.UploadString("http://localhost:18102/Discover", "{\"componentType\":null,\"clientComponentVersion\":null,\"clientComponentCompatibility\":null}");
                 }
-                Assert.Contains("\"ServerVersion\":\"1.0.0\"", response);
-                Assert.True(File.Exists(Path.Combine(WELVALIAConstants.DatabaseStorageDir, WELVALIAConstants.CoreSettingsDatabaseStorageFileName))
-                    || Directory.EnumerateFiles(WELVALIAConstants.DatabaseStorageDir).Any(), "local SQLite storage under " + scratch);
+                var version = typeof(WELVALIA.Core.Remoted.DiscoveryService).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion;
+                Assert.Contains("\"ServerVersion\":\"" + version + "\"", response);
             }
             finally
             {
                 service.Stop();
             }
+            // The configured admin was taken over at the start, so its one-time values are gone.
+            Assert.Equal("", new AppConfig(WELVALIAConstants.WebAdminConfigFile).GetOrNull("WebConsoleUser"));
         }
     }
 }

@@ -460,8 +460,6 @@ namespace WELVALIA.Core.Services
 
         public StartTwoFactorResult StartTwoFactorAuthentication(CoreAuthParameters ap, UserRealm_WithAutoRegParams realm, bool sendSms, bool sendPush, string componentType, bool skipAuthenticationTypeSpecificErrors, bool confirmingEnrollment)
         {
-            _licenseEnforcer.AssertLicenseAllowsAuthentication();
-
             realm = RealmUtils.AddRealmDefaults(realm);
             var realmKey = ((UserRealm)realm).ExtractRealmKey();
             ap.Realm = realm;
@@ -493,6 +491,10 @@ namespace WELVALIA.Core.Services
                 }
 
                 result.TwoFactorAuthEnabled = state.WELVALIAEnabled;
+                // A user without 2FA needs nothing from the subscription: the web console admin
+                // signs in this way to activate it.
+                if (state.WELVALIAEnabled)
+                    _licenseEnforcer.AssertLicenseAllowsAuthentication();
                 var all = state.Construct2FATypes();
                 var successful = all.Clone();
                 var waiting = new AuthenticationTypes();

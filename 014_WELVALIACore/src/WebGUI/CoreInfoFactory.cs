@@ -98,7 +98,16 @@ namespace WELVALIA.Core.WebGUI
         private static int GetLcid(string localeName)
         {
             // LocaleNameToLCID returns 0 for a name it cannot map, which falls back to 1033.
-            int lcid = LocaleNameToLCID(localeName, 0);
+            int lcid;
+            try
+            {
+                lcid = LocaleNameToLCID(localeName, 0);
+            }
+            catch (EntryPointNotFoundException)
+            {
+                // Without kernel32 (Mono elsewhere than Windows) the culture tables map the name.
+                try { lcid = new CultureInfo(localeName).LCID; } catch (ArgumentException) { lcid = 0; }
+            }
             if (lcid == 0)
             {
                 Logger.Warn("Unable to process locale {0} (LCID)", localeName);
