@@ -65,7 +65,8 @@ namespace MmcHost
                 _out.WriteLine("{0}- {1}", new string(' ', depth * 2), child.DisplayName);
                 if (child.ViewDescriptions.Count > 0)
                     Show(child);
-                Walk(child, depth + 1);
+                if (child.Parent == node)
+                    Walk(child, depth + 1);
             }
         }
 

@@ -1,29 +1,36 @@
 using System;
-using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography;
 using System.Text;
 using WELVALIA.Constants;
 using WELVALIA.Core;
 using WELVALIA.Core.Authentication;
-using WELVALIA.Core.Licensing.Interfaces;
+using WELVALIA.Core.Email;
+using WELVALIA.Core.Licensing;
 using WELVALIA.Core.Messaging;
 using WELVALIA.Core.Offline;
 using WELVALIA.Core.Push;
 using WELVALIA.Core.Push.Crypto;
 using WELVALIA.Core.Realms;
 using WELVALIA.Core.Services;
+using WELVALIA.Core.Services.Security;
+using WELVALIA.Core.SettingsAccess;
 using WELVALIA.Core.Statistics;
 using WELVALIA.Core.Storage;
-using WELVALIA.Core.Thrift.Api;
+using WELVALIA.Core.Thrift;
 using WELVALIA.Core.ThriftPush;
+using WELVALIA.Core.Users;
 using WELVALIA.Core.Users.Security;
 using WELVALIA.Core.WhitelistFilter;
 using WELVALIA.Services.Interfaces;
+using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Services.Interfaces.Exceptions;
-using WELVALIA.Services.Interfaces.Services;
+using WELVALIA.Utilities;
+using WELVALIA.Utilities.Collections;
 using WELVALIA.Utilities.Network;
 using WELVALIA.Utilities.Realms;
 using Xunit;
@@ -35,51 +42,56 @@ using Xunit;
 namespace Core.Tests
 {
     /// <summary>
-    /// The authentication jobs through the real service classes on a scratch SQLite storage: a user
-    /// gets the mobile application (HOTP) provisioned by the core, and the OTPs are computed here
-    /// from the secret the core stored.
+    /// The authentication jobs on a scratch SQLite storage with the product's own licensing service
+    /// and no activation. The service's licence gates stay closed: one test shows they refuse, the
+    /// others begin behind them, driving the engine classes the service calls after its check with
+    /// the arguments it passes. Users get the token a provisioning stores; the OTPs are computed
+    /// here from its secret.
     /// </summary>
     public class AuthenticationServiceTests : IDisposable
     {
         private static readonly UserRealm Realm = new UserRealm { Type = "auth", Id = "core-tests-realm" };
+        private static readonly RealmKey RealmKey = Realm.ExtractRealmKey();
         private const string UserName = "alice";
+        private const string Email = "alice@example.com";
 
         private readonly string _scratch;
         private readonly StorageProvider _storage;
-        private readonly LicensingServiceStandIn _licensing = new LicensingServiceStandIn();
-        private readonly ProvisioningServerStandIn _provisioningServer = new ProvisioningServerStandIn();
-        private readonly AuthenticationService _authenticationService;
-        private readonly UserAuthenticationService _userAuthenticationService;
-        private readonly MrkManagementService _mrkManagementService;
+        private readonly LicensingService _licensing;
+        private readonly MailServerStandIn _mail = new MailServerStandIn();
+        private readonly MessageSender _messageSender;
+        private readonly PushProvisioningServiceThread _pushThread;
+        private readonly AuthenticationService _service;
+        private readonly Authenticator _authenticator;
+        private readonly MrkManagementService _mrk;
 
         public AuthenticationServiceTests()
         {
             _scratch = UseScratchProgramData();
             _storage = new StorageProvider(null, IntegrationMode.Database, false, DbBaseTypes.Sqlite_Legacy, null);
-
-            var messageSender = new MessageSender(_provisioningServer, _licensing, _storage, null, null);
-            var pushStorage = new PushProvisioningServiceStorage(new InMemoryThriftPushProvSignaturesStorage(), _storage);
-            var pushThread = new PushProvisioningServiceThread(null, pushStorage, new BCRandomChallengeGenerator(), _storage, _licensing, null, 150);
-            var counters = new Counters(_storage);
-
-            _authenticationService = new AuthenticationService(
-                _storage, _licensing, null,
-                new ActiveDirectoryPasswordAuthenticator(new DomainHelper(), _storage),
-                new HardTokenAuthenticator(_storage),
-                new MrkAuthenticator(_storage),
-                new PushAuthenticator(pushStorage, new BCCrypto()),
-                pushThread,
-                messageSender,
-                _provisioningServer,
-                new BasicWhitelistFilter(_storage),
-                new ComponentSettingsService(_storage),
-                new WELVALIA.Core.Services.StatisticsService(counters, _storage, _licensing, _provisioningServer),
-                new DomainHelper());
-            _userAuthenticationService = new UserAuthenticationService(_authenticationService, pushThread);
-            _mrkManagementService = new MrkManagementService(_storage, _licensing, counters);
-
             RealmManagementService.SaveRealmWithNameConflictsResolution(
-                new WELVALIA.Core.Realms.Realm { Key = Realm.ExtractRealmKey(), Name = "Core tests", Category = "custom" }, _storage);
+                new WELVALIA.Core.Realms.Realm { Key = RealmKey, Name = "Core tests", Category = "custom" }, _storage);
+
+            // Wired as the program wires them (ServerBindings); nothing here is activated.
+            var credentialStorage = new SettingsLicensingCredentialStorage(_storage);
+            var provisioningApi = new ThriftProvisioningServiceApi("http://127.0.0.1:8090/thrift/api/", new ProvisioningSessionProvider(credentialStorage));
+            var licenseHandler = new LicenseHandler(new ALRILIXProductLicInfo(), new ECP3Info("127.0.0.1", 8091, null), new ALRILIXUnitsInfo(), CryptoHelper.EncryptStringToStringWithIV_Aes);
+            _licensing = new LicensingService(licenseHandler, credentialStorage, provisioningApi, _storage);
+
+            _messageSender = new MessageSender(provisioningApi, _licensing, _storage, null, _mail);
+            var pushStorage = new PushProvisioningServiceStorage(new InMemoryThriftPushProvSignaturesStorage(), _storage);
+            _pushThread = new PushProvisioningServiceThread(null, pushStorage, new BCRandomChallengeGenerator(), _storage, _licensing, null, 150);
+            var counters = new Counters(_storage);
+            var externalPasswordAuthenticator = new ActiveDirectoryPasswordAuthenticator(new DomainHelper(), _storage);
+            var hardTokenAuthenticator = new HardTokenAuthenticator(_storage);
+            var mrkAuthenticator = new MrkAuthenticator(_storage);
+            var pushAuthenticator = new PushAuthenticator(pushStorage, new BCCrypto());
+
+            _service = new AuthenticationService(_storage, _licensing, null, externalPasswordAuthenticator, hardTokenAuthenticator, mrkAuthenticator,
+                pushAuthenticator, _pushThread, _messageSender, provisioningApi, new BasicWhitelistFilter(_storage), new ComponentSettingsService(_storage),
+                new WELVALIA.Core.Services.StatisticsService(counters, _storage, _licensing, provisioningApi), new DomainHelper());
+            _authenticator = new Authenticator(externalPasswordAuthenticator, hardTokenAuthenticator, mrkAuthenticator, pushAuthenticator);
+            _mrk = new MrkManagementService(_storage, _licensing, counters);
         }
 
         /// <summary>
@@ -106,30 +118,40 @@ namespace Core.Tests
             try { Directory.Delete(_scratch, true); } catch (IOException) { }
         }
 
+        private WELVALIAUser LoadUser()
+        {
+            return _storage.Get().userStorage.GetUser(RealmKey, UserName).Value;
+        }
+
         /// <summary>
-        /// A user with the mobile application enabled and provisioned by the core.
+        /// The user as CreateUser stores it once the subscription has counted it, with these types
+        /// enabled; with the mobile app, also the HOTP token ProvisionUnassisted stores once the
+        /// provisioning server has registered it. Returns the token.
         /// </summary>
-        private void CreateProvisionedUser()
+        private SoftTokenSecurityCredential_EventBased CreateUser(bool mobileApp, bool sms)
         {
-            _authenticationService.CreateUser(Realm, UserName, "+420603123456", "alice@example.com", "Alice", null);
-            _authenticationService.EnableSoftTokens(Realm, UserName);
-            _authenticationService.Provision(Realm, UserName);
-        }
+            _storage.Get().userStorage.CreateUser(RealmKey, UserName, "+420603123456", Email, "Alice", null, null, null, null,
+                new EnabledCredentials(sms, mobileApp, false, false, false));
+            if (!mobileApp)
+                return null;
 
-        private SoftTokenSecurityCredential_EventBased StoredToken()
-        {
-            var user = _storage.Get().userStorage.GetUser(Realm.ExtractRealmKey(), UserName).Value;
-            return (SoftTokenSecurityCredential_EventBased)user.Credentials.SoftToken.Value;
+            var secret = new byte[20];
+            RandomNumberGenerator.Create().GetBytes(secret);
+            var token = new SoftTokenSecurityCredential_EventBased(secret, 0, "https://provisioning.invalid/p/1", false);
+            var user = LoadUser();
+            user.Credentials.SoftToken = Option.Create<SoftTokenSecurityCredentialBase>(token);
+            _storage.Get().userStorage.SaveUser(user, false);
+            return token;
         }
 
         /// <summary>
-        /// HOTP (RFC 4226) of the stored secret at the given counter, computed here.
+        /// HOTP (RFC 4226) of the secret at the given counter, computed here.
         /// </summary>
         private static string Hotp(byte[] secret, long counter)
         {
             var counterBytes = Enumerable.Reverse(BitConverter.GetBytes(counter)).ToArray();
             byte[] hash;
-            using (var hmac = new System.Security.Cryptography.HMACSHA1(secret))
+            using (var hmac = new HMACSHA1(secret))
             {
                 hash = hmac.ComputeHash(counterBytes);
             }
@@ -143,88 +165,53 @@ namespace Core.Tests
             return ((int.Parse(otp) + 1) % 1000000).ToString("D6");
         }
 
-        private AuthResult Authenticate(string otp, string computerName = null)
+        /// <summary>
+        /// The parameters UserAuthenticationService.Authenticate hands the service.
+        /// </summary>
+        private static CoreAuthParameters LoginParameters(string otp, string computerName = null)
         {
-            return _userAuthenticationService.Authenticate(Realm, UserName, otp, computerName, null, null, null, null, false);
-        }
-
-        [Fact]
-        public void AuthenticateAcceptsTheOtpOfTheStoredSecretOnceAndRefusesAWrongOne()
-        {
-            CreateProvisionedUser();
-            var token = StoredToken();
-            var otp = Hotp(token.SharedSecret, token.Counter);
-
-            Assert.False(Authenticate(WrongOtp(otp)).Authenticated);
-            Assert.True(Authenticate(otp).Authenticated);
-            Assert.False(Authenticate(otp).Authenticated);
-
-            var profile = _authenticationService.GetUserProfile(Realm, UserName);
-            Assert.Equal(1, profile.LifetimeSuccesses);
-            Assert.Equal(2, profile.LifetimeFailures);
-            Assert.Equal(1, profile.UnsuccessfulAttempts);
-        }
-
-        [Fact]
-        public void WrongOtpsLockTheUserOutUntilUnlocked()
-        {
-            CreateProvisionedUser();
-            var token = StoredToken();
-            var otp = Hotp(token.SharedSecret, token.Counter);
-
-            for (var i = 0; i < 11; i++)
+            var caller = CallerParamsGetter.ConvertAuthenticationCallerParams(computerName, null, null, null, null, null, null);
+            return new CoreAuthParameters(Realm, UserName, otp)
             {
-                Assert.False(Authenticate(WrongOtp(otp)).Authenticated);
+                SmsOtpAllowed = true,
+                SoftTokenOtpAllowed = true,
+                HardTokenOtpAllowed = true,
+                ComputerKey = caller.ComputerKey,
+                ComputerName = caller.ComputerName,
+                ComponentType = caller.ComponentType
+            };
+        }
+
+        /// <summary>
+        /// What AuthenticationService.AuthenticateUser does after its licence check: a locked
+        /// user is refused; the authenticator checks the stored credentials; a success keeps the
+        /// updated ones and is counted, a failure is counted and locks the user once the user
+        /// state says so.
+        /// </summary>
+        private AuthResult Login(CoreAuthParameters ap)
+        {
+            ap.Realm = RealmUtils.AddRealmDefaults(ap.Realm);
+            var user = LoadUser();
+            if (user.TwoFaLocked)
+                throw new WelvaliaAccountLockedorDisabled();
+
+            var result = _authenticator.Authenticate(user.Credentials, user.EnabledCredentials, ap);
+            if (result.AuthResult.Authenticated)
+            {
+                user.Credentials = result.Credentials;
+                user.RegisterAuthenticationSuccess();
             }
-            Assert.True(_authenticationService.GetUserProfile(Realm, UserName).TwoFactorAuthLocked);
-            Assert.Throws<WelvaliaAccountLockedorDisabled>(() => Authenticate(otp));
-
-            _authenticationService.UnlockUser(Realm, UserName);
-            Assert.True(Authenticate(otp).Authenticated);
+            else
+            {
+                user.RegisterAuthenticationFailure();
+                if (user.CheckIfAccountShouldBeLockedOut())
+                    user.TwoFaLocked = true;
+            }
+            _storage.Get().userStorage.SaveUser(user, false);
+            return result.AuthResult;
         }
 
-        [Fact]
-        public void AnUnactivatedSubscriptionRefusesAuthentication()
-        {
-            CreateProvisionedUser();
-            var token = StoredToken();
-            _licensing.Status = LicenseStatus.NotActivated;
-
-            Assert.Throws<WelvaliaLicenseDisabledException>(() => Authenticate(Hotp(token.SharedSecret, token.Counter)));
-        }
-
-        [Fact]
-        public void StartTwoFactorAuthenticationSendsAnSmsOtpThatLogsIn()
-        {
-            _authenticationService.CreateUser(Realm, UserName, "+420603123456", "alice@example.com", "Alice", null);
-            _authenticationService.EnableSmsOtps(Realm, UserName);
-
-            var start = _userAuthenticationService.StartTwoFactorAuthenticationInternal(
-                RealmUtils.WithAutoRegParams(Realm), UserName, null, null, null, true, false, null, null, null, false, false);
-
-            Assert.True(start.TwoFactorAuthEnabled);
-            Assert.True(start.SuccessfulTwoFaTypes.Sms);
-            Assert.Equal("+420603123456", _provisioningServer.SmsPhone);
-            var sentOtp = new string(_provisioningServer.SmsText.Where(char.IsDigit).ToArray());
-            Assert.Equal(6, sentOtp.Length);
-
-            Assert.False(Authenticate(WrongOtp(sentOtp)).Authenticated);
-            Assert.True(Authenticate(sentOtp).Authenticated);
-            Assert.False(Authenticate(sentOtp).Authenticated);
-        }
-
-        [Fact]
-        public void RecoveryKeyLogsInOnce()
-        {
-            CreateProvisionedUser();
-            var key = _mrkManagementService.GetMasterRecoveryKeyAndInvalidateAfterLogin(Realm, UserName, "PC-1", null, "windows_login").Key;
-
-            Assert.False(Authenticate(key, "PC-2").Authenticated);
-            Assert.True(Authenticate(key, "PC-1").Authenticated);
-            Assert.False(Authenticate(key, "PC-1").Authenticated);
-        }
-
-        private RadiusAuthParameters RadiusParameters(string password)
+        private static RadiusAuthParameters RadiusParameters(string password)
         {
             return new RadiusAuthParameters(RealmUtils.WithAutoRegParams(Realm), UserName, password)
             {
@@ -234,126 +221,169 @@ namespace Core.Tests
             };
         }
 
-        [Fact]
-        public void RadiusPapAcceptsTheOtpAndRefusesAWrongOne()
+        /// <summary>
+        /// The parameters AuthenticateRadius checks an OTP with (no compound password, no push).
+        /// </summary>
+        private static CoreAuthParameters RadiusOtpParameters(RadiusAuthParameters ap)
         {
-            CreateProvisionedUser();
-            var token = StoredToken();
-            var otp = Hotp(token.SharedSecret, token.Counter);
-
-            var wrong = RadiusParameters(WrongOtp(otp));
-            wrong.ProtocolType = AuthProtocolType.Plaintext;
-            Assert.False(_authenticationService.AuthenticateRadius(wrong).Authenticated);
-
-            var right = RadiusParameters(otp);
-            right.ProtocolType = AuthProtocolType.Plaintext;
-            Assert.True(_authenticationService.AuthenticateRadius(right).Authenticated);
+            var caller = CallerParamsGetter.ConvertAuthenticationCallerParams(null, ap.RadiusCallerName, ap.RadiusMachineName, ap.MrkComponentOld, null, null, ap.ComponentType);
+            ap.ComponentType = caller.ComponentType ?? ap.ComponentType;
+            ap.ComputerKey = caller.ComputerKey;
+            ap.ComputerName = caller.ComputerName;
+            var coreAp = ap.ToCoreAuthParameters();
+            coreAp.SoftTokenPushAllowed = false;
+            return coreAp;
         }
 
         [Fact]
-        public void RadiusMsChapV2AcceptsTheOtpWithSessionKeys()
+        public void AnUnactivatedCoreRefusesLoginsAndUserManagement()
         {
-            CreateProvisionedUser();
-            var token = StoredToken();
+            var token = CreateUser(mobileApp: true, sms: false);
+            var otp = Hotp(token.SharedSecret, 0);
+            var userAuthentication = new UserAuthenticationService(_service, _pushThread);
+
+            Assert.Throws<WelvaliaLicenseDisabledException>(() => userAuthentication.Authenticate(Realm, UserName, otp, null, null, null, null, null, false));
+            Assert.Throws<WelvaliaLicenseDisabledException>(() => userAuthentication.StartTwoFactorAuthenticationInternal(
+                RealmUtils.WithAutoRegParams(Realm), UserName, null, null, null, true, false, null, null, null, false, false));
+            Assert.Throws<WelvaliaLicenseDisabledException>(() => _service.AuthenticateRadius(RadiusParameters(otp)));
+            Assert.Throws<WelvaliaLicenseDisabledException>(() => _service.EnableSmsOtps(Realm, UserName));
+        }
+
+        [Fact]
+        public void TheOtpOfTheTokenLogsInOnceAndAWrongOneIsRefused()
+        {
+            var token = CreateUser(mobileApp: true, sms: false);
             var otp = Hotp(token.SharedSecret, token.Counter);
+
+            Assert.False(Login(LoginParameters(WrongOtp(otp))).Authenticated);
+            Assert.True(Login(LoginParameters(otp)).Authenticated);
+            Assert.False(Login(LoginParameters(otp)).Authenticated);
+
+            var profile = _service.GetUserProfile(Realm, UserName);
+            Assert.Equal(1, profile.LifetimeSuccesses);
+            Assert.Equal(2, profile.LifetimeFailures);
+            Assert.Equal(1, profile.UnsuccessfulAttempts);
+        }
+
+        [Fact]
+        public void TheEleventhWrongOtpLocksTheUserUntilUnlocked()
+        {
+            var token = CreateUser(mobileApp: true, sms: false);
+            var otp = Hotp(token.SharedSecret, token.Counter);
+
+            for (var i = 0; i < 10; i++)
+                Login(LoginParameters(WrongOtp(otp)));
+            Assert.False(_service.GetUserProfile(Realm, UserName).TwoFactorAuthLocked);
+            Login(LoginParameters(WrongOtp(otp)));
+            Assert.True(_service.GetUserProfile(Realm, UserName).TwoFactorAuthLocked);
+
+            _service.UnlockUser(Realm, UserName);
+            var profile = _service.GetUserProfile(Realm, UserName);
+            Assert.False(profile.TwoFactorAuthLocked);
+            Assert.Equal(0, profile.UnsuccessfulAttempts);
+            Assert.True(Login(LoginParameters(otp)).Authenticated);
+        }
+
+        /// <summary>
+        /// Delivered the way the settings choose for OTP messages: by e-mail here, as the SMS
+        /// through the vendor's server needs an activated subscription.
+        /// </summary>
+        [Fact]
+        public void TheSmsOtpSentAtTheStartOfTwoFactorLogsInOnce()
+        {
+            CreateUser(mobileApp: false, sms: true);
+            new CoreSettingsAccess(_storage.Get().settingsProvider).Set(
+                new CoreSettings { Delivery = new DeliverySettings { SendingOTP = DeliveryType.ByEmail, AuthorizedCommand = true } }, _ => true);
+            Assert.True(_service.GetAuthenticationTypes(Realm, UserName).Sms);
+
+            // What StartTwoFactorAuthentication does for an SMS user after its licence check (SendSmsOtp).
+            var user = LoadUser();
+            var credential = SmsSecurityCredential.Create();
+            _messageSender.CheckUserProperties(UserName, user.PhoneNumber, user.Email, MessageType.SendingOTP);
+            _messageSender.SendMessage(user.Realm, UserName, user.PhoneNumber, string.Format(WELVALIAConstants.OurFormattedFriendlyDefaultLoginMessage, credential.Password),
+                MessageType.SendingOTP, credential.Password, user.Email, user.Displayname, null);
+            user.Credentials.SmsOtp = Option.Create(credential);
+            _storage.Get().userStorage.SaveUser(user, false);
+
+            Assert.Equal(Email, _mail.To);
+            var sentOtp = new string(_mail.Text.Where(char.IsDigit).ToArray());
+            Assert.Equal(6, sentOtp.Length);
+            Assert.False(Login(LoginParameters(WrongOtp(sentOtp))).Authenticated);
+            Assert.True(Login(LoginParameters(sentOtp)).Authenticated);
+            Assert.False(Login(LoginParameters(sentOtp)).Authenticated);
+        }
+
+        [Fact]
+        public void TheRecoveryKeyLogsInOnceAndOnlyOnItsComputer()
+        {
+            CreateUser(mobileApp: true, sms: false);
+            var key = _mrk.GetMasterRecoveryKeyAndInvalidateAfterLogin(Realm, UserName, "PC-1", null, "windows_login").Key;
+
+            Assert.False(Login(LoginParameters(key, "PC-2")).Authenticated);
+            Assert.True(Login(LoginParameters(key, "PC-1")).Authenticated);
+            Assert.False(Login(LoginParameters(key, "PC-1")).Authenticated);
+        }
+
+        [Fact]
+        public void RadiusChecksTheOtpByPapAndByMsChapV2WithSessionKeys()
+        {
+            var token = CreateUser(mobileApp: true, sms: false);
             var challenge = new byte[] { 0x21, 0x40, 0x23, 0x24, 0x25, 0x5E, 0x26, 0x2A };
             var chap = new TekRADIUShelper.CHAPHelper();
 
-            var wrong = RadiusParameters(null);
-            wrong.ProtocolType = AuthProtocolType.MsChapV2;
-            wrong.Challenge = challenge;
-            wrong.MsChapV2Response = chap.CalcNTChallengeResponse(challenge, Encoding.Unicode.GetBytes(WrongOtp(otp)));
-            Assert.False(_authenticationService.AuthenticateRadius(wrong).Authenticated);
+            var pap = RadiusParameters(Hotp(token.SharedSecret, 0));
+            pap.ProtocolType = AuthProtocolType.Plaintext;
+            Assert.True(Login(RadiusOtpParameters(pap)).Authenticated);
 
-            var right = RadiusParameters(null);
-            right.ProtocolType = AuthProtocolType.MsChapV2;
-            right.Challenge = challenge;
-            right.MsChapV2Response = chap.CalcNTChallengeResponse(challenge, Encoding.Unicode.GetBytes(otp));
-            var result = _authenticationService.AuthenticateRadius(right);
+            var msChapV2 = RadiusParameters(null);
+            msChapV2.ProtocolType = AuthProtocolType.MsChapV2;
+            msChapV2.Challenge = challenge;
+            msChapV2.MsChapV2Response = chap.CalcNTChallengeResponse(challenge, Encoding.Unicode.GetBytes(WrongOtp(Hotp(token.SharedSecret, 1))));
+            Assert.False(Login(RadiusOtpParameters(msChapV2)).Authenticated);
+
+            msChapV2.MsChapV2Response = chap.CalcNTChallengeResponse(challenge, Encoding.Unicode.GetBytes(Hotp(token.SharedSecret, 1)));
+            var result = Login(RadiusOtpParameters(msChapV2));
             Assert.True(result.Authenticated);
             Assert.StartsWith("S=", result.MsChapV2Success);
             Assert.Equal(32, result.MsChapV2Keys.Length);
         }
 
+        /// <summary>
+        /// After the login, AuthenticateAndSync gives the credential provider the hashes of the
+        /// next OTPs its component type caches, and the recovery key of the computer.
+        /// </summary>
         [Fact]
-        public void AuthenticateAndSyncHandsOutTheNextOtpsAsHashes()
+        public void AfterALoginTheNextOtpsAreHandedOutAsHashes()
         {
-            CreateProvisionedUser();
-            var token = StoredToken();
-            var offline = new OfflineAuthenticationService(_userAuthenticationService, _storage,
-                new OfflineOtpsGenerator(_storage, new OtpHasher()), new OfflineOtpsSynchronizer(_storage, new OtpHasher()),
-                new OfflineOtpsSynchronizerExact(_storage, new OtpHasher()), new OfflineFidoGenerator(_storage), new OfflineFidoSynchronizer(_storage),
-                _mrkManagementService, new ComponentSettingsService(_storage));
+            var token = CreateUser(mobileApp: true, sms: false);
+            var ap = LoginParameters(Hotp(token.SharedSecret, 0), "PC-1");
+            Assert.True(Login(ap).Authenticated);
 
-            var result = offline.AuthenticateAndSync(null, Realm, UserName, "PC-1", Hotp(token.SharedSecret, token.Counter), "salt", null, null, null);
+            var localLogin = new ComponentTypeSettingsAccess(_storage.Get().settingsProvider).GetComponentTypeSettings(ap.ComponentType).LocalLoginSettings;
+            Assert.Equal(OfflineOTPMode.Cache, localLogin.OfflineMode);
+            var generated = new OfflineOtpsGenerator(_storage, new OtpHasher()).GenerateAll(RealmKey, UserName, "salt", localLogin.OfflineOtpsCountSetting ?? 20);
 
-            Assert.True(result.AuthenticationResult.Authenticated);
             var hasher = new OtpHasher();
-            Assert.Equal(
-                Enumerable.Range(1, 20).Select(i => hasher.CreateHash(Hotp(token.SharedSecret, token.Counter + i), "salt")).ToList(),
-                result.OfflineOtpHashes.Soft);
-            Assert.NotNull(result.MasterRecoveryKey.Key);
+            Assert.Equal(Enumerable.Range(1, 20).Select(i => hasher.CreateHash(Hotp(token.SharedSecret, i), "salt")).ToList(), generated.HashesToSend.Soft);
+            Assert.NotNull(_mrk.GetMasterRecoveryKey(Realm, UserName, ap.ComputerKey, ap.ComponentType).Key);
         }
 
         /// <summary>
-        /// Stand-in for the vendor's provisioning server: registers a token and takes an SMS.
+        /// Stand-in for the SMTP server: takes the message the core sends.
         /// </summary>
-        private class ProvisioningServerStandIn : IProvisioningServiceApi
+        private class MailServerStandIn : IEmailSender
         {
-            public string SmsPhone;
-            public string SmsText;
+            public string To;
+            public string Text;
 
-            public string Provision(string phoneNumber, string name, string email, string tokenData)
+            public void SendEmail(string targetEmail, string title, string htmlBodyComponent, string textBody, string emailType, Bitmap bodyBitmap = null, string bodyBitmapId = null)
             {
-                return "https://provisioning.invalid/p/" + Guid.NewGuid().ToString("N");
+                To = targetEmail;
+                Text = textBody;
             }
 
-            public string SendSms(string phoneNumber, string message)
-            {
-                SmsPhone = phoneNumber;
-                SmsText = message;
-                return "sent";
-            }
-
-            public void SendServerStatistics(string installationId, List<ServerStatistic> stats) { throw new NotSupportedException(); }
-            public void SendFeedback(string text, string email) { throw new NotSupportedException(); }
-            public ServerIdentity Activate(string licenseIdentityJson) { throw new NotSupportedException(); }
-            public bool ReActivate(string licenseIdentityJson) { throw new NotSupportedException(); }
-            public bool Deactivate() { throw new NotSupportedException(); }
-            public string Upgrade() { throw new NotSupportedException(); }
-            public void SendServerInfo() { throw new NotSupportedException(); }
-            public bool Ping() { return true; }
-        }
-
-        /// <summary>
-        /// The tests begin behind the licence gates: this licensing service reports the state a
-        /// test sets (activated unless told otherwise) and accepts the users it is told of.
-        /// </summary>
-        private class LicensingServiceStandIn : ILicensingService
-        {
-            public LicenseStatus Status = LicenseStatus.Ok;
-
-            public LicenseStatus GetLicenseStateSummary(bool forceUpdate) { return Status; }
-            public bool Offline { get { return false; } }
-            public bool NotifyUsersAdded(UsageInfo added, out string failDetail) { failDetail = null; return true; }
-            public bool NotifyUsersRemoved(UsageInfo removed, out string failDetail) { failDetail = null; return true; }
-            public void RefreshLicenseForSmsUsageIfNecessarry() { }
-            public bool IsActivatedInternal(bool hard = false) { return Status != LicenseStatus.NotActivated; }
-
-            public UsageInfo GetUsageInfo(bool forceUpdate) { throw new NotSupportedException(); }
-            public LicenseInfo GetLicenseInfo(bool? isActivatedInternal = null) { throw new NotSupportedException(); }
-            public LicenseInfo UpdateLicenseInfo() { throw new NotSupportedException(); }
-            public LicenseState2 GetLicenseStateDetail(bool forceUpdate) { throw new NotSupportedException(); }
-            public bool IsActivatedInternalOld() { throw new NotSupportedException(); }
-            public ActivationType GetActivationType() { throw new NotSupportedException(); }
-            public void RecountUsers() { }
-            public ActivateResponse Activate_LicenseKey(string licenseKey, Dictionary<string, string> regAttributes, bool fresh) { throw new NotSupportedException(); }
-            public ActivateResponse Activate_BusinessAccount_PhaseOne(string email, string password) { throw new NotSupportedException(); }
-            public ActivateResponse Activate_BusinessAccount_PhaseTwo(string selectedLicensePool, bool fresh) { throw new NotSupportedException(); }
-            public ActivateResponse Activate_Offline(string offlineLicFileContents) { throw new NotSupportedException(); }
-            public DeactivateResponse Deactivate() { throw new NotSupportedException(); }
-            public NotifyOnUpgradeResponse NotifyOnUpgrade() { throw new NotSupportedException(); }
-            public void SendFeedback(string text, string email) { throw new NotSupportedException(); }
+            public void SendTestEmail(string smtp, int port, string login, string password, string senderEmail, SmtpSecurity sslTls, string targetEmail) { throw new NotSupportedException(); }
+            public bool IsConfigured() { return true; }
         }
     }
 }

@@ -285,7 +285,7 @@ namespace WELVALIA.Services.Connector
                 channelFactory = new ChannelFactory<TService>(binding, url);
             }
 
-            channelFactory.Endpoint.Behaviors.Add(new WebHttpBehavior
+            channelFactory.Endpoint.Behaviors.Add(new WrappedJsonClientWebHttpBehavior
                                                   {
                                                       DefaultOutgoingRequestFormat = WebMessageFormat.Json
                                                   }
