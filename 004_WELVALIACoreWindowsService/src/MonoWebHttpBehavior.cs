@@ -11,6 +11,7 @@ using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using System.ServiceModel.Web;
 using System.Xml;
+using WELVALIA.Core.Wcf;
 
 namespace WELVALIA.Core.WindowsService
 {
@@ -18,9 +19,10 @@ namespace WELVALIA.Core.WindowsService
     /// The web endpoints as Mono's WCF hosts them. Its formatter reads only the first parameter of
     /// a wrapped JSON request; the fault it writes itself for an exception ends the process, as
     /// does an empty request body; the error handlers' fault goes out without their HTTP status.
-    /// This behavior reads every wrapped parameter and answers an operation's exception with the
-    /// fault and status the error handlers provide; its binding accepts empty requests and writes
-    /// no body for Mono's own faults.
+    /// This behavior reads every wrapped parameter, keeping the body it read for the JWT check
+    /// (WcfRuntime.GetRequestText), and answers an operation's exception with the fault and status
+    /// the error handlers provide; its binding accepts empty requests and writes no body for Mono's
+    /// own faults.
     /// </summary>
     public class MonoWebHttpBehavior : WebHttpBehavior
     {
@@ -141,6 +143,7 @@ namespace WELVALIA.Core.WindowsService
                     reader.MoveToContent();
                     document.Load(reader);
                 }
+                OperationContext.Current.IncomingMessageProperties[WcfRuntime.RequestBodyProperty] = document.OuterXml;
 
                 var parts = _operation.Messages.First(m => m.Direction == MessageDirection.Input).Body.Parts;
                 for (int i = 0; i < parameters.Length; i++)

@@ -33,7 +33,9 @@ namespace WELVALIA.Core
                 // ReSharper restore UnusedVariable
                 isWebService = true;
             }
-            catch (InvalidOperationException)
+            // Mono also calls this outside any operation (for a request it could not read), where
+            // there is no web context at all.
+            catch (Exception e) when (e is InvalidOperationException || WebOperationContext.Current == null)
             {
                 isWebService = false;
             }
@@ -69,7 +71,6 @@ namespace WELVALIA.Core
                     // failures apart from the 500 used for everything else.
                     WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.BadRequest;
                     fault = msg;
-                    SetStatusOnMono(fault, HttpStatusCode.BadRequest, format == WebContentFormat.Json ? "application/json" : null);
                 }
                 else
                 {
@@ -92,10 +93,7 @@ namespace WELVALIA.Core
                 {
                     WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.InternalServerError;
                     if (WELVALIA.Core.Wcf.WcfRuntime.IsMono)
-                    {
                         fault = Message.CreateMessage(MessageVersion.None, "*");
-                        SetStatusOnMono(fault, HttpStatusCode.InternalServerError, null);
-                    }
                 }
             }
         }
@@ -104,19 +102,6 @@ namespace WELVALIA.Core
         /// Returning true tells WCF that this error is handled. Other exceptions return false so
         /// WCF keeps its default handling.
         /// </summary>
-        /// <summary>
-        /// Mono does not carry the outgoing response's status to a fault, so the fault carries it.
-        /// </summary>
-        private static void SetStatusOnMono(Message fault, HttpStatusCode statusCode, string contentType)
-        {
-            if (!WELVALIA.Core.Wcf.WcfRuntime.IsMono)
-                return;
-            var response = new HttpResponseMessageProperty { StatusCode = statusCode };
-            if (contentType != null)
-                response.Headers[HttpResponseHeader.ContentType] = contentType;
-            fault.Properties[HttpResponseMessageProperty.Name] = response;
-        }
-
         public bool HandleError(Exception error)
         {
             if (error is WelvaliaException)

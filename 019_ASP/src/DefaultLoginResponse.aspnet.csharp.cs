@@ -12,7 +12,6 @@ namespace ASP
     using System.Web.Mvc;
     using System.Web.Mvc.Ajax;
     using System.Web.Mvc.Html;
-    using System.Web.Optimization;
     using System.Web.Routing;
     using System.Runtime.CompilerServices;
     using Microsoft.CSharp.RuntimeBinder;

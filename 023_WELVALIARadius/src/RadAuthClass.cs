@@ -122,7 +122,8 @@ namespace WELVALIA.Radius
                         ap.ProtocolType = AuthProtocolType.Plaintext;
                         ap.Password = DecryptPassword(password, client.Secret, requestAuthenticator);
                     }
-                    result = Connector.Instance.RadiusAuth.AuthenticateRadius(settings, ap);
+                    // An empty answer (the core closing the request without one) is no authentication.
+                    result = Connector.Instance.RadiusAuth.AuthenticateRadius(settings, ap) ?? AuthResult.Failure;
                 }
                 catch (Exception e)
                 {

@@ -17,7 +17,7 @@ namespace AducHost
     /// the property sheet in a window, and uses the pages as a user would (boxes, buttons, Apply);
     /// answers dialogs (Yes to a question, else OK) and writes what the pages and windows show.
     /// </summary>
-    public class Host
+    public class Host : IDisposable
     {
         private readonly TextWriter _out;
         private readonly Timer _resultsWindows = new Timer { Interval = 100 };
@@ -41,6 +41,14 @@ namespace AducHost
                 }
             };
             _resultsWindows.Start();
+        }
+
+        /// <summary>
+        /// Stops answering the results windows.
+        /// </summary>
+        public void Dispose()
+        {
+            _resultsWindows.Dispose();
         }
 
         /// <summary>

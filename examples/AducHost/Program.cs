@@ -14,7 +14,12 @@ namespace AducHost
     {
         public static int Main(string[] args)
         {
-            var host = new Host(System.Console.Out);
+            using (var host = new Host(System.Console.Out))
+                return Run(host, args);
+        }
+
+        private static int Run(Host host, string[] args)
+        {
             if (args.Length > 1)
             {
                 var users = host.Open(args);

@@ -151,6 +151,13 @@ namespace AspNetHost
         public override int GetLocalPort() { return _request.LocalPort; }
         public override string GetServerName() { return "localhost"; }
 
+        public override string GetServerVariable(string name)
+        {
+            // The listener sends the collected body with its own Content-Length; Mono's HttpResponse
+            // chunks an HTTP/1.1 response (static files, for one) unless the gateway is CGI.
+            return name == "GATEWAY_INTERFACE" ? "CGI/1.1" : base.GetServerVariable(name);
+        }
+
         public override string GetKnownRequestHeader(int index)
         {
             return GetUnknownRequestHeader(GetKnownRequestHeaderName(index));

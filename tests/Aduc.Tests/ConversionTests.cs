@@ -24,6 +24,7 @@ namespace Aduc.Tests
 
             Assert.Equal(new[] { "alice (example.com)", "bob (example.com)" }, users.Select(u => u.ToString()));
             Assert.All(users, u => Assert.Equal(new[] { "auth", Domain.DomainGuid, "ad_ldap" }, new[] { u.Realm.Type, u.Realm.Id, u.Realm.Category }));
+            Assert.Equal("bob", Core.User("bob").AD.Username);
         }
 
         /// <summary>
@@ -34,10 +35,12 @@ namespace Aduc.Tests
         public void UnparseablePathShowsTheErrorOnThePage()
         {
             var output = new StringWriter();
-            var host = new Host(output);
-            var sheet = host.Open(new[] { _domain.UserPath("Alice Example"), _domain.RootPath });
-            host.Report(sheet);
-            host.Close(sheet);
+            using (var host = new Host(output))
+            {
+                var sheet = host.Open(new[] { _domain.UserPath("Alice Example"), _domain.RootPath });
+                host.Report(sheet);
+                host.Close(sheet);
+            }
 
             Assert.Contains("[dialog] Error: Error in WELVALIA Management. System.Exception(Unable to extract domain name)", output.ToString());
             Assert.DoesNotContain("alice", output.ToString());

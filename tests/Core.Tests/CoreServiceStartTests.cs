@@ -17,7 +17,7 @@ namespace Core.Tests
         /// Points every program-data path at a scratch folder (Mono fixes the common application
         /// data folder at /usr/share).
         /// </summary>
-        private static string UseScratchProgramData()
+        internal static string UseScratchProgramData()
         {
             var scratch = Path.Combine(Path.GetTempPath(), "core-tests-" + Guid.NewGuid().ToString("N"));
             var programData = WELVALIAConstants.LocalDataFolderLocation;
@@ -34,7 +34,7 @@ namespace Core.Tests
         /// <summary>
         /// The web-console admin as the installer writes it: the salted hash and the salt, encrypted.
         /// </summary>
-        private static void WriteWebAdminConfig(string user, string password)
+        internal static void WriteWebAdminConfig(string user, string password)
         {
             var salt = CryptoHelper.generateSalt();
             var config = new AppConfig(WELVALIAConstants.WebAdminConfigFile);

@@ -45,6 +45,8 @@ namespace Mmc.Tests
         public Core()
         {
             Display.Ensure();
+            // The core and the snap-in share this process (and its thread pool) here.
+            ThreadPool.SetMinThreads(64, 64);
             UseScratchProgramData();
             WelvaliaLoggingConfiguration.ConfigureServiceLogging("MmcTests", true);
             WriteWebAdminConfig("admin", "Adm1n-Passw0rd");

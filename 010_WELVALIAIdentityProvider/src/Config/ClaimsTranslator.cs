@@ -163,7 +163,7 @@ namespace WELVALIA.IdentityProvider.Config
         /// <summary>
         /// Params are [fromType, toType]. When several claims have fromType, the value of the last
         /// one is used. All toType claims are replaced by one claim with that value. If fromType is
-        /// absent, the empty list is returned, so every claim is lost, not just the copy.
+        /// absent, the claims are kept as they are.
         /// </summary>
         private static List<Claim> ApplyRule_Copy(IEnumerable<Claim> origClaims, List<string> ruleParams)
         {
@@ -202,6 +202,7 @@ namespace WELVALIA.IdentityProvider.Config
             else
             {
                 Logger.Trace("Claim to copy from was not found: {0}", fromType);
+                result.AddRange(origClaims);
             }
 
             return result;

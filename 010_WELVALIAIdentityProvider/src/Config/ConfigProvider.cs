@@ -89,7 +89,7 @@ namespace WELVALIA.IdentityProvider.Config
 
         private void FillStaticConfig_ToIdentityProvider(Saml2Configuration config, IdentityProviderConfigurationWithCommonSettings configFromCore)
         {
-            config.Issuer = new Uri(configFromCore.SiteUrl + "/" + configFromCore.Configuration.Path);
+            config.Issuer = configFromCore.SiteUrl + "/" + configFromCore.Configuration.Path;
             config.SignatureAlgorithm = "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256";
             config.SigningCertificate = LoadCertificate("AlrilixIdentityProvider_ToIdentityProvider_SigningCertificateHash");
             config.DecryptionCertificate = LoadCertificate("AlrilixIdentityProvider_ToIdentityProvider_DecryptionCertificateHash");
@@ -105,14 +105,14 @@ namespace WELVALIA.IdentityProvider.Config
             return result;
         }
 
-        public RelyingParty GetConfig_ToServiceProvider(string configurationPath, Uri issuer)
+        public RelyingParty GetConfig_ToServiceProvider(string configurationPath, string issuer)
         {
             Logger.Trace("Getting service provider: {0}", issuer);
 
             // Issuers are matched on their original strings, ignoring case. More than one match
             // throws from SingleOrDefault. A provider that failed to build is missing from the
             // list, so it shows up here as "Relying party not found".
-            var result = GetConfig_ToServiceProviders(configurationPath).Where(rp => rp.Issuer.OriginalString.Equals(issuer.OriginalString, StringComparison.InvariantCultureIgnoreCase)).SingleOrDefault();
+            var result = GetConfig_ToServiceProviders(configurationPath).Where(rp => rp.Issuer.OriginalString.Equals(issuer, StringComparison.InvariantCultureIgnoreCase)).SingleOrDefault();
             if (result != null)
             {
                 return result;
@@ -195,7 +195,7 @@ namespace WELVALIA.IdentityProvider.Config
 
         private void FillStaticConfig_ToServiceProviders(Saml2Configuration config, IdentityProviderConfigurationWithCommonSettings configFromCore)
         {
-            config.Issuer = new Uri(configFromCore.SiteUrl + "/" + configFromCore.Configuration.Path);
+            config.Issuer = configFromCore.SiteUrl + "/" + configFromCore.Configuration.Path;
             config.SingleSignOnDestination = new Uri(configFromCore.SiteUrl + "/" + configFromCore.Configuration.Path + "/Auth/Login");
             config.SingleLogoutDestination = new Uri(configFromCore.SiteUrl + "/" + configFromCore.Configuration.Path + "/Auth/Logout");
             config.SignatureAlgorithm = "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256";

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Globalization;
-using System.IdentityModel.Tokens;
+using Microsoft.IdentityModel.Tokens.Saml2;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -25,6 +25,7 @@ using WELVALIA.ExternalComponentCommon.WebLoginScreen;
 using WELVALIA.IdentityProvider.Config;
 using WELVALIA.IdentityProvider.TFA;
 using WELVALIA.IdentityProvider.Utils;
+using WELVALIA.Services.Connector;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.WebUtilities.Assets;
 using Newtonsoft.Json;
@@ -172,7 +173,7 @@ namespace WELVALIA.IdentityProvider.Controllers
             catch (Exception exception)
             {
                 Logger.Error(exception, "Error in IdpInitiatedLogin");
-                return new HttpStatusCodeResult(HttpStatusCode.InternalServerError);
+                return new HttpStatusCodeResult((int)HttpStatusCode.InternalServerError);
             }
         }
 
@@ -330,7 +331,7 @@ namespace WELVALIA.IdentityProvider.Controllers
             WELVALIA.IdentityProvider.Config.ProxyConfiguration conf = configProvider.GetConfig(configurationPath, false);
             UserAndRealm userAndRealm;
             if (conf.Configuration != null
-                && conf.Configuration.RealmMode == IdentityProviderRealmMode.SpecificRealm
+                && conf.Configuration.RealmMode == IdentityProviderRealmMode.SELECTED_REALM
                 && !string.IsNullOrEmpty(conf.Configuration.Realm))
             {
                 userAndRealm = new UserAndRealm
@@ -422,7 +423,7 @@ namespace WELVALIA.IdentityProvider.Controllers
             catch (Exception exception)
             {
                 Logger.Error(exception, "Error in GlobalLogout");
-                return new HttpStatusCodeResult(HttpStatusCode.InternalServerError);
+                return new HttpStatusCodeResult((int)HttpStatusCode.InternalServerError);
             }
         }
 
@@ -446,7 +447,7 @@ namespace WELVALIA.IdentityProvider.Controllers
 
             Saml2RedirectBinding getBinding = null;
             Saml2PostBinding postBinding = null;
-            Uri rpFromLogout = null;
+            string rpFromLogout = null;
 
             // A GET logout is not processed as SAML. It always redirects to the configuration's
             // start page, so getBinding stays null and only the POST branch below unbinds.
@@ -798,7 +799,7 @@ namespace WELVALIA.IdentityProvider.Controllers
                 {
                         new AttributeConsumingService
                         {
-                            ServiceName = new ServiceName("SP", "en"),
+                            ServiceName = new LocalizedNameType("SP", "en"),
                             RequestedAttributes = CreateRequestedAttributes()
                         }
                     }
@@ -936,7 +937,7 @@ namespace WELVALIA.IdentityProvider.Controllers
             Session[GetSessionKey_SPCommState(configurationPath)] = null;
         }
 
-        private Uri ReadRelyingPartyFromLoginRequest<T>(string configurationPath, Saml2Binding<T> binding)
+        private string ReadRelyingPartyFromLoginRequest(string configurationPath, Saml2Binding binding)
         {
             // This only reads the Issuer to pick the relying party's configuration. The signature
             // is checked later by Unbind. A missing request gives null.
@@ -946,7 +947,7 @@ namespace WELVALIA.IdentityProvider.Controllers
                 ?.Issuer;
         }
 
-        private Uri ReadRelyingPartyFromLogoutRequest<T>(string configurationPath, Saml2Binding<T> binding)
+        private string ReadRelyingPartyFromLogoutRequest(string configurationPath, Saml2Binding binding)
         {
             return binding.ReadSamlRequest(
                 Request.ToGenericHttpRequest(),
@@ -995,7 +996,7 @@ namespace WELVALIA.IdentityProvider.Controllers
                 response.ClaimsIdentity = claimsIdentity;
                 // Token lifetime values are 5 and 60, passed in the order the library's
                 // CreateSecurityToken expects.
-                response.CreateSecurityToken(relyingParty.Issuer, null, 5, 60);
+                response.CreateSecurityToken(relyingParty.Issuer.OriginalString, subjectConfirmationLifetime: 5, issuedTokenLifetime: 60);
             }
             return binding.Bind(response).ToActionResult();
         }
@@ -1165,7 +1166,7 @@ namespace WELVALIA.IdentityProvider.Controllers
 
                 return Content(JsonConvert.SerializeObject(new
                 {
-                    Error = exception.DisplayableMessage
+                    error = exception.DisplayableMessage
                 }));
             }
 
@@ -1173,7 +1174,7 @@ namespace WELVALIA.IdentityProvider.Controllers
 
             return Content(JsonConvert.SerializeObject(new
             {
-                Data = data
+                response = data
             }));
         }
 
@@ -1229,7 +1230,7 @@ namespace WELVALIA.IdentityProvider.Controllers
                         out DateTime ifModifiedSince)
                     && resource.LastModified <= DateTime.SpecifyKind(ifModifiedSince, DateTimeKind.Utc))
                 {
-                    return new HttpStatusCodeResult(HttpStatusCode.NotModified);
+                    return new HttpStatusCodeResult((int)HttpStatusCode.NotModified);
                 }
             }
 
@@ -1293,7 +1294,7 @@ namespace WELVALIA.IdentityProvider.Controllers
 
         private IdentityProviderConfigurationWithCommonSettings GetConfigForConfiguration(string configurationPath, bool allowUnsaved)
         {
-            ComponentRegistration registration = componentRegistrationGetter.GetComponentRegistration("identity_provider_connector", null);
+            ComponentRegistration registration = componentRegistrationGetter.GetComponentRegistration("identity_provider_connector", AdditionalParamsCreator.Create_IdentityProviderConnector());
             IdentityProviderConfiguration conf = registration.IdentityProviderConfigurations.SingleOrDefault(x => x.Path == configurationPath);
 
             // A configuration that is not yet saved is accepted only for the two metadata

@@ -150,7 +150,8 @@ namespace WELVALIA.Core.Licensing
             if (!IsActivatedInternal())
             {
                 var notActivated = new Func<LicenseConstraint2, LicenseParameterState2>(c => new LicenseParameterState2(LicenseStatus.NotActivated, c, "Subscription has not been activated."));
-                return new LicenseState2(new LicenseInfo(), ActivationType.None,
+                var noProductInstances = new LicenseInfo { ProductInstance_Primary = new ProductInstancePermissions(), ProductInstance_Secondary = new ProductInstancePermissions() };
+                return new LicenseState2(noProductInstances, ActivationType.None,
                     notActivated(LicenseConstraint2.Users), notActivated(LicenseConstraint2.SmsCredits), notActivated(LicenseConstraint2.ExpiryDate),
                     new List<LicenseParameterState2> { new LicenseParameterState2(LicenseStatus.NotActivated, LicenseConstraint2.Feature, "", "LIC_MODEL_1") },
                     "", 0);

@@ -473,7 +473,7 @@ namespace WELVALIA.Core.Services
         {
             Logger.Trace("Getting JWT hash from request");
 
-            var reqData = WELVALIA.Core.Wcf.WrappedJsonWebHttpBehavior.GetRequestText(operationContext);
+            var reqData = WELVALIA.Core.Wcf.WcfRuntime.GetRequestText(operationContext);
 
             // Only XML message bodies are parsed. Anything else throws WelvaliaWcfInvalidRequest,
             // which HasJWTSecurity rethrows instead of treating it as "no token".

@@ -1,4 +1,5 @@
 using System;
+using System.ServiceModel;
 
 namespace WELVALIA.Core.Wcf
 {
@@ -9,5 +10,24 @@ namespace WELVALIA.Core.Wcf
     public static class WcfRuntime
     {
         public static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+
+        /// <summary>
+        /// The request body the web hosting kept after reading it (Mono's request message can't be
+        /// read a second time).
+        /// </summary>
+        public const string RequestBodyProperty = "WELVALIA.RequestBody";
+
+        /// <summary>
+        /// The request as text: the kept body where there is one, else the request message.
+        /// </summary>
+        public static string GetRequestText(OperationContext operationContext)
+        {
+            object body;
+            if (operationContext.IncomingMessageProperties.TryGetValue(RequestBodyProperty, out body))
+            {
+                return (string)body;
+            }
+            return operationContext.RequestContext.RequestMessage.ToString();
+        }
     }
 }

@@ -95,7 +95,9 @@ namespace WELVALIA.IISFilter
                 }
                 else
                 {
-                    Logger.Trace("Saved startup Windows Identity '{0}' ({1})", startupIdentity.Name, startupIdentity.User);
+                    // Mono has no Windows SIDs (WindowsIdentity.User throws there): the name alone is logged.
+                    Logger.Trace("Saved startup Windows Identity '{0}' ({1})", startupIdentity.Name,
+                        System.Environment.OSVersion.Platform == PlatformID.Unix ? null : startupIdentity.User);
                 }
 
                 // A null handler marks the module as inactive; Init then registers no events.

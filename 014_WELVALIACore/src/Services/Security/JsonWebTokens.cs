@@ -130,11 +130,12 @@ namespace WELVALIA.Core.Services.Security
                 attributes += "; Secure";
 
             // Two Set-Cookie headers in one reply: the workaround inspector reports both under
-            // their real name.
-            context.OutgoingResponse.Headers.Add(HeaderNameCreator.CreateTemporarySetCookieHeaderName("jwt"),
-                WELVALIAConstants.JWTCookieName + "=" + token + attributes + "; HttpOnly");
-            context.OutgoingResponse.Headers.Add(HeaderNameCreator.CreateTemporarySetCookieHeaderName("jwthash"),
-                HashCookieName + "=" + hash + attributes);
+            // their real name. A token set again in the same reply (renewed, then made full)
+            // replaces the earlier one.
+            context.OutgoingResponse.Headers[HeaderNameCreator.CreateTemporarySetCookieHeaderName("jwt")] =
+                WELVALIAConstants.JWTCookieName + "=" + token + attributes + "; HttpOnly";
+            context.OutgoingResponse.Headers[HeaderNameCreator.CreateTemporarySetCookieHeaderName("jwthash")] =
+                HashCookieName + "=" + hash + attributes;
         }
 
         private static string ToBase64Url(byte[] data)

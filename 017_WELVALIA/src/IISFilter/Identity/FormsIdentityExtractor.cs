@@ -22,8 +22,9 @@ namespace WELVALIA.IISFilter.Identity
 			}
 
 			// The forms name goes to the same realm creator as Windows names, so it has to parse
-			// as a Windows user string.
-			return WinUserRealmCreator.CreateFromUserString(identity.Name, false);
+			// as a Windows user string. It is read through IIdentity: Mono's FormsIdentity is no
+			// ClaimsIdentity, whose Name the compiler would otherwise call.
+			return WinUserRealmCreator.CreateFromUserString(((IIdentity)identity).Name, false);
 		}
 
 		protected override string ExtractUserKey(IPrincipal userPrincipal)

@@ -2,7 +2,6 @@ namespace WELVALIA.Services.Connector
 {
     using System.ServiceModel;
 
-    using WELVALIA.Services.Connector.Configuration;
     using WELVALIA.Services.Interfaces;
     using WELVALIA.Services.Interfaces.DTOs;
     using WELVALIA.Services.Interfaces.Exceptions;

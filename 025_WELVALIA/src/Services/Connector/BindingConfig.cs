@@ -28,7 +28,7 @@ namespace WELVALIA.Services.Connector
         {
             get
             {
-                return Helper.GetStringSetting(DomainNameSettingKey);
+                return Helper.GetStringSetting(DomainNameSettingKey, null);
             }
         }
 
@@ -36,7 +36,7 @@ namespace WELVALIA.Services.Connector
         {
             get
             {
-                return Helper.GetStringSetting(DomainUsernameSettingKey);
+                return Helper.GetStringSetting(DomainUsernameSettingKey, null);
             }
         }
 
@@ -44,7 +44,7 @@ namespace WELVALIA.Services.Connector
         {
             get
             {
-                return Helper.GetStringSetting(DomainPasswordSettingKey);
+                return Helper.GetStringSetting(DomainPasswordSettingKey, null);
             }
         }
 
@@ -98,7 +98,7 @@ namespace WELVALIA.Services.Connector
         {
             get
             {
-                return Helper.GetStringSetting(WELVALIAConstants.WELVALIAOverrideUriField);
+                return Helper.GetStringSetting(WELVALIAConstants.WELVALIAOverrideUriField, null);
             }
         }
 

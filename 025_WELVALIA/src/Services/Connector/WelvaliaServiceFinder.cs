@@ -160,7 +160,7 @@ namespace WELVALIA.Services.Connector
 
 				if (!serverVersion.Equals(AssemblyVersion, StringComparison.InvariantCulture))
 				{
-					throw new WelvaliaServerVersionMismatchException(AssemblyVersion, serverVersion);
+					throw new WelvaliaServerVersionMismatchException(new Version(AssemblyVersion), new Version(serverVersion));
 				}
 
 				return true;

@@ -199,12 +199,13 @@ namespace WELVALIA.Services.Connector.Services
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
         /// <summary>
-        /// Returns without throwing unless the inner exception is a WebException carrying an HTTP
-        /// 400 response whose body names both ExceptionClass and Message.
+        /// Returns without throwing unless the exception or its inner exception is a WebException
+        /// carrying an HTTP 400 response whose body names both ExceptionClass and Message.
         /// </summary>
         static private void TryThrowFaultExceptionFromWebResponse(Exception e)
         {
-            var webEx = e.InnerException as System.Net.WebException;
+            // Mono's WCF client throws the WebException itself rather than wrapping it.
+            var webEx = e.InnerException as System.Net.WebException ?? e as System.Net.WebException;
             if (webEx == null)
                 return;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Services.Interfaces.StringEnums;
 using WELVALIA.Utilities.DateTimeExtensions;
-using WELVALIA.Utilities.JSON;
 using WELVALIA.Utilities.Network;
 
 namespace WELVALIA.Services.Connector.Statistics

@@ -20,7 +20,7 @@ namespace WELVALIA.Services.Shared.Settings
     public class AuthApiSettings
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
-        private static readonly string AuthApiScope = ComponentType.AuthApi.GetStringValue();
+        private static readonly string AuthApiScope = SettingsScope.AuthApi.GetStringValue();
 
         private const string NewCredentialsBaseName = "New Credentials";
         private const string ConsumerSettingsKey = "api_consumers";

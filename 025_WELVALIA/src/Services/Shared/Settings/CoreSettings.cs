@@ -10,7 +10,7 @@ namespace WELVALIA.Services.Shared.Settings
     /// </summary>
     public class CoreSettings
     {
-        private static readonly string CoreScope = ComponentType.Core.GetStringValue();
+        private static readonly string CoreScope = SettingsScope.Core.GetStringValue();
 
         private const string MobileAppTokenNameKey = "mobile_app_token_name";
         private const string MobileAppPinEnforcedKey = "mobile_app_pin_enforced";

@@ -20,7 +20,7 @@ namespace WELVALIA.Services.Shared.Settings
             _settings = settings;
         }
 
-        public void Set(ComponentType component, string key, string value)
+        public void Set(SettingsScope component, string key, string value)
         {
             _settings.SetSetting(component.GetStringValue(), key, value);
         }
@@ -31,12 +31,12 @@ namespace WELVALIA.Services.Shared.Settings
         }
 
         /// <summary>
-        /// Gets a list of all components based on the ComponentType StringEnums
+        /// Gets a list of all components based on the SettingsScope StringEnums
         /// </summary>
         public List<string> GetComponents()
         {
-            // Lists the string value of every ComponentType member, in enum order.
-            var type = new List<ComponentType>((ComponentType[])Enum.GetValues(typeof(ComponentType)));
+            // Lists the string value of every SettingsScope member, in enum order.
+            var type = new List<SettingsScope>((SettingsScope[])Enum.GetValues(typeof(SettingsScope)));
             var result = type.Select(x => x.GetStringValue()).ToList();
             return result;
         }

@@ -14,7 +14,7 @@ namespace WELVALIA.Services.Shared.Settings
     public class OwaSettings
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
-        private static readonly string OwaScope = ComponentType.OWA.GetStringValue();
+        private static readonly string OwaScope = SettingsScope.OWA.GetStringValue();
         private const string AllowNon2FaUsersKey = "AllowNon2FaUsers";
 
         private readonly ISettingsService _settings;

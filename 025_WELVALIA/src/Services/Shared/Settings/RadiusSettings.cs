@@ -31,7 +31,7 @@ namespace WELVALIA.Services.Shared.Settings
         {
             _settings = settings;
 
-            var setting = Option.Create(_settings.GetSetting(ComponentType.RADIUS.GetStringValue(), ServersSettingName));
+            var setting = Option.Create(_settings.GetSetting(SettingsScope.RADIUS.GetStringValue(), ServersSettingName));
 
             if (!setting.HasValue)
             {
@@ -173,7 +173,7 @@ namespace WELVALIA.Services.Shared.Settings
 
         private void SaveServerSettings()
         {
-            _settings.SetSetting(ComponentType.RADIUS.GetStringValue(), ServersSettingName, JsonConvert.SerializeObject(_servers));
+            _settings.SetSetting(SettingsScope.RADIUS.GetStringValue(), ServersSettingName, JsonConvert.SerializeObject(_servers));
          
         }
 

@@ -42,12 +42,12 @@ namespace WELVALIA.Services.Shared.Stubbed
             // The lists are stored as JSON text, so later changes to them do not reach the stored
             // setting. The shared client and attribute lists appear in full under each server.
             var radiusJson = JsonConvert.SerializeObject(radiusServers);
-            SetSetting(StringEnums.GetStringValue(ComponentType.RADIUS), "Servers", radiusJson);
+            SetSetting(StringEnums.GetStringValue(SettingsScope.RADIUS), "Servers", radiusJson);
 
             var apiConsumers = new List<AuthApiConsumerSettings> { new AuthApiConsumerSettings { ApiUsername = "testuser", ApiPassword = "Password123", Name = "InMemory Consumer" } };
             var apiJson = JsonConvert.SerializeObject(apiConsumers);
-            SetSetting(StringEnums.GetStringValue(ComponentType.AuthApi), "api_consumers", apiJson);
-            SetSetting(StringEnums.GetStringValue(ComponentType.AuthApi), "api_enabled", true.ToString());
+            SetSetting(StringEnums.GetStringValue(SettingsScope.AuthApi), "api_consumers", apiJson);
+            SetSetting(StringEnums.GetStringValue(SettingsScope.AuthApi), "api_enabled", true.ToString());
         }
 
         public Setting GetSetting(string component, string key)

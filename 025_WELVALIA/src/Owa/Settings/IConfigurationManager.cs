@@ -1,0 +1,7 @@
+namespace WELVALIA.Owa.Settings
+{
+    public interface IConfigurationManager
+    {
+        string GetAppSetting(string name);
+    }
+}

@@ -1,0 +1,229 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using WELVALIA.Constants;
+using WELVALIA.Core.WindowsService;
+using WELVALIA.Utilities;
+using WELVALIA.Utilities.Logging;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace IdentityProvider.Tests
+{
+    /// <summary>
+    /// The core on localhost (app.config) with its program data in a scratch folder, and the
+    /// identity provider's example site served by the example host on a free port, with its own
+    /// certificate store; one configuration ("main") is saved in the core for the test parties.
+    /// </summary>
+    public sealed class IdentityProviderSite : IDisposable
+    {
+        public const string ConfigurationPath = "main";
+        private const string CoreAddress = "http://localhost:18122/";
+        private static readonly string[] TestOnlyAssemblies = { "xunit", "Microsoft.TestPlatform", "Microsoft.VisualStudio", "testhost", "IdentityProvider.Tests" };
+
+        private readonly WelvaliaCoreService _core = new WelvaliaCoreService();
+        private readonly Process _host;
+        private readonly string _scratch;
+
+        public Uri BaseUri { get; }
+        public string SiteUrl => BaseUri.OriginalString.TrimEnd('/');
+        public UpstreamIdentityProvider Upstream { get; }
+        public TestServiceProvider ServiceProvider { get; }
+
+        public IdentityProviderSite()
+        {
+            _scratch = Path.Combine(Path.GetTempPath(), "idp-tests-" + Guid.NewGuid().ToString("N"));
+            UseScratchProgramData(Path.Combine(_scratch, "programdata"));
+            WelvaliaLoggingConfiguration.ConfigureServiceLogging("IdentityProviderTests", false);
+            WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
+            _core.Start();
+
+            string output = AppDomain.CurrentDomain.BaseDirectory;
+            string repo = output;
+            while (!File.Exists(Path.Combine(repo, "Security.slnx")))
+                repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
+            string root = Path.Combine(_scratch, "site");
+            string site = Path.Combine(repo, "examples", "IdentityProviderSite");
+            Directory.CreateDirectory(Path.Combine(root, "bin"));
+            foreach (string file in Directory.GetFiles(site))
+                File.Copy(file, Path.Combine(root, Path.GetFileName(file)));
+            foreach (string file in Directory.GetFiles(output).Where(f => f.EndsWith(".dll") || f.EndsWith(".compiled")).Where(f => !TestOnlyAssemblies.Any(Path.GetFileName(f).StartsWith)))
+                File.Copy(file, Path.Combine(root, "bin", Path.GetFileName(file)));
+            string webConfig = Path.Combine(root, "web.config");
+            File.WriteAllText(webConfig, File.ReadAllText(webConfig).Replace("localhost:8002", new Uri(CoreAddress).Authority));
+
+            // The site's certificate goes into a certificate store of its own (Mono keeps the
+            // user's store under XDG_CONFIG_HOME).
+            string configHome = Path.Combine(_scratch, "config");
+            Run("bash", $"\"{Path.Combine(root, "make-certificate.sh")}\" \"{root}\"", configHome);
+
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            BaseUri = new Uri($"http://localhost:{port}/");
+            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(output, "AspNetHost.exe")}\" --root \"{root}\" --port {port}")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = configHome;
+            _host = Process.Start(start);
+            _host.OutputDataReceived += (s, e) => { };
+            _host.ErrorDataReceived += (s, e) => { };
+            _host.BeginOutputReadLine();
+            _host.BeginErrorReadLine();
+
+            // The first request starts the application; the metadata address of a configuration
+            // not yet saved registers the identity provider with the core.
+            using (var browser = new Browser(BaseUri))
+            {
+                DateTime until = DateTime.UtcNow.AddSeconds(90);
+                while (true)
+                {
+                    try
+                    {
+                        browser.GetText(ConfigurationPath + "/metadata/ToServiceProviders");
+                        break;
+                    }
+                    catch (Exception) when (DateTime.UtcNow < until && !_host.HasExited)
+                    {
+                        Thread.Sleep(500);
+                    }
+                }
+            }
+
+            Upstream = new UpstreamIdentityProvider(Certificates.Create("upstream-idp", _scratch));
+            var component = ((JArray)Manage("GetComponentSettings", new { componentType = "identity_provider_connector" })).Single();
+            string componentKey = (string)component["Info"]["Key"];
+            Manage("SetComponentSettings", new { componentType = "identity_provider_connector", components = new[] { new { Info = new { Key = componentKey }, Settings = new { SiteUrl = SiteUrl } } } });
+            Manage("CreateIdentityProviderConfiguration", new
+            {
+                componentKey,
+                configuration = new
+                {
+                    Name = "Main",
+                    Path = ConfigurationPath,
+                    Enabled = true,
+                    AllowNon2FaUsers = true,
+                    RealmMode = 0,
+                    OriginalIdentityProvider = new
+                    {
+                        ConfigurationType = 1,
+                        SingleSignOnDestination = UpstreamIdentityProvider.SingleSignOnDestination,
+                        SingleLogoutDestination = UpstreamIdentityProvider.SingleLogoutDestination,
+                        SignatureValidationCertificate = Certificates.ToPem(Upstream.Certificate),
+                    },
+                    ServiceProviders = new[]
+                    {
+                        new
+                        {
+                            DisplayName = "Test SP",
+                            ConfigurationType = 1,
+                            Issuer = TestServiceProvider.Issuer,
+                            SingleSignOnDestination = TestServiceProvider.AssertionConsumerService,
+                            SingleLogoutResponseDestination = TestServiceProvider.SingleLogoutService,
+                            ClaimsTranslationRules = new[] { new { RuleType = 2, RuleParams = new[] { ClaimTypesCopied.From, ClaimTypesCopied.To } } },
+                        }
+                    },
+                }
+            });
+            using (var browser = new Browser(BaseUri))
+            {
+                ServiceProvider = new TestServiceProvider(browser.GetText(ConfigurationPath + "/metadata/ToServiceProviders"));
+                Upstream.TrustProxy(browser.GetText(ConfigurationPath + "/metadata/ToIdentityProvider"));
+            }
+        }
+
+        /// <summary>
+        /// The copy rule of the test service provider: the e-mail claim, copied to a name claim.
+        /// </summary>
+        public static class ClaimTypesCopied
+        {
+            public const string From = "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/emailaddress";
+            public const string To = "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/name";
+        }
+
+        public Browser CreateBrowser()
+        {
+            return new Browser(BaseUri);
+        }
+
+        /// <summary>
+        /// A management call (JSON over HTTP, as the web console makes it).
+        /// </summary>
+        public static JToken Manage(string method, object request)
+        {
+            using (var client = new WebClient())
+            {
+                client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                string answer = client.UploadString(CoreAddress + "manage/v2/" + method, JObject.FromObject(request).ToString());
+                return answer.Length == 0 ? null : JToken.Parse(answer);
+            }
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (!_host.HasExited) _host.Kill();
+                _host.WaitForExit(10000);
+            }
+            finally
+            {
+                _core.Stop();
+                try { Directory.Delete(_scratch, true); } catch (IOException) { }
+            }
+        }
+
+        internal static void Run(string program, string arguments, string configHome)
+        {
+            var start = new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = configHome;
+            using (var process = Process.Start(start))
+            {
+                string error = process.StandardError.ReadToEnd();
+                process.StandardOutput.ReadToEnd();
+                Assert.True(process.WaitForExit(60000) && process.ExitCode == 0, program + " " + arguments + ": " + error);
+            }
+        }
+
+        /// <summary>
+        /// Points every program-data path at a scratch folder (Mono fixes the common application
+        /// data folder at /usr/share).
+        /// </summary>
+        private static void UseScratchProgramData(string scratch)
+        {
+            var programData = WELVALIAConstants.LocalDataFolderLocation;
+            foreach (var field in typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(string) && !f.IsLiteral))
+            {
+                var value = (string)field.GetValue(null);
+                if (value != null && value.StartsWith(programData))
+                    field.SetValue(null, scratch + value.Substring(programData.Length));
+            }
+            Directory.CreateDirectory(scratch);
+        }
+
+        /// <summary>
+        /// The web-console admin as the installer writes it: the salted hash and the salt, encrypted.
+        /// </summary>
+        private static void WriteWebAdminConfig(string user, string password)
+        {
+            var salt = CryptoHelper.generateSalt();
+            var config = new AppConfig(WELVALIAConstants.WebAdminConfigFile);
+            config.Set("WebConsoleUser", user);
+            config.Set("WebConsolePassword", CryptoHelper.EncryptStringToStringWithIV_Aes(CryptoHelper.HashDataWithoutSalt(password + ".ALRILIX." + salt)));
+            config.Set("WebConsolePasswordSalt", CryptoHelper.EncryptStringToStringWithIV_Aes(salt));
+            config.Save();
+        }
+    }
+}
