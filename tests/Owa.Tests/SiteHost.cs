@@ -10,7 +10,8 @@ using System.Threading;
 namespace Owa.Tests
 {
     /// <summary>
-    /// Runs the example host (examples/AspNetHost) on a copy of examples/OwaSite whose bin/ holds the
+    /// Runs the example host (examples/AspNetHost) on a copy of examples/OwaSite (copied beside the
+    /// tests) whose bin/ holds the
     /// module, its dependencies and the Exchange marker, its connector pointed at the given port on
     /// localhost; stops it when disposed.
     /// </summary>
@@ -26,18 +27,11 @@ namespace Owa.Tests
         public SiteHost(int corePort)
         {
             string output = AppDomain.CurrentDomain.BaseDirectory;
-            string repo = output;
-            while (!File.Exists(Path.Combine(repo, "Security.slnx")))
-            {
-                repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
-            }
-
             Root = Path.Combine(Path.GetTempPath(), "owa-site-" + Guid.NewGuid().ToString("N"));
-            string site = Path.Combine(repo, "examples", "OwaSite");
+            string site = Path.Combine(output, "OwaSite");
             foreach (string file in Directory.GetFiles(site, "*", SearchOption.AllDirectories))
             {
                 string relative = file.Substring(site.Length + 1);
-                if (relative.StartsWith("bin") || relative.StartsWith("obj") || relative.StartsWith("ExchangeMarker") || relative.EndsWith(".cs") || relative.EndsWith(".csproj")) continue;
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Root, relative)));
                 File.Copy(file, Path.Combine(Root, relative));
             }
