@@ -8,10 +8,13 @@ using Microsoft.ManagementConsole.Advanced;
 using WELVALIA.Management.MMC;
 using WELVALIA.Management.MMC.Computers;
 using WELVALIA.Management.MMC.Domain;
+using WELVALIA.Management.MMC.Radius;
 using WELVALIA.Management.MMC.HardTokens;
 using WELVALIA.Management.MMC.Root;
 using WELVALIA.Management.MMC.Settings;
+using WELVALIA.Management.MMC.UI.Controls;
 using WELVALIA.Management.MMC.UI.ViewModels;
+using WELVALIA.Management.MMC.WpfInterop;
 using WELVALIA.Services.Shared.Statistics.Mmc;
 using Action = Microsoft.ManagementConsole.Action;
 using MmcConsole = Microsoft.ManagementConsole.Console;
@@ -47,6 +50,10 @@ namespace MmcHost
                 _out.WriteLine("[dialog] {0}: {1}", p.Caption, p.Text);
                 return p.Buttons == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
             };
+            // Under Mono, the HTTP client finishes its requests through the calling thread's
+            // synchronization context, which this thread blocks while it waits for the answer:
+            // WinForms must not install its own here.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             var snapIn = new ManagementSnapIn();
             Root = (RootFormView)Show(snapIn.RootNode);
             return snapIn;
@@ -84,10 +91,20 @@ namespace MmcHost
         {
             foreach (var server in snapIn.ScopeNodeMap[MmcTabs.Radius].Children.ToList())
             {
-                _out.WriteLine("RADIUS server {0}:", server.DisplayName);
+                _out.WriteLine("RADIUS clients of {0}:", server.DisplayName);
                 var clients = (MmcListView)Show(server);
                 clients.HostAction(Tagged(clients.ActionsPaneItems, "NewClient"));
-                _out.WriteLine("  added:");
+                _out.WriteLine("  after adding one:");
+                Report(clients);
+                // Properties of the new client: a name, an address and a secret, then OK.
+                clients.SelectionData.ShowPropertySheet("RADIUS Client Properties");
+                var sheet = clients.SelectionData.HostPropertySheet;
+                var client = ((RadiusClientPropertyPage)sheet.Pages[0]).ViewModel;
+                client.Name = "vpn";
+                client.IpAddress = "192.0.2.10";
+                client.SharedSecret = "s3cret";
+                sheet.HostOK();
+                _out.WriteLine("  after editing it:");
                 Report(clients);
                 clients.HostDelete();
                 _out.WriteLine("  after deleting it:");
@@ -100,10 +117,14 @@ namespace MmcHost
         /// </summary>
         public void ApiCredentials(ManagementSnapIn snapIn)
         {
+            _out.WriteLine("API credentials:");
             var credentials = (MmcListView)Show(snapIn.ScopeNodeMap[MmcTabs.AuthApi]);
+            // The new set's property sheet opens: it is named, then closed with OK.
             credentials.HostAction(Tagged(credentials.ActionsPaneItems, "NewCredentials"));
-            credentials.SelectionData.HostPropertySheet?.HostOK();
-            _out.WriteLine("API credentials after adding:");
+            var sheet = credentials.SelectionData.HostPropertySheet;
+            ((WpfPropertyPageFor<AuthApiCredentialsControl, AuthApiCredentialsViewModel>)sheet.Pages[0]).ViewModel.Name = "MMC set";
+            sheet.HostOK();
+            _out.WriteLine("  after adding a set:");
             Report(credentials);
         }
 
@@ -112,6 +133,7 @@ namespace MmcHost
         /// </summary>
         public void ImportHardTokens(ManagementSnapIn snapIn, string pskcFile, string password)
         {
+            _out.WriteLine("hard tokens:");
             var tokens = (MmcListView)Show(snapIn.ScopeNodeMap[MmcTabs.HardTokens]);
             WhenOpen<ImportHardTokensForm>(form =>
             {
@@ -123,7 +145,7 @@ namespace MmcHost
                 form.OnLoadHardTokensFile(form, EventArgs.Empty);
             });
             tokens.HostAction(Tagged(tokens.ActionsPaneItems, "Import"));
-            _out.WriteLine("hard tokens after the import:");
+            _out.WriteLine("  after importing {0}:", Path.GetFileName(pskcFile));
             Report(tokens);
         }
 

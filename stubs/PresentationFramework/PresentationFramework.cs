@@ -64,7 +64,35 @@ namespace System.Windows.Controls
     {
     }
 
-    public class Button : ContentControl
+    public class Button : Primitives.ButtonBase
+    {
+    }
+
+    public class RadioButton : Primitives.ToggleButton
+    {
+    }
+
+    public class GroupBox : ContentControl
+    {
+    }
+
+    public class Panel : FrameworkElement
+    {
+    }
+
+    public class StackPanel : Panel
+    {
+    }
+
+    public class DockPanel : Panel
+    {
+    }
+
+    public class ItemsControl : Control
+    {
+    }
+
+    public class ListBox : Primitives.Selector
     {
     }
 
@@ -112,7 +140,26 @@ namespace System.Windows.Controls
         public event RoutedEventHandler PasswordChanged;
     }
 
-    public class ListView : Control
+    public class ListView : ListBox
+    {
+    }
+}
+
+namespace System.Windows.Controls.Primitives
+{
+    public class ButtonBase : ContentControl
+    {
+    }
+
+    public class ToggleButton : ButtonBase
+    {
+    }
+
+    public class Selector : ItemsControl
+    {
+    }
+
+    public class Popup : FrameworkElement
     {
     }
 }

@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using WELVALIA.Constants;
 using WELVALIA.Core.WindowsService;
@@ -38,16 +39,9 @@ namespace IISFilter.Tests
 
         public SiteHost()
         {
-            StartCore();
-            _core = new WelvaliaCoreService();
-            _core.Start();
-
             string output = AppDomain.CurrentDomain.BaseDirectory;
-            string repo = output;
-            while (!File.Exists(Path.Combine(repo, "Security.slnx")))
-                repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
             string root = Path.Combine(_scratch, "site");
-            string site = Path.Combine(repo, "examples", "IISFilterSite");
+            string site = Path.GetFullPath(Path.Combine(ThisFolder(), "..", "..", "examples", "IISFilterSite"));
             foreach (string file in Directory.GetFiles(site, "*", SearchOption.AllDirectories))
             {
                 string relative = file.Substring(site.Length + 1);
@@ -61,6 +55,10 @@ namespace IISFilter.Tests
             Directory.CreateDirectory(bin);
             foreach (string file in SiteAssemblies(output).Concat(new[] { Path.Combine(output, "libNetapi32.so") }))
                 File.Copy(file, Path.Combine(bin, Path.GetFileName(file)));
+
+            StartCore();
+            _core = new WelvaliaCoreService();
+            _core.Start();
 
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -96,6 +94,11 @@ namespace IISFilter.Tests
             }
         }
 
+        private static string ThisFolder([CallerFilePath] string file = null)
+        {
+            return Path.GetDirectoryName(file);
+        }
+
         /// <summary>
         /// Points the core's program-data paths at the scratch folder and gives it the web console
         /// administrator it needs to start.
@@ -120,12 +123,12 @@ namespace IISFilter.Tests
         }
 
         /// <summary>
-        /// The site's assembly and what it references from the output folder (not the core's).
+        /// The site's marker assembly, the filter and what it references from the output folder.
         /// </summary>
         private static IEnumerable<string> SiteAssemblies(string output)
         {
             var found = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            var pending = new Queue<string>(new[] { "WELVALIA.Owa.Runner" });
+            var pending = new Queue<string>(new[] { "WELVALIA.Owa.Runner", "WELVALIA.IISFilter" });
             while (pending.Count > 0)
             {
                 string file = Path.Combine(output, pending.Dequeue() + ".dll");

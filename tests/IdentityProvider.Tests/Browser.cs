@@ -42,9 +42,12 @@ namespace IdentityProvider.Tests
             return _client.PostAsync(url, new FormUrlEncodedContent(fields)).Result;
         }
 
+        /// <summary>
+        /// JSON as a page's script sends it with XMLHttpRequest.send(string): as text/plain.
+        /// </summary>
         public string PostJson(string url, string json)
         {
-            return Text(_client.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json")).Result);
+            return Text(_client.PostAsync(url, new StringContent(json, Encoding.UTF8, "text/plain")).Result);
         }
 
         /// <summary>

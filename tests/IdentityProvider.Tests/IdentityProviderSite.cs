@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -25,6 +26,7 @@ namespace IdentityProvider.Tests
     /// </summary>
     public sealed class IdentityProviderSite : IDisposable
     {
+        public const string Collection = "Identity provider site";
         public const string ConfigurationPath = "main";
         private const string CoreAddress = "http://localhost:18122/";
         private static readonly string[] TestOnlyAssemblies = { "xunit", "Microsoft.TestPlatform", "Microsoft.VisualStudio", "testhost", "IdentityProvider.Tests" };
@@ -47,9 +49,7 @@ namespace IdentityProvider.Tests
             _core.Start();
 
             string output = AppDomain.CurrentDomain.BaseDirectory;
-            string repo = output;
-            while (!File.Exists(Path.Combine(repo, "Security.slnx")))
-                repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
+            string repo = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourceFile()), "..", ".."));
             string root = Path.Combine(_scratch, "site");
             string site = Path.Combine(repo, "examples", "IdentityProviderSite");
             Directory.CreateDirectory(Path.Combine(root, "bin"));
@@ -185,6 +185,11 @@ namespace IdentityProvider.Tests
             }
         }
 
+        private static string SourceFile([CallerFilePath] string path = null)
+        {
+            return path;
+        }
+
         internal static void Run(string program, string arguments, string configHome)
         {
             var start = new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
@@ -225,5 +230,10 @@ namespace IdentityProvider.Tests
             config.Set("WebConsolePasswordSalt", CryptoHelper.EncryptStringToStringWithIV_Aes(salt));
             config.Save();
         }
+    }
+
+    [CollectionDefinition(IdentityProviderSite.Collection)]
+    public class IdentityProviderSiteCollection : ICollectionFixture<IdentityProviderSite>
+    {
     }
 }

@@ -47,7 +47,7 @@ namespace IdentityProvider.Tests
 
         public Saml2AuthnRequest ReadAuthnRequest(HttpResponseMessage redirect, out string relayState)
         {
-            Assert.Equal(HttpStatusCode.Found, redirect.StatusCode);
+            Assert.True(redirect.StatusCode == HttpStatusCode.Found, redirect.Content.ReadAsStringAsync().Result);
             Assert.StartsWith(SingleSignOnDestination + "?", redirect.Headers.Location.OriginalString);
             var request = new Saml2AuthnRequest(_config);
             var binding = new Saml2RedirectBinding();

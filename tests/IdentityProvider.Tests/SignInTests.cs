@@ -1,9 +1,15 @@
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Security.Claims;
 using System.Text.RegularExpressions;
 using ITfoxtec.Identity.Saml2.Schemas;
 using Newtonsoft.Json.Linq;
+using WELVALIA.Core.Storage;
+using WELVALIA.Core.Users.Security;
+using WELVALIA.Core.WindowsService;
+using WELVALIA.Services.Interfaces.DTOs;
+using WELVALIA.Utilities.Realms;
 using Xunit;
 
 namespace IdentityProvider.Tests
@@ -12,7 +18,8 @@ namespace IdentityProvider.Tests
     /// The sign-ins as a browser goes through them: the service provider's request, the upstream
     /// identity provider's answer, the 2FA screen, and the signed answer to the service provider.
     /// </summary>
-    public class SignInTests : IClassFixture<IdentityProviderSite>
+    [Collection(IdentityProviderSite.Collection)]
+    public class SignInTests
     {
         private const string Path = IdentityProviderSite.ConfigurationPath;
         private readonly IdentityProviderSite _site;
@@ -64,6 +71,81 @@ namespace IdentityProvider.Tests
                 Assert.Equal("alice@example.com", response.ClaimsIdentity.FindFirst(ClaimTypes.NameIdentifier).Value);
                 Assert.Equal("alice@example.com", response.ClaimsIdentity.FindFirst(IdentityProviderSite.ClaimTypesCopied.To).Value);
                 Assert.Contains("<b>Logged in as:</b> alice@example.com", browser.GetText(Path));
+            }
+        }
+
+        [Fact]
+        public void UserWith2FaIsNotSignedInWithoutTheSecondFactor()
+        {
+            // The first sign-in registers the user in the configuration's realm, without 2FA.
+            using (var browser = _site.CreateBrowser())
+            {
+                var token = SignInUpstream(browser, browser.Get(_site.ServiceProvider.LoginRequestUrl(out _)), "bob@example.com");
+                Assert.True((bool)Action(browser, token, "StartTwoFactorAuthentication")["response"]["Whitelisted"]);
+            }
+            var realmKey = new UserRealm { Type = "auth", Id = "esaidpconnector_example.com" }.ExtractRealmKey();
+            var userStorage = NinjectKernel.Get<IStorageProvider>().Get().userStorage;
+            var user = userStorage.GetUser(realmKey, "bob").Value;
+            user.EnabledCredentials = new EnabledCredentials(false, true, false, false, false);
+            userStorage.SaveUser(user, false);
+
+            using (var browser = _site.CreateBrowser())
+            {
+                var token = SignInUpstream(browser, browser.Get(_site.ServiceProvider.LoginRequestUrl(out _)), "bob@example.com");
+
+                // The core is not activated: it refuses to start 2FA, and the OTP is not taken.
+                var start = Action(browser, token, "StartTwoFactorAuthentication");
+                var authenticate = Action(browser, token, "Authenticate", new JObject { ["name"] = "otp", ["value"] = "123456" });
+                System.IO.File.WriteAllText("/tmp/idp-2fa.txt", start + "\n" + authenticate);
+                Assert.NotNull((string)start["error"]);
+                Assert.NotEqual(true, (bool?)authenticate["response"]?["Authenticated"]);
+                Assert.Equal("Your session has expired", browser.GetText(Path + "/auth_finalize"));
+                Assert.Contains("<b>Not logged in</b>", browser.GetText(Path));
+            }
+        }
+
+        [Fact]
+        public void IdentityProviderInitiatedSignInAndSignOut()
+        {
+            using (var browser = _site.CreateBrowser())
+            {
+                var status = browser.GetText(Path);
+                Assert.Contains("<b>Not logged in</b>", status);
+                var signInToServiceProvider = Regex.Match(status, "action=\"([^\"]*/Auth/IdpInitiatedLogin/[0-9a-f]+)\"").Groups[1].Value;
+
+                var token = SignInUpstream(browser, browser.Post(signInToServiceProvider, new Dictionary<string, string>()), "carol@example.com");
+                Assert.True((bool)Action(browser, token, "StartTwoFactorAuthentication")["response"]["Whitelisted"]);
+                var response = _site.ServiceProvider.ReadResponse(Browser.ReadForm(browser.GetText(Path + "/auth_finalize")));
+                Assert.Equal(Saml2StatusCodes.Success, response.Status);
+                Assert.Null(response.InResponseTo);
+                Assert.Equal("carol@example.com", response.ClaimsIdentity.FindFirst(ClaimTypes.NameIdentifier).Value);
+
+                var logoutRequest = _site.Upstream.ReadLogoutRequest(Browser.ReadForm(Browser.Text(browser.Post(Path + "/Auth/IdpInitiatedLogout", new Dictionary<string, string>()))));
+                Assert.Equal("carol@example.com", logoutRequest.NameId.Value);
+                var answer = _site.Upstream.RespondLogout(logoutRequest, _site.SiteUrl + "/" + Path + "/Auth/LogoutResponse");
+                var selfPost = Browser.ReadForm(browser.Submit(answer));
+                var back = browser.Post(selfPost.Action, selfPost.Fields);
+                Assert.Equal(HttpStatusCode.Found, back.StatusCode);
+                Assert.Equal(_site.SiteUrl + "/" + Path, back.Headers.Location.OriginalString);
+                Assert.Contains("<b>Not logged in</b>", browser.GetText(Path));
+            }
+        }
+
+        [Fact]
+        public void SingleLogoutFromTheIdentityProviderSignsOut()
+        {
+            using (var browser = _site.CreateBrowser())
+            {
+                var token = SignInUpstream(browser, browser.Get(_site.ServiceProvider.LoginRequestUrl(out _)), "dave@example.com");
+                Action(browser, token, "StartTwoFactorAuthentication");
+                Assert.Contains("<b>Logged in as:</b> dave@example.com", browser.GetText(Path));
+
+                var request = _site.Upstream.LogoutRequest("dave@example.com", _site.SiteUrl + "/" + Path + "/Auth/SingleLogout");
+                var answer = Browser.ReadForm(browser.Submit(Browser.ReadForm(browser.Submit(request))));
+
+                Assert.Equal(UpstreamIdentityProvider.SingleLogoutDestination, answer.Action);
+                Assert.Equal(Saml2StatusCodes.Success, _site.Upstream.ReadLogoutResponse(answer).Status);
+                Assert.Contains("<b>Not logged in</b>", browser.GetText(Path));
             }
         }
     }

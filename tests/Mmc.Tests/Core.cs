@@ -26,12 +26,13 @@ namespace Mmc.Tests
         {
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 return;
-            var display = 90 + Process.GetCurrentProcess().Id % 100;
-            _xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -nolisten tcp -terminate") { UseShellExecute = false });
+            // Xvfb picks a free display and writes its number once it accepts connections.
+            _xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -terminate") { UseShellExecute = false, RedirectStandardOutput = true });
             AppDomain.CurrentDomain.DomainUnload += (sender, e) => _xvfb.Kill();
-            for (var i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + display); i++)
-                Thread.Sleep(100);
-            Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
+            Environment.SetEnvironmentVariable("DISPLAY", ":" + _xvfb.StandardOutput.ReadLine());
+            // WinForms opens its connection now and keeps it while the tests run; Xvfb ends
+            // (-terminate) when the last connection closes.
+            System.Windows.Forms.Screen.PrimaryScreen.ToString();
         }
     }
 

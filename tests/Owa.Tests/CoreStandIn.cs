@@ -20,7 +20,7 @@ namespace Owa.Tests
     /// tests answer the module from this stand-in: users by SID, their OTP, their 2FA state, the OWA
     /// settings, and the faults the core sends.
     /// </summary>
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
     public sealed class CoreStandIn : IDiscoveryService, IAuthenticationService, ISettingsService, IStatisticsService, IDisposable
     {
         private readonly ServiceHost _host;

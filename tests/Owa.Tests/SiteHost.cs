@@ -11,9 +11,8 @@ namespace Owa.Tests
 {
     /// <summary>
     /// Runs the example host (examples/AspNetHost) on a copy of examples/OwaSite (copied beside the
-    /// tests) whose bin/ holds the
-    /// module, its dependencies and the Exchange marker, its connector pointed at the given port on
-    /// localhost; stops it when disposed.
+    /// tests) whose bin/ holds the module, its dependencies and the Exchange marker, its connector
+    /// pointed at the given port on localhost; stops it when disposed.
     /// </summary>
     public sealed class SiteHost : IDisposable
     {
