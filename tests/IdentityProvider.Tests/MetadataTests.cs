@@ -37,7 +37,7 @@ namespace IdentityProvider.Tests
                 Assert.Equal(certificate.Thumbprint, toServiceProviders.IdPSsoDescriptor.SigningCertificates.Single().Thumbprint);
 
                 var pemFile = browser.Get(Path + "/Certificate/ToServiceProviders/Signing/pem");
-                Assert.Equal("esaidentityprovider_ToServiceProviders_Signing.pem", pemFile.Content.Headers.ContentDisposition?.FileName?.Trim('"') ?? pemFile.Headers.GetValues("Content-Disposition").Single());
+                Assert.Equal("esaidentityprovider_ToServiceProviders_Signing.pem", pemFile.Content.Headers.ContentDisposition.FileName.Trim('"'));
                 Assert.Equal(pem, Browser.Text(pemFile));
                 var cerFile = browser.Get(Path + "/Certificate/ToServiceProviders/Signing/cer");
                 Assert.Equal(certificate.RawData, cerFile.Content.ReadAsByteArrayAsync().Result);

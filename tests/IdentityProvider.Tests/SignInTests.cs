@@ -62,6 +62,7 @@ namespace IdentityProvider.Tests
             {
                 var token = SignInUpstream(browser, browser.Get(_site.ServiceProvider.LoginRequestUrl(out string requestId)), "alice@example.com");
 
+                Assert.Contains("webloginscreen_onRequest", browser.GetText("webloginscreen.js"));
                 Assert.Equal("Two-factor authentication", (string)Action(browser, token, "GetResources")["response"]["strings"]["title"]);
                 Assert.True((bool)Action(browser, token, "StartTwoFactorAuthentication")["response"]["Whitelisted"]);
                 var response = _site.ServiceProvider.ReadResponse(Browser.ReadForm(browser.GetText(Path + "/auth_finalize")));
@@ -96,9 +97,9 @@ namespace IdentityProvider.Tests
                 // The core is not activated: it refuses to start 2FA, and the OTP is not taken.
                 var start = Action(browser, token, "StartTwoFactorAuthentication");
                 var authenticate = Action(browser, token, "Authenticate", new JObject { ["name"] = "otp", ["value"] = "123456" });
-                System.IO.File.WriteAllText("/tmp/idp-2fa.txt", start + "\n" + authenticate);
-                Assert.NotNull((string)start["error"]);
-                Assert.NotEqual(true, (bool?)authenticate["response"]?["Authenticated"]);
+                Assert.Equal("The subscription for this account was not activated.", (string)start["error"]);
+                Assert.Null(authenticate["response"]);
+                Assert.Contains("subscription", (string)authenticate["error"]);
                 Assert.Equal("Your session has expired", browser.GetText(Path + "/auth_finalize"));
                 Assert.Contains("<b>Not logged in</b>", browser.GetText(Path));
             }

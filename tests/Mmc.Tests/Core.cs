@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using WELVALIA.Constants;
 using WELVALIA.Core.WindowsService;
 using WELVALIA.Utilities;
@@ -46,8 +45,6 @@ namespace Mmc.Tests
         public Core()
         {
             Display.Ensure();
-            // The core and the snap-in share this process (and its thread pool) here.
-            ThreadPool.SetMinThreads(64, 64);
             UseScratchProgramData();
             WelvaliaLoggingConfiguration.ConfigureServiceLogging("MmcTests", true);
             WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
