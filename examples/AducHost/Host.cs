@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.ManagementConsole;
 using WELVALIA.Management.ADUC;
@@ -20,11 +21,16 @@ namespace AducHost
     public class Host : IDisposable
     {
         private readonly TextWriter _out;
-        private readonly Timer _resultsWindows = new Timer { Interval = 100 };
+        private readonly System.Windows.Forms.Timer _resultsWindows = new System.Windows.Forms.Timer { Interval = 100 };
 
         public Host(TextWriter output)
         {
             _out = output;
+            // Mono's HTTP client goes on through the calling thread's synchronization context: on
+            // WinForms' context a page's synchronous call to the core would wait for itself. The
+            // pages use no context of their own, so they run on the default one here.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             MmcConsole.HostMessageBoxHandler = p =>
             {
                 _out.WriteLine("[dialog] {0}: {1}", p.Caption, p.Text);
@@ -153,7 +159,7 @@ namespace AducHost
         /// </summary>
         private static void WhenOpen<TForm>(Action<TForm> action) where TForm : Form
         {
-            var timer = new Timer { Interval = 100 };
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
             {
                 var form = Application.OpenForms.OfType<TForm>().FirstOrDefault();

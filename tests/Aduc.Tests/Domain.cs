@@ -27,11 +27,9 @@ namespace Aduc.Tests
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
             {
-                var display = 90 + Process.GetCurrentProcess().Id % 100;
-                _xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -nolisten tcp -terminate") { UseShellExecute = false });
-                for (var i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + display); i++)
-                    Thread.Sleep(100);
-                Environment.SetEnvironmentVariable("DISPLAY", ":" + display);
+                // Xvfb picks a free display and writes its number when it is ready.
+                _xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
+                Environment.SetEnvironmentVariable("DISPLAY", ":" + _xvfb.StandardOutput.ReadLine());
             }
             Environment.SetEnvironmentVariable("NETAPI32_DOMAINS", "EXAMPLE=example.com=" + DomainGuid);
 

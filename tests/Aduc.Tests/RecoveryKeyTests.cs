@@ -36,7 +36,7 @@ namespace Aduc.Tests
                 host.Close(sheet);
             }
 
-            Assert.Contains("[recovery key] Generate MRK: Windows Logon, PC1", output.ToString());
+            Assert.Contains("[recovery key] Show MRK: Windows Login, PC1 (running as SYSTEM)", output.ToString());
             var management = Connector.Instance.ApiService_Management;
             var machine = management.GetComponentSettings("windows_login").Single().Info.Key;
             Assert.Equal(management.GetMasterRecoveryKeyAndInvalidateAfterLogin(StandardRealms.CreateRealmForAdDomain("example.com"), "alice", machine, "windows_login").Key, key);

@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
+using System.Net;
+using System.Reflection;
 using System.Security;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using WELVALIA.Constants;
+using WELVALIA.Core.WindowsService;
 using WELVALIA.CredentialProvider.NamedPipeProxyService;
 using WELVALIA.CredentialProvider.NamedPipeProxyService.DTOs;
 using WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache;
@@ -17,6 +20,7 @@ using WELVALIA.ExternalComponentCommon;
 using WELVALIA.Services.Interfaces.ApiDTOs;
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Utilities;
+using WELVALIA.Utilities.Logging;
 using Xunit;
 using MessageType = WELVALIA.CredentialProvider.NamedPipeProxyService.DTOs.MessageType;
 
@@ -24,8 +28,9 @@ namespace CredentialProvider.Tests
 {
     /// <summary>
     /// The proxy service as the program starts it, spoken to over its real pipes with 016's own
-    /// PipeClient. No core runs (app.config points the service at a closed local port), so logons go
-    /// through the offline cache. The cache file is the service's own, removed before and after.
+    /// PipeClient. No core runs but in the one test that starts it (app.config points the service at
+    /// the core's test port), so logons go through the offline cache. The cache file is the service's
+    /// own, removed before and after.
     /// </summary>
     public class NamedPipeProxyServiceTests : IDisposable
     {
@@ -61,15 +66,48 @@ namespace CredentialProvider.Tests
         {
             Start();
 
-            var reply = Send(SystemPipe, new Dictionary<string, object>
-            {
-                { "MessageType", MessageType.IsCoreOnline },
-                { "cp_type", CredentialProviderType.Local },
-            });
+            var reply = Send(SystemPipe, IsCoreOnline);
 
             Assert.Equal((byte)MessageType.IsCoreOnline, reply["MessageType"]);
             Assert.Equal((byte)0, reply["core_online"]);
             Assert.Equal("", reply["warning_message"]);
+        }
+
+        [Fact]
+        public void IsCoreOnline_WithTheCore_AnswersOnline_AndOfflineOnceTheCoreStops()
+        {
+            var programData = UseScratchProgramData();
+            try
+            {
+                WelvaliaLoggingConfiguration.ConfigureServiceLogging("CpTests", false);
+                WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
+                var core = new WelvaliaCoreService();
+                core.Start();
+                try
+                {
+                    // The core's first answer can take longer than the service's online check
+                    // (3 seconds here) while it is still starting under Mono: wait for it first.
+                    using (var client = new WebClient())
+                    {
+                        client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                        client.UploadString("http://localhost:18132/Discover", "{\"componentType\":null,\"clientComponentVersion\":null,\"clientComponentCompatibility\":null}");
+                    }
+                    Start();
+                    Assert.Equal((byte)1, Send(SystemPipe, IsCoreOnline)["core_online"]);
+                }
+                finally
+                {
+                    core.Stop();
+                }
+                Assert.Equal((byte)0, Send(SystemPipe, IsCoreOnline)["core_online"]);
+            }
+            finally
+            {
+                var scratch = WELVALIAConstants.LocalDataFolderLocation;
+                foreach (var field in programData)
+                    field.Key.SetValue(null, field.Value);
+                try { Directory.Delete(scratch, true); } catch (IOException) { }
+            }
         }
 
         [Fact]
@@ -154,6 +192,12 @@ namespace CredentialProvider.Tests
             cache.UpdateUser(user, new OfflineOtpHashes { Soft = otps.Select(otp => hashMaker.Compute(otp, Sid)).ToList() }, null, null, impersonation);
         }
 
+        private static Dictionary<string, object> IsCoreOnline => new Dictionary<string, object>
+        {
+            { "MessageType", MessageType.IsCoreOnline },
+            { "cp_type", CredentialProviderType.Local },
+        };
+
         private static Dictionary<string, object> LoginRequest(string method, params string[] parameterNamesAndValues)
         {
             var parameters = new JArray();
@@ -195,6 +239,39 @@ namespace CredentialProvider.Tests
             foreach (var c in text)
                 secure.AppendChar(c);
             return secure;
+        }
+
+        /// <summary>
+        /// Points every program-data path (the core's and the offline cache's) at a scratch folder,
+        /// as the core's tests do; returns the fields' own values to put back.
+        /// </summary>
+        private static Dictionary<FieldInfo, object> UseScratchProgramData()
+        {
+            var scratch = Path.Combine(Path.GetTempPath(), "cp-tests-" + Guid.NewGuid().ToString("N"));
+            var programData = WELVALIAConstants.LocalDataFolderLocation;
+            var original = new Dictionary<FieldInfo, object>();
+            foreach (var field in typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(string) && !f.IsLiteral))
+            {
+                var value = (string)field.GetValue(null);
+                original[field] = value;
+                if (value != null && value.StartsWith(programData))
+                    field.SetValue(null, scratch + value.Substring(programData.Length));
+            }
+            Directory.CreateDirectory(scratch);
+            return original;
+        }
+
+        /// <summary>
+        /// The web-console admin as the installer writes it: the salted hash and the salt, encrypted.
+        /// </summary>
+        private static void WriteWebAdminConfig(string user, string password)
+        {
+            var salt = CryptoHelper.generateSalt();
+            var config = new AppConfig(WELVALIAConstants.WebAdminConfigFile);
+            config.Set("WebConsoleUser", user);
+            config.Set("WebConsolePassword", CryptoHelper.EncryptStringToStringWithIV_Aes(CryptoHelper.HashDataWithoutSalt(password + ".ALRILIX." + salt)));
+            config.Set("WebConsolePasswordSalt", CryptoHelper.EncryptStringToStringWithIV_Aes(salt));
+            config.Save();
         }
 
         private static void DeleteCache()

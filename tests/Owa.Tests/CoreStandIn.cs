@@ -41,12 +41,15 @@ namespace Owa.Tests
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            _host = new ServiceHost(this, new Uri($"net.tcp://localhost:{Port}/"));
+            // One listener for all the services (Mono's net.tcp hangs when several listeners share a port),
+            // each service at its own address on it.
+            var baseUri = new Uri($"net.tcp://localhost:{Port}/");
+            _host = new ServiceHost(this, baseUri);
             var binding = new NetTcpBinding(SecurityMode.None);
-            _host.AddServiceEndpoint(typeof(IDiscoveryService), binding, "DiscoveryService");
-            _host.AddServiceEndpoint(typeof(IAuthenticationService), binding, "AuthenticationService");
-            _host.AddServiceEndpoint(typeof(ISettingsService), binding, "SettingsService");
-            _host.AddServiceEndpoint(typeof(IStatisticsService), binding, "StatisticsService");
+            foreach (var contract in new[] { typeof(IDiscoveryService), typeof(IAuthenticationService), typeof(ISettingsService), typeof(IStatisticsService) })
+            {
+                _host.AddServiceEndpoint(contract, binding, contract.Name.Substring(1), baseUri);
+            }
             _host.Open();
         }
 

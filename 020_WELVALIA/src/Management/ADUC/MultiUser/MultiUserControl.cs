@@ -29,10 +29,10 @@ namespace WELVALIA.Management.ADUC.MultiUser
         public MultiUserControl()
         {
             usersList.Columns.Add("User", 110);
-            usersList.Columns.Add("Locked", 50);
-            usersList.Columns.Add("2FA methods", 110);
+            usersList.Columns.Add("Locked", 48);
+            usersList.Columns.Add("2FA methods", 102);
             usersList.Columns.Add("Last success", 80);
-            usersList.Columns.Add("Failures", 48);
+            usersList.Columns.Add("Failures", 52);
             var unlock = new Button { Text = "Unlock Account", Location = new System.Drawing.Point(6, 296), Size = new System.Drawing.Size(120, 23) };
             var sendApplication = new Button { Text = "Send Application", Location = new System.Drawing.Point(132, 296), Size = new System.Drawing.Size(120, 23) };
             unlock.Click += (sender, e) => UnlockAccountClicked?.Invoke(this, e);
