@@ -16,31 +16,12 @@ namespace Core.Tests
     /// the core started the way the program starts it, on the test port, with its storage in a
     /// scratch program-data folder and nothing activated.
     /// </summary>
-    public class ManagementJobsTests : IClassFixture<ManagementJobsTests.RunningCore>
+    [Collection("Running core")]
+    public class ManagementJobsTests
     {
-        // Not the start test's admin: the program's kernel lives once per process, so a start after
-        // that test's keeps its storage, admin included.
-        private const string Admin = "jobs-admin";
-        private const string AdminPassword = "Adm1n-Passw0rd";
+        internal const string Admin = "jobs-admin";
+        internal const string AdminPassword = "Adm1n-Passw0rd";
         private const string BaseAddress = "http://localhost:18102/";
-
-        public class RunningCore : IDisposable
-        {
-            private readonly WelvaliaCoreService _service = new WelvaliaCoreService();
-
-            public RunningCore()
-            {
-                CoreServiceStartTests.UseScratchProgramData();
-                WelvaliaLoggingConfiguration.ConfigureServiceLogging("CoreTests", false);
-                CoreServiceStartTests.WriteWebAdminConfig(Admin, AdminPassword);
-                _service.Start();
-            }
-
-            public void Dispose()
-            {
-                _service.Stop();
-            }
-        }
 
         private readonly CookieContainer _cookies = new CookieContainer();
         private string _setCookies;
