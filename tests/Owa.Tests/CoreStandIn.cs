@@ -15,13 +15,13 @@ namespace Owa.Tests
 {
     /// <summary>
     /// The core's net.tcp services as the module's older generation calls them (discovery,
-    /// authentication, settings, statistics), on localhost without endpoint security. The core
+    /// authentication, settings), on localhost without endpoint security. The core
     /// built here serves net.tcp only in Active Directory mode and with its newer contracts, so the
     /// tests answer the module from this stand-in: users by SID, their OTP, their 2FA state, the OWA
     /// settings, and the faults the core sends.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
-    public sealed class CoreStandIn : IDiscoveryService, IAuthenticationService, ISettingsService, IStatisticsService, IDisposable
+    public sealed class CoreStandIn : IDiscoveryService, IAuthenticationService, ISettingsService, IDisposable
     {
         private readonly ServiceHost _host;
 
@@ -41,15 +41,11 @@ namespace Owa.Tests
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            // One listener for all the services (Mono's net.tcp hangs when several listeners share a port),
-            // each service at its own address on it.
-            var baseUri = new Uri($"net.tcp://localhost:{Port}/");
-            _host = new ServiceHost(this, baseUri);
+            _host = new ServiceHost(this, new Uri($"net.tcp://localhost:{Port}/"));
             var binding = new NetTcpBinding(SecurityMode.None);
-            foreach (var contract in new[] { typeof(IDiscoveryService), typeof(IAuthenticationService), typeof(ISettingsService), typeof(IStatisticsService) })
-            {
-                _host.AddServiceEndpoint(contract, binding, contract.Name.Substring(1), baseUri);
-            }
+            _host.AddServiceEndpoint(typeof(IDiscoveryService), binding, "DiscoveryService");
+            _host.AddServiceEndpoint(typeof(IAuthenticationService), binding, "AuthenticationService");
+            _host.AddServiceEndpoint(typeof(ISettingsService), binding, "SettingsService");
             _host.Open();
         }
 
@@ -99,10 +95,6 @@ namespace Owa.Tests
         {
             string value;
             return new Setting(component, key, component == SettingsScope.OWA.ToString() && OwaSettings.TryGetValue(key, out value) ? value : "");
-        }
-
-        public void SendEvent(StatsEventData eventData)
-        {
         }
 
         public AuthResult AuthenticateRadius(CoreAuthParameters ap) => throw new NotSupportedException();

@@ -212,10 +212,6 @@ namespace WELVALIA.Services.Connector
 				// skipping the server.
 				throw new WelvaliaManagementServiceAccessDeniedException();
 			}
-			finally
-			{
-				((IClientChannel)serviceToCall).Abort();
-			}
 		}
 
 		private static string MakeServerUri(string hostname, ushort port)
