@@ -6,9 +6,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
+using Tests.Shared;
 using WELVALIA.Constants;
 using WELVALIA.Core.Services;
 using WELVALIA.Core.Storage;
@@ -40,9 +40,9 @@ namespace ADFSAdapter.Tests
 
         public CoreAndHost()
         {
-            _scratch = UseScratchProgramData();
+            _scratch = ScratchCore.UseScratchProgramData("adfs-tests");
             WelvaliaLoggingConfiguration.ConfigureServiceLogging("AdfsTests", false);
-            WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
+            ScratchCore.WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
             _core = new WelvaliaCoreService();
             _core.Start();
             var realm = new UserRealm { Type = "auth", Id = DomainGuid };
@@ -104,37 +104,6 @@ namespace ADFSAdapter.Tests
             _host.WaitForExit(10000);
             _core.Stop();
             try { Directory.Delete(_scratch, true); } catch (IOException) { }
-        }
-
-        /// <summary>
-        /// Points every program-data path at a scratch folder (Mono fixes the common application
-        /// data folder at /usr/share).
-        /// </summary>
-        private static string UseScratchProgramData()
-        {
-            var scratch = Path.Combine(Path.GetTempPath(), "adfs-tests-" + Guid.NewGuid().ToString("N"));
-            var programData = WELVALIAConstants.LocalDataFolderLocation;
-            foreach (var field in typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(string) && !f.IsLiteral))
-            {
-                var value = (string)field.GetValue(null);
-                if (value != null && value.StartsWith(programData))
-                    field.SetValue(null, scratch + value.Substring(programData.Length));
-            }
-            Directory.CreateDirectory(scratch);
-            return scratch;
-        }
-
-        /// <summary>
-        /// The web-console admin as the installer writes it: the salted hash and the salt, encrypted.
-        /// </summary>
-        private static void WriteWebAdminConfig(string user, string password)
-        {
-            var salt = CryptoHelper.generateSalt();
-            var config = new AppConfig(WELVALIAConstants.WebAdminConfigFile);
-            config.Set("WebConsoleUser", user);
-            config.Set("WebConsolePassword", CryptoHelper.EncryptStringToStringWithIV_Aes(CryptoHelper.HashDataWithoutSalt(password + ".ALRILIX." + salt)));
-            config.Set("WebConsolePasswordSalt", CryptoHelper.EncryptStringToStringWithIV_Aes(salt));
-            config.Save();
         }
     }
 }

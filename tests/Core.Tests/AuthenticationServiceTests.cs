@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using Tests.Shared;
 using WELVALIA.Constants;
 using WELVALIA.Core;
 using WELVALIA.Core.Authentication;
@@ -67,7 +67,7 @@ namespace Core.Tests
 
         public AuthenticationServiceTests()
         {
-            _scratch = UseScratchProgramData();
+            _scratch = ScratchCore.UseScratchProgramData("core-auth-tests");
             _storage = new StorageProvider(null, IntegrationMode.Database, false, DbBaseTypes.Sqlite_Legacy, null);
             RealmManagementService.SaveRealmWithNameConflictsResolution(
                 new WELVALIA.Core.Realms.Realm { Key = RealmKey, Name = "Core tests", Category = "custom" }, _storage);
@@ -92,24 +92,6 @@ namespace Core.Tests
                 new WELVALIA.Core.Services.StatisticsService(counters, _storage, _licensing, provisioningApi), new DomainHelper());
             _authenticator = new Authenticator(externalPasswordAuthenticator, hardTokenAuthenticator, mrkAuthenticator, pushAuthenticator);
             _mrk = new MrkManagementService(_storage, _licensing, counters);
-        }
-
-        /// <summary>
-        /// Points the program-data paths (where the core keeps its SQLite files) at a scratch
-        /// folder.
-        /// </summary>
-        private static string UseScratchProgramData()
-        {
-            var scratch = Path.Combine(Path.GetTempPath(), "core-auth-tests-" + Guid.NewGuid().ToString("N"));
-            var programData = WELVALIAConstants.LocalDataFolderLocation;
-            foreach (var field in typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(string) && !f.IsLiteral))
-            {
-                var value = (string)field.GetValue(null);
-                if (value != null && value.StartsWith(programData))
-                    field.SetValue(null, scratch + value.Substring(programData.Length));
-            }
-            Directory.CreateDirectory(scratch);
-            return scratch;
         }
 
         public void Dispose()

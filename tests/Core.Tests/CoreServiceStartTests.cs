@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using Tests.Shared;
 using WELVALIA.Constants;
 using WELVALIA.Core.WindowsService;
 using WELVALIA.Utilities;
@@ -14,37 +15,6 @@ namespace Core.Tests
     [Collection("Running core")]
     public class CoreServiceStartTests
     {
-        /// <summary>
-        /// Points every program-data path at a scratch folder (Mono fixes the common application
-        /// data folder at /usr/share).
-        /// </summary>
-        internal static string UseScratchProgramData()
-        {
-            var scratch = Path.Combine(Path.GetTempPath(), "core-tests-" + Guid.NewGuid().ToString("N"));
-            var programData = WELVALIAConstants.LocalDataFolderLocation;
-            foreach (var field in typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(string) && !f.IsLiteral))
-            {
-                var value = (string)field.GetValue(null);
-                if (value != null && value.StartsWith(programData))
-                    field.SetValue(null, scratch + value.Substring(programData.Length));
-            }
-            Directory.CreateDirectory(scratch);
-            return scratch;
-        }
-
-        /// <summary>
-        /// The web-console admin as the installer writes it: the salted hash and the salt, encrypted.
-        /// </summary>
-        internal static void WriteWebAdminConfig(string user, string password)
-        {
-            var salt = CryptoHelper.generateSalt();
-            var config = new AppConfig(WELVALIAConstants.WebAdminConfigFile);
-            config.Set("WebConsoleUser", user);
-            config.Set("WebConsolePassword", CryptoHelper.EncryptStringToStringWithIV_Aes(CryptoHelper.HashDataWithoutSalt(password + ".ALRILIX." + salt)));
-            config.Set("WebConsolePasswordSalt", CryptoHelper.EncryptStringToStringWithIV_Aes(salt));
-            config.Save();
-        }
-
         private readonly RunningCore _core;
 
         public CoreServiceStartTests(RunningCore core)
@@ -78,9 +48,9 @@ namespace Core.Tests
 
         public RunningCore()
         {
-            CoreServiceStartTests.UseScratchProgramData();
+            ScratchCore.UseScratchProgramData("core-tests");
             WelvaliaLoggingConfiguration.ConfigureServiceLogging("CoreTests", false);
-            CoreServiceStartTests.WriteWebAdminConfig(ManagementJobsTests.Admin, ManagementJobsTests.AdminPassword);
+            ScratchCore.WriteWebAdminConfig(ManagementJobsTests.Admin, ManagementJobsTests.AdminPassword);
             _service.Start();
         }
 

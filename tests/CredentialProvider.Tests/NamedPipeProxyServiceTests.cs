@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Security;
 using System.Text;
 using Newtonsoft.Json.Linq;
+using Tests.Shared;
 using WELVALIA.Constants;
 using WELVALIA.Core.WindowsService;
 using WELVALIA.CredentialProvider.NamedPipeProxyService;
@@ -76,11 +77,14 @@ namespace CredentialProvider.Tests
         [Fact]
         public void IsCoreOnline_WithTheCore_AnswersOnline_AndOfflineOnceTheCoreStops()
         {
-            var programData = UseScratchProgramData();
+            // The fields' own values, to put back once the test is done.
+            var programData = typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Where(f => f.FieldType == typeof(string) && !f.IsLiteral).ToDictionary(f => f, f => f.GetValue(null));
+            ScratchCore.UseScratchProgramData("cp-tests");
             try
             {
                 WelvaliaLoggingConfiguration.ConfigureServiceLogging("CpTests", false);
-                WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
+                ScratchCore.WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
                 var core = new WelvaliaCoreService();
                 core.Start();
                 try
@@ -239,39 +243,6 @@ namespace CredentialProvider.Tests
             foreach (var c in text)
                 secure.AppendChar(c);
             return secure;
-        }
-
-        /// <summary>
-        /// Points every program-data path (the core's and the offline cache's) at a scratch folder,
-        /// as the core's tests do; returns the fields' own values to put back.
-        /// </summary>
-        private static Dictionary<FieldInfo, object> UseScratchProgramData()
-        {
-            var scratch = Path.Combine(Path.GetTempPath(), "cp-tests-" + Guid.NewGuid().ToString("N"));
-            var programData = WELVALIAConstants.LocalDataFolderLocation;
-            var original = new Dictionary<FieldInfo, object>();
-            foreach (var field in typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(string) && !f.IsLiteral))
-            {
-                var value = (string)field.GetValue(null);
-                original[field] = value;
-                if (value != null && value.StartsWith(programData))
-                    field.SetValue(null, scratch + value.Substring(programData.Length));
-            }
-            Directory.CreateDirectory(scratch);
-            return original;
-        }
-
-        /// <summary>
-        /// The web-console admin as the installer writes it: the salted hash and the salt, encrypted.
-        /// </summary>
-        private static void WriteWebAdminConfig(string user, string password)
-        {
-            var salt = CryptoHelper.generateSalt();
-            var config = new AppConfig(WELVALIAConstants.WebAdminConfigFile);
-            config.Set("WebConsoleUser", user);
-            config.Set("WebConsolePassword", CryptoHelper.EncryptStringToStringWithIV_Aes(CryptoHelper.HashDataWithoutSalt(password + ".ALRILIX." + salt)));
-            config.Set("WebConsolePasswordSalt", CryptoHelper.EncryptStringToStringWithIV_Aes(salt));
-            config.Save();
         }
 
         private static void DeleteCache()

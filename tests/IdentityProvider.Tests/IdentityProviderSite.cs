@@ -4,12 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
-using WELVALIA.Constants;
+using Tests.Shared;
 using WELVALIA.Core.WindowsService;
 using WELVALIA.Utilities;
 using WELVALIA.Utilities.Logging;
@@ -43,9 +42,9 @@ namespace IdentityProvider.Tests
         public IdentityProviderSite()
         {
             _scratch = Path.Combine(Path.GetTempPath(), "idp-tests-" + Guid.NewGuid().ToString("N"));
-            UseScratchProgramData(Path.Combine(_scratch, "programdata"));
+            ScratchCore.UseScratchProgramDataAt(Path.Combine(_scratch, "programdata"));
             WelvaliaLoggingConfiguration.ConfigureServiceLogging("IdentityProviderTests", false);
-            WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
+            ScratchCore.WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
             _core.Start();
 
             string output = AppDomain.CurrentDomain.BaseDirectory;
@@ -200,35 +199,6 @@ namespace IdentityProvider.Tests
                 process.StandardOutput.ReadToEnd();
                 Assert.True(process.WaitForExit(60000) && process.ExitCode == 0, program + " " + arguments + ": " + error);
             }
-        }
-
-        /// <summary>
-        /// Points every program-data path at a scratch folder (Mono fixes the common application
-        /// data folder at /usr/share).
-        /// </summary>
-        private static void UseScratchProgramData(string scratch)
-        {
-            var programData = WELVALIAConstants.LocalDataFolderLocation;
-            foreach (var field in typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(string) && !f.IsLiteral))
-            {
-                var value = (string)field.GetValue(null);
-                if (value != null && value.StartsWith(programData))
-                    field.SetValue(null, scratch + value.Substring(programData.Length));
-            }
-            Directory.CreateDirectory(scratch);
-        }
-
-        /// <summary>
-        /// The web-console admin as the installer writes it: the salted hash and the salt, encrypted.
-        /// </summary>
-        private static void WriteWebAdminConfig(string user, string password)
-        {
-            var salt = CryptoHelper.generateSalt();
-            var config = new AppConfig(WELVALIAConstants.WebAdminConfigFile);
-            config.Set("WebConsoleUser", user);
-            config.Set("WebConsolePassword", CryptoHelper.EncryptStringToStringWithIV_Aes(CryptoHelper.HashDataWithoutSalt(password + ".ALRILIX." + salt)));
-            config.Set("WebConsolePasswordSalt", CryptoHelper.EncryptStringToStringWithIV_Aes(salt));
-            config.Save();
         }
     }
 

@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Reflection;
-using WELVALIA.Constants;
+using Tests.Shared;
 using WELVALIA.Core.WindowsService;
 using WELVALIA.Utilities;
 using WELVALIA.Utilities.Logging;
@@ -45,9 +43,9 @@ namespace Mmc.Tests
         public Core()
         {
             Display.Ensure();
-            UseScratchProgramData();
+            ScratchCore.UseScratchProgramData("mmc-tests");
             WelvaliaLoggingConfiguration.ConfigureServiceLogging("MmcTests", true);
-            WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
+            ScratchCore.WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
             _core = new WelvaliaCoreService();
             _core.Start();
         }
@@ -55,36 +53,6 @@ namespace Mmc.Tests
         public void Dispose()
         {
             _core.Stop();
-        }
-
-        /// <summary>
-        /// Points every program-data path at a scratch folder (Mono fixes the common application
-        /// data folder at /usr/share).
-        /// </summary>
-        private static void UseScratchProgramData()
-        {
-            var scratch = Path.Combine(Path.GetTempPath(), "mmc-tests-" + Guid.NewGuid().ToString("N"));
-            var programData = WELVALIAConstants.LocalDataFolderLocation;
-            foreach (var field in typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(string) && !f.IsLiteral))
-            {
-                var value = (string)field.GetValue(null);
-                if (value != null && value.StartsWith(programData))
-                    field.SetValue(null, scratch + value.Substring(programData.Length));
-            }
-            Directory.CreateDirectory(scratch);
-        }
-
-        /// <summary>
-        /// The web-console admin as the installer writes it: the salted hash and the salt, encrypted.
-        /// </summary>
-        private static void WriteWebAdminConfig(string user, string password)
-        {
-            var salt = CryptoHelper.generateSalt();
-            var config = new AppConfig(WELVALIAConstants.WebAdminConfigFile);
-            config.Set("WebConsoleUser", user);
-            config.Set("WebConsolePassword", CryptoHelper.EncryptStringToStringWithIV_Aes(CryptoHelper.HashDataWithoutSalt(password + ".ALRILIX." + salt)));
-            config.Set("WebConsolePasswordSalt", CryptoHelper.EncryptStringToStringWithIV_Aes(salt));
-            config.Save();
         }
     }
 
