@@ -31,15 +31,29 @@ namespace IdentityProvider.Tests
         private static readonly string[] TestOnlyAssemblies = { "xunit", "Microsoft.TestPlatform", "Microsoft.VisualStudio", "testhost", "IdentityProvider.Tests" };
 
         private readonly WelvaliaCoreService _core = new WelvaliaCoreService();
-        private readonly Process _host;
-        private readonly string _scratch;
+        private Process _host;
+        private string _scratch;
 
-        public Uri BaseUri { get; }
+        public Uri BaseUri { get; private set; }
         public string SiteUrl => BaseUri.OriginalString.TrimEnd('/');
-        public UpstreamIdentityProvider Upstream { get; }
-        public TestServiceProvider ServiceProvider { get; }
+        public UpstreamIdentityProvider Upstream { get; private set; }
+        public TestServiceProvider ServiceProvider { get; private set; }
 
         public IdentityProviderSite()
+        {
+            try
+            {
+                Start();
+            }
+            catch
+            {
+                // xunit disposes no fixture whose constructor failed: stop the host and the core here.
+                Dispose();
+                throw;
+            }
+        }
+
+        private void Start()
         {
             _scratch = Path.Combine(Path.GetTempPath(), "idp-tests-" + Guid.NewGuid().ToString("N"));
             ScratchCore.UseScratchProgramDataAt(Path.Combine(_scratch, "programdata"));
@@ -174,8 +188,8 @@ namespace IdentityProvider.Tests
         {
             try
             {
-                if (!_host.HasExited) _host.Kill();
-                _host.WaitForExit(10000);
+                if (_host != null && !_host.HasExited) _host.Kill();
+                _host?.WaitForExit(10000);
             }
             finally
             {
