@@ -1,3 +1,4 @@
+extern alias shared;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -8,7 +9,7 @@ using System.Reflection;
 using System.ServiceModel;
 using WELVALIA.Services.Interfaces;
 using WELVALIA.Services.Interfaces.DTOs;
-using WELVALIA.Services.Interfaces.Exceptions;
+using shared::WELVALIA.Services.Interfaces.Exceptions;
 using WELVALIA.Services.Interfaces.Services;
 
 namespace Owa.Tests
@@ -94,7 +95,7 @@ namespace Owa.Tests
         public Setting GetSetting(string component, string key)
         {
             string value;
-            return new Setting(component, key, component == SettingsScope.OWA.ToString() && OwaSettings.TryGetValue(key, out value) ? value : "");
+            return new Setting(component, key, component == shared::WELVALIA.Services.Interfaces.SettingsScope.OWA.ToString() && OwaSettings.TryGetValue(key, out value) ? value : "");
         }
 
         public AuthResult AuthenticateRadius(CoreAuthParameters ap) => throw new NotSupportedException();

@@ -1,10 +1,11 @@
+extern alias shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using WELVALIA.Services.Interfaces.DTOs;
-using WELVALIA.Services.Interfaces.Exceptions;
+using shared::WELVALIA.Services.Interfaces.Exceptions;
 using Xunit;
 
 namespace Owa.Tests
@@ -221,7 +222,7 @@ namespace Owa.Tests
         [Fact]
         public void CoreErrorsReachTheUser()
         {
-            _core.Faults["AuthenticateOwa"] = new WelvaliaLicenseDisabledException(LicenseStatus.Disabled);
+            _core.Faults["AuthenticateOwa"] = new WelvaliaLicenseDisabledException(shared::WELVALIA.Services.Interfaces.DTOs.LicenseStatus.Disabled);
             var client = LogOn(new CookieContainer());
             Assert.Equal(@"{""Authentication"":""false"", ""Error"":""The license for this installation of ALRILIX has expired or has been disabled.  Please contact your system administrator.""}", PostOtp(client, "123456"));
 
