@@ -1,18 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Threading;
-using WELVALIA.Constants;
+using Tests.Shared;
 using WELVALIA.Core.WindowsService;
-using WELVALIA.Utilities;
 using WELVALIA.Utilities.Logging;
 
 namespace IISFilter.Tests
@@ -31,10 +27,10 @@ namespace IISFilter.Tests
 
         private readonly string _scratch = Path.Combine(Path.GetTempPath(), "iisfilter-tests-" + Guid.NewGuid().ToString("N"));
         private readonly WelvaliaCoreService _core;
-        private readonly Process _host;
+        private readonly ExampleHost _host;
 
-        public int Port { get; }
-        public Uri BaseUri => new Uri($"http://localhost:{Port}/");
+        public int Port => _host.Port;
+        public Uri BaseUri => _host.BaseUri;
         public string CoreUri { get; } = "http://localhost:" + ConfigurationManager.AppSettings["AlrilixAuthApiServicePort_NoSecure"] + "/";
 
         public SiteHost()
@@ -56,70 +52,22 @@ namespace IISFilter.Tests
             foreach (string file in SiteAssemblies(output).Concat(new[] { Path.Combine(output, "libNetapi32.so") }))
                 File.Copy(file, Path.Combine(bin, Path.GetFileName(file)));
 
-            StartCore();
+            ScratchCore.UseScratchProgramDataAt(Path.Combine(_scratch, "core"));
+            WelvaliaLoggingConfiguration.ConfigureServiceLogging("IISFilterTests", false);
+            ScratchCore.WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
             _core = new WelvaliaCoreService();
             _core.Start();
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(output, "AspNetHost.exe")}\" --root \"{root}\" --port {Port}")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-            };
-            start.EnvironmentVariables["NETAPI32_DOMAINS"] = DomainSetting;
-            _host = Process.Start(start);
-            _host.OutputDataReceived += (s, e) => { };
-            _host.ErrorDataReceived += (s, e) => { };
-            _host.BeginOutputReadLine();
-            _host.BeginErrorReadLine();
+            _host = new ExampleHost(root, new Dictionary<string, string> { ["NETAPI32_DOMAINS"] = DomainSetting });
             using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) })
             {
-                DateTime until = DateTime.UtcNow.AddSeconds(60);
-                while (true)
-                {
-                    try
-                    {
-                        client.GetAsync(new Uri(BaseUri, "auth/login.aspx")).Result.Dispose();
-                        break;
-                    }
-                    catch (Exception) when (DateTime.UtcNow < until && !_host.HasExited)
-                    {
-                        Thread.Sleep(500);
-                    }
-                }
+                _host.WaitUntil(() => client.GetAsync(new Uri(BaseUri, "auth/login.aspx")).Result.Dispose(), 60);
             }
         }
 
         private static string ThisFolder([CallerFilePath] string file = null)
         {
             return Path.GetDirectoryName(file);
-        }
-
-        /// <summary>
-        /// Points the core's program-data paths at the scratch folder and gives it the web console
-        /// administrator it needs to start.
-        /// </summary>
-        private void StartCore()
-        {
-            string programData = WELVALIAConstants.LocalDataFolderLocation;
-            foreach (var field in typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(string) && !f.IsLiteral))
-            {
-                var value = (string)field.GetValue(null);
-                if (value != null && value.StartsWith(programData))
-                    field.SetValue(null, Path.Combine(_scratch, "core") + value.Substring(programData.Length));
-            }
-            Directory.CreateDirectory(Path.Combine(_scratch, "core"));
-            WelvaliaLoggingConfiguration.ConfigureServiceLogging("IISFilterTests", false);
-            var salt = CryptoHelper.generateSalt();
-            var config = new AppConfig(WELVALIAConstants.WebAdminConfigFile);
-            config.Set("WebConsoleUser", "admin");
-            config.Set("WebConsolePassword", CryptoHelper.EncryptStringToStringWithIV_Aes(CryptoHelper.HashDataWithoutSalt("Adm1n-Passw0rd.ALRILIX." + salt)));
-            config.Set("WebConsolePasswordSalt", CryptoHelper.EncryptStringToStringWithIV_Aes(salt));
-            config.Save();
         }
 
         /// <summary>
@@ -139,21 +87,13 @@ namespace IISFilter.Tests
             return found;
         }
 
-        /// <summary>
-        /// A browser-like client: keeps cookies, does not follow redirects.
-        /// </summary>
-        public HttpClient CreateClient(CookieContainer cookies)
-        {
-            var handler = new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = false };
-            return new HttpClient(handler) { BaseAddress = BaseUri, Timeout = TimeSpan.FromSeconds(60) };
-        }
+        public HttpClient CreateClient(CookieContainer cookies) => _host.CreateClient(cookies);
 
         public void Dispose()
         {
             try
             {
-                if (!_host.HasExited) _host.Kill();
-                _host.WaitForExit(10000);
+                _host?.Dispose();
             }
             finally
             {

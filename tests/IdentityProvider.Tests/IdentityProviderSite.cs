@@ -1,12 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using Tests.Shared;
 using WELVALIA.Core.WindowsService;
@@ -31,7 +30,7 @@ namespace IdentityProvider.Tests
         private static readonly string[] TestOnlyAssemblies = { "xunit", "Microsoft.TestPlatform", "Microsoft.VisualStudio", "testhost", "IdentityProvider.Tests" };
 
         private readonly WelvaliaCoreService _core = new WelvaliaCoreService();
-        private Process _host;
+        private ExampleHost _host;
         private string _scratch;
 
         public Uri BaseUri { get; private set; }
@@ -78,41 +77,14 @@ namespace IdentityProvider.Tests
             string configHome = Path.Combine(_scratch, "config");
             Run("bash", $"\"{Path.Combine(root, "make-certificate.sh")}\" \"{root}\"", configHome);
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            BaseUri = new Uri($"http://localhost:{port}/");
-            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(output, "AspNetHost.exe")}\" --root \"{root}\" --port {port}")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-            };
-            start.EnvironmentVariables["XDG_CONFIG_HOME"] = configHome;
-            _host = Process.Start(start);
-            _host.OutputDataReceived += (s, e) => { };
-            _host.ErrorDataReceived += (s, e) => { };
-            _host.BeginOutputReadLine();
-            _host.BeginErrorReadLine();
+            _host = new ExampleHost(root, new Dictionary<string, string> { ["XDG_CONFIG_HOME"] = configHome });
+            BaseUri = _host.BaseUri;
 
             // The first request starts the application; the metadata address of a configuration
             // not yet saved registers the identity provider with the core.
             using (var browser = new Browser(BaseUri))
             {
-                DateTime until = DateTime.UtcNow.AddSeconds(90);
-                while (true)
-                {
-                    try
-                    {
-                        browser.GetText(ConfigurationPath + "/metadata/ToServiceProviders");
-                        break;
-                    }
-                    catch (Exception) when (DateTime.UtcNow < until && !_host.HasExited)
-                    {
-                        Thread.Sleep(500);
-                    }
-                }
+                _host.WaitUntil(() => browser.GetText(ConfigurationPath + "/metadata/ToServiceProviders"), 90);
             }
 
             Upstream = new UpstreamIdentityProvider(Certificates.Create("upstream-idp", _scratch));
@@ -188,8 +160,7 @@ namespace IdentityProvider.Tests
         {
             try
             {
-                if (_host != null && !_host.HasExited) _host.Kill();
-                _host?.WaitForExit(10000);
+                _host?.Dispose();
             }
             finally
             {

@@ -1,11 +1,9 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Threading;
+using Tests.Shared;
 
 namespace Owa.Tests
 {
@@ -18,10 +16,10 @@ namespace Owa.Tests
     {
         private static readonly string[] TestOnlyAssemblies = { "xunit", "Microsoft.TestPlatform", "Microsoft.VisualStudio", "testhost", "Owa.Tests" };
 
-        private readonly Process _process;
+        private readonly ExampleHost _host;
 
         public string Root { get; }
-        public Uri BaseUri { get; }
+        public Uri BaseUri => _host.BaseUri;
 
         public SiteHost(int corePort)
         {
@@ -43,56 +41,20 @@ namespace Owa.Tests
                 File.Copy(dll, Path.Combine(bin, Path.GetFileName(dll)));
             }
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            BaseUri = new Uri($"http://localhost:{port}/");
-
-            _process = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(output, "AspNetHost.exe")}\" --root \"{Root}\" --port {port}")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-            });
-            _process.OutputDataReceived += (s, e) => { };
-            _process.ErrorDataReceived += (s, e) => { };
-            _process.BeginOutputReadLine();
-            _process.BeginErrorReadLine();
-
+            _host = new ExampleHost(Root);
             using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) })
             {
-                DateTime until = DateTime.UtcNow.AddSeconds(60);
-                while (true)
-                {
-                    try
-                    {
-                        client.GetAsync(new Uri(BaseUri, "auth/logon.aspx")).Result.Dispose();
-                        break;
-                    }
-                    catch (Exception) when (DateTime.UtcNow < until && !_process.HasExited)
-                    {
-                        Thread.Sleep(500);
-                    }
-                }
+                _host.WaitUntil(() => client.GetAsync(new Uri(BaseUri, "auth/logon.aspx")).Result.Dispose(), 60);
             }
         }
 
-        /// <summary>
-        /// A browser-like client: keeps cookies, does not follow redirects.
-        /// </summary>
-        public HttpClient CreateClient(CookieContainer cookies)
-        {
-            var handler = new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = false };
-            return new HttpClient(handler) { BaseAddress = BaseUri, Timeout = TimeSpan.FromSeconds(60) };
-        }
+        public HttpClient CreateClient(CookieContainer cookies) => _host.CreateClient(cookies);
 
         public void Dispose()
         {
             try
             {
-                if (!_process.HasExited) _process.Kill();
-                _process.WaitForExit(10000);
+                _host?.Dispose();
             }
             finally
             {
