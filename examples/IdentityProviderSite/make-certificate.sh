@@ -6,7 +6,19 @@
 set -e
 site=${1:-$(dirname "$0")}
 tmp=$(mktemp -d)
-openssl req -x509 -newkey rsa:2048 -nodes -keyout "$tmp/key.pem" -out "$tmp/cert.pem" -days 365 -subj "/CN=Identity Provider" 2>/dev/null
+# Mono's certmgr stores the certificate without its private key when a private key number is
+# shorter than its size (a leading zero byte): such a key is made again.
+short_numbers() {
+  openssl rsa -in "$1" -noout -text 2>/dev/null | awk '
+    /^[a-zA-Z]/ { if (name) print name, n; name = $1; n = 0; next }
+    { n += gsub(/[0-9a-f][0-9a-f]/, "") }
+    END { print name, n }' |
+    awk '($1 == "privateExponent:" && $2 < 256) || ($1 ~ /^(exponent1|exponent2|coefficient):$/ && $2 < 128)'
+}
+while :; do
+  openssl req -x509 -newkey rsa:2048 -nodes -keyout "$tmp/key.pem" -out "$tmp/cert.pem" -days 365 -subj "/CN=Identity Provider" 2>/dev/null
+  [ -z "$(short_numbers "$tmp/key.pem")" ] && break
+done
 # Mono reads PKCS#12 only with the older encryption (SHA-1, 3DES).
 openssl pkcs12 -export -in "$tmp/cert.pem" -inkey "$tmp/key.pem" -out "$tmp/cert.pfx" -passout pass:idp \
   -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1
