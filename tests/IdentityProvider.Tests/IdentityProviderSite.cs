@@ -33,7 +33,7 @@ namespace IdentityProvider.Tests
         private ExampleHost _host;
         private string _scratch;
 
-        public Uri BaseUri { get; private set; }
+        public Uri BaseUri => _host.BaseUri;
         public string SiteUrl => BaseUri.OriginalString.TrimEnd('/');
         public UpstreamIdentityProvider Upstream { get; private set; }
         public TestServiceProvider ServiceProvider { get; private set; }
@@ -78,7 +78,6 @@ namespace IdentityProvider.Tests
             Run("bash", $"\"{Path.Combine(root, "make-certificate.sh")}\" \"{root}\"", configHome);
 
             _host = new ExampleHost(root, new Dictionary<string, string> { ["XDG_CONFIG_HOME"] = configHome });
-            BaseUri = _host.BaseUri;
 
             // The first request starts the application; the metadata address of a configuration
             // not yet saved registers the identity provider with the core.
