@@ -9,6 +9,7 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
+using System.ServiceModel.Security;
 using System.ServiceModel.Web;
 using System.Xml;
 using WELVALIA.Core.Wcf;
@@ -22,7 +23,8 @@ namespace WELVALIA.Core.WindowsService
     /// This behavior reads every wrapped parameter, keeping the body it read for the JWT check
     /// (WcfRuntime.GetRequestText), and answers an operation's exception with the fault and status
     /// the error handlers provide; its binding accepts empty requests and writes no body for Mono's
-    /// own faults.
+    /// own faults. Before each operation it asks the host's authorization manager, which Mono's
+    /// dispatcher never calls; a refusal is answered like an operation's exception.
     /// </summary>
     public class MonoWebHttpBehavior : WebHttpBehavior
     {
@@ -90,6 +92,11 @@ namespace WELVALIA.Core.WindowsService
             {
                 try
                 {
+                    // Mono's dispatcher never asks the host's authorization manager; WCF asks it
+                    // before every operation (none set: access granted).
+                    var authorization = OperationContext.Current.Host.Authorization.ServiceAuthorizationManager;
+                    if (authorization != null && !authorization.CheckAccess(OperationContext.Current))
+                        throw new SecurityAccessDeniedException();
                     return _inner.Invoke(instance, inputs, out outputs);
                 }
                 catch (Exception e)
