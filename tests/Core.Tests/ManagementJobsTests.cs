@@ -185,6 +185,45 @@ namespace Core.Tests
         }
 
         /// <summary>
+        /// Signs the admin in as the web console does: the password, then the login screen's
+        /// second step (the admin has no 2FA).
+        /// </summary>
+        private void SignIn()
+        {
+            Post("WebConsoleLogin", new { username = Admin, password = AdminPassword });
+            Post("HandleWebLoginScreenRequest", new { requestJson = "{\"method\":\"StartTwoFactorAuthentication\",\"parameters\":[]}", sessionData = (string)null, jwtHash = JwtHash() });
+        }
+
+        /// <summary>
+        /// A management call after the sign-in runs as the signed-in admin (the host's
+        /// authorization manager reads the session): the invitation names him, and its code lets a
+        /// computer in.
+        /// </summary>
+        [Fact]
+        public void TheSignedInAdminCreatesAnInvitationWhoseCodeIsValid()
+        {
+            SignIn();
+            var expires = DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds();
+            string text;
+            Assert.Equal(HttpStatusCode.OK, Send("manage/v2/CreateInvitation", "{\"name\":\"pc-invitation\",\"expires\":\"\\/Date(" + expires + ")\\/\",\"maxUsages\":1,\"jwtHash\":\"" + JwtHash() + "\"}", out text));
+            var invitation = JToken.Parse(text);
+            Assert.Equal(Admin + " (web console administrator)", (string)invitation["CreatedBy"]);
+
+            Assert.True((bool)Post("VerifyInvitation", new { code = (string)invitation["Code"], machineName = "PC-2" })["Valid"]);
+        }
+
+        [Fact]
+        public void TheSignedInAdminCannotDeleteHimself()
+        {
+            SignIn();
+            Post("manage/v2/CreateWebConsoleUser", new { username = "second-admin", phone = (string)null, password = "S3cond-Passw0rd", email = (string)null, displayname = (string)null, jwtHash = JwtHash() });
+
+            JToken refusal;
+            Assert.Equal(HttpStatusCode.BadRequest, Post("manage/v2/DeleteWebConsoleUser", new { username = Admin, jwtHash = JwtHash() }, out refusal));
+            Assert.Equal("Cannot delete user you are currently using", (string)refusal["Message"]);
+        }
+
+        /// <summary>
         /// The licensing server is the vendor's; its address points at this machine, where
         /// nothing answers.
         /// </summary>
