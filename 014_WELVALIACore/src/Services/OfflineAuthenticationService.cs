@@ -74,7 +74,8 @@ namespace WELVALIA.Core.Services
         }
 
         /// <summary>
-        /// An automatic sync (no user at the keyboard, no OTP) refreshes the cache without a login.
+        /// An automatic sync is a postponed authentication: the OTP used offline is checked like any
+        /// other, and the cache is refreshed only when it passes.
         /// </summary>
         public AuthenticateAndSyncResult AuthenticateAndSyncNew(LastUsedOfflineOtpHashesWithOffsets lastUsedOfflineOtps, bool? mrkUsedOffline, UserRealm realm, string username, string otp, string offlineOtpsHashSalt, string callerName, string machineName, string componentType, bool isAutoSync, bool generateSelfEnrollmentKey, int componentCompatibility, List<FidoCredential> offlineFido)
         {
@@ -82,11 +83,9 @@ namespace WELVALIA.Core.Services
             var caller = CallerParamsGetter.ConvertAuthenticationCallerParams(null, callerName, machineName, null, null, null, componentType);
             SynchronizeExact(realm, username, caller, lastUsedOfflineOtps, mrkUsedOffline, offlineOtpsHashSalt, offlineFido);
 
-            var authResult = isAutoSync
-                ? new AuthResult { Authenticated = false }
-                : _userAuthenticationService.AuthenticateInternal(realm, username, otp, null, callerName, machineName, null, componentType, generateSelfEnrollmentKey);
+            var authResult = _userAuthenticationService.AuthenticateInternal(realm, username, otp, null, callerName, machineName, null, componentType, generateSelfEnrollmentKey);
             var result = new AuthenticateAndSyncResult { AuthenticationResult = authResult };
-            if (authResult.Authenticated || isAutoSync)
+            if (authResult.Authenticated)
             {
                 FillOfflineData(realm, username, caller, offlineOtpsHashSalt, data => result.OfflineOtpHashes = data, mrk => result.MasterRecoveryKey = mrk, fido => result.Fido = fido);
             }
