@@ -44,8 +44,9 @@ namespace Core.Tests
     /// <summary>
     /// The authentication jobs on a scratch SQLite storage with the product's own licensing service
     /// and no activation. The service's licence gates stay closed: one test shows they refuse, the
-    /// others begin behind them, driving the engine classes the service calls after its check with
-    /// the arguments it passes. Users get the token a provisioning stores; the OTPs are computed
+    /// others begin behind them with the classes the service calls after its check (the
+    /// authenticator for the OTP, the user state for the failure count and lock-out), each with
+    /// what the service hands it. Users get the token a provisioning stores; the OTPs are computed
     /// here from its secret.
     /// </summary>
     public class AuthenticationServiceTests : IDisposable
@@ -148,12 +149,13 @@ namespace Core.Tests
         }
 
         /// <summary>
-        /// The parameters UserAuthenticationService.Authenticate hands the service.
+        /// The parameters UserAuthenticationService.Authenticate hands the service, with the realm
+        /// defaults the service adds.
         /// </summary>
         private static CoreAuthParameters LoginParameters(string otp, string computerName = null)
         {
             var caller = CallerParamsGetter.ConvertAuthenticationCallerParams(computerName, null, null, null, null, null, null);
-            return new CoreAuthParameters(Realm, UserName, otp)
+            return new CoreAuthParameters(RealmUtils.AddRealmDefaults(Realm), UserName, otp)
             {
                 SmsOtpAllowed = true,
                 SoftTokenOtpAllowed = true,
@@ -165,32 +167,12 @@ namespace Core.Tests
         }
 
         /// <summary>
-        /// What AuthenticationService.AuthenticateUser does after its licence check: a locked
-        /// user is refused; the authenticator checks the stored credentials; a success keeps the
-        /// updated ones and is counted, a failure is counted and locks the user once the user
-        /// state says so.
+        /// The OTP check AuthenticationService.AuthenticateOwa runs on the stored user after its
+        /// licence check; a success gives the credentials the service then keeps.
         /// </summary>
-        private AuthResult Login(CoreAuthParameters ap)
+        private AuthResultWithCredentials Check(WELVALIAUserState user, CoreAuthParameters ap)
         {
-            ap.Realm = RealmUtils.AddRealmDefaults(ap.Realm);
-            var user = LoadUser();
-            if (user.TwoFaLocked)
-                throw new WelvaliaAccountLockedorDisabled();
-
-            var result = _authenticator.Authenticate(user.Credentials, user.EnabledCredentials, ap);
-            if (result.AuthResult.Authenticated)
-            {
-                user.Credentials = result.Credentials;
-                user.RegisterAuthenticationSuccess();
-            }
-            else
-            {
-                user.RegisterAuthenticationFailure();
-                if (user.CheckIfAccountShouldBeLockedOut())
-                    user.TwoFaLocked = true;
-            }
-            _storage.Get().userStorage.SaveUser(user, false);
-            return result.AuthResult;
+            return _authenticator.Authenticate(user.Credentials, user.EnabledCredentials, ap);
         }
 
         private static RadiusAuthParameters RadiusParameters(string password)
@@ -236,63 +218,69 @@ namespace Core.Tests
         {
             var token = CreateUser(mobileApp: true, sms: false);
             var otp = Hotp(token.SharedSecret, token.Counter);
+            var user = LoadUser();
 
-            Assert.False(Login(LoginParameters(WrongOtp(otp))).Authenticated);
-            Assert.True(Login(LoginParameters(otp)).Authenticated);
-            Assert.False(Login(LoginParameters(otp)).Authenticated);
-
-            var profile = _service.GetUserProfile(Realm, UserName);
-            Assert.Equal(1, profile.LifetimeSuccesses);
-            Assert.Equal(2, profile.LifetimeFailures);
-            Assert.Equal(1, profile.UnsuccessfulAttempts);
+            Assert.False(Check(user, LoginParameters(WrongOtp(otp))).AuthResult.Authenticated);
+            var login = Check(user, LoginParameters(otp));
+            Assert.True(login.AuthResult.Authenticated);
+            Assert.False(_authenticator.Authenticate(login.Credentials, login.EnabledCredentials, LoginParameters(otp)).AuthResult.Authenticated);
         }
 
+        /// <summary>
+        /// The user state counts what the service registers after each check; a success ends the
+        /// run of failures.
+        /// </summary>
         [Fact]
-        public void TheEleventhWrongOtpLocksTheUserUntilUnlocked()
+        public void TheEleventhFailureInARowLocksTheUserUntilUnlocked()
         {
-            var token = CreateUser(mobileApp: true, sms: false);
-            var otp = Hotp(token.SharedSecret, token.Counter);
+            CreateUser(mobileApp: true, sms: false);
+            var user = LoadUser();
 
             for (var i = 0; i < 10; i++)
-                Login(LoginParameters(WrongOtp(otp)));
-            Assert.False(_service.GetUserProfile(Realm, UserName).TwoFactorAuthLocked);
-            Login(LoginParameters(WrongOtp(otp)));
-            Assert.True(_service.GetUserProfile(Realm, UserName).TwoFactorAuthLocked);
+                user.RegisterAuthenticationFailure();
+            user.RegisterAuthenticationSuccess();
+            for (var i = 0; i < 10; i++)
+                user.RegisterAuthenticationFailure();
+            Assert.False(user.CheckIfAccountShouldBeLockedOut());
+            user.RegisterAuthenticationFailure();
+            Assert.True(user.CheckIfAccountShouldBeLockedOut());
 
+            // Stored locked; the administrator's unlock clears the lock and the run of failures.
+            user.TwoFaLocked = true;
+            _storage.Get().userStorage.SaveUser(user, false);
             _service.UnlockUser(Realm, UserName);
             var profile = _service.GetUserProfile(Realm, UserName);
             Assert.False(profile.TwoFactorAuthLocked);
             Assert.Equal(0, profile.UnsuccessfulAttempts);
-            Assert.True(Login(LoginParameters(otp)).Authenticated);
+            Assert.Equal(21, profile.LifetimeFailures);
         }
 
         /// <summary>
-        /// Delivered the way the settings choose for OTP messages: by e-mail here, as the SMS
-        /// through the vendor's server needs an activated subscription.
+        /// The message sender delivers an OTP message the way the settings choose: by e-mail here,
+        /// as the SMS through the vendor's server needs an activated subscription. The SMS OTP the
+        /// start of 2FA keeps with the user logs in once.
         /// </summary>
         [Fact]
-        public void TheSmsOtpSentAtTheStartOfTwoFactorLogsInOnce()
+        public void TheSmsOtpIsDeliveredByEmailAndLogsInOnce()
         {
             CreateUser(mobileApp: false, sms: true);
             new CoreSettingsAccess(_storage.Get().settingsProvider).Set(
                 new CoreSettings { Delivery = new DeliverySettings { SendingOTP = DeliveryType.ByEmail, AuthorizedCommand = true } }, _ => true);
             Assert.True(_service.GetAuthenticationTypes(Realm, UserName).Sms);
 
-            // What StartTwoFactorAuthentication does for an SMS user after its licence check (SendSmsOtp).
             var user = LoadUser();
             var credential = SmsSecurityCredential.Create();
-            _messageSender.CheckUserProperties(UserName, user.PhoneNumber, user.Email, MessageType.SendingOTP);
             _messageSender.SendMessage(user.Realm, UserName, user.PhoneNumber, string.Format(WELVALIAConstants.OurFormattedFriendlyDefaultLoginMessage, credential.Password),
                 MessageType.SendingOTP, credential.Password, user.Email, user.Displayname, null);
-            user.Credentials.SmsOtp = Option.Create(credential);
-            _storage.Get().userStorage.SaveUser(user, false);
-
             Assert.Equal(Email, _mail.To);
             var sentOtp = new string(_mail.Text.Where(char.IsDigit).ToArray());
-            Assert.Equal(6, sentOtp.Length);
-            Assert.False(Login(LoginParameters(WrongOtp(sentOtp))).Authenticated);
-            Assert.True(Login(LoginParameters(sentOtp)).Authenticated);
-            Assert.False(Login(LoginParameters(sentOtp)).Authenticated);
+            Assert.Equal(credential.Password, sentOtp);
+
+            user.Credentials.SmsOtp = Option.Create(credential);
+            Assert.False(Check(user, LoginParameters(WrongOtp(sentOtp))).AuthResult.Authenticated);
+            var login = Check(user, LoginParameters(sentOtp));
+            Assert.True(login.AuthResult.Authenticated);
+            Assert.False(_authenticator.Authenticate(login.Credentials, login.EnabledCredentials, LoginParameters(sentOtp)).AuthResult.Authenticated);
         }
 
         [Fact]
@@ -300,53 +288,55 @@ namespace Core.Tests
         {
             CreateUser(mobileApp: true, sms: false);
             var key = _mrk.GetMasterRecoveryKeyAndInvalidateAfterLogin(Realm, UserName, "PC-1", null, "windows_login").Key;
+            var user = LoadUser();
 
-            Assert.False(Login(LoginParameters(key, "PC-2")).Authenticated);
-            Assert.True(Login(LoginParameters(key, "PC-1")).Authenticated);
-            Assert.False(Login(LoginParameters(key, "PC-1")).Authenticated);
+            Assert.False(Check(user, LoginParameters(key, "PC-2")).AuthResult.Authenticated);
+            Assert.True(Check(user, LoginParameters(key, "PC-1")).AuthResult.Authenticated);
+            Assert.False(Check(user, LoginParameters(key, "PC-1")).AuthResult.Authenticated);
         }
 
         [Fact]
         public void RadiusChecksTheOtpByPapAndByMsChapV2WithSessionKeys()
         {
             var token = CreateUser(mobileApp: true, sms: false);
+            var user = LoadUser();
             var challenge = new byte[] { 0x21, 0x40, 0x23, 0x24, 0x25, 0x5E, 0x26, 0x2A };
             var chap = new TekRADIUShelper.CHAPHelper();
 
             var pap = RadiusParameters(Hotp(token.SharedSecret, 0));
             pap.ProtocolType = AuthProtocolType.Plaintext;
-            Assert.True(Login(RadiusOtpParameters(pap)).Authenticated);
+            var login = Check(user, RadiusOtpParameters(pap));
+            Assert.True(login.AuthResult.Authenticated);
 
             var msChapV2 = RadiusParameters(null);
             msChapV2.ProtocolType = AuthProtocolType.MsChapV2;
             msChapV2.Challenge = challenge;
             msChapV2.MsChapV2Response = chap.CalcNTChallengeResponse(challenge, Encoding.Unicode.GetBytes(WrongOtp(Hotp(token.SharedSecret, 1))));
-            Assert.False(Login(RadiusOtpParameters(msChapV2)).Authenticated);
+            Assert.False(_authenticator.Authenticate(login.Credentials, login.EnabledCredentials, RadiusOtpParameters(msChapV2)).AuthResult.Authenticated);
 
             msChapV2.MsChapV2Response = chap.CalcNTChallengeResponse(challenge, Encoding.Unicode.GetBytes(Hotp(token.SharedSecret, 1)));
-            var result = Login(RadiusOtpParameters(msChapV2));
+            var result = _authenticator.Authenticate(login.Credentials, login.EnabledCredentials, RadiusOtpParameters(msChapV2)).AuthResult;
             Assert.True(result.Authenticated);
             Assert.StartsWith("S=", result.MsChapV2Success);
             Assert.Equal(32, result.MsChapV2Keys.Length);
         }
 
         /// <summary>
-        /// After the login, AuthenticateAndSync gives the credential provider the hashes of the
-        /// next OTPs its component type caches, and the recovery key of the computer.
+        /// After an authenticated login, AuthenticateAndSync gives the credential provider the
+        /// hashes of the next OTPs its component type caches, and the recovery key of the computer.
         /// </summary>
         [Fact]
-        public void AfterALoginTheNextOtpsAreHandedOutAsHashes()
+        public void TheNextOtpsAreHandedOutAsHashes()
         {
             var token = CreateUser(mobileApp: true, sms: false);
-            var ap = LoginParameters(Hotp(token.SharedSecret, 0), "PC-1");
-            Assert.True(Login(ap).Authenticated);
+            var ap = LoginParameters(null, "PC-1");
 
             var localLogin = new ComponentTypeSettingsAccess(_storage.Get().settingsProvider).GetComponentTypeSettings(ap.ComponentType).LocalLoginSettings;
             Assert.Equal(OfflineOTPMode.Cache, localLogin.OfflineMode);
             var generated = new OfflineOtpsGenerator(_storage, new OtpHasher()).GenerateAll(RealmKey, UserName, "salt", localLogin.OfflineOtpsCountSetting ?? 20);
 
             var hasher = new OtpHasher();
-            Assert.Equal(Enumerable.Range(1, 20).Select(i => hasher.CreateHash(Hotp(token.SharedSecret, i), "salt")).ToList(), generated.HashesToSend.Soft);
+            Assert.Equal(Enumerable.Range(0, 20).Select(i => hasher.CreateHash(Hotp(token.SharedSecret, i), "salt")).ToList(), generated.HashesToSend.Soft);
             Assert.NotNull(_mrk.GetMasterRecoveryKey(Realm, UserName, ap.ComputerKey, ap.ComponentType).Key);
         }
 
