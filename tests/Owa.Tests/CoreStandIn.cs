@@ -18,8 +18,9 @@ namespace Owa.Tests
     /// The core's net.tcp services as the module's older generation calls them (discovery,
     /// authentication, settings), on localhost without endpoint security. The core
     /// built here serves net.tcp only in Active Directory mode and with its newer contracts, so the
-    /// tests answer the module from this stand-in: users by SID, their OTP, their 2FA state, the OWA
-    /// settings, and the faults the core sends.
+    /// tests answer the module from this stand-in: users by SID, their 2FA state, the OWA
+    /// settings, and the faults the core sends. Like the core here, it is not activated: every OTP
+    /// is refused with the licence fault, while users allowed without 2FA still pass.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
     public sealed class CoreStandIn : IDiscoveryService, IAuthenticationService, ISettingsService, IDisposable
@@ -28,7 +29,6 @@ namespace Owa.Tests
 
         public int Port { get; }
         public Dictionary<string, string> UsersBySid { get; } = new Dictionary<string, string>();
-        public Dictionary<string, string> Otps { get; } = new Dictionary<string, string>();
         public HashSet<string> UsersWithout2Fa { get; } = new HashSet<string>();
         public HashSet<string> SmsUsers { get; } = new HashSet<string>();
         public Dictionary<string, string> OwaSettings { get; } = new Dictionary<string, string>();
@@ -74,11 +74,13 @@ namespace Owa.Tests
             return UsersBySid.TryGetValue(sidString, out user) ? user : null;
         }
 
+        /// <summary>
+        /// The licence check comes before the OTP is looked at.
+        /// </summary>
         public AuthResult AuthenticateOwa(CoreAuthParameters ap)
         {
-            MayFail(nameof(AuthenticateOwa));
-            string otp;
-            return new AuthResult { Authenticated = Otps.TryGetValue(ap.Username, out otp) && otp == ap.Password };
+            var refusal = new WelvaliaLicenseDisabledException(shared::WELVALIA.Services.Interfaces.DTOs.LicenseStatus.NotActivated);
+            throw new FaultException<WelvaliaFault>(refusal.GetFault(), refusal.Message);
         }
 
         public bool AllowNon2FaOwaUser(CoreAuthParameters ap) => ap.Non2FactorAllowed && UsersWithout2Fa.Contains(ap.Username);

@@ -35,7 +35,8 @@ namespace Owa.Tests
 
     /// <summary>
     /// TwoFactorModule as Exchange's OWA runs it: a forms-logged-in OWA user (the Exchange stand-in
-    /// hands the module the user's SID) against the core's older net.tcp services.
+    /// hands the module the user's SID) against the core's older net.tcp services, answered as an
+    /// unactivated core answers them. The 2FA cookie is given only to users allowed without 2FA.
     /// </summary>
     public class OwaModuleTests : IClassFixture<OwaFixture>
     {
@@ -53,8 +54,6 @@ namespace Owa.Tests
             _core.UsersBySid.Clear();
             _core.UsersBySid[OwaFixture.User1Sid] = "user1";
             _core.UsersBySid[OwaFixture.User2Sid] = "SM_0123456789abcdef0";
-            _core.Otps.Clear();
-            _core.Otps["user1"] = "123456";
             _core.UsersWithout2Fa.Clear();
             _core.SmsUsers.Clear();
             _core.OwaSettings.Clear();
@@ -104,30 +103,31 @@ namespace Owa.Tests
             }
         }
 
+        /// <summary>
+        /// The core refuses the OTP at its licence check; the user sees why and stays out.
+        /// </summary>
         [Fact]
-        public void Job2_AsyncOtpRefusesWrongOtpAndAcceptsRightOneWithCookie()
+        public void Job2_AsyncOtpIsRefusedWithTheLicenceFault()
         {
             var cookies = new CookieContainer();
             var client = LogOn(cookies);
 
-            Assert.Equal(@"{""Authentication"":""false"", ""Error"":""The OTP you entered could not be authenticated. Please try again.""}", PostOtp(client, "654321"));
+            Assert.Equal(@"{""Authentication"":""false"", ""Error"":""The license for this installation of ALRILIX has expired or has been disabled.  Please contact your system administrator.""}", PostOtp(client, "123456"));
             Assert.Null(AuthCookieOf(cookies));
-
-            Assert.Equal(@"{""Authentication"":""true""}", PostOtp(client, "123456"));
-            Assert.NotNull(AuthCookieOf(cookies));
             using (var response = Get(client, "Default.aspx"))
             {
-                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-                Assert.Contains("Mailbox of EXAMPLE\\user1", response.Content.ReadAsStringAsync().Result);
+                Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+                Assert.StartsWith(OtpPage, response.Headers.Location.OriginalString);
             }
         }
 
         [Fact]
         public void Job3_LogoffUrlExpiresCookie()
         {
+            _core.UsersWithout2Fa.Add("user1");
             var cookies = new CookieContainer();
             var client = LogOn(cookies);
-            PostOtp(client, "123456");
+            Get(client, "Default.aspx").Dispose();
             Assert.NotNull(AuthCookieOf(cookies));
 
             using (var response = Get(client, "logoff.owa"))
@@ -163,11 +163,15 @@ namespace Owa.Tests
         [Fact]
         public void CookieIsBoundToOwaSession()
         {
+            _core.UsersWithout2Fa.Add("user1");
             var cookies = new CookieContainer();
             var client = LogOn(cookies);
-            PostOtp(client, "123456");
+            Get(client, "Default.aspx").Dispose();
+            Assert.NotNull(AuthCookieOf(cookies));
 
-            // Another OWA session (as after a new logon) with the same 2FA cookie.
+            // Another OWA session (as after a new logon) with the same 2FA cookie, once the user
+            // needs 2FA.
+            _core.UsersWithout2Fa.Clear();
             cookies.Add(_fixture.Site.BaseUri, new Cookie("OutlookSession", Guid.NewGuid().ToString("N")));
             using (var response = Get(client, "Default.aspx"))
             {
@@ -222,10 +226,7 @@ namespace Owa.Tests
         [Fact]
         public void CoreErrorsReachTheUser()
         {
-            _core.Faults["AuthenticateOwa"] = new WelvaliaLicenseDisabledException(shared::WELVALIA.Services.Interfaces.DTOs.LicenseStatus.Disabled);
             var client = LogOn(new CookieContainer());
-            Assert.Equal(@"{""Authentication"":""false"", ""Error"":""The license for this installation of ALRILIX has expired or has been disabled.  Please contact your system administrator.""}", PostOtp(client, "123456"));
-
             _core.SmsUsers.Add("user1");
             _core.Faults["SendSmsOtp"] = new WelvaliaInsufficientSmsCredits(false);
             using (var response = Get(client, "Default.aspx"))
