@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Security;
 using System.Text;
@@ -30,7 +29,7 @@ namespace CredentialProvider.Tests
     /// <summary>
     /// The proxy service as the program starts it, spoken to over its real pipes with 016's own
     /// PipeClient. No core runs but in the one test that starts it (app.config points the service at
-    /// the core's test port), so logons go through the offline cache. The cache file is the service's
+    /// the core's test port), so the other logons go through the offline cache. The cache file is the service's
     /// own, removed before and after.
     /// </summary>
     public class NamedPipeProxyServiceTests : IDisposable
@@ -41,6 +40,7 @@ namespace CredentialProvider.Tests
         private const string UserName = "alice";
         private const string Sid = "S-1-5-21-1-2-3-1001";
         private const string Password = "secret";
+        private const string DomainGuid = "6f1c9a52-3b1d-4e0a-9c7e-2a4b5c6d7e8f";
 
         private static readonly UserRealm_WithAutoRegParams Realm = new UserRealm_WithAutoRegParams
         {
@@ -75,8 +75,11 @@ namespace CredentialProvider.Tests
         }
 
         [Fact]
-        public void IsCoreOnline_WithTheCore_AnswersOnline_AndOfflineOnceTheCoreStops()
+        public void WithTheCore_AnswersOnline_LetsADomainUserWithout2FaIn_AndAnswersOfflineOnceTheCoreStops()
         {
+            // The DC locator stand-in gives the realm of alice's domain. The core's objects are one
+            // per process and can't start again once stopped, hence the one test with the core.
+            Environment.SetEnvironmentVariable("NETAPI32_DOMAINS", "EXAMPLE=example.local=" + DomainGuid);
             // The fields' own values, to put back once the test is done.
             var programData = typeof(WELVALIAConstants).GetFields(BindingFlags.Public | BindingFlags.Static)
                 .Where(f => f.FieldType == typeof(string) && !f.IsLiteral).ToDictionary(f => f, f => f.GetValue(null));
@@ -89,15 +92,17 @@ namespace CredentialProvider.Tests
                 core.Start();
                 try
                 {
-                    // The core's first answer can take longer than the service's online check
-                    // (3 seconds here) while it is still starting under Mono: wait for it first.
-                    using (var client = new WebClient())
-                    {
-                        client.Headers[HttpRequestHeader.ContentType] = "application/json";
-                        client.UploadString("http://localhost:18132/Discover", "{\"componentType\":null,\"clientComponentVersion\":null,\"clientComponentCompatibility\":null}");
-                    }
                     Start();
                     Assert.Equal((byte)1, Send(SystemPipe, IsCoreOnline)["core_online"]);
+
+                    // The core registers alice in the domain's realm at her first logon; an
+                    // unactivated core enables no 2FA method, so she is let in.
+                    var logon = LoginRequest("StartTwoFactorAuthentication");
+                    logon["domain_or_computer"] = "EXAMPLE";
+                    logon["is_domain_user"] = true;
+                    var start = Send(SystemPipe, logon);
+                    Assert.False(start.ContainsKey("error_message"), start.ContainsKey("error_message") ? (string)start["error_message"] : null);
+                    Assert.Equal("true", JObject.Parse((string)start["session_data"])["authenticated"]);
                 }
                 finally
                 {
