@@ -29,8 +29,8 @@ namespace CredentialProvider.Tests
     /// <summary>
     /// The proxy service as the program starts it, spoken to over its real pipes with 016's own
     /// PipeClient. No core runs but in the one test that starts it (app.config points the service at
-    /// the core's test port), so the other logons go through the offline cache. The cache file is the service's
-    /// own, removed before and after.
+    /// the core's test port), so the other logons go through the offline cache. The cache file is
+    /// the service's own, removed before and after.
     /// </summary>
     public class NamedPipeProxyServiceTests : IDisposable
     {
