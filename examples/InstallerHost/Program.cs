@@ -1,20 +1,27 @@
 using System;
-using System.IO;
 
 namespace InstallerHost
 {
     /// <summary>
-    /// Does Burn's part for the installer: a fresh install of the Authentication Server with
-    /// SQLite, everything written under the scratch folder given (default: a new temp folder).
+    /// Does Burn's part for the installer: runs the bootstrapper application over the stand-in
+    /// engine for Burn's command line (e.g. -quiet -uninstall) and prints what the engine saw.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            var scratch = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "InstallerHost-" + Guid.NewGuid().ToString("N"));
-            var report = BurnHost.InstallCore(scratch);
-            Console.WriteLine(report);
-            return report.ApplyStatus == 0 ? 0 : 1;
+            BurnRun run;
+            try
+            {
+                run = BurnHost.Run(args);
+            }
+            catch (ArgumentException ex)
+            {
+                Console.Error.WriteLine(ex.Message);
+                return 2;
+            }
+            Console.WriteLine(run);
+            return run.ExitCode ?? 1;
         }
     }
 }

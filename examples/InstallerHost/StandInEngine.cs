@@ -1,14 +1,13 @@
 // Stand-in for WiX Burn's engine (Burn is a native Windows host that is not here): it keeps the
 // bundle variables, and answers Detect, Plan and Apply by calling the bootstrapper application
-// back the way Burn does, through IBootstrapperApplication. Each package's work (what its MSI
-// would do) is a delegate run during Apply; a package that throws fails the apply like an MSI
-// error. Unlike Burn it rolls nothing back: the later packages still run, so each one's outcome
-// shows.
+// back the way Burn does, through IBootstrapperApplication. The packages' MSIs are not here: Apply
+// records each planned package's new state and reports success.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
 namespace InstallerHost
@@ -17,8 +16,6 @@ namespace InstallerHost
     {
         public string Id;
         public List<string> Features = new List<string>();
-        /// <summary>Runs at Apply with the feature states the bootstrapper application planned.</summary>
-        public Action<StandInEngine, Dictionary<string, FeatureState>> Execute;
         public PackageState State = PackageState.Absent;
     }
 
@@ -27,16 +24,17 @@ namespace InstallerHost
         private const int S_OK = 0;
         private const int E_MOREDATA = unchecked((int)0x800700EA);
         private const int E_NOTFOUND = unchecked((int)0x80070490);
-        private const int E_FAIL = unchecked((int)0x80004005);
 
         private readonly Dictionary<string, string> _variables = new Dictionary<string, string>();
         private readonly List<StandInPackage> _packages;
         private readonly Dictionary<string, RequestState> _plannedPackages = new Dictionary<string, RequestState>();
-        private readonly Dictionary<string, Dictionary<string, FeatureState>> _plannedFeatures = new Dictionary<string, Dictionary<string, FeatureState>>();
         private IBootstrapperApplication _ba;
+        private readonly ManualResetEvent _quit = new ManualResetEvent(false);
 
         public readonly List<string> Messages = new List<string>();
         public int? ExitCode { get; private set; }
+        public int? ApplyStatus { get; private set; }
+        public IDictionary<string, RequestState> PlannedPackages { get { return _plannedPackages; } }
 
         public StandInEngine(IEnumerable<StandInPackage> packages, IDictionary<string, string> variables)
         {
@@ -50,13 +48,6 @@ namespace InstallerHost
         public void Attach(IBootstrapperApplication ba)
         {
             _ba = ba;
-        }
-
-        /// <summary>A variable's value as an MSI property gets it: formatted, so escapes are undone.</summary>
-        public string Property(string name)
-        {
-            string value;
-            return _variables.TryGetValue(name, out value) ? Unescape(value) : "";
         }
 
         public void Detect(IntPtr hwndParent)
@@ -77,21 +68,17 @@ namespace InstallerHost
         public void Plan(LaunchAction action)
         {
             _plannedPackages.Clear();
-            _plannedFeatures.Clear();
             _ba.OnPlanBegin(_packages.Count);
             foreach (var package in _packages)
             {
                 var state = action == LaunchAction.Uninstall ? RequestState.Absent : RequestState.Present;
                 _ba.OnPlanPackageBegin(package.Id, ref state);
-                var features = new Dictionary<string, FeatureState>();
                 foreach (var feature in package.Features)
                 {
                     var featureState = state == RequestState.Present ? FeatureState.Local : FeatureState.Absent;
                     _ba.OnPlanMsiFeature(package.Id, feature, ref featureState);
-                    features[feature] = featureState;
                 }
                 _plannedPackages[package.Id] = state;
-                _plannedFeatures[package.Id] = features;
                 _ba.OnPlanPackageComplete(package.Id, S_OK, package.State, state, ActionState.None, ActionState.None);
             }
             _ba.OnPlanComplete(S_OK);
@@ -99,38 +86,30 @@ namespace InstallerHost
 
         public void Apply(IntPtr hwndParent)
         {
-            int status = S_OK;
             _ba.OnApplyBegin();
             _ba.OnExecuteBegin(_packages.Count);
             foreach (var package in _packages.Where(p => _plannedPackages.ContainsKey(p.Id) && _plannedPackages[p.Id] != RequestState.None))
             {
                 _ba.OnExecutePackageBegin(package.Id, true);
-                int packageStatus = S_OK;
-                try
-                {
-                    package.Execute?.Invoke(this, _plannedFeatures[package.Id]);
-                    package.State = _plannedPackages[package.Id] == RequestState.Absent ? PackageState.Absent : PackageState.Present;
-                }
-                catch (Exception ex)
-                {
-                    packageStatus = E_FAIL;
-                    Messages.Add(string.Format("Package {0} failed: {1}: {2}", package.Id, ex.GetType().Name, ex.Message));
-                    _ba.OnError(ErrorType.WindowsInstaller, package.Id, E_FAIL, ex.Message, 0, 0, new string[0], 0);
-                }
+                package.State = _plannedPackages[package.Id] == RequestState.Absent ? PackageState.Absent : PackageState.Present;
                 _ba.OnExecuteProgress(package.Id, 100, 100);
-                _ba.OnExecutePackageComplete(package.Id, packageStatus, ApplyRestart.None, 0);
-                if (packageStatus != S_OK)
-                {
-                    status = packageStatus;
-                }
+                _ba.OnExecutePackageComplete(package.Id, S_OK, ApplyRestart.None, 0);
             }
-            _ba.OnExecuteComplete(status);
-            _ba.OnApplyComplete(status, ApplyRestart.None);
+            _ba.OnExecuteComplete(S_OK);
+            ApplyStatus = S_OK;
+            _ba.OnApplyComplete(S_OK, ApplyRestart.None);
         }
 
         public void Quit(int exitCode)
         {
             ExitCode = exitCode;
+            _quit.Set();
+        }
+
+        /// <summary>Like Burn's message loop: returns once the application has called Quit.</summary>
+        public bool WaitForQuit(TimeSpan timeout)
+        {
+            return _quit.WaitOne(timeout);
         }
 
         public void Log(LogLevel level, string message)

@@ -1,7 +1,7 @@
 // Stand-in for WPF's PresentationFramework, which Mono lacks. The code compiles against the .NET
 // Framework assembly; under Mono this one is loaded instead, so that the management console's WPF
-// views can load. Nothing is drawn: elements are plain objects holding their values, and loading a
-// component's markup creates its named elements.
+// views and the installer's wizard model can load. Nothing is drawn: elements are plain objects
+// holding their values, and loading a component's markup creates its named elements.
 using System.Collections;
 using System.Reflection;
 
@@ -14,6 +14,14 @@ namespace System.Windows
         public object DataContext { get; set; }
 
         public string Name { get; set; }
+    }
+
+    /// <summary>The installer's wizard window; showing it draws nothing.</summary>
+    public class Window : Controls.ContentControl
+    {
+        public void Show()
+        {
+        }
     }
 
     public class Application
@@ -29,6 +37,22 @@ namespace System.Windows
                 if (typeof(UIElement).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(component) == null)
                     field.SetValue(component, Activator.CreateInstance(field.FieldType));
             }
+        }
+    }
+}
+
+namespace System.Windows.Interop
+{
+    /// <summary>A window's native handle: there is none here.</summary>
+    public sealed class WindowInteropHelper
+    {
+        public WindowInteropHelper(Window window)
+        {
+        }
+
+        public IntPtr Handle
+        {
+            get { return IntPtr.Zero; }
         }
     }
 }
