@@ -1,10 +1,11 @@
 #!/bin/sh
 # A directory for the example host on this machine (there is no Active Directory here): OpenLDAP's
 # slapd (Debian package slapd) serving users.ldif on ldap://localhost:PORT/, anonymous reads,
-# its database in DIR. Runs in the foreground until stopped. Usage: start.sh DIR PORT
+# its database in DIR, loaded afresh at each start. Runs in the foreground until stopped.
+# Usage: start.sh DIR PORT
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
-mkdir -p "$1/db"
+rm -rf "$1/db" && mkdir -p "$1/db"
 cat > "$1/slapd.conf" <<CONF
 include /etc/ldap/schema/core.schema
 include $here/ad.schema
