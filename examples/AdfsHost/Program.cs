@@ -23,7 +23,7 @@ namespace AdfsHost
 
         static void Main(string[] args)
         {
-            int port = args.Length > 0 ? int.Parse(args[0]) : 8090;
+            int port = args.Length > 0 ? int.Parse(args[0]) : 8085;
             var adapter = (IAuthenticationAdapter)Activator.CreateInstance(
                 Type.GetType(ADFSAdapterConstants.AdapterTypeName + ", " + ADFSAdapterConstants.AssemblyName, true));
             adapter.OnAuthenticationPipelineLoad(null);
