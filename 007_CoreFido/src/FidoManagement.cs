@@ -22,6 +22,7 @@ using Newtonsoft.Json;
 using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Core.Users.Security;
 using WELVALIA.Constants;
+using WELVALIA.CredentialProvider.Fido;
 
 namespace Core.Fido
 {
@@ -415,7 +416,7 @@ namespace Core.Fido
                         new AuthResult() { Authenticated = true },
                         c2,
                         user.EnabledCredentials,
-                        Audit2FaTypes.fido);
+                        Audit2FaTypes.Fido);
                 }
 
                 return new AuthResultWithCredentials(
