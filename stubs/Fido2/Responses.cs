@@ -334,32 +334,17 @@ namespace Fido2NetLib
         {
             var alg = Read(coseKey, out var key);
             ICipherParameters publicKey;
-            string mechanism;
-            if (alg == ES256)
+            try
             {
-                if (key[CBORObject.FromObject(-1)]?.AsInt32Value() != 1)
-                {
-                    throw new Fido2VerificationException("ES256 key must be on curve P-256");
-                }
-                var x9 = ECNamedCurveTable.GetByName("P-256");
-                var point = x9.Curve.CreatePoint(
-                    new BigInteger(1, key[CBORObject.FromObject(-2)].GetByteString()),
-                    new BigInteger(1, key[CBORObject.FromObject(-3)].GetByteString()));
-                if (!point.IsValid())
-                {
-                    throw new Fido2VerificationException("EC public key is not on its curve");
-                }
-                publicKey = new ECPublicKeyParameters(point, new ECDomainParameters(x9.Curve, x9.G, x9.N, x9.H));
-                mechanism = "SHA-256withECDSA";
-            }
-            else
-            {
-                publicKey = new RsaKeyParameters(false,
+                publicKey = alg == ES256 ? EcKey(key) : new RsaKeyParameters(false,
                     new BigInteger(1, key[CBORObject.FromObject(-1)].GetByteString()),
                     new BigInteger(1, key[CBORObject.FromObject(-2)].GetByteString()));
-                mechanism = "SHA-256withRSA";
             }
-            var signer = SignerUtilities.GetSigner(mechanism);
+            catch (Exception e) when (!(e is Fido2VerificationException))
+            {
+                throw new Fido2VerificationException("Credential public key is not valid: " + e.Message);
+            }
+            var signer = SignerUtilities.GetSigner(alg == ES256 ? "SHA-256withECDSA" : "SHA-256withRSA");
             signer.Init(false, publicKey);
             signer.BlockUpdate(data, 0, data.Length);
             try
@@ -371,6 +356,23 @@ namespace Fido2NetLib
                 // A signature that is not even well-formed (e.g. bad DER) is simply not valid.
                 return false;
             }
+        }
+
+        private static ECPublicKeyParameters EcKey(CBORObject key)
+        {
+            if (key[CBORObject.FromObject(-1)]?.AsInt32Value() != 1)
+            {
+                throw new Fido2VerificationException("ES256 key must be on curve P-256");
+            }
+            var x9 = ECNamedCurveTable.GetByName("P-256");
+            var point = x9.Curve.CreatePoint(
+                new BigInteger(1, key[CBORObject.FromObject(-2)].GetByteString()),
+                new BigInteger(1, key[CBORObject.FromObject(-3)].GetByteString()));
+            if (!point.IsValid())
+            {
+                throw new Fido2VerificationException("EC public key is not on its curve");
+            }
+            return new ECPublicKeyParameters(point, new ECDomainParameters(x9.Curve, x9.G, x9.N, x9.H));
         }
 
         private static long Read(byte[] coseKey, out CBORObject key)
