@@ -113,16 +113,16 @@ namespace MmcHost
         }
 
         /// <summary>
-        /// Adds a set of API credentials (its property sheet opens; OK closes it) and lists them.
+        /// Adds a set of API credentials under this name (its property sheet opens; OK closes it) and lists them.
         /// </summary>
-        public void ApiCredentials(ManagementSnapIn snapIn)
+        public void ApiCredentials(ManagementSnapIn snapIn, string name = "MMC set")
         {
             _out.WriteLine("API credentials:");
             var credentials = (MmcListView)Show(snapIn.ScopeNodeMap[MmcTabs.AuthApi]);
             // The new set's property sheet opens: it is named, then closed with OK.
             credentials.HostAction(Tagged(credentials.ActionsPaneItems, "NewCredentials"));
             var sheet = credentials.SelectionData.HostPropertySheet;
-            ((WpfPropertyPageFor<AuthApiCredentialsControl, AuthApiCredentialsViewModel>)sheet.Pages[0]).ViewModel.Name = "MMC set";
+            ((WpfPropertyPageFor<AuthApiCredentialsControl, AuthApiCredentialsViewModel>)sheet.Pages[0]).ViewModel.Name = name;
             sheet.HostOK();
             _out.WriteLine("  after adding a set:");
             Report(credentials);

@@ -16,7 +16,7 @@ namespace MmcHost
             if (snapIn.State == WELVALIA.Management.MMC.ManagementSnapIn.States.Running)
             {
                 host.RadiusClients(snapIn);
-                host.ApiCredentials(snapIn);
+                host.ApiCredentials(snapIn, "MMC set " + System.DateTime.Now.ToString("yyyy-MM-dd HH.mm.ss")); // a name no earlier run took
                 if (args.Length > 0)
                     host.ImportHardTokens(snapIn, args[0], args.Length > 1 ? args[1] : "");
                 host.OpenComputers(snapIn);
