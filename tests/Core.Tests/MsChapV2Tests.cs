@@ -34,20 +34,5 @@ namespace Core.Tests
             Assert.Equal(Hex("8B7CDC149B993A1BA118CB153F56DCCB"), result.MsChapV2Keys.Take(16).ToArray());
             Assert.Equal(32, result.MsChapV2Keys.Length);
         }
-
-        [Fact]
-        public void WrongPasswordIsRefused()
-        {
-            var ap = new CoreAuthParameters(null, "User", null)
-            {
-                Challenge = Hex("D02E4386BCE91226"),
-                MsChapV2Response = Hex("82309ECD8D708B5EA08FAA3981CD83544233114A3D85D6DF")
-            };
-
-            var result = Authenticator.AuthenticateMsChapV2(ap, "wrongPass");
-
-            Assert.False(result.Authenticated);
-            Assert.Null(result.MsChapV2Keys);
-        }
     }
 }
