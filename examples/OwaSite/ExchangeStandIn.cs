@@ -21,7 +21,8 @@ namespace OwaSite
 
     /// <summary>
     /// Registered before the OWA module: gives a forms-authenticated user the identity with the SID
-    /// set for the user in appSettings ("Sid:" + user name), and handles the logoff URL.
+    /// set for the user in appSettings ("Sid:" + user name), sends a request not logged on to the logon
+    /// page, and handles the logoff URL.
     /// </summary>
     public class ExchangeStandInModule : IHttpModule
     {
@@ -36,6 +37,12 @@ namespace OwaSite
                 if (sid != null)
                 {
                     context.User = new GenericPrincipal(new OwaIdentity(context.User.Identity.Name, sid), new string[0]);
+                }
+                else if (!context.Request.IsAuthenticated && !VirtualPathUtility.ToAppRelative(context.Request.FilePath).StartsWith("~/auth/", StringComparison.OrdinalIgnoreCase))
+                {
+                    // Exchange's forms logon sends a request not logged on to the logon page before OWA's modules see it.
+                    context.Response.Redirect(FormsAuthentication.LoginUrl + "?ReturnUrl=" + HttpUtility.UrlEncode(context.Request.Url.PathAndQuery), false);
+                    application.CompleteRequest();
                 }
             };
             application.PostAuthenticateRequest += (s, e) =>
