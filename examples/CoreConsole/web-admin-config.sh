@@ -10,7 +10,7 @@ key=$(printf '0%.0s' $(seq 64))   # CryptoHelper's key (32 zero bytes)
 
 encrypt() {
     local iv; iv=$(openssl rand -hex 16)
-    { printf %s "$iv" | xxd -r -p; printf %s "$1" | openssl enc -aes-256-cbc -K "$key" -iv "$iv"; } | base64 -w0
+    { printf "$(printf %s "$iv" | sed 's/../\\x&/g')"; printf %s "$1" | openssl enc -aes-256-cbc -K "$key" -iv "$iv"; } | base64 -w0
 }
 
 salt=$(openssl rand -base64 16)
