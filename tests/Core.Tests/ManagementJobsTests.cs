@@ -1,10 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
+using Tests.Shared;
 using WELVALIA.Core.WindowsService;
 using WELVALIA.Utilities.Logging;
 using Xunit;
@@ -23,62 +22,14 @@ namespace Core.Tests
         internal const string AdminPassword = "Adm1n-Passw0rd";
         private const string BaseAddress = "http://localhost:18102/";
 
-        private readonly CookieContainer _cookies = new CookieContainer();
-        private string _setCookies;
-
-        /// <summary>
-        /// POSTs the body with this test's cookies; returns the status and the answer's text.
-        /// </summary>
-        private HttpStatusCode Send(string path, string body, out string answer)
-        {
-            var http = (HttpWebRequest)WebRequest.Create(BaseAddress + path);
-            http.Method = "POST";
-            http.ContentType = "application/json";
-            http.CookieContainer = _cookies;
-            var bytes = Encoding.UTF8.GetBytes(body);
-            using (var stream = http.GetRequestStream())
-                stream.Write(bytes, 0, bytes.Length);
-
-            HttpWebResponse response;
-            try
-            {
-                response = (HttpWebResponse)http.GetResponse();
-            }
-            catch (WebException e) when (e.Response != null)
-            {
-                response = (HttpWebResponse)e.Response;
-            }
-            _setCookies = response.Headers[HttpResponseHeader.SetCookie];
-            using (response)
-            using (var reader = new StreamReader(response.GetResponseStream()))
-            {
-                answer = reader.ReadToEnd();
-                return response.StatusCode;
-            }
-        }
-
-        private HttpStatusCode Post(string path, object request, out JToken answer)
-        {
-            string text;
-            var status = Send(path, JObject.FromObject(request).ToString(), out text);
-            answer = text.Length == 0 ? null : JToken.Parse(text);
-            return status;
-        }
-
-        private JToken Post(string path, object request)
-        {
-            JToken answer;
-            var status = Post(path, request, out answer);
-            Assert.True(status == HttpStatusCode.OK, path + ": " + status + " " + answer);
-            return answer;
-        }
+        private readonly CoreApi _core = new CoreApi(BaseAddress);
 
         /// <summary>
         /// The session's script-readable cookie, which the console sends back as jwtHash.
         /// </summary>
         private string JwtHash()
         {
-            return _cookies.GetCookies(new Uri(BaseAddress))["alrilix_access_token_hash"]?.Value;
+            return _core.Cookies.GetCookies(new Uri(BaseAddress))["alrilix_access_token_hash"]?.Value;
         }
 
         private static object Realm(string id)
@@ -88,9 +39,9 @@ namespace Core.Tests
 
         private void CreateRealmWithUsers(string realmId, params string[] users)
         {
-            Post("manage/v2/CreateRealm", new { realm = new { Type = "auth", Id = realmId, Name = realmId, Category = "custom" } });
+            _core.Post("manage/v2/CreateRealm", new { realm = new { Type = "auth", Id = realmId, Name = realmId, Category = "custom" } });
             foreach (var user in users)
-                Post("manage/v2/CreateUser", new { realm = Realm(realmId), username = user, phone = "+420603123456", email = user + "@example.com", displayname = user });
+                _core.Post("manage/v2/CreateUser", new { realm = Realm(realmId), username = user, phone = "+420603123456", email = user + "@example.com", displayname = user });
         }
 
         [Fact]
@@ -98,7 +49,7 @@ namespace Core.Tests
         {
             CreateRealmWithUsers("users", "alice", "bob");
 
-            var users = Post("manage/v2/GetUserList", new { realm = Realm("users") });
+            var users = _core.Post("manage/v2/GetUserList", new { realm = Realm("users") });
             Assert.Equal(new[] { "alice", "bob" }, users.Select(u => (string)u["Name"]).OrderBy(n => n));
         }
 
@@ -115,32 +66,32 @@ namespace Core.Tests
             var pskc = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><KeyContainer Version=\"1.0\" xmlns=\"urn:ietf:params:xml:ns:keyprov:pskc\">" +
                 string.Format(token, "HT-1") + string.Format(token, "HT-2") + "</KeyContainer>";
 
-            var imported = Post("manage/v2/ImportHardTokensFromPskc", new { pskcContents = pskc, pskcPassword = (string)null });
+            var imported = _core.Post("manage/v2/ImportHardTokensFromPskc", new { pskcContents = pskc, pskcPassword = (string)null });
             Assert.Equal(new[] { "HT-1", "HT-2" }, imported["ImportedHardTokens"].Select(t => (string)t["SerialNumber"]));
-            Assert.Equal(2, Post("manage/v2/GetAvailableHardTokens", new { }).Count());
+            Assert.Equal(2, _core.Post("manage/v2/GetAvailableHardTokens", new { }).Count());
 
             JToken refusal;
-            Assert.Equal(HttpStatusCode.BadRequest, Post("manage/v2/AssignHardToken", new { hardTokenSerialNumber = "HT-1", realm = Realm("tokens"), username = "alice" }, out refusal));
+            Assert.Equal(HttpStatusCode.BadRequest, _core.Post("manage/v2/AssignHardToken", new { hardTokenSerialNumber = "HT-1", realm = Realm("tokens"), username = "alice" }, out refusal));
             Assert.Equal("LicenseDisabled", (string)refusal["ErrorType"]);
         }
 
         [Fact]
         public void ACoreSettingIsSetAndReadBack()
         {
-            Post("manage/v2/SetCoreSettings", new { settings = new { MobileAppTokenName = "Example Company" } });
+            _core.Post("manage/v2/SetCoreSettings", new { settings = new { MobileAppTokenName = "Example Company" } });
 
-            Assert.Equal("Example Company", (string)Post("manage/v2/GetCoreSettings", new { })["MobileAppTokenName"]);
+            Assert.Equal("Example Company", (string)_core.Post("manage/v2/GetCoreSettings", new { })["MobileAppTokenName"]);
         }
 
         [Fact]
         public void ARadiusClientOfARegisteredRadiusServerIsCreatedAndReadBack()
         {
-            Post("auth/v2/RegisterComponent", new { componentType = "radius", machineName = "RADIUS-1", componentState = new { Version = "1.0.0" }, componentStartup = true });
-            var server = (string)Post("manage/v2/GetComponentSettings", new { componentType = "radius" }).Single()["Info"]["Key"];
+            _core.Post("auth/v2/RegisterComponent", new { componentType = "radius", machineName = "RADIUS-1", componentState = new { Version = "1.0.0" }, componentStartup = true });
+            var server = (string)_core.Post("manage/v2/GetComponentSettings", new { componentType = "radius" }).Single()["Info"]["Key"];
 
-            var id = (string)Post("manage/v2/CreateRadiusClient", new { client = new { ClientName = "vpn", ClientIp = "192.0.2.10", SharedSecret = "s3cret", RealmMode = 0 }, componentKey = server })["Id"];
+            var id = (string)_core.Post("manage/v2/CreateRadiusClient", new { client = new { ClientName = "vpn", ClientIp = "192.0.2.10", SharedSecret = "s3cret", RealmMode = 0 }, componentKey = server })["Id"];
 
-            var client = Post("manage/v2/GetRadiusClientById", new { id, componentKey = server });
+            var client = _core.Post("manage/v2/GetRadiusClientById", new { id, componentKey = server });
             Assert.Equal("192.0.2.10", (string)client["ClientIp"]);
             Assert.Equal("s3cret", (string)client["SharedSecret"]);
         }
@@ -148,13 +99,13 @@ namespace Core.Tests
         [Fact]
         public void ApiCredentialsAreCreatedAndDeleted()
         {
-            var created = Post("manage/v2/CreateApiCredentials", new { credentialsName = "integration", enableAuthApi = true, enableManagementApi = false });
+            var created = _core.Post("manage/v2/CreateApiCredentials", new { credentialsName = "integration", enableAuthApi = true, enableManagementApi = false });
             var username = (string)created["ApiUsername"];
             Assert.NotEmpty((string)created["ApiPassword"]);
-            Assert.Contains(username, Post("manage/v2/GetApiCredentials", new { }).Select(c => (string)c["ApiUsername"]));
+            Assert.Contains(username, _core.Post("manage/v2/GetApiCredentials", new { }).Select(c => (string)c["ApiUsername"]));
 
-            Post("manage/v2/DeleteApiCredentials", new { username });
-            Assert.DoesNotContain(username, Post("manage/v2/GetApiCredentials", new { }).Select(c => (string)c["ApiUsername"]));
+            _core.Post("manage/v2/DeleteApiCredentials", new { username });
+            Assert.DoesNotContain(username, _core.Post("manage/v2/GetApiCredentials", new { }).Select(c => (string)c["ApiUsername"]));
         }
 
         /// <summary>
@@ -166,21 +117,21 @@ namespace Core.Tests
         public void TheAdminLogsIntoTheWebConsoleInTwoStepsAndOut()
         {
             JToken answer;
-            Assert.Equal(HttpStatusCode.Unauthorized, Post("WebConsoleLogin", new { username = Admin, password = "wrong" }, out answer));
-            Post("WebConsoleLogin", new { username = Admin, password = AdminPassword });
+            Assert.Equal(HttpStatusCode.Unauthorized, _core.Post("WebConsoleLogin", new { username = Admin, password = "wrong" }, out answer));
+            _core.Post("WebConsoleLogin", new { username = Admin, password = AdminPassword });
 
-            var step = Post("HandleWebLoginScreenRequest", new { requestJson = "{\"method\":\"StartTwoFactorAuthentication\",\"parameters\":[]}", sessionData = (string)null, jwtHash = JwtHash() });
+            var step = _core.Post("HandleWebLoginScreenRequest", new { requestJson = "{\"method\":\"StartTwoFactorAuthentication\",\"parameters\":[]}", sessionData = (string)null, jwtHash = JwtHash() });
             Assert.True((bool)JObject.Parse((string)step["Response"])["Whitelisted"]);
             // The token is renewed and then made full in this reply: a browser keeps the first of
             // two tokens in one header, so only the full one may go out.
-            Assert.Single(Regex.Matches(_setCookies, "alrilix_access_token="));
-            Assert.Equal("(unknown)", (string)Post("WebConsoleRefreshSessionIfNecessary", new { jwtHash = "wrong" })["UserName"]);
-            Assert.Equal(Admin + " (web console administrator)", (string)Post("WebConsoleRefreshSessionIfNecessary", new { jwtHash = JwtHash() })["UserName"]);
+            Assert.Single(Regex.Matches(_core.SetCookies, "alrilix_access_token="));
+            Assert.Equal("(unknown)", (string)_core.Post("WebConsoleRefreshSessionIfNecessary", new { jwtHash = "wrong" })["UserName"]);
+            Assert.Equal(Admin + " (web console administrator)", (string)_core.Post("WebConsoleRefreshSessionIfNecessary", new { jwtHash = JwtHash() })["UserName"]);
 
-            var session = _cookies.GetCookies(new Uri(BaseAddress));
-            Post("WebConsoleLogout", new { jwtHash = JwtHash() });
-            _cookies.Add(session);
-            Assert.Equal(HttpStatusCode.BadRequest, Post("WebConsoleRefreshSessionIfNecessary", new { jwtHash = JwtHash() }, out answer));
+            var session = _core.Cookies.GetCookies(new Uri(BaseAddress));
+            _core.Post("WebConsoleLogout", new { jwtHash = JwtHash() });
+            _core.Cookies.Add(session);
+            Assert.Equal(HttpStatusCode.BadRequest, _core.Post("WebConsoleRefreshSessionIfNecessary", new { jwtHash = JwtHash() }, out answer));
             Assert.Equal("JwtNotFound", (string)answer["ErrorType"]);
         }
 
@@ -190,8 +141,8 @@ namespace Core.Tests
         /// </summary>
         private void SignIn()
         {
-            Post("WebConsoleLogin", new { username = Admin, password = AdminPassword });
-            Post("HandleWebLoginScreenRequest", new { requestJson = "{\"method\":\"StartTwoFactorAuthentication\",\"parameters\":[]}", sessionData = (string)null, jwtHash = JwtHash() });
+            _core.Post("WebConsoleLogin", new { username = Admin, password = AdminPassword });
+            _core.Post("HandleWebLoginScreenRequest", new { requestJson = "{\"method\":\"StartTwoFactorAuthentication\",\"parameters\":[]}", sessionData = (string)null, jwtHash = JwtHash() });
         }
 
         /// <summary>
@@ -205,21 +156,21 @@ namespace Core.Tests
             SignIn();
             var expires = DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds();
             string text;
-            Assert.Equal(HttpStatusCode.OK, Send("manage/v2/CreateInvitation", "{\"name\":\"pc-invitation\",\"expires\":\"\\/Date(" + expires + ")\\/\",\"maxUsages\":1,\"jwtHash\":\"" + JwtHash() + "\"}", out text));
+            Assert.Equal(HttpStatusCode.OK, _core.Send("manage/v2/CreateInvitation", "{\"name\":\"pc-invitation\",\"expires\":\"\\/Date(" + expires + ")\\/\",\"maxUsages\":1,\"jwtHash\":\"" + JwtHash() + "\"}", out text));
             var invitation = JToken.Parse(text);
             Assert.Equal(Admin + " (web console administrator)", (string)invitation["CreatedBy"]);
 
-            Assert.True((bool)Post("VerifyInvitation", new { code = (string)invitation["Code"], machineName = "PC-2" })["Valid"]);
+            Assert.True((bool)_core.Post("VerifyInvitation", new { code = (string)invitation["Code"], machineName = "PC-2" })["Valid"]);
         }
 
         [Fact]
         public void TheSignedInAdminCannotDeleteHimself()
         {
             SignIn();
-            Post("manage/v2/CreateWebConsoleUser", new { username = "second-admin", phone = (string)null, password = "S3cond-Passw0rd", email = (string)null, displayname = (string)null, jwtHash = JwtHash() });
+            _core.Post("manage/v2/CreateWebConsoleUser", new { username = "second-admin", phone = (string)null, password = "S3cond-Passw0rd", email = (string)null, displayname = (string)null, jwtHash = JwtHash() });
 
             JToken refusal;
-            Assert.Equal(HttpStatusCode.BadRequest, Post("manage/v2/DeleteWebConsoleUser", new { username = Admin, jwtHash = JwtHash() }, out refusal));
+            Assert.Equal(HttpStatusCode.BadRequest, _core.Post("manage/v2/DeleteWebConsoleUser", new { username = Admin, jwtHash = JwtHash() }, out refusal));
             Assert.Equal("Cannot delete user you are currently using", (string)refusal["Message"]);
         }
 
@@ -230,16 +181,16 @@ namespace Core.Tests
         [Fact]
         public void TheSubscriptionIsNotActivatedAndActivationIsRefused()
         {
-            var state = Post("manage/v2/GetLicenseStateDetail", new { forceUpdate = true });
+            var state = _core.Post("manage/v2/GetLicenseStateDetail", new { forceUpdate = true });
             Assert.Equal(0, (int)state["Users"]["Status"]);
             Assert.Equal(0, (int)state["LicenseInfo"]["MaxUsers"]);
-            Assert.Equal(0, (int)Post("manage/v2/GetLicenseStateDetail2", new { forceUpdate = true })["Users"]["Status"]);
-            Assert.Equal("alrilix", (string)Post("manage/v2/GetCoreInfo", new { })["ProductType"]);
-            Assert.Equal(0, (int)Post("manage/v2/GetProductVersionState", new { })["Status"]);
+            Assert.Equal(0, (int)_core.Post("manage/v2/GetLicenseStateDetail2", new { forceUpdate = true })["Users"]["Status"]);
+            Assert.Equal("alrilix", (string)_core.Post("manage/v2/GetCoreInfo", new { })["ProductType"]);
+            Assert.Equal(0, (int)_core.Post("manage/v2/GetProductVersionState", new { })["Status"]);
 
-            var activation = Post("manage/v2/Activate_LicenseKey", new { licenseKey = "AAAA-BBBB-CCCC-DDDD", regAttributes = (object)null, fresh = false });
+            var activation = _core.Post("manage/v2/Activate_LicenseKey", new { licenseKey = "AAAA-BBBB-CCCC-DDDD", regAttributes = (object)null, fresh = false });
             Assert.Equal(2, (int)activation["Type"]);
-            Assert.Equal(0, (int)Post("manage/v2/GetLicenseStateDetail2", new { forceUpdate = false })["Users"]["Status"]);
+            Assert.Equal(0, (int)_core.Post("manage/v2/GetLicenseStateDetail2", new { forceUpdate = false })["Users"]["Status"]);
         }
 
         [Fact]
@@ -247,7 +198,7 @@ namespace Core.Tests
         {
             CreateRealmWithUsers("recovery", "alice");
 
-            var key = (string)Post("manage/v2/GetMasterRecoveryKeyAndInvalidateAfterLogin", new { realm = Realm("recovery"), username = "alice", componentKey = "PC-1", componentType = "windows_login" })["Key"];
+            var key = (string)_core.Post("manage/v2/GetMasterRecoveryKeyAndInvalidateAfterLogin", new { realm = Realm("recovery"), username = "alice", componentKey = "PC-1", componentType = "windows_login" })["Key"];
             Assert.Matches("^[0-9A-Z]{4}(-[0-9A-Z]{4}){3}$", key);
         }
 
@@ -259,10 +210,10 @@ namespace Core.Tests
         public void ARequestTheHostCannotReadLeavesTheCoreRunning()
         {
             string answer;
-            Assert.Equal(HttpStatusCode.NotFound, Send("manage/v2/NoSuchOperation", "{}", out answer));
-            Send("manage/v2/GetRealms", "{\"realm\":", out answer);
+            Assert.Equal(HttpStatusCode.NotFound, _core.Send("manage/v2/NoSuchOperation", "{}", out answer));
+            _core.Send("manage/v2/GetRealms", "{\"realm\":", out answer);
 
-            Assert.NotNull(Post("Discover", new { componentType = (string)null })["ServerVersion"]);
+            Assert.NotNull(_core.Post("Discover", new { componentType = (string)null })["ServerVersion"]);
         }
     }
 }

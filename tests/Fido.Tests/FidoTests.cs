@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text;
 using System.Threading;
 using Core.Fido;
 using Fido2NetLib;
@@ -27,6 +25,7 @@ namespace Fido.Tests
     public class FidoTests : IClassFixture<FidoTests.RunningCore>
     {
         private const string BaseAddress = "http://localhost:18142/";
+        private static readonly CoreApi Core = new CoreApi(BaseAddress);
         private const string Origin = "https://fido.example.test";
         private static readonly UserRealm Realm = new UserRealm { Type = "auth", Id = "fido" };
 
@@ -41,10 +40,10 @@ namespace Fido.Tests
             var key = new SoftwareKey();
 
             var wrongChallenge = key.MakeCredential(CredentialOptions("alice"), Origin, challenge: new byte[16]);
-            Assert.NotEqual(HttpStatusCode.OK, Post("manage/v2/MakeCredential", new { realm = Realm, username = "alice", attestationResponse = wrongChallenge }, out _));
+            Assert.NotEqual(HttpStatusCode.OK, Core.Post("manage/v2/MakeCredential", new { realm = Realm, username = "alice", attestationResponse = wrongChallenge }, out _));
             var wrongOrigin = key.MakeCredential(CredentialOptions("alice"), "https://other.example.test");
-            Assert.NotEqual(HttpStatusCode.OK, Post("manage/v2/MakeCredential", new { realm = Realm, username = "alice", attestationResponse = wrongOrigin }, out _));
-            Post("manage/v2/MakeCredential", new { realm = Realm, username = "alice", attestationResponse = key.MakeCredential(CredentialOptions("alice"), Origin) });
+            Assert.NotEqual(HttpStatusCode.OK, Core.Post("manage/v2/MakeCredential", new { realm = Realm, username = "alice", attestationResponse = wrongOrigin }, out _));
+            Core.Post("manage/v2/MakeCredential", new { realm = Realm, username = "alice", attestationResponse = key.MakeCredential(CredentialOptions("alice"), Origin) });
 
             var stored = User("alice").Credentials.FIDO.Value.Credentials.Single();
             Assert.Equal(key.CredentialId, stored.Descriptor.Id);
@@ -60,7 +59,7 @@ namespace Fido.Tests
         {
             var key = Register("bob");
             JToken refusal;
-            Assert.Equal(HttpStatusCode.BadRequest, Post("auth/v2/MakeAssertion", new { realm = Realm, username = "bob", clientResponse = "{}", callerName = (string)null, machineName = (string)null, componentType = "webconsole", generateSelfEnrollmentKey = false }, out refusal));
+            Assert.Equal(HttpStatusCode.BadRequest, Core.Post("auth/v2/MakeAssertion", new { realm = Realm, username = "bob", clientResponse = "{}", callerName = (string)null, machineName = (string)null, componentType = "webconsole", generateSelfEnrollmentKey = false }, out refusal));
             Assert.Equal("LicenseDisabled", (string)refusal["ErrorType"]);
 
             // As on the core's service threads: no synchronization context for the module's
@@ -89,59 +88,23 @@ namespace Fido.Tests
         {
             CreateUser(username);
             var key = new SoftwareKey();
-            Post("manage/v2/MakeCredential", new { realm = Realm, username, attestationResponse = key.MakeCredential(CredentialOptions(username), Origin) });
+            Core.Post("manage/v2/MakeCredential", new { realm = Realm, username, attestationResponse = key.MakeCredential(CredentialOptions(username), Origin) });
             return key;
         }
 
         private static void CreateUser(string username)
         {
-            Post("manage/v2/CreateUser", new { realm = Realm, username, phone = "+420603123456", email = username + "@example.com", displayname = username });
+            Core.Post("manage/v2/CreateUser", new { realm = Realm, username, phone = "+420603123456", email = username + "@example.com", displayname = username });
         }
 
         private static string CredentialOptions(string username)
         {
-            return (string)Post("manage/v2/MakeCredentialOptions", new { realm = Realm, username, displayName = username });
+            return (string)Core.Post("manage/v2/MakeCredentialOptions", new { realm = Realm, username, displayName = username });
         }
 
         private static WELVALIAUser User(string username)
         {
             return NinjectKernel.Get<IStorageProvider>().Get().userStorage.GetUser(RealmUtils.ExtractRealmKey(Realm), username).Value;
-        }
-
-        private static JToken Post(string path, object request)
-        {
-            JToken answer;
-            var status = Post(path, request, out answer);
-            Assert.True(status == HttpStatusCode.OK, path + ": " + status + " " + answer);
-            return answer;
-        }
-
-        private static HttpStatusCode Post(string path, object request, out JToken answer)
-        {
-            var http = (HttpWebRequest)WebRequest.Create(BaseAddress + path);
-            http.Method = "POST";
-            http.ContentType = "application/json";
-            var body = Encoding.UTF8.GetBytes(JObject.FromObject(request).ToString());
-            using (var stream = http.GetRequestStream())
-                stream.Write(body, 0, body.Length);
-
-            HttpWebResponse response;
-            try
-            {
-                response = (HttpWebResponse)http.GetResponse();
-            }
-            catch (WebException e) when (e.Response != null)
-            {
-                response = (HttpWebResponse)e.Response;
-            }
-            using (response)
-            using (var reader = new StreamReader(response.GetResponseStream()))
-            {
-                var text = reader.ReadToEnd();
-                // An unhandled error is answered in XML.
-                answer = text.Length == 0 || !response.ContentType.StartsWith("application/json") ? null : JToken.Parse(text);
-                return response.StatusCode;
-            }
         }
 
         /// <summary>
@@ -157,8 +120,8 @@ namespace Fido.Tests
                 WelvaliaLoggingConfiguration.ConfigureServiceLogging("FidoTests", false);
                 ScratchCore.WriteWebAdminConfig("admin", "Adm1n-Passw0rd");
                 _service.Start();
-                Post("manage/v2/CreateRealm", new { realm = new { Type = "auth", Id = Realm.Id, Name = Realm.Id, Category = "custom" } });
-                Post("manage/v2/SetComponentSettings", new
+                Core.Post("manage/v2/CreateRealm", new { realm = new { Type = "auth", Id = Realm.Id, Name = Realm.Id, Category = "custom" } });
+                Core.Post("manage/v2/SetComponentSettings", new
                 {
                     componentType = "webconsole",
                     components = new[] { new { Info = new { Key = "alrilixWebConsole" }, Settings = new { FidoOrigin = Origin } } },
