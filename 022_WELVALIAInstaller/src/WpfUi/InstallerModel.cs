@@ -494,8 +494,10 @@ namespace WELVALIA.Installer.WpfUi
             }
 
             // Post-install tasks of the installed web app and AD FS components register the IIS
-            // filter and the AD FS adapter; they run once the packages are in place.
-            if (!Uninstalling)
+            // filter and the AD FS adapter; they run once the packages are in place, so only after
+            // an install, change, repair or upgrade (not after an uninstall or a cancelled install's
+            // cleanup).
+            if (Installing || Changing || Repairing || Upgrading)
             {
                 var installedFeatures = Repairing ? GetFeaturesCurrentlyPresent() : GetSelectedFeatures();
                 foreach (var task in ComponentUtil.FeaturesToComponents(InstallableComponentFactory, installedFeatures)

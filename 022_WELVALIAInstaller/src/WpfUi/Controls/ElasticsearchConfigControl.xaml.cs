@@ -12,8 +12,10 @@ namespace WELVALIA.Installer.WpfUi.Controls
         public ElasticsearchConfigControl()
         {
             InitializeComponent();
-            PasswordBoxSync.Bind<ElasticsearchConfigControlVM>(this, ElasticsearchPasswordBox, vm => vm.Value_Elasticsearch_Password, (vm, password) => vm.Value_Elasticsearch_Password = password);
-            PasswordBoxSync.Bind<ElasticsearchConfigControlVM>(this, ElasticsearchPasswordConfirmBox, vm => vm.Value_Elasticsearch_Password_Confirm, (vm, password) => vm.Value_Elasticsearch_Password_Confirm = password);
+            PasswordBoxSync.Bind<ElasticsearchConfigControlVM>(this, ElasticsearchPasswordBox, vm => vm.Value_Elasticsearch_Password, (vm, password) => vm.Value_Elasticsearch_Password = password,
+                (vm, listener) => vm.ConfigChanged += listener);
+            PasswordBoxSync.Bind<ElasticsearchConfigControlVM>(this, ElasticsearchPasswordConfirmBox, vm => vm.Value_Elasticsearch_Password_Confirm, (vm, password) => vm.Value_Elasticsearch_Password_Confirm = password,
+                (vm, listener) => vm.ConfigChanged += listener);
         }
     }
 }

@@ -12,7 +12,8 @@ namespace WELVALIA.Installer.WpfUi.Controls
         public ProductConfigControl()
         {
             InitializeComponent();
-            PasswordBoxSync.Bind<ProductConfigControlVM>(this, ProxyPasswordBox, vm => vm.Value_Proxy_Password, (vm, password) => vm.Value_Proxy_Password = password);
+            PasswordBoxSync.Bind<ProductConfigControlVM>(this, ProxyPasswordBox, vm => vm.Value_Proxy_Password, (vm, password) => vm.Value_Proxy_Password = password,
+                (vm, listener) => vm.ConfigChanged += listener);
         }
     }
 }

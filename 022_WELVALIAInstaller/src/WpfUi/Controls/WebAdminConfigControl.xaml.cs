@@ -12,8 +12,10 @@ namespace WELVALIA.Installer.WpfUi.Controls
         public WebAdminConfigControl()
         {
             InitializeComponent();
-            PasswordBoxSync.Bind<WebAdminConfigControlVM>(this, WebConsolePasswordBox, vm => vm.Value_WebConsole_Password, (vm, password) => vm.Value_WebConsole_Password = password);
-            PasswordBoxSync.Bind<WebAdminConfigControlVM>(this, WebConsolePasswordConfirmBox, vm => vm.Value_WebConsole_Password_Confirm, (vm, password) => vm.Value_WebConsole_Password_Confirm = password);
+            PasswordBoxSync.Bind<WebAdminConfigControlVM>(this, WebConsolePasswordBox, vm => vm.Value_WebConsole_Password, (vm, password) => vm.Value_WebConsole_Password = password,
+                (vm, listener) => vm.ConfigChanged += listener);
+            PasswordBoxSync.Bind<WebAdminConfigControlVM>(this, WebConsolePasswordConfirmBox, vm => vm.Value_WebConsole_Password_Confirm, (vm, password) => vm.Value_WebConsole_Password_Confirm = password,
+                (vm, listener) => vm.ConfigChanged += listener);
         }
     }
 }

@@ -1,19 +1,22 @@
 using System;
-using System.ComponentModel;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using WELVALIA.Installer.Shared;
 
 namespace WELVALIA.Installer.WpfUi.Helpers
 {
     /// <summary>
     /// PasswordBox.Password can't be bound: what the user types is copied to the view model's
     /// property, and the property is shown in the box when the view gets its view model and
-    /// whenever the view model announces a change (a new config, or passwords cleared).
+    /// whenever the view model announces a change through ConfigChanged (a new config, or
+    /// passwords cleared); listen joins a listener to the view model's ConfigChanged.
     /// </summary>
     internal static class PasswordBoxSync
     {
-        public static void Bind<TViewModel>(FrameworkElement view, PasswordBox box, Func<TViewModel, string> get, Action<TViewModel, string> set)
-            where TViewModel : class, INotifyPropertyChanged
+        public static void Bind<TViewModel>(FrameworkElement view, PasswordBox box, Func<TViewModel, string> get, Action<TViewModel, string> set,
+            Action<TViewModel, Action<Dictionary<ConfigEntry, string>>> listen)
+            where TViewModel : class
         {
             box.PasswordChanged += (sender, e) =>
             {
@@ -24,7 +27,7 @@ namespace WELVALIA.Installer.WpfUi.Helpers
                 }
             };
 
-            PropertyChangedEventHandler show = (sender, e) =>
+            Action<Dictionary<ConfigEntry, string>> show = config =>
             {
                 var vm = view.DataContext as TViewModel;
                 if (vm != null && box.Password != get(vm))
@@ -34,17 +37,12 @@ namespace WELVALIA.Installer.WpfUi.Helpers
             };
             view.DataContextChanged += (sender, e) =>
             {
-                var oldViewModel = e.OldValue as TViewModel;
-                if (oldViewModel != null)
-                {
-                    oldViewModel.PropertyChanged -= show;
-                }
                 var newViewModel = e.NewValue as TViewModel;
                 if (newViewModel != null)
                 {
-                    newViewModel.PropertyChanged += show;
+                    listen(newViewModel, show);
                 }
-                show(view, null);
+                show(null);
             };
         }
     }
