@@ -124,6 +124,8 @@ namespace WELVALIA.Services.Shared.Settings
                     GenerateApiKey(),
                     GenerateSharedSecret(),
                     NewCredentialsBaseName);
+                if (_consumerSettings == null)
+                    _consumerSettings = new List<AuthApiConsumerSettings>();
                 _consumerSettings.Add(newCredentials);
                 SaveApiSettings();
 
@@ -142,8 +144,11 @@ namespace WELVALIA.Services.Shared.Settings
                 {
                     if (set.Name.Contains("New Credentials ("))
                     {
-                        var usedNumber = Convert.ToInt16(set.Name[set.Name.IndexOf("(") + 1].ToString());
-                        used[usedNumber] = true;
+                        var start = set.Name.IndexOf("New Credentials (") + "New Credentials (".Length;
+                        var end = set.Name.IndexOf(")", start);
+                        int usedNumber;
+                        if (end > start && int.TryParse(set.Name.Substring(start, end - start), out usedNumber) && usedNumber >= 0 && usedNumber < used.Count)
+                            used[usedNumber] = true;
                     }
                 }
 
