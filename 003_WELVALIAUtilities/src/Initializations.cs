@@ -38,7 +38,7 @@ namespace WELVALIA.Utilities
 			{
 				try
 				{
-					ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
+					ServicePointManager.SecurityProtocol |= (SecurityProtocolType)tls12;
 				}
 				catch (Exception e)
 				{
