@@ -499,9 +499,9 @@ namespace WELVALIA.Utilities.Network.Dns {
 			inParams["ContainerName"] = DomainName;
 			inParams["OwnerName"] = srvName;
 			inParams["Port"] = port;
-			// The weight argument lands in Priority and the priority argument in Weight.
-			inParams["Priority"] = weight;
-			inParams["Weight"] = priority;
+			// The priority argument lands in Priority and the weight argument in Weight.
+			inParams["Priority"] = priority;
+			inParams["Weight"] = weight;
 			inParams[domainNamePropertyKey] = FullHostName;
 			Logger.Trace("Set all parameters: {0}", string.Join(", ", inParams.Properties.Cast<PropertyData>().Select(data => string.Format("{0}={1}", data.Name, data.Value)).ToArray()));
 

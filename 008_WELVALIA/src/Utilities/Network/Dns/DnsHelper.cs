@@ -516,10 +516,9 @@ namespace WELVALIA.Utilities.Network.Dns
       inParams["ContainerName"] = DomainName;
       inParams["OwnerName"]     = srvName;
       inParams["Port"]          = port;
-      // Priority takes the weight argument and Weight the priority argument, so callers must pass
-      // them in that swapped order to get the intended record.
-      inParams["Priority"]      = weight;
-      inParams["Weight"]        = priority;
+      // Priority takes the priority argument and Weight the weight argument.
+      inParams["Priority"]      = priority;
+      inParams["Weight"]        = weight;
       inParams[domainNamePropertyKey] = FullHostName;
 
       Logger.Trace("Set all parameters: {0}", string.Join(", ", inParams.Properties.Cast<PropertyData>().Select(data => string.Format("{0}={1}", data.Name, data.Value)).ToArray()));
