@@ -97,6 +97,11 @@ namespace WELVALIA.Core.WindowsService
             
         }
 
+        public void SchedulerStarting()
+        {
+            
+        }
+
         public void SchedulingDataCleared()
         {
             
