@@ -62,10 +62,12 @@ namespace WELVALIA.Services.Connector
             string uriString = path == "" || path == null ? webConsoleAddress : webConsoleAddress + path;
 
             // An invalid combined URL falls back to the bare console address. If that address is
-            // itself invalid, new Uri throws.
+            // itself invalid, a UriFormatException is thrown.
             if (!IsValidUri(uriString))
             {
                 uriString = webConsoleAddress;
+                if (!IsValidUri(uriString))
+                    throw new UriFormatException("The web console address is not a valid http or https URL.");
             }
 
             return new Uri(uriString);
