@@ -687,14 +687,13 @@ namespace WELVALIA.Management.MMC.UI.Controls
                         else
                         {
                             // For an unquoted path, removes up to the first space or tab. If there
-                            // is neither, nothing is removed and the new name is placed before the
-                            // old path.
+                            // is neither, the whole line is the path and is removed.
                             q = text.IndexOf(' ');
                             if (q == -1)
                             {
                                 q = text.IndexOf('\t');
                                 if (q == -1)
-                                    q = 0;
+                                    q = text.Length;
                             }
                         }
                         if (q > 0)
