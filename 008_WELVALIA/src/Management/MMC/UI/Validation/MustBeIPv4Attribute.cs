@@ -1,9 +1,10 @@
 using System.Net;
+using System.Net.Sockets;
 
 namespace WELVALIA.Management.MMC.UI.Validation
 {
     /// <summary>
-    /// Passes only a non-empty string that IPAddress.TryParse accepts.
+    /// Passes only a non-empty string that IPAddress.TryParse accepts as an IPv4 address.
     /// </summary>
     public class MustBeIPv4Attribute : OrderedValidationAttribute
     {
@@ -26,7 +27,7 @@ namespace WELVALIA.Management.MMC.UI.Validation
             }
 
             IPAddress ip;
-            if (!IPAddress.TryParse(text, out ip))
+            if (!IPAddress.TryParse(text, out ip) || ip.AddressFamily != AddressFamily.InterNetwork)
             {
                 return false;
             }
