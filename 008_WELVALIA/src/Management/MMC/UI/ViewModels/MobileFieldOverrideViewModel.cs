@@ -141,6 +141,8 @@ namespace WELVALIA.Management.MMC.UI.ViewModels
             set
             {
                 _schemaProperties = value;
+                _previousSchemaPropertySearch = null;
+                _previousFilteredSchemaProperties = null;
                 Notify(() => SchemaPropertiesFiltered);
                 Notify(() => SelectedSchemaPropertyVM);
             }
