@@ -63,8 +63,8 @@ namespace WELVALIA.Services.Connector
 
         /// <summary>
         /// The console URL comes from the server on each call. If adding path does not give an
-        /// absolute http or https URI, the bare URL is used instead. A bad base URL still makes the
-        /// Uri constructor throw.
+        /// absolute http or https URI, the bare URL is used instead. A base URL that is not an
+        /// absolute http or https URI throws a UriFormatException.
         /// </summary>
         public static System.Uri GetWebConsoleUri(string path = "")
         {
@@ -76,6 +76,8 @@ namespace WELVALIA.Services.Connector
             {
                 wholeUrl = url;
             }
+            if (!IsValidUri(wholeUrl))
+                throw new System.UriFormatException("The web console URL is not an absolute http or https URI.");
             return new System.Uri(wholeUrl);
         }
     }
