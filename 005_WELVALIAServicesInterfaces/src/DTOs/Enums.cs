@@ -102,7 +102,7 @@ namespace WELVALIA.Services.Interfaces.DTOs
 	[DataContract]
 	public enum LdapServerType
 	{
-		Windows, Samba, Mac, Custom
+		[EnumMember] Windows, [EnumMember] Samba, [EnumMember] Mac, [EnumMember] Custom
 	}
 
 	public enum LicenseStatus
