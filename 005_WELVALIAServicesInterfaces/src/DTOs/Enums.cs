@@ -119,7 +119,7 @@ namespace WELVALIA.Services.Interfaces.DTOs
 	[DataContract]
 	public enum RealmImportFileType
 	{
-		csv, ldf
+		[EnumMember] csv, [EnumMember] ldf
 	}
 
 	/// <summary>

@@ -8,7 +8,9 @@ namespace WELVALIA.Services.Interfaces.DTOs
     [DataContract]
     public enum RealmImportFileType
     {
+        [EnumMember]
         csv = 0,
+        [EnumMember]
         ldf = 1
     }
 }
