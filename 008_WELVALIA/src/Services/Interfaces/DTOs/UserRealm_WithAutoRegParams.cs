@@ -74,13 +74,13 @@ namespace WELVALIA.Services.Interfaces.DTOs
 			}
 
 			// Each field is compared with string Equals, which is case-sensitive and ordinal.
-			if (!a.Type.Equals(b.Type))
+			if (!string.Equals(a.Type, b.Type))
 				return false;
 			if (!a.Id.Equals(b.Id))
 				return false;
 			if (!a.Name.Equals(b.Name))
 				return false;
-			if (!a.Category.Equals(b.Category))
+			if (!string.Equals(a.Category, b.Category))
 				return false;
 
 			return true;
@@ -95,7 +95,7 @@ namespace WELVALIA.Services.Interfaces.DTOs
 		{
 			// Hashes the same four fields that == compares, so equal objects get equal hashes.
 			// Keep the two in step if a field is added.
-			return (((unchecked(17 * 23) + this.Type.GetHashCode()) * 23 + this.Id.GetHashCode()) * 23 + this.Name.GetHashCode()) * 23 + this.Category.GetHashCode();
+			return (((unchecked(17 * 23) + (this.Type == null ? 0 : this.Type.GetHashCode())) * 23 + this.Id.GetHashCode()) * 23 + this.Name.GetHashCode()) * 23 + (this.Category == null ? 0 : this.Category.GetHashCode());
 		}
 
 		public override string ToString()
