@@ -81,13 +81,13 @@ namespace WELVALIA.Services.Interfaces.DTOs
 				return false;
 			}
 
-			if (!a.Type.Equals(b.Type))
+			if (!string.Equals(a.Type, b.Type))
 				return false;
 			if (!a.Id.Equals(b.Id))
 				return false;
 			if (!a.Name.Equals(b.Name))
 				return false;
-			if (!a.Category.Equals(b.Category))
+			if (!string.Equals(a.Category, b.Category))
 				return false;
 
 			return true;
@@ -102,7 +102,7 @@ namespace WELVALIA.Services.Interfaces.DTOs
 		{
 			// Covers the same four fields as ==, which keeps hash lookups consistent with
 			// equality.
-			return (((unchecked(17 * 23) + this.Type.GetHashCode()) * 23 + this.Id.GetHashCode()) * 23 + this.Name.GetHashCode()) * 23 + this.Category.GetHashCode();
+			return (((unchecked(17 * 23) + (this.Type?.GetHashCode() ?? 0)) * 23 + this.Id.GetHashCode()) * 23 + this.Name.GetHashCode()) * 23 + (this.Category?.GetHashCode() ?? 0);
 		}
 
 		public override string ToString()
