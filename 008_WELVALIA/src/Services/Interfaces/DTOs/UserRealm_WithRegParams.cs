@@ -83,13 +83,13 @@ namespace WELVALIA.Services.Interfaces.DTOs
 				return false;
 			}
 
-			if (!a.Type.Equals(b.Type))
+			if (!string.Equals(a.Type, b.Type))
 				return false;
 			if (!a.Id.Equals(b.Id))
 				return false;
 			if (!a.Name.Equals(b.Name))
 				return false;
-			if (!a.Category.Equals(b.Category))
+			if (!string.Equals(a.Category, b.Category))
 				return false;
 
 			return true;
@@ -103,7 +103,7 @@ namespace WELVALIA.Services.Interfaces.DTOs
 		public override int GetHashCode()
 		{
 			// Must stay in line with the fields compared by ==.
-			return (((unchecked(17 * 23) + this.Type.GetHashCode()) * 23 + this.Id.GetHashCode()) * 23 + this.Name.GetHashCode()) * 23 + this.Category.GetHashCode();
+			return (((unchecked(17 * 23) + (this.Type == null ? 0 : this.Type.GetHashCode())) * 23 + this.Id.GetHashCode()) * 23 + this.Name.GetHashCode()) * 23 + (this.Category == null ? 0 : this.Category.GetHashCode());
 		}
 
 		public override string ToString()
