@@ -35,7 +35,7 @@ namespace WELVALIA.Utilities.Network
                 ServerTimeLimit = new TimeSpan(0, 0, 0, 120),
                 ClientTimeout = new TimeSpan(0, 0, 0, 135),
                 ServerPageTimeLimit = new TimeSpan(0, 0, 0, 100),
-                SizeLimit = 1000,
+                SizeLimit = 0,
                 PageSize = 499,
                 Filter = filter,
                 CacheResults = false
