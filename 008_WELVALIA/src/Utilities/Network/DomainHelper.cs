@@ -141,8 +141,8 @@ namespace WELVALIA.Utilities.Network
 
         #region Private fields
 
-        private static string cached_NamingContext;
-        private static string cached_ForestDomainRootNamingContext;
+        private string cached_NamingContext;
+        private string cached_ForestDomainRootNamingContext;
         private List<CustomDomainController> cached_allDomainControllers;
         private DateTime allDomainControllersCacheCreationTime;
 
@@ -1668,10 +1668,10 @@ namespace WELVALIA.Utilities.Network
 
             return CreateUsingFirstWorkingConnectionTarget(connectionTargets, (connectionTarget) =>
             {
-                // Ad hoc connections use a simple bind with the stored user and password.
+                // Ad hoc connections use the stored user and password with Negotiate, signing and sealing.
                 // Otherwise the process identity is used with Negotiate, signing and sealing.
                 return !_adHocConnection ? new PrincipalContext(contextType, connectionTarget, relativeDn, ContextOptions.Negotiate | ContextOptions.Signing | ContextOptions.Sealing) 
-                    : new PrincipalContext(contextType, connectionTarget, relativeDn, ContextOptions.SimpleBind, _username, _password);
+                    : new PrincipalContext(contextType, connectionTarget, relativeDn, ContextOptions.Negotiate | ContextOptions.Signing | ContextOptions.Sealing, _username, _password);
             });
 		}
 
