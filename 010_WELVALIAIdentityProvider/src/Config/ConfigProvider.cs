@@ -277,10 +277,10 @@ namespace WELVALIA.IdentityProvider.Config
             spSsoDescriptor.ReadSP(spSsoDescriptorElement);
 
             toFill.Issuer = new Uri(xmlDoc.DocumentElement.Attributes["entityID"].Value);
-            // First() throws when there is no consumer or logout service. The exception is caught
-            // in GetConfig_ToServiceProviders, and this provider is skipped.
+            // First() throws when there is no consumer service. The exception is caught
+            // in GetConfig_ToServiceProviders, and this provider is skipped. Logout is optional.
             toFill.SingleSignOnDestination = spSsoDescriptor.SingleSignOnServices.First().Location;
-            toFill.SingleLogoutResponseDestination = spSsoDescriptor.SingleLogoutServices.First().Location;
+            toFill.SingleLogoutResponseDestination = spSsoDescriptor.SingleLogoutServices.FirstOrDefault()?.Location;
 
             // Only the first signing certificate in the metadata is used, even when more are
             // listed.
