@@ -349,6 +349,10 @@ namespace WELVALIA.IdentityProvider.Controllers
             }
             else
             {
+                if (nameIdSplitted.Length < 2)
+                {
+                    throw new AuthenticationException("Name ID does not contain a realm");
+                }
                 userAndRealm = new UserAndRealm
                 {
                     UserName = nameIdSplitted[0],
