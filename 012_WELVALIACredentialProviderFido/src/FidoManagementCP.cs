@@ -22,8 +22,8 @@ namespace WELVALIA.CredentialProvider.Fido
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
         /// <summary>
-        /// Static, so every instance shares one store; the constructor replaces it, dropping
-        /// pending challenges held by earlier instances.
+        /// Static, so every instance shares one store; the constructor keeps the existing store,
+        /// so pending challenges held by earlier instances remain.
         /// </summary>
         private static IFidoStorage _fidoStorage = new InMemoryFidoStorage();
         private Fido2 _fido2Lib;
@@ -60,7 +60,7 @@ namespace WELVALIA.CredentialProvider.Fido
                 throw new WelvaliaFidoNotSupportedException();
             }
 
-            _fidoStorage = new InMemoryFidoStorage();
+            _fidoStorage = _fidoStorage ?? new InMemoryFidoStorage();
             _metadataServiceAccessToken = metadataServiceAccessToken;
         }
 
