@@ -4,6 +4,7 @@ using WELVALIA.Installer.Shared.Utilities;
 using WELVALIA.Utilities.Collections;
 using NLog;
 using System.Net;
+using System.Net.Security;
 
 namespace WELVALIA.Installer.Shared.PostApply
 {
@@ -38,11 +39,11 @@ namespace WELVALIA.Installer.Shared.PostApply
                 Logger.Trace("Warm-up URI: {0}", warmUpUri.Value);
                 WebRequest webReq = WebRequest.Create(warmUpUri.Value);
 
-                // Suppress any certificate issues for this request only because we're accessing our own site.
+                // Require a valid server certificate for this request because default credentials are sent.
                 HttpWebRequest httpReq = webReq as HttpWebRequest;
                 if (httpReq != null)
                 {
-                    httpReq.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => { return true; };
+                    httpReq.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None; };
                 }
 
                 webReq.UseDefaultCredentials = true;
