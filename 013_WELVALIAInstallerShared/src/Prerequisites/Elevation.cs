@@ -60,6 +60,7 @@ namespace WELVALIA.Installer.Shared.Prerequisites
                 var uacResult = UacHelper.CheckIfIsAdmin();
                 switch (uacResult)
                 {
+                    case UacHelper.UacResult.IS_ADMIN:
                     case UacHelper.UacResult.IN_WINDOWS_SERVICE:
                     case UacHelper.UacResult.CAN_BE_ADMIN:
                         return TaskBase.Success;
