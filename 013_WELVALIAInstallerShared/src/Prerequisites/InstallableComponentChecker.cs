@@ -35,6 +35,7 @@ namespace WELVALIA.Installer.Shared.Prerequisites
 		{
 			try
 			{
+				InstallableComponents.Clear();
 				// Prerequisites that are already Complete are not run again; Reset clears them for
 				// a fresh run.
 				foreach (var componentPrereq in _allComponentPrereqs.Where(componentPrereq => componentPrereq.State != TaskState.Complete))
