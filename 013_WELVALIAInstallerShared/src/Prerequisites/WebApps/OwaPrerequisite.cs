@@ -219,14 +219,14 @@ namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
         }
 
         /// <summary>
-        /// Unlike Version and AppPoolAccountSid, this throws on a Warning outcome too, even though
+        /// Like Version and AppPoolAccountSid, this accepts a Warning outcome too, since
         /// _installRoot is already set by then.
         /// </summary>
         public string InstallRoot
         {
             get
             {
-                if (Outcome != TaskOutcome.Success)
+                if (Outcome != TaskOutcome.Success && Outcome != TaskOutcome.Warning)
                     throw new InvalidOperationException(
                         "The WebRoot cannot be determined if the evaluation outcome was not successful.");
 

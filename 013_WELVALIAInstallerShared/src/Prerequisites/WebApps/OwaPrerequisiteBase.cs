@@ -283,9 +283,8 @@ namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
         {
             get
             {
-                // Unlike Version and the account properties, this requires exactly Success; a
-                // Warning outcome throws here.
-                if (Outcome != TaskOutcome.Success)
+                // Like Version and the account properties, this accepts Success, Warning and Info.
+                if (Outcome != TaskOutcome.Success && Outcome != TaskOutcome.Warning && Outcome != TaskOutcome.Info)
                 {
                     throw new InvalidOperationException("The WebRoot cannot be determined if the evaluation outcome was not successful.");
                 }
