@@ -127,8 +127,8 @@ namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
         }
         
         /// <summary>
-        /// Returns the result for the first subkey that has a DisplayName, even when no part
-        /// matches. Later subkeys are not checked.
+        /// Returns true for the first subkey whose DisplayName matches a part. Subkeys that do
+        /// not match are skipped and later subkeys are checked.
         /// </summary>
         private static bool AreProductsInstalled_ByName(string baseKey)
         {
@@ -154,7 +154,10 @@ namespace WELVALIA.Installer.Shared.Prerequisites.WebApps
 
                             displayName = displayName.ToUpperInvariant();
                             
-                            return PossibleDisplayNameParts.Any(possiblePart => displayName.Contains(possiblePart.ToUpperInvariant()));
+                            if (PossibleDisplayNameParts.Any(possiblePart => displayName.Contains(possiblePart.ToUpperInvariant())))
+                            {
+                                return true;
+                            }
                         }
                     }
                     catch (Exception e)
