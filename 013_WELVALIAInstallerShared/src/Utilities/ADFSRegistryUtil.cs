@@ -96,7 +96,7 @@ namespace WELVALIA.Installer.Shared.Utilities
             {
                 // The root key is opened writable because DeleteSubKeyTree needs write access; if
                 // the root is absent there is nothing to remove.
-                root?.DeleteSubKeyTree(appKeyName);
+                root?.DeleteSubKeyTree(appKeyName, false);
             }
 
             // Cleanup runs even when no root key existed.
