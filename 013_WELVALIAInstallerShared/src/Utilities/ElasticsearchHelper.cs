@@ -104,7 +104,7 @@ namespace WELVALIA.Installer.Shared.Utilities
         }
 
         /// <summary>
-        /// Copies the old sgconfig files into the current plugin's sgconfig and then deletes the
+        /// Copies the old sgconfig files into the backup folder under the current plugin's sgconfig and then deletes the
         /// whole old plugin folder. Any failure returns false.
         /// </summary>
         private static bool MoveConfigFilesBeforeMigration(string elasticsearchInstallDirectory, string searchGuardFolderOld)
@@ -114,7 +114,7 @@ namespace WELVALIA.Installer.Shared.Utilities
                 Logger.Trace("Moving files from old search guard config folder to new one...");
                 var pathToRootOld = Path.Combine(elasticsearchInstallDirectory, searchGuardFolderOld);
                 var sourceDir = Path.Combine(pathToRootOld, "sgconfig");
-                var targetDir = Path.Combine(elasticsearchInstallDirectory, searchGuardFolder7, "sgconfig");
+                var targetDir = Path.Combine(elasticsearchInstallDirectory, searchGuardFolder7, "sgconfig", migrationOldConfigFolder);
 
                 CopyAllFiles(sourceDir, targetDir);
 
