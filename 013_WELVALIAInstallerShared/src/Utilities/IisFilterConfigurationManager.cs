@@ -200,11 +200,14 @@ namespace WELVALIA.Installer.Shared.Utilities
         {
             XmlNode container = GetHttpHandlerContainer(true);
 
-            XmlElement element = (XmlElement)container.SelectSingleNode(AddNameSpace(String.Format("add[@name='{0}']", name)), _namespaceManager);
+            // The classic httpHandlers section has no name attribute, so entries there are matched by path.
+            string query = _integratedPipeline ? String.Format("add[@name='{0}']", name) : String.Format("add[@path='{0}']", path);
+            XmlElement element = (XmlElement)container.SelectSingleNode(AddNameSpace(query), _namespaceManager);
             if (element == null)
             {
                 element = _doc.CreateElement("add", _namespace);
-                element.SetAttribute("name", name);
+                if (_integratedPipeline)
+                    element.SetAttribute("name", name);
 
                 XmlWhitespace whitespace = _doc.CreateWhitespace("\r\n");
 
@@ -225,8 +228,11 @@ namespace WELVALIA.Installer.Shared.Utilities
             element.SetAttribute("path", path);
             element.SetAttribute("type", type);
             element.SetAttribute("verb", "*");
-            element.SetAttribute("allowPathInfo", "true");
-            element.SetAttribute("resourceType", "Unspecified");
+            if (_integratedPipeline)
+            {
+                element.SetAttribute("allowPathInfo", "true");
+                element.SetAttribute("resourceType", "Unspecified");
+            }
         }
 
         private void ClearHttpHandler(string name)
@@ -235,7 +241,8 @@ namespace WELVALIA.Installer.Shared.Utilities
             if (container == null)
                 return;
 
-            XmlNode element = container.SelectSingleNode(AddNameSpace(String.Format("add[@name='{0}']", name)), _namespaceManager);
+            string query = _integratedPipeline ? String.Format("add[@name='{0}']", name) : String.Format("add[@path='{0}']", IISFilterConstants.AssetsHandlerPath);
+            XmlNode element = container.SelectSingleNode(AddNameSpace(query), _namespaceManager);
             if (element != null && element.ParentNode != null)
             {
                 element.ParentNode.RemoveChild(element);
