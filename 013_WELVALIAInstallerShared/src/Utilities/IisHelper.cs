@@ -40,7 +40,7 @@ namespace WELVALIA.Installer.Shared.Utilities
                     .Where(app => app.VirtualDirectories.Any(vDir => {
                         // Both sides are normalized the same way, so "C:\inetpub\app\" and
                         // "C:\inetpub\app" compare equal, case ignored.
-                        string expandedPath = Path.GetFullPath(vDir.PhysicalPath).TrimEnd('\\');
+                        string expandedPath = Path.GetFullPath(Environment.ExpandEnvironmentVariables(vDir.PhysicalPath)).TrimEnd('\\');
                         return webRootPath.Equals(expandedPath, StringComparison.InvariantCultureIgnoreCase);
                     })).ToList();
 
@@ -82,7 +82,7 @@ namespace WELVALIA.Installer.Shared.Utilities
                     Logger.Trace("site: {0}", site.Name);
                     var matchingApps = site.Applications
                         .Where(a => a.VirtualDirectories
-                            .Any(v => webAppRootPath.Equals(Path.GetFullPath(v.PhysicalPath).TrimEnd('\\'),
+                            .Any(v => webAppRootPath.Equals(Path.GetFullPath(Environment.ExpandEnvironmentVariables(v.PhysicalPath)).TrimEnd('\\'),
                                 StringComparison.InvariantCultureIgnoreCase)))
                         .ToList();
 
