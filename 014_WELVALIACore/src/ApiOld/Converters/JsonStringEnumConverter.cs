@@ -29,9 +29,17 @@ namespace WELVALIA.Core.ApiOld.Converters
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            // The target is Enum itself and not objectType. A JSON null here makes reader.Value
-            // null, so ToString throws.
-            return StringEnums.GetEnumFromStringValue<Enum>(reader.Value.ToString());
+            // A JSON null gives null; otherwise the member of objectType whose StringValue matches is returned.
+            if (reader.TokenType == JsonToken.Null)
+                return null;
+            var text = reader.Value.ToString();
+            var enumType = Nullable.GetUnderlyingType(objectType) ?? objectType;
+            foreach (Enum value in Enum.GetValues(enumType))
+            {
+                if (Equals(StringEnums.GetStringValue(value), text))
+                    return value;
+            }
+            throw new JsonSerializationException(string.Format("No {0} member has the string value '{1}'.", enumType, text));
         }
 
         /// <summary>
