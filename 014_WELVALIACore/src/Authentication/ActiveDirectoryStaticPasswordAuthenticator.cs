@@ -73,6 +73,10 @@ namespace WELVALIA.Core.Authentication
         public bool AuthenticatePlaintextPassword(string username, string password)
         {
             bool authenticated = false;
+            if (String.IsNullOrWhiteSpace(password))
+            {
+                return false;
+            }
             // The assignment inside the callback is the only way the result leaves the principal
             // context. If the callback never runs, the result stays false.
             _domainHelper.WithPrincipalContext((domain) =>
