@@ -180,8 +180,9 @@ namespace WELVALIA.Core
                         }
                     }
                     Logger.Trace("Processing batch of {0} provisioned users.", usersToProcess.Count);
+                    ProcessAllUsersAndFixDuplicates(usersToProcess);
                 }
-                while(!ProcessAllUsersAndFixDuplicates(usersToProcess));
+                while(true);
         }
 
         private bool ProcessAllUsersAndFixDuplicates(List<UserAndPhone> provisionedUsers)
