@@ -313,7 +313,6 @@ namespace WELVALIA.Core.HardTokens.Import
             Logger.Trace("Getting global encryption params");
             // EncryptionMethod is looked up only as a direct child of the root element.
             var encryptionNode = document.DocumentElement.SelectSingleNode("./ns:EncryptionMethod", nsmgr);
-            ImportUtils.CheckNotNull(encryptionNode, "encryptionMethod");
             if (encryptionNode == null)
             {
                 Logger.Trace("EncryptionMethod not found, assuming no encryption");
