@@ -322,11 +322,13 @@ namespace WELVALIA.Core.HardTokens.Import
                 // length of derived key, in bits (!)
                 int derivedKeyLen = int.Parse(keyLengthNode.InnerText) * 8;
                 // up for algorithm to use
-                if (derivedKeyLen == 512)
+                XmlElement prfNode = GetChild(pbkdf2ParamsNode, "PRF");
+                string prfAlgorithm = prfNode != null ? prfNode.GetAttribute("Algorithm") : string.Empty;
+                if (prfAlgorithm.EndsWith("#hmac-sha512", StringComparison.Ordinal))
                 {
                     generator = new Pkcs5S2ParametersGenerator(new Org.BouncyCastle.Crypto.Digests.Sha512Digest());
                 }
-                else if (derivedKeyLen == 256)
+                else if (prfAlgorithm.EndsWith("#hmac-sha256", StringComparison.Ordinal))
                 {
                     generator = new Pkcs5S2ParametersGenerator(new Org.BouncyCastle.Crypto.Digests.Sha256Digest());
                 }
