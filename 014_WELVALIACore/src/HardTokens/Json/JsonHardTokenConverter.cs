@@ -34,13 +34,16 @@ namespace WELVALIA.Core.HardTokens.Json
 
 		private static readonly object TypeMapLock = new object();
 
+		private static volatile bool typeMapBuilt;
+
 		public JsonHardTokenConverter() {
-			if (TypeMap.Count == 0) {
+			if (!typeMapBuilt) {
 
 				lock (TypeMapLock) {
 
-					if (TypeMap.Count == 0) {
+					if (!typeMapBuilt) {
 						Logger.Trace("Building hard token type map...");
+						TypeMap.Clear();
 
 						// note! the base HardTokenData class itself is abstract, therefore cannot be 
 						// instantiated... and therefore is not included in this map
@@ -73,6 +76,7 @@ namespace WELVALIA.Core.HardTokens.Json
 							TypeMap.Add(pair, type);
 						}
 
+						typeMapBuilt = true;
 						Logger.Trace("Hard token type map complete.");
 					}
 
