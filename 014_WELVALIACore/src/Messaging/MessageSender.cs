@@ -83,9 +83,9 @@ namespace WELVALIA.Core.Messaging
             if (e.Error != null)
             {
                 Logger.Error("({0}) Command failed: {1}", bw.CommandID, e.Error.Message);
-                // The exception is raised inside the completion event, after SendMessage has
-                // already returned, so the caller of SendMessage never sees it.
-                throw new WelvaliaCustomDeliveryAppFilure(e.Error.Message);
+                // The failure is only logged here: SendMessage has already returned, so its
+                // caller cannot see it, and rethrowing on this thread would end the process.
+                Logger.Debug("({0}) Command failure details: {1}", bw.CommandID, e.Error);
             }
             else if (e.Cancelled)
             {
