@@ -99,9 +99,9 @@ namespace WELVALIA.Core.Mrk.Storage
 			var key = ParamsToKey(realm, userName, computerKey, componentType);
 			try
 			{
-				// The trailing * also matches names with a suffix added to one of two copies of
-				// the same name, so duplicates can be found and merged.
-				string searchFilter = string.Format("(&(objectCategory={0})(cn={1}*))", DomainHelper.EscapeLdapSearchFilter("alrilixMRK"), DomainHelper.EscapeLdapSearchFilter(key));
+				// The second clause also matches names with the conflict suffix (a line feed, then
+				// CNF:) added to one of two copies of the same name, so duplicates can be found and merged.
+				string searchFilter = string.Format("(&(objectCategory={0})(|(cn={1})(cn={2}*)))", DomainHelper.EscapeLdapSearchFilter("alrilixMRK"), DomainHelper.EscapeLdapSearchFilter(key), DomainHelper.EscapeLdapSearchFilter(key + "\n" + AdStorageHelper.CnfSuffix));
 
 				using (var mrkDir = GetMRKStorageDirectoryEntry())
 				using (var result = new DirectorySearcherWithoutLimits(searchFilter, mrkDir))
