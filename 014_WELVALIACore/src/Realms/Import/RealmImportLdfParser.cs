@@ -2,6 +2,7 @@ using WELVALIA.Services.Interfaces.DTOs;
 using WELVALIA.Services.Interfaces.Exceptions;
 using System;
 using System.Linq;
+using System.Text;
 
 namespace WELVALIA.Core.Realms.Import
 {
@@ -22,9 +23,8 @@ namespace WELVALIA.Core.Realms.Import
 
         public RealmImportLdfParser(string content, RealmImportOptions options)
         {
-            // Only the platform's own line ending is used to split, so a file with other line
-            // endings can become one long line.
-            lines = content.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+            // Windows, Unix and old Mac line endings are all accepted when splitting.
+            lines = content.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
             lines = RemoveVersionLine(lines);
             userAttribute = options.UserNameColumn;
             phoneAttribute = options.UserPhoneColumn;
@@ -76,9 +76,9 @@ namespace WELVALIA.Core.Realms.Import
                 var delimiterEndIndex = separatorIndex + 1;
                 if (delimiterEndIndex == line.Length)
                     throw new WelvaliaRealmImportException(string.Format("Improper delimiter (line: {0})", lineIndex));
-                // A "::" separator is accepted, but the value is kept exactly as written and is
-                // not decoded.
-                if (line[delimiterEndIndex] == ':')
+                // A "::" separator marks a base64-encoded value, which is decoded as UTF-8.
+                var isEncoded = line[delimiterEndIndex] == ':';
+                if (isEncoded)
                     delimiterEndIndex++;
                 if (line[delimiterEndIndex] != ' ')
                     throw new WelvaliaRealmImportException(string.Format("Improper delimiter (line: {0})", lineIndex));
@@ -96,6 +96,8 @@ namespace WELVALIA.Core.Realms.Import
                 }
                 if (eachValue.Length == 0)
                     throw new WelvaliaRealmImportException(string.Format("Missing value (line: {0})", lineIndex));
+                if (isEncoded)
+                    eachValue = Encoding.UTF8.GetString(Convert.FromBase64String(eachValue));
 
                 // Attribute names are compared exactly, so case matters. If an attribute repeats,
                 // the last value in the record wins.
