@@ -450,13 +450,13 @@ namespace WELVALIA.Core.Realms
                         // The name is escaped before it goes into the filter, so special filter
                         // characters in it cannot change the query.
                         var LdapSearchFilterToAdd_new = "(" + userAttribute + "=" + DomainHelper.EscapeLdapSearchFilter(userName) + ")";
-                        var newFilter = ldapSyncParams.UserObjectFilter;
-                        if (ldapSyncParams.UserObjectFilter != null)
+                        var newFilter = LdapSearchFilterToAdd_new;
+                        if (!string.IsNullOrEmpty(ldapSyncParams.UserObjectFilter))
                         {
-                            // The clause is inserted just before the last character, which assumes
-                            // the filter ends with ")". For example, "(&(objectClass=user))"
-                            // becomes "(&(objectClass=user)(cn=bob))".
-                            newFilter = ldapSyncParams.UserObjectFilter.Insert(ldapSyncParams.UserObjectFilter.Length - 1, LdapSearchFilterToAdd_new);
+                            // The configured filter and the name clause are combined under an
+                            // outer AND. For example, "(objectClass=user)" becomes
+                            // "(&(objectClass=user)(cn=bob))".
+                            newFilter = "(&" + ldapSyncParams.UserObjectFilter + LdapSearchFilterToAdd_new + ")";
                         }
                         Logger.Trace("LDAP Search Filter: {0}", newFilter);
                         using (var searcher = new DirectorySearcherWithoutLimits(newFilter, root))
