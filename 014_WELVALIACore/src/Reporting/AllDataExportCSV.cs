@@ -113,34 +113,34 @@ namespace WELVALIA.Core.Reporting
                             // Values are written in UTC; a DateTime whose Kind is Unspecified is
                             // treated as local time by ToUniversalTime.
                             dateTime = dateTime.ToUniversalTime();
-                            strVal = StringToCSVCell(dateTime.ToString(dateTimeFormat), WELVALIAConstants.ReportExportCsvDelimiter);
+                            strVal = StringToCSVCell(dateTime.ToString(dateTimeFormat), delimiter);
 
                             /* Insert also a localized DateTime */
                             if (timezoneOffsetMinutes != 0)
                             {
                                 // Adds the offset to the original value, not the UTC one; for
                                 // example 10:00 UTC with offset 120 gives 12:00.
-                                strVal = strVal + WELVALIAConstants.ReportExportCsvDelimiter + StringToCSVCell(((DateTime)val).AddMinutes(timezoneOffsetMinutes).ToString(dateTimeFormat), WELVALIAConstants.ReportExportCsvDelimiter);
+                                strVal = strVal + delimiter + StringToCSVCell(((DateTime)val).AddMinutes(timezoneOffsetMinutes).ToString(dateTimeFormat), delimiter);
                             }
                         }
                         else
-                            strVal = StringToCSVCell(val.ToString(), WELVALIAConstants.ReportExportCsvDelimiter);
+                            strVal = StringToCSVCell(val.ToString(), delimiter);
 
-                        if (sb.Length == 0)
+                        if (fi == allFields[0])
                         {
                             sb.Append(strVal);
                         }
                         else
                         {
-                            sb.AppendFormat("{0}{1}", WELVALIAConstants.ReportExportCsvDelimiter, strVal);
+                            sb.AppendFormat("{0}{1}", delimiter, strVal);
                         }
                     }
                     else
                     {
-                        // A null field adds only a delimiter, so a null first field yields an
-                        // empty first cell, but a null after other values shifts later cells by
-                        // one.
-                        sb.Append(WELVALIAConstants.ReportExportCsvDelimiter);
+                        // A null field adds only a delimiter (none for the first field), so it
+                        // yields an empty cell.
+                        if (fi != allFields[0])
+                            sb.Append(delimiter);
                     }
                 }
                 reportWriter.WriteLine(sb.ToString());
