@@ -194,7 +194,7 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
             {
                 request.Headers.Authorization = _basicAuth;
             }
-            request.RequestUri = new Uri(_uriAdress, _defaultIndex + "/_settings/index.max_result_window");
+            request.RequestUri = new Uri(_uriAdress, _defaultIndex + "/_settings/index.max_result_window?include_defaults=true");
 
             HttpResponseMessage httpResponseMessage = await _client.SendAsync(request);
             string resultString = await httpResponseMessage.Content.ReadAsStringAsync();
@@ -208,7 +208,9 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
 
             // The settings response is keyed by index name, so this lookup depends on
             // _defaultIndex being the real index name and not an alias or pattern.
-            return Convert.ToInt32(JsonConvert.DeserializeObject<JObject>(resultString)[_defaultIndex]["settings"]["index"]["max_result_window"]);
+            // A window that was never set explicitly is reported under "defaults" instead of "settings".
+            JToken indexSettings = JsonConvert.DeserializeObject<JObject>(resultString)[_defaultIndex];
+            return Convert.ToInt32(indexSettings["settings"]?["index"]?["max_result_window"] ?? indexSettings["defaults"]?["index"]?["max_result_window"]);
         }
 
         public async Task<IndexDocumentResponse> IndexDocumentAsync(ReportEventDataSerializable eventData)
