@@ -719,8 +719,7 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
                     case '[':
                     case ']':
                     // Each reserved character gets one backslash in front. For example, "(x)"
-                    // becomes "\(x\)". The characters '*' and space are not in this list, so they
-                    // keep their query meaning.
+                    // becomes "\(x\)".
                     case '^':
                     case '"':
                     case '~':
@@ -728,6 +727,7 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
                     case '?':
                     case ':':
                     case '/':
+                    case '*':
                         escaped.Append(@"\" + character);
                         break;
                     // Dash is escaped only when requested. The realm filter turns this off so
@@ -743,6 +743,12 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
                         }
                         break;
                     default:
+                        // Whitespace follows the dash rule: the realm filter is a match_phrase on
+                        // a keyword, where a backslash would stay in the value.
+                        if (escapeDash && char.IsWhiteSpace(character))
+                        {
+                            escaped.Append(@"\");
+                        }
                         escaped.Append(character);
                         break;
                 }

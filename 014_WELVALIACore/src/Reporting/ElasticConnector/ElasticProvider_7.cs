@@ -215,7 +215,7 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
             if (_basicAuth != null)
                 requestMessage.Headers.Authorization = _basicAuth;
 
-            requestMessage.RequestUri = new Uri(_uriAdress, _defaultIndex + "/_settings/index.max_result_window");
+            requestMessage.RequestUri = new Uri(_uriAdress, _defaultIndex + "/_settings/index.max_result_window?include_defaults=true");
 
             var result = await _client.SendAsync(requestMessage);
             var response = await result.Content.ReadAsStringAsync();
@@ -226,12 +226,11 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
             var response_json = JsonConvert.DeserializeObject<JObject>(response);
 
             // The settings reply is keyed by the index name, then
-            // settings.index.max_result_window. A missing key makes this lookup fail instead of
-            // returning a default.
-            return Convert.ToInt32(response_json[_defaultIndex]
-                                    ["settings"]
-                                    ["index"]
-                                    ["max_result_window"]);
+            // settings.index.max_result_window. When the value was never set, it is read from
+            // defaults.index.max_result_window instead.
+            var index_json = response_json[_defaultIndex];
+            return Convert.ToInt32(index_json?["settings"]?["index"]?["max_result_window"]
+                                    ?? index_json?["defaults"]?["index"]?["max_result_window"]);
         }
 
         /// <summary>
@@ -711,6 +710,7 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
                     case '|':
                     case '}':
                     case '~':
+                    case '*':
                         sb.Append("\\" + character.ToString());
                         break;
 
@@ -728,6 +728,12 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
                         break;
 
                     default:
+                        // Whitespace follows the dash rule: the realm filter is a match_phrase on
+                        // a keyword, where a backslash would stay in the value.
+                        if (escapeDash && char.IsWhiteSpace(character))
+                        {
+                            sb.Append("\\");
+                        }
                         sb.Append(character);
                         break;
                 }
