@@ -96,7 +96,7 @@ namespace WELVALIA.Core.Reporting
 
         public DateTime Label(DateTime start, int labelCount)
         {
-            return start.AddDays(labelCount);
+            return start.AddDays(7.0 * labelCount);
         }
 
         string ITimeDeltaCalcultator.GroupingText()
