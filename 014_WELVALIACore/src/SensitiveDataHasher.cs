@@ -36,7 +36,7 @@ namespace WELVALIA.Core
                 return orig;
 
             var hashString = Convert.ToBase64String(HashDataAsBytes(orig));
-            Logger.Trace("Data hash: {0} is {1}", orig, hashString);
+            Logger.Trace("Data hash: {0}", hashString);
 
             return hashString;
         }
