@@ -121,16 +121,18 @@ namespace WELVALIA.Core.Services.ComponentRegistration
             var machineNameSerialized = Data.Conversions.MachineNameToSerializable(machineName);
             
             string applicationVersion = null;
+            string siteUrl = null;
             if (additionalParams != null)
             {
                 additionalParams.TryGetValue("ApplicationVersion", out applicationVersion);
+                additionalParams.TryGetValue("SiteUrl", out siteUrl);
             }
 
             var fullSettings = new IdentityProviderServerSettingsSerializable
             {
                 MachineName_Structured = machineNameSerialized,
                 ComponentState = ComponentRegistration.Data.Conversions.ComponentStateToSerializable(componentState, null),
-                SiteUrl = additionalParams["SiteUrl"],
+                SiteUrl = siteUrl,
                 ApplicationVersion = applicationVersion
             };
 
