@@ -189,11 +189,11 @@ namespace WELVALIA.Core.Settings
       }
 
       string rawJson = loadResult.DataOrNull;
-      Logger.Trace("JSON string loaded: length={0}", rawJson.Length);
+      Logger.Trace("JSON string loaded: length={0}", rawJson?.Length ?? 0);
 
       // The empty-storage case is handled below: DeserializeObject returns null for it and that
       // becomes an empty map.
-      var settings_ = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(rawJson);
+      var settings_ = rawJson != null ? JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(rawJson) : null;
 
       Logger.Trace("JSON string deserialized");
 
@@ -226,10 +226,9 @@ namespace WELVALIA.Core.Settings
 
     static T TwoLevelMapRead<T>(Dictionary<string, Dictionary<string, T>> settings, string scope, string key)
     {
-      // A read of an unknown scope adds it as an empty entry, which the next Save writes out and
-      // which makes IsEmpty false.
+      // A read of an unknown scope returns the default value without adding the scope.
       if (!settings.ContainsKey(scope))
-        settings[scope] = new Dictionary<string, T>();
+        return default(T);
 
       var scopeSettings = settings[scope];
 
