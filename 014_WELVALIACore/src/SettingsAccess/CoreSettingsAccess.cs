@@ -606,7 +606,7 @@ namespace WELVALIA.Core.SettingsAccess
                     // still encrypted, so it is read back decrypted (securePasswords: false) to
                     // keep it from being encrypted a second time below. An empty string is not
                     // null, so it clears the password instead.
-                    if (settings.Reports.ElasticSearch.Password == null)
+                    if (settings.Reports.ElasticSearch != null && settings.Reports.ElasticSearch.Password == null)
                     {
                         ReportsSettings old = GetReports(securePasswords: false);
                         // This dereferences ElasticSearch without a null check. That is safe only
@@ -621,7 +621,7 @@ namespace WELVALIA.Core.SettingsAccess
                     SetCoreSetting(SettingsScope.Core.GetStringValue(), "reports", settings.Reports,
                         value =>
                         {
-                            if (!string.IsNullOrEmpty(value.ElasticSearch.Password))
+                            if (!string.IsNullOrEmpty(value.ElasticSearch?.Password))
                             {
                                 value.ElasticSearch.Password =
                                     CryptoHelper.EncryptStringToStringWithIV_Aes(value.ElasticSearch.Password);
