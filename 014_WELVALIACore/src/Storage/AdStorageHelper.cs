@@ -41,9 +41,9 @@ namespace WELVALIA.Core.Storage
                 using (var res = search.GetSingle().GetDirectoryEntry())
                 {
                     Logger.Info("Renaming duplicate object from category '" + objectCategory + "' with common name " + originalCommonName + " to " + commonNameToRename + ".");
-                    // The new name is escaped with the search-filter escaper before being used in
+                    // The new name is escaped for distinguished-name use before being used in
                     // the relative name.
-                    res.Rename("CN=" + AD.EscapeLdapSearchFilter(commonNameToRename));
+                    res.Rename("CN=" + AD.EscapeCommonNamePart(commonNameToRename));
                     res.CommitChanges();
                     Logger.Info("Renaming from " + originalCommonName + " to " + commonNameToRename + " successful.");
                 }
