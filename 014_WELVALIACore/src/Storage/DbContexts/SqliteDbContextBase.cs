@@ -36,7 +36,14 @@ namespace WELVALIA.Core.Storage.DbContexts
 
         ~SqliteDbContextBase()
         {
-            Dispose();
+            try
+            {
+                Dispose();
+            }
+            catch
+            {
+                // An exception escaping a finalizer ends the process, so it is not rethrown here.
+            }
         }
 
         public virtual void InitializeDatabase()
