@@ -27,7 +27,7 @@ namespace WELVALIA.Core.Users.AD
             AccountLocked = Convert.ToBoolean(uac & 0x00000010);       // ADS_UF_LOCKOUT;
             // A missing attribute gives a null Value, so these string properties become null
             // instead of throwing.
-            Email = (string)userEntry.Properties["email"].Value;
+            Email = (string)userEntry.Properties["mail"].Value;
             PhoneNumber = (string)userEntry.Properties["mobile"].Value;
             Logger.Trace("Reading the AD attributes for last failed and last successful authentication dates.");
             // Each date is parsed from its string form using the current culture. A missing
