@@ -194,8 +194,8 @@ namespace WELVALIA.Core.Users.AD
 
             Email = (string)dirProperties[userStorageKeys.Email].Value;
             MobileNumber = (string)dirProperties[userStorageKeys.MobileNumber].Value;
-            // This constructor does not read Displayname, so it stays null when the DTO is built
-            // from a DirectoryEntry.
+            // Displayname is read here as well when the DTO is built from a DirectoryEntry.
+            Displayname = (string)dirProperties[userStorageKeys.Displayname].Value;
             AuthenticationData = (string)dirProperties[userStorageKeys.AuthenticationData].Value;
             LastSuccessfulAuthentication = (DateTime?)dirProperties[userStorageKeys.LastSuccessfulAuthentication].Value;
             LastFailedAuthentication = (DateTime?)dirProperties[userStorageKeys.LastFailedAuthentication].Value;
