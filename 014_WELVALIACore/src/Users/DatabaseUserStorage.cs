@@ -227,7 +227,7 @@ namespace WELVALIA.Core.Users
 
 						if(string.IsNullOrWhiteSpace(result.Value.AD.DistinguishedName))
 						{
-							return;
+							continue;
 						}
 
 						string userOuPath = DomainHelper.GetPathFromDistinguishedName(result.Value.AD.DistinguishedName);
