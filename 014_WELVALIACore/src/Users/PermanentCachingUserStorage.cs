@@ -163,13 +163,6 @@ namespace WELVALIA.Core.Users
 
             var userKey = GetUserKey(realm, username);
 
-            WELVALIAUser cachedUser;
-            // This duplicate check runs before the write lock is taken.
-            if (_usersByRealmUserName.TryGetValue(userKey, out cachedUser))
-            {
-                throw new WelvaliaUserInvalidOperationException(string.Format(Translations.T("USER_ALREADY_EXISTS"), username));
-            }
-
             var config = DefaultUserConfigCreator.Create(realm, new CoreSettingsAccess(_settingsProvider).GetDefaultUserConfig(), enabledCredentials);
             var adUser = InMemoryADUserAccount.Create(username, enabled: true, locked: false, syncPhoneNumber: syncPhone, syncEmail: syncEmail, syncDisplayname: syncDisplayname, distinguishedName: distinguished);
             var data = new JsonUserDataStorageObject(config);
@@ -184,6 +177,19 @@ namespace WELVALIA.Core.Users
 
             WithWriteLock(_rwLockUsersByGuid, _rwLockUsersByRealm, () =>
             {
+                if (_forceUseUnderlyingStorage)
+                {
+                    this._underlyingStorage.CreateUser(realm, username, phone, email, displayname, distinguished, syncPhone, syncEmail, syncDisplayname, enabledCredentials);
+                    return;
+                }
+
+                WELVALIAUser cachedUser;
+                // This duplicate check runs while the write lock is held.
+                if (_usersByRealmUserName.TryGetValue(userKey, out cachedUser))
+                {
+                    throw new WelvaliaUserInvalidOperationException(string.Format(Translations.T("USER_ALREADY_EXISTS"), username));
+                }
+
                 // The database write happens first and is not wrapped in the try. If it throws,
                 // the exception reaches the caller and the cache stays untouched. Only a failure
                 // in updating the cache afterwards switches the cache off.
@@ -235,16 +241,22 @@ namespace WELVALIA.Core.Users
 
             var userKey = GetUserKey(realm, username);
 
-            WELVALIAUser cachedUser;
-            if (!_usersByRealmUserName.TryGetValue(userKey, out cachedUser))
-            {
-                throw new WelvaliaUserInvalidOperationException(string.Format("User '{0}' was not found", username));
-            }
-
             var unloadCache = false;
 
             WithWriteLock(_rwLockUsersByGuid, _rwLockUsersByRealm, () =>
             {
+                if (_forceUseUnderlyingStorage)
+                {
+                    _underlyingStorage.DeleteUser(realm, username);
+                    return;
+                }
+
+                WELVALIAUser cachedUser;
+                if (!_usersByRealmUserName.TryGetValue(userKey, out cachedUser))
+                {
+                    throw new WelvaliaUserInvalidOperationException(string.Format("User '{0}' was not found", username));
+                }
+
                 _underlyingStorage.DeleteUser(realm, username);
 
                 try
