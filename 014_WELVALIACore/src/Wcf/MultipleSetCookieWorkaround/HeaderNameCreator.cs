@@ -122,7 +122,7 @@ namespace WELVALIA.Core.Wcf.MultipleSetCookieWorkaround {
         /// before the reply is sent.
         /// </summary>
         public void BeforeSendReply( ref Message reply, object correlationState ) {
-            HttpResponseMessageProperty httpResponse = reply.Properties["httpResponse"] as HttpResponseMessageProperty;
+            HttpResponseMessageProperty httpResponse = reply.Properties.ContainsKey( "httpResponse" ) ? reply.Properties["httpResponse"] as HttpResponseMessageProperty : null;
             // Replies without an HTTP response property are left untouched.
             if( httpResponse == null ) {
                 return;
