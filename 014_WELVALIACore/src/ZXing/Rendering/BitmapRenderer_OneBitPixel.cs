@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Drawing.Text;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 
@@ -213,7 +214,7 @@ namespace ZXing.Rendering
 
             // The bottom textHeight rows are rewritten as background, overwriting the barcode rows
             // there.
-            pixelsOffset = bitmapData.Stride * (height - textHeight);
+            pixelsOffset = bitmapData.Stride * 8 * (height - textHeight);
             for (var row = height - textHeight; row < height; ++row)
             {
               for (var i = 0; i < width; ++i)
@@ -268,6 +269,36 @@ namespace ZXing.Rendering
         {
           Alignment = StringAlignment.Center,
         };       
+        using (var textBmp = new Bitmap(width, textHeight, PixelFormat.Format32bppArgb))
+        {
+          using (var g = Graphics.FromImage(textBmp))
+          {
+            g.TextRenderingHint = TextRenderingHint.SingleBitPerPixelGridFit;
+            g.Clear(Background);
+            g.DrawString(content, textFont, foregroundBrush, new RectangleF(0, 0, width, textHeight), format2);
+          }
+          var textData = bmp.LockBits(new Rectangle(0, height - textHeight, width, textHeight), ImageLockMode.ReadWrite, PixelFormat.Format1bppIndexed);
+          try
+          {
+            var textPixels = new byte[textData.Stride * textHeight];
+            Marshal.Copy(textData.Scan0, textPixels, 0, textPixels.Length);
+            for (var y = 0; y < textHeight; ++y)
+            {
+              for (var x = 0; x < width; ++x)
+              {
+                if (textBmp.GetPixel(x, y).ToArgb() != Background.ToArgb())
+                {
+                  textPixels[y * textData.Stride + x / 8] &= (byte)~(1 << (7 - x % 8));
+                }
+              }
+            }
+            Marshal.Copy(textPixels, 0, textData.Scan0, textPixels.Length);
+          }
+          finally
+          {
+            bmp.UnlockBits(textData);
+          }
+        }
       }
 
       return bmp;
