@@ -57,7 +57,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache.Encrypt
                 }
 
                 thread = new ImpersonatedThread(this.impersonationFactory, this.RemoveEndingThread, credentials.Clone());
-                this.userToThread.Add(credentials.UserKey, thread);
+                this.userToThread[credentials.UserKey] = thread;
             }
             Logger.Debug("Prepared impersonation for user {0}.", credentials.UserKey);
             thread.Start();
