@@ -299,6 +299,8 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache
         /// </summary>
         public void SetUsedFido(UserKey user, UsedFido usedFido, [CanBeNull] ImpersonationParams impersonationParamsOrNull)
         {
+            lock (_locker)
+            {
             FidoCredentialList fideCredentials = GetFido(user, impersonationParamsOrNull);
             var creds = fideCredentials?.Credentials;
             if (creds == null)
@@ -327,6 +329,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache
             }
 
             PutUserFidoInternal(user, fideCredentials, impersonationParamsOrNull);
+            }
 
         }
 
