@@ -596,6 +596,8 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.Services
 
         public PushChallengeResponse CheckPushChallenge(string username, string challengeId, string offlineCacheKey, string sid, CredentialProviderType cpType, WarningsCollector warningsCollector, ImpersonationParams impersonationParams)
         {
+            try
+            {
             var globalConfig = GetGlobalConfigIfSupported(cpType, warningsCollector);
             if (!OtpsInOfflineCacheAllowed(cpType, globalConfig))
             {
@@ -658,6 +660,17 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.Services
                     return new PushChallengeResponse(ErrorEnum.Fatal, "An internal server error has occurred. Please contact your system administrator.");
                 }
                 return new PushChallengeResponse(res.PushChallengeResult);
+            }
+            }
+            catch (WelvaliaException e)
+            {
+                Logger.ErrorException("Error while while checking push notification result", e);
+                return new PushChallengeResponse(ErrorEnum.Fatal, "An internal server error has occurred. Please contact your system administrator.");
+            }
+            catch (Exception e)
+            {
+                Logger.ErrorException("Unknown error while checking push notification result ", e);
+                return new PushChallengeResponse(ErrorEnum.Fatal, "An internal server error has occurred. Please contact your system administrator.");
             }
         }
 
