@@ -81,8 +81,8 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.Services {
                             receivedResponse = sr.ReadLine();
 
                             if (receivedResponse == null) {
-                                Thread.Sleep(100);
-                                continue;
+                                Logger.Trace("RunAs server pipe was closed before a password was received");
+                                return;
                             }
 
                             // Unicode encoding (for passing non-ASCII chars)
