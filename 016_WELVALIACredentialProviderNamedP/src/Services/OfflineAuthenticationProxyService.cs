@@ -213,6 +213,11 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.Services
                                     Logger.Debug("Offline mode is {0}, but not denying access for user without 2FA for now", globalCfg.OfflineMode.GetStringValue());
                                     return new Start2FaWithPushResponse(TwoFactorAuthenticationTypes.None);
                                 }
+                                else if (auth2FaInOffline.HasValue)
+                                {
+                                    Logger.Debug("Offline mode is {0}, asking user for the second factor", globalCfg.OfflineMode.GetStringValue());
+                                    return Start2FaCacheMode(username, impersonationParams, warningsCollector);
+                                }
                                 else
                                 {
                                     Logger.Debug("Offline mode is {0}, denying access", globalCfg.OfflineMode.GetStringValue());
