@@ -117,8 +117,14 @@ namespace WELVALIA.IISFilter.Assets
                 // blocks until it returns.
                 var backgroundThread = new System.Threading.Thread(() =>
                 {
-                    startTwoFactorResult = env.Authenticator.StartTwoFactorAuthentication(username, s2fData.Ip, s2fData.WhitelistComponent, s2fData.PushComponent);
-
+                    try
+                    {
+                        startTwoFactorResult = env.Authenticator.StartTwoFactorAuthentication(username, s2fData.Ip, s2fData.WhitelistComponent, s2fData.PushComponent);
+                    }
+                    catch (Exception threadEx)
+                    {
+                        Logger.ErrorException("Exception thrown while attempting to startTwoFactor", threadEx);
+                    }
                 });
 
                 backgroundThread.Start();
