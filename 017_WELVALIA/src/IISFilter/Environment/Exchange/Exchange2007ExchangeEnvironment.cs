@@ -22,7 +22,7 @@ namespace WELVALIA.IISFilter.Environment.Exchange
         private readonly IIdentityExtractor _identityExtractor;
 
         public Exchange2007ExchangeEnvironment(IEnvironmentConfig config, IAuthenticator authenticator, IEnvironmentConfigManager configManager)
-            :base(config, authenticator, configManager)
+            :base(config, configManager)
         {
             _identityExtractor = new WindowsIdentityExtractor();
         }
