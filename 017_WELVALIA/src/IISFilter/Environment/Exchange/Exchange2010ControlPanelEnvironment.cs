@@ -23,7 +23,7 @@ namespace WELVALIA.IISFilter.Environment.Exchange
         private readonly IIdentityExtractor _identityExtractor;
 
         public Exchange2010ControlPanelEnvironment(IEnvironmentConfig config, IAuthenticator authenticator, IEnvironmentConfigManager configManager)
-            :base(config, authenticator, configManager)
+            :base(config, configManager)
         {
             var fallbackExtractor = new GenericIdentityExtractor();
             _identityExtractor = new ExchangeControlPanel2010IdentityExtractor(fallbackExtractor);
