@@ -169,10 +169,10 @@ namespace WELVALIA.IISFilter.Environment.RemoteDesktopWeb
                 // it.
                 return new string[] { 
                     "^~/.*/login.aspx",
-                    "\\.jpg",
-                    "\\.png",
-                    "\\.gif",
-                    "\\.css"
+                    "\\.jpg$",
+                    "\\.png$",
+                    "\\.gif$",
+                    "\\.css$"
                 };
             }
         }

@@ -45,16 +45,16 @@ namespace WELVALIA.IISFilter.Environment.RemoteWebAccess
         {
             get
             {
-                // Static files and the logon page are skipped; these patterns are not anchored, so
-                // ".js" also matches ".json" and any path containing it.
+                // Static files and the logon page are skipped; the extension patterns are anchored
+                // to the end of the path.
                 return new string[] {
                     "^~/logon$",
-					"\\.jpg",
-					"\\.png",
-					"\\.gif",
-					"\\.css",
-					"\\.axd",
-					"\\.js",
+					"\\.jpg$",
+					"\\.png$",
+					"\\.gif$",
+					"\\.css$",
+					"\\.axd$",
+					"\\.js$",
                     "^~/ClearSessionHandler\\.ashx$"
                 };
             }
@@ -106,12 +106,12 @@ namespace WELVALIA.IISFilter.Environment.RemoteWebAccess
                 return new string[]
                 {
                     "^~/logon.aspx$",
-					"\\.jpg",
-					"\\.png",
-					"\\.gif",
-					"\\.css",
-					"\\.axd",
-					"\\.js"
+					"\\.jpg$",
+					"\\.png$",
+					"\\.gif$",
+					"\\.css$",
+					"\\.axd$",
+					"\\.js$"
                 };
             }
         }
