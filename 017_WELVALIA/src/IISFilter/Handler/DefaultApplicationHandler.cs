@@ -303,8 +303,8 @@ namespace WELVALIA.IISFilter.Handler
 		/// <summary>
 		/// Starts a push challenge and polls it once a second. It returns true if the push is
 		/// authorised or the user becomes whitelisted meanwhile. Decline or do-not-ask-again stops
-		/// the wait. Any other result keeps polling with no upper bound, and the request thread is
-		/// blocked during the wait.
+		/// the wait. Any other result keeps polling until the request's script timeout elapses,
+		/// and the request thread is blocked during the wait.
 		/// </summary>
 		private bool TryBackgroundPush(IRequestContext context, UserAndRealm user, String ip, string componentType)
 		{
@@ -316,7 +316,8 @@ namespace WELVALIA.IISFilter.Handler
 
 				if (result.SuccessfulTwoFaTypes.SoftTokensPush)
 				{
-                    while (true)
+                    DateTime deadline = DateTime.UtcNow.AddSeconds(context.Request.RequestContext.HttpContext.Server.ScriptTimeout);
+                    while (DateTime.UtcNow < deadline)
                     {
                         PushChallengeResult result2 = new AlrilixAuthenticator_External(new ComponentSettingsGetter_Simple(new ComponentRegistrationGetter_External(false))).CheckPushChallenge(user, result.PushChallengeId, componentType, false);
                         if (result2.Result == PushChallengeRes.Authorized)
