@@ -30,7 +30,9 @@ namespace WELVALIA.IISFilter.Helper
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
 			// A null token throws here, since reader.Value is null.
-			return StringEnums.GetEnumFromStringValue<Enum>(reader.Value.ToString());
+			return typeof(StringEnums).GetMethod("GetEnumFromStringValue", new[] { typeof(string) })
+				.MakeGenericMethod(objectType)
+				.Invoke(null, new object[] { reader.Value.ToString() });
 		}
 
 		public override bool CanConvert(Type objectType)
