@@ -45,7 +45,7 @@ namespace WELVALIA.IISFilter.Identity
 		protected override UserAndRealm ExtractUser(IPrincipal userPrincipal)
 		{
 			string sid = ExtractSid(userPrincipal);
-			string domain = ExtractDomain_OrNull(userPrincipal);
+			string domain = userPrincipal == null ? null : ExtractDomain_OrNull(userPrincipal);
 			// With no domain in the name, the SID lookup runs with a null domain and the user name
 			// stays unqualified.
 			string userNameWithoutDomain = sid == null ? null : UsernameUtils.SidToUsername(domain, sid);
