@@ -48,7 +48,7 @@ namespace WELVALIA.IISFilter
                 {
                     return ipAddress;
                 }
-                return addresses[addresses.Length - 1];
+                return addresses[addresses.Length - 1].Trim();
             }
             else
             {
