@@ -73,11 +73,11 @@ namespace WELVALIA.IISFilter.SessionStorage
             public override int GetHashCode()
             {
                 int hash = 17;
-                // All three fields must be non-null, or GetHashCode throws; the user key and the
-                // address feed into it.
+                // The user key and the address feed into it; a null user key or address hashes
+                // as zero.
                 hash = (hash * 23) + sessionId.GetHashCode();
-                hash = (hash * 23) + username.GetHashCode();
-                hash = (hash * 23) + ip.GetHashCode();
+                hash = (hash * 23) + (username != null ? username.GetHashCode() : 0);
+                hash = (hash * 23) + (ip != null ? ip.GetHashCode() : 0);
 
                 return hash;
             }
