@@ -65,7 +65,7 @@ namespace WELVALIA.Utilities
         {
             // The loaded image comes back as parts, each emitted as its own block image; the final
             // argument 5 is passed to the loader as is.
-            var parts = customizationLoader.LoadImage_OrNull(WELVALIA.Constants.WELVALIAConstants.CustomizationFile_Logo, maxFileSize, maxLoadedWidth, maxLoadedHeight, width, height, 5);
+            var parts = customizationLoader.LoadImage_OrNull(fileName, maxFileSize, maxLoadedWidth, maxLoadedHeight, width, height, 5);
 
             if (parts != null)
             {
