@@ -1393,7 +1393,7 @@ namespace WELVALIA.Installer.WpfUi
                     SetEngineVariable("AUTHENTICATION_SERVER_CLEAN_DATA", UninstallingCoreCompletely ? "1" : "0");
                 }
 
-                if (action == LaunchAction.Install || action == LaunchAction.Modify || action == LaunchAction.Repair)
+                if (!_noUiMode && (action == LaunchAction.Install || action == LaunchAction.Modify || action == LaunchAction.Repair))
                 {
                     var productConfigMsiVars = ProductConfigBootstrapper.PrepareVariablesForMsi(
                             ViewModel.ProductConfigControl.GetConfig(),
@@ -1431,9 +1431,9 @@ namespace WELVALIA.Installer.WpfUi
                     }
                 }
 
-                // A silent uninstall passes no computer config, since there is no ViewModel to
+                // A silent run passes no computer config, since there is no ViewModel to
                 // read it from.
-                if (action == LaunchAction.Install || action == LaunchAction.Modify || action == LaunchAction.Repair || (action == LaunchAction.Uninstall && !_noUiMode))
+                if ((action == LaunchAction.Install || action == LaunchAction.Modify || action == LaunchAction.Repair || action == LaunchAction.Uninstall) && !_noUiMode)
                 {
                     var computerConfigMsiVars = ComputerConfigBootstrapper.PrepareVariablesForMsi(GetAllComputerConfig());
                     foreach (var msiVar in computerConfigMsiVars)
