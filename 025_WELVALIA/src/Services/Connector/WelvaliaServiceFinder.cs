@@ -212,6 +212,28 @@ namespace WELVALIA.Services.Connector
 				// skipping the server.
 				throw new WelvaliaManagementServiceAccessDeniedException();
 			}
+			finally
+			{
+				var channel = serviceToCall as ICommunicationObject;
+				if (channel != null)
+				{
+					try
+					{
+						if (channel.State == CommunicationState.Faulted)
+						{
+							channel.Abort();
+						}
+						else
+						{
+							channel.Close();
+						}
+					}
+					catch (Exception)
+					{
+						channel.Abort();
+					}
+				}
+			}
 		}
 
 		private static string MakeServerUri(string hostname, ushort port)
