@@ -145,7 +145,11 @@ namespace WELVALIA.Services.Shared.Settings
                 var defaultSettings = new AuthApiConsumerSettings(GenerateApiKey(),
                     GenerateSharedSecret(),
                     NewCredentialsBaseName);
-                // Add runs on the loaded list, so it needs a non-null list even when it is empty.
+                // Add needs a non-null list, so a null loaded list is replaced by an empty one.
+                if (_consumerSettings == null)
+                {
+                    _consumerSettings = new List<AuthApiConsumerSettings>();
+                }
                 _consumerSettings.Add(defaultSettings);
                 SaveApiSettings();
                 return defaultSettings;
