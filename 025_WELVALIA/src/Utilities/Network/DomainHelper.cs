@@ -160,7 +160,7 @@ namespace WELVALIA.Utilities.Network {
                                 foreach (var bytes in de.Properties["tokenGroups"]) {
                                     var sid = new SecurityIdentifier((byte[])bytes, 0);
                                     Logger.Info("mySid = " + sid);
-                                    if (sid.IsWellKnown(WellKnownSidType.AccountDomainAdminsSid)) {
+                                    if (groupSid.Equals(sid)) {
                                         isMember = true;
                                         break;
                                     }
@@ -490,7 +490,7 @@ namespace WELVALIA.Utilities.Network {
 
             PrincipalContext context;
             if (_adHocConnection) {
-                context = new PrincipalContext(ContextType.Domain, _domainName, relativeDn, ContextOptions.SimpleBind, _username, _password);
+                context = new PrincipalContext(ContextType.Domain, _domainName, relativeDn, ContextOptions.Negotiate | ContextOptions.Signing | ContextOptions.Sealing, _username, _password);
             } else {
                 context = new PrincipalContext(ContextType.Domain, _domainName, relativeDn, ContextOptions.Negotiate | ContextOptions.Signing | ContextOptions.Sealing);
             }
