@@ -158,6 +158,7 @@ namespace WELVALIA.Utilities.Network
                         catch (ActiveDirectoryObjectExistsException)
                         {
                            //looks like core code tries to create this class too so handle the possible race condition
+                            containerClass = GetSchemaClass("alrilixContainer");
                         }
 
                     }
