@@ -84,6 +84,14 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void ReportsSettingsWithoutElasticsearchAreSaved()
+        {
+            _core.Post("manage/v2/SetCoreSettings", new { settings = new { Reports = new { } } });
+
+            Assert.NotNull(_core.Post("manage/v2/GetCoreSettings", new { })["Reports"]["ElasticSearch"]);
+        }
+
+        [Fact]
         public void ARadiusClientOfARegisteredRadiusServerIsCreatedAndReadBack()
         {
             _core.Post("auth/v2/RegisterComponent", new { componentType = "radius", machineName = "RADIUS-1", componentState = new { Version = "1.0.0" }, componentStartup = true });
