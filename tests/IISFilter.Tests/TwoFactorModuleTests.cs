@@ -176,6 +176,31 @@ namespace IISFilter.Tests
         }
 
         [Fact]
+        public void ProxiedOwaRequest_FromAWhitelistedClient_IsWhitelisted()
+        {
+            AllowNon2FaUsers(false);
+            using (var core = new HttpClient { BaseAddress = new Uri(_site.CoreUri) })
+            {
+                Post(core, "manage/v2/SetCoreSettings", "{\"settings\":{\"PerComponentTypeWhitelistEnabled\":true}}");
+                Post(core, "manage/v2/SetComponentTypeSettings", "{\"componentTypes\":[{\"Info\":{\"Key\":\"iis_owa\"},\"Settings\":{\"PerComponentTypeWhitelistEnabled\":true,\"PerComponentTypeWhitelistIpList\":\"198.51.100.7\"}}]}");
+                try
+                {
+                    var client = LoggedIn(new CookieContainer());
+                    // Exchange's proxy marks the request and lists the addresses it came through.
+                    client.DefaultRequestHeaders.Add("msExchProxyUri", "https://mail.example.local/owa");
+                    client.DefaultRequestHeaders.Add("X-Forwarded-For", "203.0.113.5, 198.51.100.7");
+                    string token = Token(client);
+
+                    Assert.Contains("\"Whitelisted\":true", Action(client, token, "StartTwoFactorAuthentication"));
+                }
+                finally
+                {
+                    Post(core, "manage/v2/SetCoreSettings", "{\"settings\":{\"PerComponentTypeWhitelistEnabled\":false}}");
+                }
+            }
+        }
+
+        [Fact]
         public void ActionParts_AreJoinedInOrder_AndASkippedPartIsRefused()
         {
             var client = LoggedIn(new CookieContainer());
