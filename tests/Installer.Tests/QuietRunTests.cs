@@ -20,5 +20,16 @@ namespace Installer.Tests
             Assert.Equal(0, run.ApplyStatus);
             Assert.Equal(0, run.ExitCode);
         }
+
+        [Fact]
+        public void A_quiet_install_plans_applies_and_quits_with_success()
+        {
+            var run = BurnHost.Run(new[] { "-quiet" });
+
+            Assert.Null(run.Failure);
+            Assert.Equal(new[] { "Present", "Present" }, run.PlannedPackages.Values.ToArray());
+            Assert.Equal(0, run.ApplyStatus);
+            Assert.Equal(0, run.ExitCode);
+        }
     }
 }
