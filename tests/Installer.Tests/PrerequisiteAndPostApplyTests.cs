@@ -1,6 +1,8 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Web.Configuration;
 using System.Xml.Linq;
 using WELVALIA.Installer.Shared.PostApply;
 using WELVALIA.Installer.Shared.Prerequisites;
@@ -100,6 +102,28 @@ namespace Installer.Tests
                     .OrderBy(e => e).ToArray();
                 Assert.Equal(filterEntries(siteConfig), filterEntries(webConfig));
                 Assert.Equal("InProc", (string)XDocument.Load(webConfig).Descendants("sessionState").Single().Attribute("mode"));
+            }
+        }
+
+        [Fact]
+        public void The_assets_handler_written_for_the_classic_pipeline_is_one_asp_net_accepts()
+        {
+            using (var scratch = new Scratch())
+            {
+                var webConfig = scratch.File("web.config", "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<configuration>\n  <system.web>\n  </system.web>\n</configuration>\n");
+                var regInfo = new WebAppRegistrationInfo(scratch.Dir, ConfigureIisFilterTask.Pipeline.Classic, ConfigureIisFilterTask.AssetServer.HttpHandler, null, null, false, false);
+
+                var enable = new ConfigureIisFilterTask("App", regInfo, ConfigureIisFilterTask.Action.Enable);
+                enable.Execute();
+                Assert.Equal(TaskOutcome.Success, enable.Outcome);
+
+                var config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = webConfig }, ConfigurationUserLevel.None);
+                var handlers = (HttpHandlersSection)config.GetSection("system.web/httpHandlers");
+                Assert.Equal("WELVALIA.IISFilter.Assets.AlrilixHttpHandlerFactory", handlers.Handlers[0].Type);
+
+                var disable = new ConfigureIisFilterTask("App", regInfo, ConfigureIisFilterTask.Action.Disable);
+                disable.Execute();
+                Assert.DoesNotContain("AlrilixHttpHandlerFactory", File.ReadAllText(webConfig));
             }
         }
     }
