@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Tests.Shared;
@@ -73,6 +75,83 @@ namespace Core.Tests
             JToken refusal;
             Assert.Equal(HttpStatusCode.BadRequest, _core.Post("manage/v2/AssignHardToken", new { hardTokenSerialNumber = "HT-1", realm = Realm("tokens"), username = "alice" }, out refusal));
             Assert.Equal("LicenseDisabled", (string)refusal["ErrorType"]);
+        }
+
+        /// <summary>
+        /// RFC 6030: a PBKDF2 key without a PRF element is derived with HMAC-SHA1, whatever its
+        /// length (here 32 bytes for AES-256).
+        /// </summary>
+        [Fact]
+        public void APskcFileEncryptedWithAnAes256KeyFromThePasswordIsImported()
+        {
+            const string password = "Pskc-Passw0rd";
+            var salt = Convert.FromBase64String("Ej7/PEpyEpw=");
+            byte[] cipherValue;
+            using (var kdf = new Rfc2898DeriveBytes(password, salt, 1000))
+            using (var aes = Aes.Create())
+            {
+                aes.Key = kdf.GetBytes(32);
+                aes.GenerateIV();
+                var secret = Encoding.ASCII.GetBytes("12345678901234567890");
+                using (var encryptor = aes.CreateEncryptor())
+                    cipherValue = aes.IV.Concat(encryptor.TransformFinalBlock(secret, 0, secret.Length)).ToArray();
+            }
+            var pskc = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><KeyContainer Version=\"1.0\" xmlns=\"urn:ietf:params:xml:ns:keyprov:pskc\"" +
+                " xmlns:pkcs5=\"http://www.rsasecurity.com/rsalabs/pkcs/schemas/pkcs-5v2-0#\" xmlns:xenc11=\"http://www.w3.org/2009/xmlenc11#\" xmlns:xenc=\"http://www.w3.org/2001/04/xmlenc#\">" +
+                "<EncryptionKey><xenc11:DerivedKey><xenc11:KeyDerivationMethod Algorithm=\"http://www.rsasecurity.com/rsalabs/pkcs/schemas/pkcs-5v2-0#pbkdf2\">" +
+                "<pkcs5:PBKDF2-params><Salt><Specified>Ej7/PEpyEpw=</Specified></Salt><IterationCount>1000</IterationCount><KeyLength>32</KeyLength></pkcs5:PBKDF2-params>" +
+                "</xenc11:KeyDerivationMethod></xenc11:DerivedKey></EncryptionKey>" +
+                "<KeyPackage><DeviceInfo><SerialNo>HT-AES256</SerialNo></DeviceInfo>" +
+                "<Key Id=\"HT-AES256\" Algorithm=\"urn:ietf:params:xml:ns:keyprov:pskc:hotp\"><AlgorithmParameters><ResponseFormat Length=\"6\" Encoding=\"DECIMAL\"/></AlgorithmParameters>" +
+                "<Data><Secret><EncryptedValue><xenc:EncryptionMethod Algorithm=\"http://www.w3.org/2001/04/xmlenc#aes256-cbc\"/>" +
+                "<xenc:CipherData><xenc:CipherValue>" + Convert.ToBase64String(cipherValue) + "</xenc:CipherValue></xenc:CipherData></EncryptedValue></Secret>" +
+                "<Counter><PlainValue>0</PlainValue></Counter></Data></Key></KeyPackage></KeyContainer>";
+
+            var imported = _core.Post("manage/v2/ImportHardTokensFromPskc", new { pskcContents = pskc, pskcPassword = password });
+            _core.Post("manage/v2/DeleteHardToken", new { hardTokenSerialNumber = "HT-AES256" }, out _);
+            Assert.Equal(new[] { "HT-AES256" }, imported["ImportedHardTokens"].Select(t => (string)t["SerialNumber"]));
+        }
+
+        /// <summary>
+        /// A file of the older PSKC layout without an EncryptionMethod holds its values as plain
+        /// text.
+        /// </summary>
+        [Fact]
+        public void AnUnencryptedPskcFileOfTheOlderLayoutIsImported()
+        {
+            var pskc = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><KeyContainer Version=\"1.0\" xmlns=\"http://www.openauthentication.org/OATH/2006/10/PSKC\">" +
+                "<Device><DeviceId><Manufacturer>Example</Manufacturer><SerialNo>HT-OLD</SerialNo></DeviceId>" +
+                "<Secret KeyAlgorithm=\"HOTP\"><Usage><ResponseFormat length=\"6\"/></Usage>" +
+                "<Data Name=\"SECRET\"><Value>MTIzNDU2Nzg5MDEyMzQ1Njc4OTA=</Value></Data></Secret></Device></KeyContainer>";
+
+            JToken imported;
+            _core.Post("manage/v2/ImportHardTokensFromPskc", new { pskcContents = pskc, pskcPassword = (string)null }, out imported);
+            _core.Post("manage/v2/DeleteHardToken", new { hardTokenSerialNumber = "HT-OLD" }, out _);
+            Assert.Equal(new[] { "HT-OLD" }, imported["ImportedHardTokens"]?.Select(t => (string)t["SerialNumber"]));
+        }
+
+        /// <summary>
+        /// A display name with non-ASCII letters is given base64-encoded after "::", as the
+        /// directory's export tool writes it.
+        /// </summary>
+        [Fact]
+        public void UsersAreImportedFromAnLdfFile()
+        {
+            _core.Post("manage/v2/CreateRealm", new { realm = new { Type = "auth", Id = "ldf", Name = "ldf", Category = "custom" } });
+            var ldf = "dn: CN=carol,CN=Users,DC=example,DC=com\nsAMAccountName: carol\nmobile: +420603123456\n" +
+                "displayName:: " + Convert.ToBase64String(Encoding.UTF8.GetBytes("Karolína Nováková")) + "\n\n" +
+                "dn: CN=dave,CN=Users,DC=example,DC=com\nsAMAccountName: dave\ndisplayName: Dave\n";
+
+            var result = _core.Post("manage/v2/RealmImportUsers", new
+            {
+                fileContents = ldf,
+                realm = Realm("ldf"),
+                options = new { Type = 1, Overwrite = false, Delimiter = "", UserNameColumn = "sAMAccountName", UserPhoneColumn = "mobile", UserEmailColumn = "mail", UserDisplaynameColumn = "displayName" }
+            });
+            Assert.Equal(2, (int)result["ImportedUserCount"]);
+            var users = _core.Post("manage/v2/GetUserList", new { realm = Realm("ldf") });
+            Assert.Equal(new[] { "carol", "dave" }, users.Select(u => (string)u["Name"]).OrderBy(n => n));
+            Assert.Equal("Karolína Nováková", (string)users.Single(u => (string)u["Name"] == "carol")["Displayname"]);
         }
 
         [Fact]
