@@ -74,6 +74,21 @@ namespace Fido.Tests
             Assert.True(fido.MakeAssertion(user, right, null).AuthResult.Authenticated);
         }
 
+        /// <summary>
+        /// Another user's key answers the user's sign-in options: a failed sign-in, not an error.
+        /// </summary>
+        [Fact]
+        public void AnotherUsersKeyFailsTheSignIn()
+        {
+            Register("dave");
+            var erinsKey = Register("erin");
+            SynchronizationContext.SetSynchronizationContext(null);
+            var fido = new FidoManagement(NinjectKernel.Get<IStorageProvider>(), NinjectKernel.Get<IComponentSettingsService>(), BaseAddress, "localhost", null);
+            var user = User("dave");
+            var answer = erinsKey.GetAssertion(fido.AssertionOptions(user, "webconsole", "alrilixWebConsole"), Origin);
+            Assert.False(fido.MakeAssertion(user, answer, null).AuthResult.Authenticated);
+        }
+
         [Fact]
         public void TheCredentialProviderServiceHasItsFidoModule()
         {
