@@ -37,6 +37,9 @@ namespace IdentityProvider.Tests
         public string SiteUrl => BaseUri.OriginalString.TrimEnd('/');
         public UpstreamIdentityProvider Upstream { get; private set; }
         public TestServiceProvider ServiceProvider { get; private set; }
+        /// <summary>A second service provider, configured from its metadata, which lists no logout service.</summary>
+        public TestServiceProvider MetadataServiceProvider { get; private set; }
+        public const string MetadataServiceProviderIssuer = "http://localhost/test-sp-metadata";
 
         public IdentityProviderSite()
         {
@@ -90,6 +93,11 @@ namespace IdentityProvider.Tests
             var component = ((JArray)Manage("GetComponentSettings", new { componentType = "identity_provider_connector" })).Single();
             string componentKey = (string)component["Info"]["Key"];
             Manage("SetComponentSettings", new { componentType = "identity_provider_connector", components = new[] { new { Info = new { Key = componentKey }, Settings = new { SiteUrl = SiteUrl } } } });
+            string spMetadata = Path.Combine(_scratch, "sp-metadata.xml");
+            File.WriteAllText(spMetadata, "<EntityDescriptor xmlns=\"urn:oasis:names:tc:SAML:2.0:metadata\" entityID=\"" + MetadataServiceProviderIssuer + "\">"
+                + "<SPSSODescriptor protocolSupportEnumeration=\"urn:oasis:names:tc:SAML:2.0:protocol\">"
+                + "<AssertionConsumerService Binding=\"urn:oasis:names:tc:SAML:2.0:bindings:HTTP-POST\" Location=\"" + TestServiceProvider.AssertionConsumerService + "\" index=\"0\"/>"
+                + "</SPSSODescriptor></EntityDescriptor>");
             Manage("CreateIdentityProviderConfiguration", new
             {
                 componentKey,
@@ -107,7 +115,7 @@ namespace IdentityProvider.Tests
                         SingleLogoutDestination = UpstreamIdentityProvider.SingleLogoutDestination,
                         SignatureValidationCertificate = Certificates.ToPem(Upstream.Certificate),
                     },
-                    ServiceProviders = new[]
+                    ServiceProviders = new object[]
                     {
                         new
                         {
@@ -117,6 +125,13 @@ namespace IdentityProvider.Tests
                             SingleSignOnDestination = TestServiceProvider.AssertionConsumerService,
                             SingleLogoutResponseDestination = TestServiceProvider.SingleLogoutService,
                             ClaimsTranslationRules = new[] { new { RuleType = 2, RuleParams = new[] { ClaimTypesCopied.From, ClaimTypesCopied.To } } },
+                        },
+                        new
+                        {
+                            DisplayName = "Metadata SP",
+                            ConfigurationType = 0,
+                            MetadataUrl = new Uri(spMetadata).AbsoluteUri,
+                            ClaimsTranslationRules = new object[0],
                         }
                     },
                 }
@@ -124,6 +139,7 @@ namespace IdentityProvider.Tests
             using (var browser = new Browser(BaseUri))
             {
                 ServiceProvider = new TestServiceProvider(browser.GetText(ConfigurationPath + "/metadata/ToServiceProviders"));
+                MetadataServiceProvider = new TestServiceProvider(browser.GetText(ConfigurationPath + "/metadata/ToServiceProviders"), MetadataServiceProviderIssuer);
                 Upstream.TrustProxy(browser.GetText(ConfigurationPath + "/metadata/ToIdentityProvider"));
             }
         }

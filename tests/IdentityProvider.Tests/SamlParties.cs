@@ -110,13 +110,14 @@ namespace IdentityProvider.Tests
         public const string AssertionConsumerService = "http://localhost/test-sp/acs";
         public const string SingleLogoutService = "http://localhost/test-sp/slo";
 
-        private readonly Saml2Configuration _config = SamlConfig.Create(Issuer, null);
+        private readonly Saml2Configuration _config;
 
         /// <summary>
         /// Takes the proxy's address and signing certificate from its metadata toward service providers.
         /// </summary>
-        public TestServiceProvider(string metadata)
+        public TestServiceProvider(string metadata, string issuer = Issuer)
         {
+            _config = SamlConfig.Create(issuer, null);
             var entity = new EntityDescriptor().ReadIdPSsoDescriptor(metadata);
             _config.SingleSignOnDestination = entity.IdPSsoDescriptor.SingleSignOnServices.First().Location;
             _config.SignatureValidationCertificates.AddRange(entity.IdPSsoDescriptor.SigningCertificates);

@@ -75,6 +75,20 @@ namespace IdentityProvider.Tests
             }
         }
 
+        /// <summary>
+        /// A service provider whose metadata lists no logout service is still found: its sign-in
+        /// goes on to the upstream identity provider.
+        /// </summary>
+        [Fact]
+        public void ServiceProviderFromMetadataWithoutLogoutServiceSignsIn()
+        {
+            using (var browser = _site.CreateBrowser())
+            {
+                var request = _site.Upstream.ReadAuthnRequest(browser.Get(_site.MetadataServiceProvider.LoginRequestUrl(out _)), out _);
+                Assert.NotNull(request.Id);
+            }
+        }
+
         [Fact]
         public void UserWith2FaIsNotSignedInWithoutTheSecondFactor()
         {
