@@ -194,7 +194,7 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
             {
                 request.Headers.Authorization = _basicAuth;
             }
-            request.RequestUri = new Uri(_uriAdress, _defaultIndex + "/_settings/index.max_result_window");
+            request.RequestUri = new Uri(_uriAdress, _defaultIndex + "/_settings/index.max_result_window?include_defaults=true");
 
             HttpResponseMessage httpResponseMessage = await _client.SendAsync(request);
             string resultString = await httpResponseMessage.Content.ReadAsStringAsync();
@@ -208,7 +208,9 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
 
             // The settings response is keyed by index name, so this lookup depends on
             // _defaultIndex being the real index name and not an alias or pattern.
-            return Convert.ToInt32(JsonConvert.DeserializeObject<JObject>(resultString)[_defaultIndex]["settings"]["index"]["max_result_window"]);
+            // A window that was never set explicitly is reported under "defaults" instead of "settings".
+            JToken indexSettings = JsonConvert.DeserializeObject<JObject>(resultString)[_defaultIndex];
+            return Convert.ToInt32(indexSettings["settings"]?["index"]?["max_result_window"] ?? indexSettings["defaults"]?["index"]?["max_result_window"]);
         }
 
         public async Task<IndexDocumentResponse> IndexDocumentAsync(ReportEventDataSerializable eventData)
@@ -717,8 +719,7 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
                     case '[':
                     case ']':
                     // Each reserved character gets one backslash in front. For example, "(x)"
-                    // becomes "\(x\)". The characters '*' and space are not in this list, so they
-                    // keep their query meaning.
+                    // becomes "\(x\)".
                     case '^':
                     case '"':
                     case '~':
@@ -726,6 +727,7 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
                     case '?':
                     case ':':
                     case '/':
+                    case '*':
                         escaped.Append(@"\" + character);
                         break;
                     // Dash is escaped only when requested. The realm filter turns this off so
@@ -741,6 +743,12 @@ namespace WELVALIA.Core.Reporting.ElasticConnector
                         }
                         break;
                     default:
+                        // Whitespace follows the dash rule: the realm filter is a match_phrase on
+                        // a keyword, where a backslash would stay in the value.
+                        if (escapeDash && char.IsWhiteSpace(character))
+                        {
+                            escaped.Append(@"\");
+                        }
                         escaped.Append(character);
                         break;
                 }
