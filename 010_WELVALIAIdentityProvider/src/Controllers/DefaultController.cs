@@ -38,7 +38,7 @@ namespace WELVALIA.IdentityProvider.Controllers
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
         private static IResourceManager resourceManager_public;
 
-        private static readonly object webLoginScreenActionsLokenLock = new object();
+        private static readonly object webLoginScreenActionsTokenLock = new object();
         private const string WebLoginScreenActionsTokenKey = "alrilix_web_login_screen_actions_token";
         private static readonly RNGCryptoServiceProvider webLoginScreenActionsTokenRandom = new RNGCryptoServiceProvider();
 
@@ -1186,7 +1186,7 @@ namespace WELVALIA.IdentityProvider.Controllers
         {
             // One lock is shared across all sessions, so the check and the creation of the token
             // run one at a time.
-            lock (webLoginScreenActionsLokenLock)
+            lock (webLoginScreenActionsTokenLock)
             {
                 // Create a token for all parameters
                 Logger.Trace("Creating web login screen actions token");

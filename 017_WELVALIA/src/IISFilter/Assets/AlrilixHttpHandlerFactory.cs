@@ -28,7 +28,7 @@ namespace WELVALIA.IISFilter.Assets
         private static readonly RNGCryptoServiceProvider webLoginScreenActionsTokenRandom =
             new RNGCryptoServiceProvider();
 
-        private static readonly object webLoginScreenActionsLokenLock = new object();
+        private static readonly object webLoginScreenActionsTokenLock = new object();
 
 
         public IHttpHandler GetHandler(HttpContext context, string requestType, string url, string pathTranslated)
@@ -93,7 +93,7 @@ namespace WELVALIA.IISFilter.Assets
         /// </summary>
         private static string CreateWebLoginScreenActionsToken(HttpContext context)
         {
-            lock (webLoginScreenActionsLokenLock)
+            lock (webLoginScreenActionsTokenLock)
             {
                 Logger.Trace("Creating web login screen actions token");
 
