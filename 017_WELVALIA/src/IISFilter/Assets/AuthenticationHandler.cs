@@ -147,8 +147,8 @@ namespace WELVALIA.IISFilter.Assets
                         if (env is Environment.SharePoint.ISharePointMarker)
                         {
                             // This env is based upon IIS, but runs within SharePoint, and elevation is required
-                            var glove = new SharePointGlove();
-                            glove.RunElevated(
+                            var elevation = new SharePointElevation();
+                            elevation.RunElevated(
                                 ()=>SendUserAuthenticationStatsEvent(env, username, authenticationResult)
                             );
                         }

@@ -81,7 +81,7 @@ namespace WELVALIA.IISFilter.Handler
         }
 
 		/// <summary>
-		/// SharePoint runs the work through SharePointGlove.RunElevated, environments marked
+		/// SharePoint runs the work through SharePointElevation.RunElevated, environments marked
 		/// INeedElevation run it under the startup identity, and all others run it on the current
 		/// identity.
 		/// </summary>
@@ -94,9 +94,9 @@ namespace WELVALIA.IISFilter.Handler
 
 			if (RunningInsideSharePoint())
 			{
-				var glove = new SharePointGlove();
+				var elevation = new SharePointElevation();
 
-				glove.RunElevated(doWork);
+				elevation.RunElevated(doWork);
 			}
             else if (NeedsElevation())
             {

@@ -6,7 +6,7 @@ namespace WELVALIA.IISFilter.Helper
 	/// <summary>
 	/// Runs actions under SharePoint's elevated privileges.
 	/// </summary>
-	internal class SharePointGlove
+	internal class SharePointElevation
 	{
 		public void RunElevated(Action action)
 		{
