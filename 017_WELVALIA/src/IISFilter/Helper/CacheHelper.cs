@@ -21,8 +21,7 @@ namespace WELVALIA.IISFilter.Helper
 
 			try
 			{
-				T result = HttpRuntime.Cache.Get(cacheKey) as T;
-				return result;
+				return HttpRuntime.Cache.Get(cacheKey) as T;
 			}
 			catch (Exception e)
 			{

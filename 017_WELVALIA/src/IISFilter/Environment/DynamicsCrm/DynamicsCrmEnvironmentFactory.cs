@@ -29,8 +29,7 @@ namespace WELVALIA.IISFilter.Environment.DynamicsCrm
         public IEnvironment CreateEnvironment()
         {
             IEnvironmentConfig environmentConfig = this.GetOrCreateConfig();
-            BaseDynamicsCrmEnvironment dynamicsCrmEnvironment = this._environmentCreator(environmentConfig, this);
-            return dynamicsCrmEnvironment;
+            return this._environmentCreator(environmentConfig, this);
         }
 
         private IEnvironmentConfig GetOrCreateConfig()

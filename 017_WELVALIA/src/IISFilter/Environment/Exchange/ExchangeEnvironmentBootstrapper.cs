@@ -27,8 +27,7 @@ namespace WELVALIA.IISFilter.Environment.Exchange
         public IEnvironment CreateEnvironment()
         {
             IEnvironmentConfig environmentConfig = this.GetOrCreateConfig();
-            BaseExchangeEnvironment exchangeEnvironment = this._exchangeCreator(environmentConfig, this);
-            return exchangeEnvironment;
+            return this._exchangeCreator(environmentConfig, this);
         }
 
         /// <summary>
@@ -79,8 +78,7 @@ namespace WELVALIA.IISFilter.Environment.Exchange
         public IEnvironment CreateEnvironment()
         {
             IEnvironmentConfig environmentConfig = this.GetOrCreateConfig();
-            BaseExchangeControlPanelEnvironment exchangeEnvironment = this._exchangeCreator(environmentConfig, this);
-            return exchangeEnvironment;
+            return this._exchangeCreator(environmentConfig, this);
         }
 
         private IEnvironmentConfig GetOrCreateConfig()
