@@ -1,3 +1,4 @@
+using WELVALIA.Constants;
 using WELVALIA.Utilities;
 using Microsoft.Win32;
 using NLog;
@@ -28,11 +29,11 @@ namespace WELVALIA.IISFilter.Environment.SharePoint
                 // returns null.
                 switch (version.Major)
                 {
-                    case 15:
+                    case WebAppConstants.SharePoint2013MajorVersionNumber:
                         Logger.Trace("Constructing SharePointBootstrapper for SharePoint2013Environment.");
                         // As 2013, 2016 and above share the same environment, the 2013 environment is constructed for them too.
                         return new SharePointBootstrapper((config, configManager) => new SharePoint2013AndNewerEnvironment(config, configManager), version);
-                    case 16:
+                    case WebAppConstants.SharePoint2016MajorVersionNumber:
                         Logger.Trace("Constructing SharePointBootstrapper for SharePoint2016Environment.");
                         // As 2013, 2016 and above share the same environment, the 2013 environment is constructed for them too.
                         return new SharePointBootstrapper((config, configManager) => new SharePoint2013AndNewerEnvironment(config, configManager), version);
