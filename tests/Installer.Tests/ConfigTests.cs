@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using WELVALIA.Installer.GarnoVex;
+using WELVALIA.Installer.Bootstrapper;
 using WELVALIA.Installer.Shared;
 using WELVALIA.Installer.Shared.Enums;
 using WELVALIA.Installer.Shared.Utilities;

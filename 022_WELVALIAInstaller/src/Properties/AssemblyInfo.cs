@@ -1,4 +1,4 @@
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
 // Burn's BootstrapperApplicationFactory creates the bootstrapper application named here.
-[assembly: BootstrapperApplication(typeof(WELVALIA.Installer.GarnoVex.GarnoVex))]
+[assembly: BootstrapperApplication(typeof(WELVALIA.Installer.Bootstrapper.WelvaliaBootstrapperApplication))]

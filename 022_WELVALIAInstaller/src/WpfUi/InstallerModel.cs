@@ -15,7 +15,7 @@ using Microsoft.Deployment.WindowsInstaller;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Microsoft.Win32;
 using NLog;
-using WELVALIA.Installer.GarnoVex;
+using WELVALIA.Installer.Bootstrapper;
 using WELVALIA.Installer.Shared;
 using WELVALIA.Installer.Shared.Config;
 using WELVALIA.Installer.Shared.Components;

@@ -8,7 +8,7 @@ using System.Linq;
 
 using Utils = WELVALIA.Utilities.ServiceUtils;
 
-namespace WELVALIA.Installer.GarnoVex
+namespace WELVALIA.Installer.Bootstrapper
 {
     public static class ComputerConfigBootstrapper
     {

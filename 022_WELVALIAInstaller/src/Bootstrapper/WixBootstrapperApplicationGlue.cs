@@ -5,7 +5,7 @@ using WELVALIA.Utilities;
 using NLog;
 using System.Windows;
 
-namespace WELVALIA.Installer.GarnoVex
+namespace WELVALIA.Installer.Bootstrapper
 {
     /// <summary>
     /// Burn entry point: logging is attached to the engine before the app runs, and the app's
@@ -24,7 +24,7 @@ namespace WELVALIA.Installer.GarnoVex
     }
 
     // BootstrapperApplicationFactory requires that this class has a default constructor
-    public class GarnoVex : WixBootstrapperApplicationGlue
+    public class WelvaliaBootstrapperApplication : WixBootstrapperApplicationGlue
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 

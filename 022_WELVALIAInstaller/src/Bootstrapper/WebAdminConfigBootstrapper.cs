@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace WELVALIA.Installer.GarnoVex
+namespace WELVALIA.Installer.Bootstrapper
 {
     /// <summary>
     /// Public boostrapper helper

@@ -6,7 +6,7 @@ using WELVALIA.Installer.Shared.Utilities;
 using WELVALIA.Installer.Shared.Tasks;
 using WELVALIA.Installer.Shared.Prerequisites;
 
-namespace WELVALIA.Installer.GarnoVex
+namespace WELVALIA.Installer.Bootstrapper
 {
     class CoreCertificateTrustBootstrapper
     {

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace WELVALIA.Installer.GarnoVex
+namespace WELVALIA.Installer.Bootstrapper
 {
     //this class wraps ProductConfig functions and adds logging
     public static class ProductConfigBootstrapper

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using WELVALIA.Installer.Shared;
 
-namespace WELVALIA.Installer.GarnoVex
+namespace WELVALIA.Installer.Bootstrapper
 {
     /// <summary>
     /// Reads the invitation pasted into the wizard: one "key=value" per line with the keys code
