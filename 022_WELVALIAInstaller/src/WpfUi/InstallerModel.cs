@@ -20,7 +20,7 @@ using WELVALIA.Installer.Shared;
 using WELVALIA.Installer.Shared.Config;
 using WELVALIA.Installer.Shared.Components;
 using WELVALIA.Installer.Shared.Enums;
-using WELVALIA.Installer.Shared.Postrequsites;
+using WELVALIA.Installer.Shared.Postrequisites;
 using WELVALIA.Installer.Shared.Prerequisites;
 using WELVALIA.Installer.Shared.Tasks;
 using WELVALIA.Installer.Shared.Utilities;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using WELVALIA.Installer.Shared.Tasks;
 
-namespace WELVALIA.Installer.Shared.Postrequsites
+namespace WELVALIA.Installer.Shared.Postrequisites
 {
     /// <summary>
     /// Holds a single shared instance per postrequisite type, so state set on one (for example the

@@ -8,7 +8,7 @@ using WELVALIA.Utilities.Network;
 using JetBrains.Annotations;
 using NLog;
 
-namespace WELVALIA.Installer.Shared.Postrequsites
+namespace WELVALIA.Installer.Shared.Postrequisites
 {
     [UsedImplicitly]
     public class ElasticsearchInfoPostreq : PrerequisiteBase

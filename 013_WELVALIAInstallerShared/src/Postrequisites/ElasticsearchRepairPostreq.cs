@@ -1,7 +1,7 @@
 using WELVALIA.Installer.Shared.Tasks;
 using JetBrains.Annotations;
 
-namespace WELVALIA.Installer.Shared.Postrequsites
+namespace WELVALIA.Installer.Shared.Postrequisites
 {
     /// <summary>
     /// Used only for repair, where the Elasticsearch config is gone. It always fails so the admin
