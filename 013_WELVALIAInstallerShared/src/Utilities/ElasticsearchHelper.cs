@@ -613,7 +613,7 @@ namespace WELVALIA.Installer.Shared.Utilities
         {
             // Port 9200 over HTTPS; external access uses the machine FQDN, presumably so it
             // matches the certificate.
-            return elasticsearchExternalAccess ? $"https://{WELVALIA.Utilities.Network.NetworkProperties.FullyQualifiedDomainName}:9200" : "https://localhost:9200";
+            return elasticsearchExternalAccess ? $"https://{WELVALIA.Utilities.Network.NetworkProperties.FullyQualifiedDomainName}:{WELVALIAConstants.ElasticsearchDefaultPort}" : $"https://localhost:{WELVALIAConstants.ElasticsearchDefaultPort}";
         }
     }
 }
