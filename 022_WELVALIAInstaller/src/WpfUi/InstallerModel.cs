@@ -2172,7 +2172,7 @@ namespace WELVALIA.Installer.WpfUi
             ElasticsearchInfoPrereq elasticsearchInfoPrereq = PrerequisiteFactory.Get<ElasticsearchInfoPrereq>();
             // The switch to false is a workaround
             // A proper workaround would check if the proper Core is alread registered in config
-            // JIRA says this isn't workaround but requirement
+            // This isn't a workaround but a requirement
             if (elasticsearchBeingInstalled)
             {
                 // Shows the extra text only when no Core is being installed or changed alongside.
