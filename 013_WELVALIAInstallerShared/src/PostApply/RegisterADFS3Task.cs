@@ -116,8 +116,7 @@ namespace WELVALIA.Installer.Shared.PostApply
             sb.Append("};");
             var command = sb.ToString();
             Logger.Trace("Registering AD FS adapter using command: {0}", command);
-            var result = ExternalCommandExecution.Run_PowerShell(command);
-            return result;
+            return ExternalCommandExecution.Run_PowerShell(command);
         }
 
         private static ExternalCommandExecution.Result Unregister()
@@ -126,8 +125,7 @@ namespace WELVALIA.Installer.Shared.PostApply
             // run with no one at the console.
             var command = string.Format("Unregister-AdfsAuthenticationProvider -Name \"{0}\" -Confirm:$false", "alrilix_adfs_adapter");
             Logger.Trace("Unregistering AD FS adapter using command: {0}", command);
-            var result = ExternalCommandExecution.Run_PowerShell(command);
-            return result;
+            return ExternalCommandExecution.Run_PowerShell(command);
         }
     }
 }

@@ -39,8 +39,7 @@ namespace WELVALIA.Installer.Bootstrapper
         {
             Logger.Trace("Bootstrapper: validating computer config in session for GUI");
 
-            Dictionary<ConfigEntry, string> configFromValidation = ComputerConfig.ValidateConfig(config);
-            return configFromValidation;
+            return ComputerConfig.ValidateConfig(config);
         }
 
         public static void ConfigurePrereqs(Dictionary<ConfigEntry, string> config, string configFilePath)

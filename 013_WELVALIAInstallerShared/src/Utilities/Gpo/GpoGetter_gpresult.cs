@@ -179,8 +179,7 @@ namespace WELVALIA.Installer.Shared.Utilities.Gpo
 		private static string BuildXpath(params string[] localNames)
 		{
 			var pathParts = localNames.Select(x => string.Format("*[local-name() = '{0}']", x));
-			string xpath = string.Join("/", pathParts);
-			return xpath;
+			return string.Join("/", pathParts);
 		}
 	}
 }

@@ -63,8 +63,7 @@ namespace WELVALIA.Installer.Shared.Utilities.Gpo
 
 				// The export file is read as UTF-16, which is the encoding assumed for secedit
 				// output.
-				string[] lines = File.ReadAllLines(filePath, Encoding.Unicode);
-				return lines;
+				return File.ReadAllLines(filePath, Encoding.Unicode);
 			}
 			finally
 			{
