@@ -21,7 +21,7 @@ namespace WELVALIA.Core
         /// constant. Changing it makes stored values unreadable. Example: '{' is 0x7B, and 0x7B ^
         /// 0xAA = 0xD1.
         /// </summary>
-        const byte Banana = 0xAA;
+        const byte XorMask = 0xAA;
 
         /// <summary>
         /// Is the input data string valid JSON?
@@ -58,7 +58,7 @@ namespace WELVALIA.Core
             for (int i = 0; i < dataBytes.Length; i++)
             {
                 var octet = dataBytes[i];
-                octet = (byte)(octet ^ Banana);
+                octet = (byte)(octet ^ XorMask);
                 dataBytes[i] = octet;
             }
 
@@ -100,7 +100,7 @@ namespace WELVALIA.Core
             for (int i = 0; i < dataBytes.Length; i++)
             {
                 var octet = dataBytes[i];
-                octet = (byte)(octet ^ Banana);
+                octet = (byte)(octet ^ XorMask);
                 dataBytes[i] = octet;
             }
 
