@@ -55,7 +55,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.Services {
 
             Task.Run(() => {
                 SecureString password = null;
-                bool passwordStolen = false;
+                bool passwordHandedToStorage = false;
 
                 string pipeName = "ESETSECAUTH_" + runAsId;
                 Logger.Trace("Client started. Connecting to RunAs pipe {0}", pipeName);
@@ -102,7 +102,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.Services {
                             Logger.Info("Credentials of the user {0} was successfully checked", userName);
                             h.Dispose();
                             _runAsStorage.Set(sessionId, userName, domain, password);
-                            passwordStolen = true;
+                            passwordHandedToStorage = true;
                         }
                         else {
                             Logger.Error("Invalid credentials for the user {0}", userName);
@@ -112,7 +112,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.Services {
                         sw.Flush();
                     }
                     finally {
-                        if (!passwordStolen) {
+                        if (!passwordHandedToStorage) {
                             if (password != null)
                                 password.Dispose();
                         }
