@@ -194,12 +194,12 @@ namespace WELVALIA.Radius
                 bool Check_AD_GroupRet = default(bool);
                 string path = "LDAP://" + domain;
                 grouptoCheck = grouptoCheck.ToLowerInvariant();
-                DirectoryEntry marobj;
+                DirectoryEntry directoryEntry;
                 // Domain, login and password must all be non-empty. If any is empty, the method
                 // returns false without contacting the directory.
                 if (Operators.CompareString(domain, "", false) != 0 && Operators.CompareString(ADlogin, "", false) != 0 && Operators.CompareString(ADpassword, "", false) != 0)
                 {
-                    marobj = new DirectoryEntry(path, domain + "\\" + ADlogin, ADpassword);
+                    directoryEntry = new DirectoryEntry(path, domain + "\\" + ADlogin, ADpassword);
                 }
                 else
                 {
@@ -207,7 +207,7 @@ namespace WELVALIA.Radius
                     return Check_AD_GroupRet;
                 }
 
-                var srch = new DirectorySearcher(marobj)
+                var srch = new DirectorySearcher(directoryEntry)
                 {
                     Filter = "sAMAccountName=" + DomainHelper.EscapeLdapSearchFilter(ADlogin),
                     PropertiesToLoad = { "MemberOf" }
