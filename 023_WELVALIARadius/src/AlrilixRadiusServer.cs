@@ -191,7 +191,6 @@ namespace WELVALIA.Radius
             /// </summary>
             private bool Check_AD_Group(string grouptoCheck, string domain, string ADlogin, string ADpassword)
             {
-                bool Check_AD_GroupRet = default(bool);
                 string path = "LDAP://" + domain;
                 grouptoCheck = grouptoCheck.ToLowerInvariant();
                 DirectoryEntry directoryEntry;
@@ -203,8 +202,7 @@ namespace WELVALIA.Radius
                 }
                 else
                 {
-                    Check_AD_GroupRet = false;
-                    return Check_AD_GroupRet;
+                    return false;
                 }
 
                 var srch = new DirectorySearcher(directoryEntry)
@@ -226,8 +224,7 @@ namespace WELVALIA.Radius
                     // ends the search.
                     if (Operators.CompareString(grouptoCheck, tempstr, false) == 0)
                     {
-                        Check_AD_GroupRet = true;
-                        return Check_AD_GroupRet;
+                        return true;
                     }
                 }
 
@@ -236,8 +233,7 @@ namespace WELVALIA.Radius
                     LogWriter(writer, Conversions.ToString(DateAndTime.Now) + " - Active Directory group (" + grouptoCheck + ") membership validation failed for user : " + ADlogin + "\r\n");
                 }
 
-                Check_AD_GroupRet = false;
-                return Check_AD_GroupRet;
+                return false;
             }
 
             /// <summary>
@@ -285,8 +281,7 @@ namespace WELVALIA.Radius
         {
             get
             {
-                string ValueIDRet = valID;
-                return ValueIDRet;
+                return valID;
             }
 
             set
@@ -299,8 +294,7 @@ namespace WELVALIA.Radius
         {
             get
             {
-                string AttributeRet = att;
-                return AttributeRet;
+                return att;
             }
 
             set
@@ -313,8 +307,7 @@ namespace WELVALIA.Radius
         {
             get
             {
-                string ValueRet = val;
-                return ValueRet;
+                return val;
             }
 
             set
@@ -339,8 +332,7 @@ namespace WELVALIA.Radius
         {
             get
             {
-                string VendorIDRet = venID;
-                return VendorIDRet;
+                return venID;
             }
 
             set
@@ -353,8 +345,7 @@ namespace WELVALIA.Radius
         {
             get
             {
-                string VendorKeyRet = venKey;
-                return VendorKeyRet;
+                return venKey;
             }
 
             set
@@ -367,8 +358,7 @@ namespace WELVALIA.Radius
         {
             get
             {
-                string VendorNameRet = venName;
-                return VendorNameRet;
+                return venName;
             }
 
             set
@@ -381,8 +371,7 @@ namespace WELVALIA.Radius
         {
             get
             {
-                int EnabledRet = en;
-                return EnabledRet;
+                return en;
             }
 
             set
