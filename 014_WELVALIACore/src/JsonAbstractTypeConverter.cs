@@ -31,8 +31,7 @@ namespace WELVALIA.Core
 		{
 			// Matches T and every type derived from it, so the abstract base type can be the
 			// declared target.
-			bool b = typeof(T).IsAssignableFrom(objectType);
-			return b;
+			return typeof(T).IsAssignableFrom(objectType);
 		}
 
 		/// <summary>

@@ -62,8 +62,7 @@ namespace WELVALIA.Core
                 dataBytes[i] = octet;
             }
 
-            var base64Data = Convert.ToBase64String(dataBytes);
-            return base64Data;
+            return Convert.ToBase64String(dataBytes);
         }
 
         /// <summary>
@@ -104,8 +103,7 @@ namespace WELVALIA.Core
                 dataBytes[i] = octet;
             }
 
-            var normal = Encoding.UTF8.GetString(dataBytes);
-            return normal;
+            return Encoding.UTF8.GetString(dataBytes);
         }
     }
 }

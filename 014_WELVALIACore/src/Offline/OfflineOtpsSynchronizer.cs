@@ -148,8 +148,7 @@ namespace WELVALIA.Core.Offline
                 {
                     // Returns the counter after the matching OTP, so that OTP and every earlier
                     // one in the window are consumed.
-                    var returnCounter = resultTuple.Item2.Counter;
-                    return returnCounter;
+                    return resultTuple.Item2.Counter;
                 }
 																						
 				newOtpData = resultTuple.Item2;

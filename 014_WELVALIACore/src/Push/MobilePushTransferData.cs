@@ -87,8 +87,7 @@ namespace WELVALIA.Core.Push
         {
             try
             {
-                var challenge = JsonConvert.DeserializeObject<PushChallenge>( json );
-                return challenge;
+                return JsonConvert.DeserializeObject<PushChallenge>( json );
             }
             catch ( Exception e )
             {

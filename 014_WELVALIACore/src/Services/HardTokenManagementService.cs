@@ -62,8 +62,7 @@ namespace WELVALIA.Core.Services
                 var storage = container.hardTokenStorage;
 
                 var prt = storage.GetHardToken(hardTokenSerialNumber).GetOrElseThrow<WelvaliaHardTokenNotFoundException>();
-                var result = MapHardToken(prt);
-                return result;
+                return MapHardToken(prt);
             }
             catch (WelvaliaException e)
             {

@@ -275,8 +275,7 @@ namespace WELVALIA.Core.Services.ComponentRegistration
 
         public object GetCurrentSettingsRaw(string foundSettingsKey)
         {
-            IISFilterEnvironmentSettingsSerializable machineData = GetMachineData(foundSettingsKey);
-            return machineData;
+            return GetMachineData(foundSettingsKey);
         }
         public WELVALIA.Services.Interfaces.ApiDTOs.ComponentRegistration GetCurrentSettings(string foundSettingsKey, long? onlyAfterVersion)
         {

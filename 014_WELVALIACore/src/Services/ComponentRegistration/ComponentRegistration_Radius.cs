@@ -166,8 +166,7 @@ namespace WELVALIA.Core.Services.ComponentRegistration
 
         public object GetCurrentSettingsRaw(string foundSettingsKey)
         {
-            RadiusSettingsAccess.RadiusServerSettingsSerializable machineData = GetMachineData(foundSettingsKey);
-            return machineData;
+            return GetMachineData(foundSettingsKey);
         }
 
         public WELVALIA.Services.Interfaces.ApiDTOs.ComponentRegistration GetCurrentSettings(string foundSettingsKey, long? onlyAfterVersion)
