@@ -196,18 +196,18 @@ namespace WELVALIA.Core.WindowsService
         /// </summary>
         public static ushort AlrilixServicePort
         {
-            get { return ConvertPort(Utilities.Config.Helper.GetIntegerSetting("AlrilixServicePort", 8000)); }
+            get { return ConvertPort(Utilities.Config.Helper.GetIntegerSetting("AlrilixServicePort", WELVALIAConstants.AlrilixDefaultServicePort)); }
             
         }
 
         public static ushort AlrilixAuthApiServicePort
         {
-            get { return ConvertPort(Utilities.Config.Helper.GetIntegerSetting("AlrilixAuthApiServicePort", 8001)); }
+            get { return ConvertPort(Utilities.Config.Helper.GetIntegerSetting("AlrilixAuthApiServicePort", WELVALIAConstants.AlrilixDefaultAuthApiServicePort)); }
         }
 
         public static ushort AlrilixAuthApiServicePort_NoSecure
         {
-            get { return ConvertPort(Utilities.Config.Helper.GetIntegerSetting(AlrilixAuthApiServicePortKey_NoSecure, 8002)); }
+            get { return ConvertPort(Utilities.Config.Helper.GetIntegerSetting(AlrilixAuthApiServicePortKey_NoSecure, WELVALIAConstants.AlrilixDefaultAuthApiServicePort_NoSecure)); }
         }
 
         public static System.TimeSpan AlrilixServiceIdleTimeout
@@ -347,7 +347,7 @@ namespace WELVALIA.Core.WindowsService
 		{
 			get {
 				// Defaults to 180 seconds when WaitingForDatabaseSeconds is not set.
-				return Utilities.Config.Helper.GetIntegerSetting(WaitingForDatabaseSecondsKey, 180);
+				return Utilities.Config.Helper.GetIntegerSetting(WaitingForDatabaseSecondsKey, WELVALIAConstants.DefaultWaitingForDatabaseSeconds);
 			}
 		}
 

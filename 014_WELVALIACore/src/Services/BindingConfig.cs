@@ -1,3 +1,4 @@
+using WELVALIA.Constants;
 using WELVALIA.Utilities.Config;
 using System;
 using System.ServiceModel;
@@ -51,12 +52,12 @@ namespace WELVALIA.Core.Services
 
         public static int TimeBasedToleranceSeconds_Soft_Backward
         {
-            get { return Helper.GetIntegerSetting(TimeBasedToleranceSeconds_Soft_BackwardKey, 15, true); }
+            get { return Helper.GetIntegerSetting(TimeBasedToleranceSeconds_Soft_BackwardKey, WELVALIAConstants.AlrilixDefaultTimeBasedToleranceSeconds_Soft_Backward, true); }
         }
 
         public static int TimeBasedToleranceSeconds_Soft_Forward
         {
-            get { return Helper.GetIntegerSetting(TimeBasedToleranceSeconds_Soft_ForwardKey, 15, true); }
+            get { return Helper.GetIntegerSetting(TimeBasedToleranceSeconds_Soft_ForwardKey, WELVALIAConstants.AlrilixDefaultTimeBasedToleranceSeconds_Soft_Forward, true); }
         }
 
         /// <summary>
@@ -65,12 +66,12 @@ namespace WELVALIA.Core.Services
         /// </summary>
         public static int TimeBasedToleranceSeconds_Hard_Backward
         {
-            get { return Helper.GetIntegerSetting(TimeBasedToleranceSeconds_Hard_BackwardKey, 130, true); }
+            get { return Helper.GetIntegerSetting(TimeBasedToleranceSeconds_Hard_BackwardKey, WELVALIAConstants.AlrilixDefaultTimeBasedToleranceSeconds_Hard_Backward, true); }
         }
 
         public static int TimeBasedToleranceSeconds_Hard_Forward
         {
-            get { return Helper.GetIntegerSetting(TimeBasedToleranceSeconds_Hard_ForwardKey, 120, true); }
+            get { return Helper.GetIntegerSetting(TimeBasedToleranceSeconds_Hard_ForwardKey, WELVALIAConstants.AlrilixDefaultTimeBasedToleranceSeconds_Hard_Forward, true); }
         }
 
         public static bool TimeBasedAutoResyncEnabled_Hard

@@ -61,7 +61,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.Services {
                 Logger.Trace("Client started. Connecting to RunAs pipe {0}", pipeName);
                 try {
                     NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut, PipeOptions.None);
-                    pipeClient.Connect(30000); // 30 seconds
+                    pipeClient.Connect(NamedPipeConstants.RunAsPipeClientTimeOut); // 30 seconds
 
                     try {
                         if (!pipeClient.CanRead) {
