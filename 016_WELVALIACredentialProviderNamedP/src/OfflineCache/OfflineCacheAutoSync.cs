@@ -211,7 +211,7 @@ namespace WELVALIA.CredentialProvider.NamedPipeProxyService.OfflineCache
                 UserOtpInfo item = null;
                 // We have to release the lock before doing any calls to the server
                 // because the call can hang in timeout for a while and the lock
-                // can be locked for a long time. See #1058
+                // can be locked for a long time.
                 lock (_locker)
                 {
                     if (_offlineLogins.Count == 0)
