@@ -44,7 +44,7 @@ namespace WELVALIA.Services.Connector
         public static int RadiusListenPort
         {
             // The default of 1812 is the standard RADIUS authentication port.
-            get { return Helper.GetIntegerSetting("RadiusListenPort", 1812, true); }
+            get { return Helper.GetIntegerSetting("RadiusListenPort", WELVALIAConstants.AlrilixDefaultRadiusPort, true); }
         }
 
         public static string RadiusListenIp

@@ -125,7 +125,7 @@ namespace WELVALIA.Services.Connector
         {
             get
             {
-                return Helper.GetIntegerSetting(RadiusListenPortKey, 1812);
+                return Helper.GetIntegerSetting(RadiusListenPortKey, WELVALIAConstants.AlrilixDefaultRadiusPort);
             }
         }
 
