@@ -60,7 +60,7 @@ namespace WELVALIA.Services.Connector
 				{
 					host = Environment.MachineName.ToLowerInvariant();
 				}
-				var spn = string.Format("{0}/{1}", (object)"ESETSECAUTH", (object)host);
+				var spn = string.Format("{0}/{1}", "ESETSECAUTH", host);
 				Logger.Trace("Using SPN : " + spn);
 				var identity = EndpointIdentity.CreateSpnIdentity(spn);
 
