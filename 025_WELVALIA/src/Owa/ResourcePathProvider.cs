@@ -38,8 +38,7 @@ namespace WELVALIA.Owa
             string resourceName = path.Replace(PathPrefix, ResourcePrefix).Replace('/', '.');
             Assembly current = Assembly.GetExecutingAssembly();
             // Returns null when no resource has exactly this name.
-            Stream stream = current.GetManifestResourceStream(resourceName);
-            return stream;
+            return current.GetManifestResourceStream(resourceName);
         }
 
         /// <summary>

@@ -1385,8 +1385,7 @@ namespace WELVALIA.Utilities.Network
         /// </summary>
         public DirectoryEntry GetDomainDirectoryEntry(string domain = null)
 		{
-			var ren = GetDomain(domain).GetDirectoryEntry();
-			return ren;
+			return GetDomain(domain).GetDirectoryEntry();
 		}
 
         public void WithDomainDirectoryEntry(Action<DirectoryEntry> f)
@@ -1884,8 +1883,7 @@ namespace WELVALIA.Utilities.Network
             var Place = Source.LastIndexOf(Find);
             if (Place == -1)
                 return Source;
-            var result = Source.Remove(Place, Find.Length).Insert(Place, Replace);
-            return result;
+            return Source.Remove(Place, Find.Length).Insert(Place, Replace);
         }
 
         public object GetUserAttribute(string userName, string attributeName, string domainName = null)

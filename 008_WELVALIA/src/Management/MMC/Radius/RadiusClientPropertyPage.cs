@@ -73,8 +73,7 @@ namespace WELVALIA.Management.MMC.Radius
 
     protected override bool OnOK()
     {
-      var success = Save();
-      return success;
+      return Save();
     }
 
     public event EventHandler OnSave;

@@ -27,8 +27,7 @@ namespace WELVALIA.Services.Shared.Settings
         public AuthApiConsumerSettings Clone()
         {
             var s = Newtonsoft.Json.JsonConvert.SerializeObject(this);
-            var clone = Newtonsoft.Json.JsonConvert.DeserializeObject<AuthApiConsumerSettings>(s);
-            return clone;
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<AuthApiConsumerSettings>(s);
         }
     }
 }

@@ -111,8 +111,7 @@ namespace WELVALIA.Services.Shared.Settings
             }
 
             // First throws InvalidOperationException when no consumer has this username.
-            var credentials = _consumerSettings.First(t => t.ApiUsername == username);
-            return credentials;
+            return _consumerSettings.First(t => t.ApiUsername == username);
         }
 
         public void UpdateCredentials(AuthApiConsumerSettings credentials, string name)

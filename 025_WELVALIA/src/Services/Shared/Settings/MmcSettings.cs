@@ -37,8 +37,7 @@ namespace WELVALIA.Services.Shared.Settings
         {
             // Lists the string value of every SettingsScope member, in enum order.
             var type = new List<SettingsScope>((SettingsScope[])Enum.GetValues(typeof(SettingsScope)));
-            var result = type.Select(x => x.GetStringValue()).ToList();
-            return result;
+            return type.Select(x => x.GetStringValue()).ToList();
         }
     }
 }

@@ -61,8 +61,7 @@ namespace WELVALIA.Services.Shared.Settings
       
         public RadiusClientSettings Clone() {
             var s = JsonConvert.SerializeObject(this);
-            var clone = JsonConvert.DeserializeObject<RadiusClientSettings>(s);
-            return clone;
+            return JsonConvert.DeserializeObject<RadiusClientSettings>(s);
         }
 
         public bool AuthSmsIsEnabled { get; set; }

@@ -91,8 +91,7 @@ namespace WELVALIA.Services.Shared.Settings
         }
 
         private RadiusClientSettings FindClientByServerAndIP(string ClientIP, string ServerHostname) {
-            var setting = GetClientListForServer(ServerHostname).Find(s => s.ClientIp == ClientIP);
-            return setting;
+            return GetClientListForServer(ServerHostname).Find(s => s.ClientIp == ClientIP);
         }
 
 
@@ -196,8 +195,7 @@ namespace WELVALIA.Services.Shared.Settings
             if (settings == null)
             {
                 Logger.Debug("No settings configured for machine name {0}.  The service will fail to start.", machinename);
-                var retVal = new RadiusServerSettings();
-                return retVal;    
+                return new RadiusServerSettings();
             }
             
             return settings;

@@ -102,8 +102,7 @@ namespace WELVALIA.Management.MMC.UI.ViewModels
             get { 
                 // Looks the selection up by name, so it is null when the name is not in the
                 // current list.
-                var val = _schemaProperties.FirstOrDefault(p => p.Name == SelectedSchemaProperty);
-                return val;
+                return _schemaProperties.FirstOrDefault(p => p.Name == SelectedSchemaProperty);
             }
             set
             {
