@@ -339,14 +339,7 @@ namespace Core.Fido
 
                 // The key must match both the origin and the credential id, so a key registered on
                 // another origin cannot be used here.
-                if (!user.Credentials.FIDO.HasValue)
-                {
-                    return new AuthResultWithCredentials(
-                        new AuthResult() { Authenticated = false },
-                        user.Credentials,
-                        user.EnabledCredentials);
-                }
-                var storedCredential = user.Credentials.FIDO.Value.Credentials.Where(c => c.Origin.Equals(origin) &&
+                var storedCredential = !user.Credentials.FIDO.HasValue ? null : user.Credentials.FIDO.Value.Credentials.Where(c => c.Origin.Equals(origin) &&
                     c.Descriptor.Id.SequenceEqual(parsedClientResponse.AuthenticatorAssertionRawResponse.Id)).FirstOrDefault();
                 if (storedCredential == null)
                 {
