@@ -95,7 +95,7 @@ namespace WELVALIA.Core.Authentication.Otp
                         }
                     }
                     return Match(generated.Item2, generator, ap, attemptsLeft - 1);
-                // Protocols other than CHAP and MS-CHAPv2 never authenticate.
+                // Protocols other than plaintext (PAP) and MS-CHAPv2 never authenticate.
                 default:
                     return new None<Tuple<OtpData, string, byte[]>>();
             }
@@ -109,7 +109,7 @@ namespace WELVALIA.Core.Authentication.Otp
             }
 
             var generated = generator.Generate(otpData);
-            // Exact comparison with no space stripping, unlike the CHAP path.
+            // Exact comparison with no space stripping, unlike the plaintext (PAP) path.
             if (generated.Item1 == password)
             {
                 return Option.Create(generated.Item2);
