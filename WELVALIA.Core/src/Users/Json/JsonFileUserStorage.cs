@@ -190,7 +190,7 @@ namespace WELVALIA.Core.Users.Json
                 if (users.ContainsKey(username))
                     users[username].DataObject = user;
                 else
-                    users[username] = new JsonUserAndADAccount(user, InMemoryADUserAccount.Create(username, true));
+                    users[username] = new JsonUserAndADAccount(user, InMemoryADUserAccount.Create(username, true, false, null, null, null, null));
 
                 // Rewrites the whole file with every user, not only the changed one.
                 SaveUsers(users);
