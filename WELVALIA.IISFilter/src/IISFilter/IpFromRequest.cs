@@ -22,8 +22,9 @@ namespace WELVALIA.IISFilter
                 // on proxy the msExchProxyUri claim is added and the original IP address is in the X-Forwarded-For header.
 
                 string exchangeServerDetected = request.Headers["msExchProxyUri"];
-                // The forwarded header is trusted only when the Exchange proxy marker header is
-                // present, so a plain client cannot supply its own address this way.
+                // The forwarded header is read only when the Exchange proxy marker header is
+                // present; both are plain request headers, so a client that reaches this site
+                // directly can send them too.
                 if (!String.IsNullOrEmpty(exchangeServerDetected))
                 {
                     // Exchange sets X-Forwarded-For when using proxying, use it instead of the REMOTE_ADDR
