@@ -36,10 +36,10 @@ namespace WELVALIA.Owa.Settings
         /// <returns>A Manager instance.</returns>
         public static Manager Load(IConfigurationManager configurationManager)
         {
-            bool allowUnknownUsers = true;
-            // TryParse writes false on failure. A missing or unparsable value therefore ends as
-            // false, not the initial true.
-            Boolean.TryParse(configurationManager.GetAppSetting(AllowUnknownUsersKey), out allowUnknownUsers);
+            bool allowUnknownUsers;
+            // TryParse writes false on failure, so a missing or unparsable value is set back to
+            // the default true.
+            if (!Boolean.TryParse(configurationManager.GetAppSetting(AllowUnknownUsersKey), out allowUnknownUsers)) allowUnknownUsers = true;
 
             bool validCookieSecret = true;
             var cookieSecretString = configurationManager.GetAppSetting(CookieSecretKey);
