@@ -33,6 +33,16 @@ namespace Mmc.Tests
         }
 
         [Fact]
+        public void ShowsTheConnectionErrorOnTheRootAsItOpens()
+        {
+            var host = new Host(new StringWriter());
+            var snapIn = host.Start();
+
+            Assert.Equal(ManagementSnapIn.States.HasError, snapIn.State);
+            Assert.Equal("error: " + snapIn.ErrorMessage, Host.State(host.Root));
+        }
+
+        [Fact]
         public void AFatalErrorInAWindowOnlyShowsItsDialog()
         {
             var snapIn = new ManagementSnapIn();

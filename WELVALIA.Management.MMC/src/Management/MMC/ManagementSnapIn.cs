@@ -67,8 +67,8 @@ namespace WELVALIA.Management.MMC
 
         public void CreateSubNodes()
         {
-            // Guard so repeated calls never add a second DomainNode; the state is still set to
-            // Running each time.
+            // Guard so repeated calls never add a second DomainNode; the state is set to Running
+            // unless an error was set meanwhile.
             if (_subNodesCreated == false)
             {
                 _subNodesCreated = true;
@@ -79,7 +79,10 @@ namespace WELVALIA.Management.MMC
                 });
             }
 
-            State = States.Running;
+            if (State != States.HasError)
+            {
+                State = States.Running;
+            }
         }
 
         protected void WithErrorHandling(Action f)
