@@ -81,5 +81,15 @@ namespace Mmc.Tests
             Assert.Equal(new[] { "k1" }, list.GetComputers().Select(c => c.SettingsKey));
             Assert.True(list.IsDirty);
         }
+
+        [Fact]
+        public void ClearingTheFilterUpdatesIt()
+        {
+            var list = new MachineListViewModel { Filter = "web01" };
+
+            list.Filter = null;
+
+            Assert.Null(list.Filter);
+        }
     }
 }

@@ -40,7 +40,7 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
         {
             // An equal value leaves the field alone and raises nothing. The result tells whether
             // the field changed.
-            if (value.Equals(field))
+            if (Equals(value, field))
             {
                 return false;
             }
@@ -54,7 +54,7 @@ namespace WELVALIA.Installer.WpfUi.ViewModels
         /// </summary>
         protected bool UpdateAndNotify<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
-            if (value.Equals(field))
+            if (Equals(value, field))
             {
                 return false;
             }

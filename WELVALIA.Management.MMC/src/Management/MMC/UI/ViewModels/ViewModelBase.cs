@@ -40,7 +40,7 @@ namespace WELVALIA.Management.MMC.UI.ViewModels
         /// </summary>
         protected virtual bool UpdateAndNotify<T>(ref T field, T value, Expression<Func<T>> expression)
         {
-            if (value.Equals(field))
+            if (Equals(value, field))
             {
                 return false;
             }
